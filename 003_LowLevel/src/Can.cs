@@ -1,0 +1,50 @@
+using System;
+
+namespace LowLevel
+{
+    /// <summary>
+    /// Base for the CAN channels; Create returns the simulator on anything but Windows CE, so the
+    /// desktop needs no hardware.
+    /// </summary>
+    public abstract class Can : IDisposable
+    {
+        public abstract void Tx(int id, byte[] data);
+        public abstract bool Rx(out int id, byte[] data, int timeout);
+
+        /// <summary>
+        /// id and idMask choose which received frames are kept; on Windows CE the board is picked
+        /// by its OEM info string.
+        /// </summary>
+        public static Can Create(int bitRate, int id, int idMask)
+        {
+            if (Environment.OSVersion.Platform != PlatformID.WinCE)
+            {
+                return new CanSim(id);
+            }
+            switch (SystemParameters.OemInfo)
+            {
+                case "Congatec QMX6":
+                    return new CanSdk("CAN1:", bitRate, id, idMask);
+                case "emtrion DIMM-MX53":
+                    return new CanSdk("MUX0:", bitRate, id, idMask);
+                default:
+                    throw new NotImplementedException();
+            }
+            
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+        }
+
+        void IDisposable.Dispose()
+        {
+            this.Dispose(true);
+        }
+
+        public void Close()
+        {
+            this.Dispose(true);
+        }
+    }
+}

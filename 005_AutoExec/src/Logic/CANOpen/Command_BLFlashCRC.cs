@@ -1,0 +1,68 @@
+using System;
+
+namespace AutoExec.Logic.CANOpen
+{
+    /// <summary>
+    /// Fetch BL-flash CRC.
+    /// Syntax: status rd modulenumber (i.e. u1 or i3). 
+    /// </summary>
+    class Command_BLFlashCRC : Command
+    {
+        /// <summary>
+        /// Reads index 25346 at subindex 0.
+        /// </summary>
+        public Command_BLFlashCRC() : base(2)
+        {
+            description = "BL Flash CRC - Syntax: status rd modulenumber(i.e. u1 or i3)";
+            index = 25346;
+        }
+
+        public override void execute(string[] strArr)
+        {
+            string rdwr = strArr[1].ToUpper();
+            string peripheral = strArr[2].ToUpper();
+            string dummyData = "";
+            UInt16 instance = Convert.ToUInt16(strArr[4]);
+            nodeid = (NodeID)systemDic.GetNodeID(peripheral);
+
+            //Check if the node is SCU/SMU
+            if (instance == 0)
+            {
+                // Throws on an unknown peripheral here, because the null check only comes later.
+                uint tmpInstance = nodeid.INSTANCE;
+                string tmpName = nodeid.NAME;
+
+                //create SCU node..
+                nodeid = new NodeID(instance, tmpInstance, tmpName);
+            }
+
+
+            if (nodeid != null)
+            {
+                subindex = 0;
+
+                if (dummyData.Equals(""))
+                    data = 0;
+                else
+                    data = Convert.ToInt32(dummyData);
+
+                canid = new CanID(12, nodeid);
+                sdo = null;
+                // Only RD is handled; other verbs leave CanSDO untouched.
+                if (rdwr.Equals("RD"))
+                {
+                    sdo = new SDOUpload(canid, index, (UInt32)subindex, data);
+
+                }
+                if (sdo != null)
+                {
+                    TranslateSDO(sdo);
+                }
+            }
+        }
+
+        public override void execute(object param)
+        {
+        }
+    }
+}

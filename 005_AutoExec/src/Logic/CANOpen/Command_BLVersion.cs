@@ -1,0 +1,81 @@
+using System;
+
+namespace AutoExec.Logic.CANOpen
+{
+    /// <summary>
+    /// Fetch Bootloader version.
+    /// Syntax: status rd modulenumber (i.e. u1 or i3). 
+    /// </summary>
+    class Command_BLVersion: Command 
+    {
+        /// <summary>
+        /// The index chosen: major reads 25349, or 4106 when useBLSWVer is set; minor always reads
+        /// 25351 and ignores useBLSWVer.
+        /// </summary>
+        public Command_BLVersion(bool MajorVersion, bool useBLSWVer) : base(2)
+        {
+            description = "Fetch Application version - Syntax: status rd modulenumber(i.e. u1 or i3)";
+            if (MajorVersion)
+            {
+                if (!useBLSWVer) {
+                    index = 25349;
+                } else {
+                    index = 4106;
+                }
+
+            }
+            else
+            {
+                index = 25351;
+            }
+        }
+
+        public override void execute(string[] strArr)
+        {
+            string rdwr = strArr[1].ToUpper();
+            string peripheral = strArr[2].ToUpper();
+            string dummyData = "";
+            UInt16 instance = Convert.ToUInt16(strArr[4]);
+            nodeid = (NodeID)systemDic.GetNodeID(peripheral);
+
+            //Check if the node is SCU/SMU
+            if (instance == 0)
+            {
+                // Throws before the null check if the peripheral is unknown.
+                uint tmpInstance = nodeid.INSTANCE;
+                string tmpName = nodeid.NAME;
+
+                //create SCU node..
+                nodeid = new NodeID(instance, tmpInstance, tmpName);
+            }
+
+
+            if (nodeid != null)
+            {
+                subindex = 0;
+
+                if (dummyData.Equals(""))
+                    data = 0;
+                else
+                    data = Convert.ToInt32(dummyData);
+
+                canid = new CanID(12, nodeid);
+                sdo = null;
+                // Only RD builds an SDO.
+                if (rdwr.Equals("RD"))
+                {
+                    sdo = new SDOUpload(canid, index, (UInt32)subindex, data);
+
+                }
+                if (sdo != null)
+                {
+                    TranslateSDO(sdo);
+                }
+            }
+        }
+
+        public override void execute(object param)
+        {
+        }
+    }
+}

@@ -1,0 +1,74 @@
+using System;
+
+namespace AutoExec.Logic.CANOpen
+{
+    /// <summary>
+    /// FR-Lader specific. download init in the FR-lader.
+    /// Syntax: status rd modulenumber (i.e. u1 or i3). 
+    /// </summary>
+    class Command_BockTxInit : Command
+    {
+        /// <summary>
+        /// Index 25600, subindex 3. This is the only 25600 command whose download passes true as
+        /// the last argument.
+        /// </summary>
+        public Command_BockTxInit() : base(2)
+        {
+            index = 25600;
+        }
+
+        public override void execute(string[] strArr)
+        {
+            string rdwr = strArr[1].ToUpper();
+            string peripheral = strArr[2].ToUpper();
+            string dummyData = strArr[3];
+            UInt16 instance = Convert.ToUInt16(strArr[4]);
+            nodeid = (NodeID)systemDic.GetNodeID(peripheral);
+
+            //Check if the node is SCU/SMU
+            if (instance == 0)
+            {
+                // Dereferences nodeid before the null check below.
+                uint tmpInstance = nodeid.INSTANCE;
+
+                //create SCU node..
+                nodeid = new NodeID(instance, tmpInstance, peripheral);
+            }
+
+            subindex = 3;
+
+            if (nodeid != null)
+            {
+                // An empty strArr[3] sends 0; otherwise it must be an Int32.
+                if (dummyData.Equals(""))
+                    data = 0;
+                else
+                    data = Convert.ToInt32(dummyData);
+
+                canid = new CanID(12, nodeid);
+                sdo = null;
+                if (rdwr.Equals("RD"))
+                {
+                    sdo = new SDOUpload(canid, index, (UInt32)subindex, data);
+
+                }
+                if (rdwr.Equals("WR"))
+                {
+                    // Differs from the other 25600 commands only in this true flag.
+                    sdo = new SDODownload(canid, index, (UInt32)subindex, data, true);
+
+                }
+
+                if (sdo != null)
+                {
+                    TranslateSDO(sdo);
+                }
+
+            }
+
+        }
+        public override void execute(object param)
+        {
+        }
+    }
+}

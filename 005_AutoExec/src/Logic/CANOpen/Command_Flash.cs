@@ -1,0 +1,74 @@
+using System;
+
+namespace AutoExec.Logic.CANOpen
+{
+    /// <summary>
+    /// FR-Lader specific. Sets FLASH-command in the FR-lader.
+    /// Syntax: status rd modulenumber (i.e. u1 or i3). 
+    /// </summary>
+    class Command_Flash : Command
+    {
+        /// <summary>
+        /// Index 25600, subindex 4.
+        /// </summary>
+        public Command_Flash() : base(2)
+        {
+            index = 25600;
+        }
+
+        public override void execute(string[] strArr)
+        {
+            string rdwr = strArr[1].ToUpper();
+            string peripheral = strArr[2].ToUpper();
+            string dummyData = strArr[3];
+            UInt16 instance = Convert.ToUInt16(strArr[4]);
+            nodeid = (NodeID)systemDic.GetNodeID(peripheral);
+
+            //Check if the node is SCU/SMU
+            if (instance == 0)
+            {
+                // Throws on an unknown peripheral before the null check.
+                uint tmpInstance = nodeid.INSTANCE;
+
+                //create SCU node..
+                nodeid = new NodeID(instance, tmpInstance, peripheral);
+            }
+
+            subindex = 4;
+
+            if (nodeid != null)
+            {
+                // An empty strArr[3] sends 0; other text must parse as Int32 or Convert throws.
+                if (dummyData.Equals(""))
+                    data = 0;
+                else
+                    data = Convert.ToInt32(dummyData);
+
+                canid = new CanID(12, nodeid);
+                sdo = null;
+                if (rdwr.Equals("RD"))
+                {
+                    sdo = new SDOUpload(canid, index, (UInt32)subindex, data);
+
+                }
+                // WR downloads the data with false as the last argument. Other verbs than RD/WR
+                // build nothing.
+                if (rdwr.Equals("WR"))
+                {
+                    sdo = new SDODownload(canid, index, (UInt32)subindex, data, false);
+
+                }
+
+                if (sdo != null)
+                {
+                    TranslateSDO(sdo);
+                }
+
+            }
+
+        }
+        public override void execute(object param)
+        {
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using System;
+
+namespace AutoExec.Logic.CANOpen
+{
+    /// <summary>
+    /// FR-Lader specific. Sets Stop upload in the FR-lader.
+    /// Syntax: status rd modulenumber (i.e. u1 or i3). 
+    /// </summary>
+    class Command_TxEnd : Command
+    {
+        /// <summary>
+        /// Index 25600, subindex 5.
+        /// </summary>
+        public Command_TxEnd() : base(2)
+        {
+            index = 25600;
+        }
+
+        public override void execute(string[] strArr)
+        {
+            string rdwr = strArr[1].ToUpper();
+            string peripheral = strArr[2].ToUpper();
+            string dummyData = strArr[3];
+            UInt16 instance = Convert.ToUInt16(strArr[4]);
+            nodeid = (NodeID)systemDic.GetNodeID(peripheral);
+
+            //Check if the node is SCU/SMU
+            if (instance == 0)
+            {
+                // Dereferences nodeid before the null check below.
+                uint tmpInstance = nodeid.INSTANCE;
+
+                //create SCU node..
+                nodeid = new NodeID(instance, tmpInstance, peripheral);
+            }
+
+            subindex = 5;
+
+            if (nodeid != null)
+            {
+                // An empty strArr[3] gives 0; other text must be an Int32.
+                if (dummyData.Equals(""))
+                    data = 0;
+                else
+                    data = Convert.ToInt32(dummyData);
+
+                canid = new CanID(12, nodeid);
+                sdo = null;
+                if (rdwr.Equals("RD"))
+                {
+                    sdo = new SDOUpload(canid, index, (UInt32)subindex, data);
+
+                }
+                // RD uploads and WR downloads. Other verbs leave CanSDO from the previous use.
+                if (rdwr.Equals("WR"))
+                {
+                    sdo = new SDODownload(canid, index, (UInt32)subindex, data, false);
+
+                }
+
+                if (sdo != null)
+                {
+                    TranslateSDO(sdo);
+                }
+
+            }
+
+        }
+        public override void execute(object param)
+        {
+        }
+    }
+}

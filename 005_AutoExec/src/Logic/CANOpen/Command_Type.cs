@@ -1,0 +1,68 @@
+using System;
+
+namespace AutoExec.Logic.CANOpen
+{
+    /// <summary>
+    /// Fetch type for Application or Bootloader.
+    /// Syntax: status rd modulenumber (i.e. u1 or i3). 
+    /// </summary>
+    class Command_Type: Command 
+    {
+        /// <summary>
+        /// Reads index 25352 at subindex 0.
+        /// </summary>
+        public Command_Type() : base(2)
+        {
+            description = "Status request - Syntax: status rd modulenumber(i.e. u1 or i3)";
+            index = 25352;
+        }
+
+        public override void execute(string[] strArr)
+        {
+            string rdwr = strArr[1].ToUpper();
+            string peripheral = strArr[2].ToUpper();
+            string dummyData = "";
+            UInt16 instance = Convert.ToUInt16(strArr[4]);
+            nodeid = (NodeID)systemDic.GetNodeID(peripheral);
+
+            //Check if the node is SCU/SMU
+            if (instance == 0)
+            {
+                // Dereferences nodeid before the null check below.
+                uint tmpInstance = nodeid.INSTANCE;
+                string tmpName = nodeid.NAME;
+                                
+                //create SCU node..
+                nodeid = new NodeID(instance, tmpInstance, tmpName);
+            }
+
+
+            if (nodeid != null)
+            {
+                subindex = 0;
+                
+                if (dummyData.Equals(""))
+                    data = 0;
+                else
+                    data = Convert.ToInt32(dummyData);
+
+                canid = new CanID(12, nodeid);
+                sdo = null;
+                // Non-RD verbs build nothing and leave CanSDO as it was.
+                if (rdwr.Equals("RD"))
+                {
+                    sdo = new SDOUpload(canid, index, (UInt32)subindex, data);
+
+                }
+                if (sdo != null)
+                {
+                    TranslateSDO(sdo);
+                }
+            }
+        }
+
+        public override void execute(object param)
+        {
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using AutoExec.Logic.CANOpen;
+using AutoExec.Logic;
+
+namespace AutoExec.Logic
+{
+}

@@ -1,0 +1,18 @@
+namespace BulkParser
+{
+	/// <summary>
+	/// The shown code only checks for Append. Every other value behaves as reading.
+	/// </summary>
+	public enum AccessMode
+	{
+		Read				= 0,
+		Append				= 1,
+		Update				= 2,
+		UpdateAndAppend		= 3
+	}
+	public interface Configuration
+	{
+		AccessMode ExDirection {get;set;}
+		bool ExceptionOnConversionError {get;set;}
+	}
+}

@@ -1,0 +1,12 @@
+using System.Windows.Forms;
+
+namespace SuperSverker.hmi.controls.buttons.Confirmation
+{
+    /// <summary>
+    /// Close button drawn from its own bitmap.
+    /// </summary>
+    public class Close_110x50 : ConfirmationImageButton
+    {
+        public Close_110x50() : base("Close_110x50.bmp") { }
+    }
+}

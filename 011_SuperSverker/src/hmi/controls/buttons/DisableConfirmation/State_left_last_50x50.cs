@@ -1,0 +1,14 @@
+using SuperSverker.hmi.controls.buttons;
+
+namespace SuperSverker.hmi.controls.buttons.DisableConfirmation
+{
+    // SuperSverker.hmi.controls.buttons.DisableConfirmation.State_left_last_50x50
+    public class State_left_last_50x50 : DisableConfirmationButton
+    {
+       /// <summary>
+       /// Disable-confirmation button drawn with the last left-state image.
+       /// </summary>
+       public State_left_last_50x50() :
+           base("State-left-last_50x50.bmp") { }
+    }
+}

@@ -1,0 +1,132 @@
+using System;
+
+
+namespace SverkerDLL.CANOpen
+{
+    /// <summary>
+    /// Base for bus parameter commands: subclasses set index/subindex, execute builds an SDO, and
+    /// TranslateSDO copies it into CanSDO.
+    /// </summary>
+    abstract class Command
+    {
+        #region Common
+
+        protected CanbusManager busManager;
+        protected SystemDictionary systemDic;
+        /// <summary>
+        /// Static, so all commands share one bus wrapper created by the first constructor.
+        /// </summary>
+        protected static AccessWrapperCanbus CanWrapper;
+        protected string description;
+        protected SDOObject sdo;
+        protected NodeID nodeid;
+        protected CanID canid;
+        protected UInt32 index = 0;
+        protected int subindex = 0;
+        public AccessWrapperCanbus.CanSendSdoMsg CanSDO;
+        protected int data = 0;
+
+        public Command()
+        {
+            busManager = CanbusManager.Instance;
+            systemDic = SystemDictionary.Instance;
+            if (CanWrapper == null)
+            {
+                CanWrapper = new AccessWrapperCanbus();
+            }
+            CanSDO.tx_length = SystemSettings.SDO_TX_LENGTH;
+            CanSDO.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
+            // Mode 4 is the base; reads OR in bit 2, which stays set for later sends on the same
+            // instance.
+            CanSDO.mode = 4;
+            CanSDO.sdo_cmd = SystemSettings.SDO_DOWNLOAD_SERVICE_CODE;
+        }
+
+        public void SetSubIndex(int subindex)
+        {
+            CanSDO.sdo_subindex = (uint)subindex;
+            this.subindex = subindex;
+        }
+
+        public void SetTimeOut(uint time_out_ms)
+        {
+           CanSDO.rx_time_out_ms = time_out_ms;
+        }
+
+        public int SendSDO()
+        {
+            // Sends whatever CanSDO currently holds, so execute or TranslateSDO must run first.
+            return CanWrapper.CanSendSDO(ref CanSDO);
+        }
+
+        public int SendSDO(int sdo_data)
+        {
+            CanSDO.sdo_data = sdo_data;
+            return CanWrapper.CanSendSDO(ref CanSDO);
+        }
+
+        public int ReadSDO()
+        {
+            // Bit 2 marks an upload (read); it is never cleared afterwards.
+            CanSDO.mode |= 2;
+            return CanWrapper.CanSendSDO(ref CanSDO);
+        }
+
+        public int ReadSDO(int sdo_data)
+        {
+            CanSDO.sdo_data = sdo_data;
+            CanSDO.mode |= 2;
+            return CanWrapper.CanSendSDO(ref CanSDO);
+        }
+
+
+
+        /// <summary>
+        /// Translate SDO (Generic) SDO-> CANBUS
+        /// The CANBUS object contains addressing and a 'value' (data)
+        /// </summary>
+        /// <param name="Data"></param>
+        public void TranslateSDO(int Data)
+        {
+            CanSDO.tx_can_id = canid;
+            CanSDO.sdo_index = index;
+            CanSDO.sdo_subindex = (UInt32)subindex;
+            CanSDO.sdo_data = Data;
+
+			// Uploads also need the read bit in mode.
+			if (CanSDO.sdo_cmd == SystemSettings.SDO_UPLOAD_SERVICE_CODE)
+			{
+                CanSDO.mode |= 2;
+			}
+        }
+
+        /// <summary>
+        /// Translates a SDO object to CANBUS
+        /// </summary>
+        /// <param name="sdo">SDOObject</param>
+        public void TranslateSDO(SDOObject sdo)
+        {
+            // Overwrites the service code set in the constructor with the SDO's own.
+            CanSDO.tx_can_id = new CanID(sdo.CANID);
+            CanSDO.sdo_cmd = sdo.SERVICE;
+            CanSDO.sdo_index = sdo.INDEX;
+            CanSDO.sdo_subindex = sdo.SUBINDEX;
+            CanSDO.sdo_data = sdo.DATA;
+
+            if (CanSDO.sdo_cmd == sdo.SDO_UPLOAD_SERVICE_CODE)
+            {
+                CanSDO.mode |= 2;
+            }
+        }
+
+        #endregion
+
+        #region Abstract methods
+
+        public abstract void execute(string[] strArr);
+
+        public abstract void execute(object param);
+
+        #endregion
+    }
+}

@@ -1,0 +1,64 @@
+using System;
+
+namespace SverkerDLL.CANOpen
+{
+    class Command_StartSynch : Command
+    {
+
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public Command_StartSynch()
+        {
+            description = "Start synch - Syntax: ";
+            // Object 0x1005; the parameter chooses between two fixed data words.
+            index = 0x00001005;
+        }
+
+        /// <param name="strArr">Array of input parameters fr RDT.</param>
+        public override void execute(string[] strArr)
+        {
+            string RW = (string)strArr[1].ToUpper();
+            string module = (string)strArr[2].ToUpper();
+            string para1 = (string)strArr[3];
+
+            nodeid = systemDic.GetNodeID(module);
+            if (nodeid != null)
+            {
+                // Only the exact text "1" selects the value with bit 30 set; anything else sends
+                // 0x80 alone.
+                if (para1.Equals("1"))
+                {
+                    data = 1073741952; //0x40000080
+                }
+                else
+                {
+                    data = 128; //0x00000080
+                }
+
+                canid = new CanID(0x0C, nodeid);
+                
+                sdo = null;
+
+                if (RW.Equals("WR"))
+                {
+                    sdo = new SDODownload(canid, (UInt32)index, (UInt32)subindex, data);
+                }
+                else if (RW.Equals("RD"))
+                {
+                    sdo = new SDOUpload(canid, (UInt32)index, (UInt32)subindex, data);
+                }
+
+                if (sdo != null)
+                {
+                    TranslateSDO(sdo);
+                }
+            }
+        }
+
+        public override void execute(object param)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Halloween.ClassLib;
+
+namespace SverkerDLL
+{
+    /// <summary>
+    /// Holds no members; the constructor does nothing.
+    /// </summary>
+    public class DLLUtilities
+    {
+        public DLLUtilities()
+        {
+        }
+    }
+}
