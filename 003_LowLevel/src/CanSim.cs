@@ -174,12 +174,12 @@ namespace LowLevel
         int rxcanId;
 
         /// <summary>
-        /// Returns false at once, without waiting for the timeout, when no response for this id is
-        /// pending.
+        /// Returns false at once, without waiting for the timeout, when no response for this id
+        /// (any node) is pending.
         /// </summary>
         public override bool Rx(out int canId, byte[] data, int timeout)
         {
-            if ((canId = this.rxcanId) != this.ID)
+            if (((canId = this.rxcanId) & 0x780) != this.ID)
             {
                 return false;
             }
