@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using LowLevel;
+using P2pQueue;
 using System.Threading;
 
 namespace Halloween

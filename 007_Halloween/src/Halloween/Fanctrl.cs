@@ -489,7 +489,7 @@ namespace Halloween
         /// Every read also polls the status register. Fault bits found there replace the whole
         /// fault map and signal the event.
         /// </summary>
-        private int GetFanSpeed(uint fan_nr)
+        internal int GetFanSpeed(uint fan_nr)
         {
             byte fan_rpm;
             byte reg = (byte)FAN_STATUS;
