@@ -3,10 +3,11 @@
 # Last line: "N passed, N failed"; exits non-zero on a failure.
 set -eo pipefail
 cd "$(dirname "$0")"
+stubs/wince/build.sh
 dotnet build Relay.sln -nologo -v:q
 runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
-export MONO_IOMAP=all MONO_REGISTRY_PATH="$PWD/run/test-registry"
-rm -rf run/test-registry; mkdir -p run
+export MONO_IOMAP=all MONO_REGISTRY_PATH="$PWD/run/test-registry" WINCE_DIR="$PWD/run/test-wince"
+rm -rf run/test-registry run/test-wince; mkdir -p run
 set +e
 xvfb-run -a mono "$runner" tests/bin/Tests.dll -noshadow -parallel none -xml run/tests.xml | tee run/tests.log
 rc=$?
