@@ -14,29 +14,21 @@ namespace SuperSverker.hmi.controls
 
         public ClickableTextBox() : base()
         {
-            WndProcHooker.HookWndProc(this, new WndProcHooker.WndProcCallback(WM_LButtonDown_Handler), 0x0201);//WM_LBUTTONDOWN
-            WndProcHooker.HookWndProc(this, new WndProcHooker.WndProcCallback(WM_LButtonUp_Handler), 0x0202);//WM_LBUTTONUP
         }
 
-        private int WM_Notify_Handler(IntPtr hwnd, uint msg, uint wParam, int lParam, ref bool handled)
+        /// <summary>
+        /// Hands WM_LBUTTONDOWN and WM_LBUTTONUP to their handlers; a handled message skips the
+        /// text box's own processing.
+        /// </summary>
+        protected override void WndProc(ref Message m)
         {
-            Win32.NMHDR hdr = new Win32.NMHDR();
-            Marshal.PtrToStructure(new IntPtr(lParam), hdr);
-
-            switch (hdr.code)
-            {
-                case 0x201://WM_Mouse buttondown
-                case 0x202://WM_Mouse buttonup
-                    //Get the mouse pos
-                    Point pt = Win32.LParamToPoint((int)Win32.GetMessagePos());
-                    pt = PointToClient(pt);
-                    RaiseMouseClickEvent(MouseButtons.Left, pt);
-                    break;
-                default:
-                    break;
-            }
-
-            return 0;
+            bool handled = false;
+            if (m.Msg == 0x0201)//WM_LBUTTONDOWN
+                WM_LButtonDown_Handler(m.HWnd, (uint)m.Msg, 0, 0, ref handled);
+            else if (m.Msg == 0x0202)//WM_LBUTTONUP
+                WM_LButtonUp_Handler(m.HWnd, (uint)m.Msg, 0, 0, ref handled);
+            if (!handled)
+                base.WndProc(ref m);
         }
 
         public void OnMouseClick(MouseEventArgs e)

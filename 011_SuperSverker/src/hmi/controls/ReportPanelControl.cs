@@ -453,7 +453,7 @@ namespace SuperSverker.hmi.controls
             // Only prefault MTT recordings on the PR_F instrument need a licence; every other
             // recording counts as available.
             if (rec.Instrument.Equals("PR_F") && rec.Settings.Mode.Equals(HMISettings.MODE_PREFAULT_MTT))
-                res = License.CheckOption("PR_F_MTT");
+                res = SverkerDLL.License.CheckOption("PR_F_MTT");
             return res;
         }
         private bool RecordingDoneWithCurrentInstrument (Recording rec)

@@ -120,11 +120,11 @@ namespace SuperSverker.hmi.tools
 			else
 			{
 				m_NormallyOpen.ButtonState = ExtTimerBiSetupHelper.IsNoActive(m_BiConfigLogic.BiSetupWrapper, this.Type) ? 
-					ButtonState.Active : ButtonState.NotActive;
+					ButtonState.Down : ButtonState.Up;
 				m_NormallyClosed.ButtonState = ExtTimerBiSetupHelper.IsNcActive(m_BiConfigLogic.BiSetupWrapper, this.Type) ?
-					ButtonState.Active : ButtonState.NotActive;
+					ButtonState.Down : ButtonState.Up;
 				m_Changing.ButtonState = ExtTimerBiSetupHelper.IsChgActive(m_BiConfigLogic.BiSetupWrapper, this.Type) ?
-					ButtonState.Active : ButtonState.NotActive;
+					ButtonState.Down : ButtonState.Up;
 
 				this.m_FilterTime.Visible = true;
 				switch(this.Type)
@@ -144,11 +144,11 @@ namespace SuperSverker.hmi.tools
 			}
 
 			m_Voltage.ButtonState = ExtTimerBiSetupHelper.IsVoltageActive(m_BiConfigLogic.BiSetupWrapper, this.Type) ?
-				ButtonState.Active : ButtonState.NotActive;
+				ButtonState.Down : ButtonState.Up;
 			m_Internal.Selected = isInternalOn;
 			// Contact is the remaining mode, lit only when neither voltage nor internal is set.
 			m_Contact.ButtonState = (ExtTimerBiSetupHelper.IsVoltageActive(m_BiConfigLogic.BiSetupWrapper, this.Type) || isInternalOn)
-				? ButtonState.NotActive : ButtonState.Active;
+				? ButtonState.Up : ButtonState.Down;
 		}
 
 		#region BUTTON EVENTS

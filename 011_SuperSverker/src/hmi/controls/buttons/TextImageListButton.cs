@@ -3,15 +3,9 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using SuperSverker.hmi.applications;
-using SuperSverker.logic.tools;
-using SuperSverker.hmi.controls.scroll;
-using Renlabex.Velroren.Meter.CollectorXp.SuperSverker;
 using SuperSverker.logic;
 using SuperSverker.hmi;
-using SuperSverker.logic.file_data;
-using SuperSverker.logic.file_data.instances_consts;
 using SuperSverker.hmi.tools;
-using SuperSverker.hmi.tools.IconBars;
 using SuperSverker.hmi.controls.buttons;
 namespace SuperSverker.hmi.controls.buttons
 {

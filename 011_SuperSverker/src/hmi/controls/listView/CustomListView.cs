@@ -2,10 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using SuperSverker.hmi.controls.buttons;
-using SuperSverker.hmi.controls.buttons.Locations;
-using SuperSverker.hmi.controls.buttons.UnitCommunication;
-using SuperSverker.hmi.controls.buttons.Utility;
-using SuperSverker.hmi.controls.buttons.File;
 
 
 

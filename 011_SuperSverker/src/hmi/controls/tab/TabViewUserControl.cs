@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using SuperSverker.hmi.controls.parameter;
 
 namespace SuperSverker.hmi.controls.tab {
 	public class TabViewUserControl: UserControl {

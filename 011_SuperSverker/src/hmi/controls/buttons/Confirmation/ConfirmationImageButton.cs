@@ -1,4 +1,3 @@
-using BaseStation.Configuration.Sverker;
 using Languages;
 using ImageContainer;
 
