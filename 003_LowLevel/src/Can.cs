@@ -3,8 +3,8 @@ using System;
 namespace LowLevel
 {
     /// <summary>
-    /// Base for the CAN channels; Create returns the simulator on anything but Windows CE, so the
-    /// desktop needs no hardware.
+    /// Base for the CAN channels; Create returns the simulator, or the bus CAN_BUS names, on
+    /// anything but Windows CE, so the desktop needs no hardware.
     /// </summary>
     public abstract class Can : IDisposable
     {
@@ -19,6 +19,11 @@ namespace LowLevel
         {
             if (Environment.OSVersion.Platform != PlatformID.WinCE)
             {
+                // CAN_BUS names a stand-in bus ("Namespace.Type, Assembly") that every channel
+                // joins; without it each channel gets its own simulator.
+                string bus = Environment.GetEnvironmentVariable("CAN_BUS");
+                if (!string.IsNullOrEmpty(bus))
+                    return (Can)Activator.CreateInstance(Type.GetType(bus, true), bitRate, id, idMask);
                 return new CanSim(id);
             }
             switch (SystemParameters.OemInfo)

@@ -1,0 +1,163 @@
+// Stands in for the instrument's boards on the CAN bus (voltage and current generators, the IO
+// board) off Windows CE. LowLevel.Can.Create returns a BoardsCan for every channel when the
+// environment variable CAN_BUS is "Boards.BoardsCan, Boards"; all channels of a process then share
+// one bus with the boards listed in Boards.txt next to this assembly.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+
+namespace Boards
+{
+    /// <summary>
+    /// One channel on the shared bus. It keeps the frames whose id matches id under idMask, as the
+    /// controller's filter does, and drops the oldest when 256 are unread.
+    /// </summary>
+    public class BoardsCan : LowLevel.Can
+    {
+        readonly int id;
+        readonly int idMask;
+        readonly Queue<KeyValuePair<int, byte[]>> frames = new Queue<KeyValuePair<int, byte[]>>();
+
+        public BoardsCan(int bitRate, int id, int idMask)
+        {
+            this.id = id;
+            this.idMask = idMask;
+            Bus.Open(this);
+        }
+
+        public override void Tx(int canId, byte[] data)
+        {
+            Bus.Send(this, canId, data);
+        }
+
+        /// <summary>
+        /// Waits up to timeout ms (negative: without end) for a frame; data gets its bytes, and
+        /// zeros past a short frame's end.
+        /// </summary>
+        public override bool Rx(out int canId, byte[] data, int timeout)
+        {
+            lock (frames)
+            {
+                int end = Environment.TickCount + timeout;
+                while (frames.Count == 0)
+                {
+                    int left = end - Environment.TickCount;
+                    if (timeout >= 0 && left <= 0)
+                    {
+                        canId = 0;
+                        return false;
+                    }
+                    Monitor.Wait(frames, timeout < 0 ? Timeout.Infinite : left);
+                }
+                KeyValuePair<int, byte[]> frame = frames.Dequeue();
+                canId = frame.Key;
+                Array.Clear(data, 0, data.Length);
+                Array.Copy(frame.Value, data, Math.Min(data.Length, frame.Value.Length));
+                return true;
+            }
+        }
+
+        internal void Deliver(int canId, byte[] data)
+        {
+            if (((canId ^ id) & idMask) != 0)
+                return;
+            lock (frames)
+            {
+                if (frames.Count >= 256)
+                    frames.Dequeue();
+                frames.Enqueue(new KeyValuePair<int, byte[]>(canId, (byte[])data.Clone()));
+                Monitor.PulseAll(frames);
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            Bus.Close(this);
+            base.Dispose(disposing);
+        }
+    }
+
+    /// <summary>
+    /// The bus of this process: the boards hear every frame a channel sends, and every channel
+    /// hears what a board sends. A 10 ms tick drives the boards' timed work.
+    /// </summary>
+    static class Bus
+    {
+        static readonly object sync = new object();
+        static readonly List<BoardsCan> channels = new List<BoardsCan>();
+        static List<Board> boards;
+        static Thread ticker;
+        static readonly Stopwatch clock = Stopwatch.StartNew();
+
+        /// <summary>Milliseconds since the boards were powered, the boards' time stamps.</summary>
+        internal static uint Now
+        {
+            get { return (uint)clock.ElapsedMilliseconds; }
+        }
+
+        internal static void Open(BoardsCan channel)
+        {
+            lock (sync)
+            {
+                if (boards == null)
+                {
+                    string dir = Path.GetDirectoryName(typeof(Bus).Assembly.Location);
+                    boards = DataFile.Load(Path.Combine(dir, "Boards.txt"));
+                    ticker = new Thread(Tick);
+                    ticker.IsBackground = true;
+                    ticker.Start();
+                }
+                channels.Add(channel);
+            }
+        }
+
+        internal static void Close(BoardsCan channel)
+        {
+            lock (sync)
+            {
+                channels.Remove(channel);
+            }
+        }
+
+        internal static void Send(BoardsCan from, int canId, byte[] data)
+        {
+            lock (sync)
+            {
+                foreach (Board board in boards)
+                {
+                    board.Receive(canId, data);
+                }
+            }
+        }
+
+        /// <summary>A board's frame; called with the bus lock held.</summary>
+        internal static void Transmit(int canId, byte[] data)
+        {
+            foreach (BoardsCan channel in channels)
+            {
+                channel.Deliver(canId, data);
+            }
+            foreach (Board board in boards)
+            {
+                board.Receive(canId, data);
+            }
+        }
+
+        static void Tick()
+        {
+            while (true)
+            {
+                Thread.Sleep(10);
+                lock (sync)
+                {
+                    foreach (Board board in boards)
+                    {
+                        board.Tick(Now);
+                    }
+                }
+            }
+        }
+    }
+}
