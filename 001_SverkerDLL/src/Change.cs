@@ -11,6 +11,10 @@ namespace SverkerDLL
 		None = 0,	// state not changed
 		Close = 1,	// open to close
 		Open = 2,	// close to open
-		Any = 3		// close or open
+		Any = 3,	// close or open
+		// The same values under the names the screens and sessions use.
+		NONE = None, No = None, NOCHANGE = None, Off = None,
+		CLOSE = Close, OPEN = Open,
+		ANY = Any, BOTH = Any, Both = Any, Toggle = Any, Change = Any
 	};
 }

@@ -12,6 +12,7 @@ namespace SverkerDLL
 		Undefined = 0,		// configuration not defined
 		Individual = 1,		// U1, U2, U3, I1, I2, I3
 		Parallel = 2,		// I1+I2+I3
-		Serial = 3			// U1+U2+U3
+		Serial = 3,			// U1+U2+U3
+		EACH_SECONDARY = Individual	// the name the impedance session uses
 	}
 }

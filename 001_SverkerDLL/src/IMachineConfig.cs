@@ -60,6 +60,10 @@ namespace SverkerDLL
 	{
 		Undefined = 0,
 		DC_Supply = 1,
-		Generator = 2
+		Generator = 2,
+		// The same values under the names the impedance screens use: U4 as the supply terminal
+		// or as a generator.
+		NONE = Undefined, TERMINAL = DC_Supply, MEASUREMENT = DC_Supply,
+		PREFAULT = Generator, REFERENCE = Generator
 	}
 }

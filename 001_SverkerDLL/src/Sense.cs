@@ -8,6 +8,9 @@ namespace SverkerDLL {
 		/// turns every BI reading upside down.
 		/// </summary>
 		Contact = 0,	// the BI level corresponds to the ON or OFF state of a contact - ON high, OFF low
-		Voltage = 1		// the BI level corresponds to a voltage level - ON low, OFF high
+		Voltage = 1,	// the BI level corresponds to a voltage level - ON low, OFF high
+		// The same values under the names the screens and sessions use.
+		CONTACT = Contact, NORMAL_OPEN = Contact, BI_LevelActiveHigh = Contact,
+		VOLTAGE = Voltage, Flex = Voltage, BI_LevelActiveLow = Voltage
 	};
 }

@@ -19,6 +19,10 @@ namespace SverkerDLL
 		/// <summary>
 		/// LowLow was added after High, so comparing ranges by their number gives the wrong order.
 		/// </summary>
-		LowLow = 4 		// low range: 0V << V << 0.5V
+		LowLow = 4, 		// low range: 0V << V << 0.5V
+		// The same values under the names the meter screens use (R1 to R4 are 1-9V, 9-90V,
+		// 90-900V and 0-1V).
+		AUTO = Auto, VaRangeAutomatic = Auto, LOW = Low, MIDDLE = Middle, HIGH = High,
+		LOW_LOW = LowLow, R1 = Low, R2 = Middle, R3 = High, R4 = LowLow
 	};
 }

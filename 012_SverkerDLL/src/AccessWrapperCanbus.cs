@@ -47,7 +47,7 @@ namespace SverkerDLL
 
 			// Opens port 0 at 1000 kbit/s; a negative result throws and leaves the bus marked
 			// closed.
-			int result = SShw.Open_CAN(0 /* port index */, Halloween.CAN.HiCOCAN_baudrates.HBR_1000k);
+			int result = SShw.Open_CAN(0 /* port index */, Halloween.CAN.HiCOCAN_baudrates.HiCOCAN_BAUD1M);
 
 			if (result < 0)
 				throw new Exception("Open CAN-bus error: " + result);
@@ -207,9 +207,9 @@ namespace SverkerDLL
 				// Sends without waiting, so no reply fields are filled; sdo_data and sdo_index
 				// must be set by the caller.
 				mode = AccessWrapperCanbus.CAN_TX_MODE_CHECK_ABORT;
-				rx_time_out_ms = SverkerDLL.CANOpen.SystemSettings.SDO_RX_TIMEOUT;
-				tx_length = SverkerDLL.CANOpen.SystemSettings.SDO_TX_LENGTH;
-				sdo_cmd = SverkerDLL.CANOpen.SystemSettings.SDO_DOWNLOAD_SERVICE_CODE;
+				rx_time_out_ms = SverkerDLL.SystemSettings.SDO_RX_TIMEOUT;
+				tx_length = SverkerDLL.SystemSettings.SDO_TX_LENGTH;
+				sdo_cmd = SverkerDLL.SystemSettings.SDO_DOWNLOAD_SERVICE_CODE;
 				tx_can_id = can_id;
 				sdo_subindex = subindex;
 			}
@@ -217,14 +217,15 @@ namespace SverkerDLL
 			{
 				// Waits up to SDO_RX_TIMEOUT for the reply so that CanSendSdo can copy it back.
 				mode = AccessWrapperCanbus.CAN_TX_MODE_WAIT | AccessWrapperCanbus.CAN_TX_MODE_CHECK_ABORT;
-				rx_time_out_ms = SverkerDLL.CANOpen.SystemSettings.SDO_RX_TIMEOUT;
-				tx_length = SverkerDLL.CANOpen.SystemSettings.SDO_TX_LENGTH;
-				sdo_cmd = SverkerDLL.CANOpen.SystemSettings.SDO_UPLOAD_SERVICE_CODE;
+				rx_time_out_ms = SverkerDLL.SystemSettings.SDO_RX_TIMEOUT;
+				tx_length = SverkerDLL.SystemSettings.SDO_TX_LENGTH;
+				sdo_cmd = SverkerDLL.SystemSettings.SDO_UPLOAD_SERVICE_CODE;
 				tx_can_id = can_id;
 				sdo_subindex = subindex;
 			}
 		}
 		#endregion
+		public enum COBs : uint { InmList = SverkerDLL.CANOpen.NodeInm.CmdById.ExtTimerState }
 		#region Reserved #region -
 		public enum WinceBusStateType:uint
 		{

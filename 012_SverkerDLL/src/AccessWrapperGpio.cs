@@ -1,5 +1,4 @@
 using System;
-using Sverker;
 using Halloween;
 using System.Threading;
 

@@ -1,4 +1,3 @@
-using Halloween.ClassLib;
 
 namespace SverkerDLL
 {

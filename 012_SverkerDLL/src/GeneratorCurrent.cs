@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SverkerDLL.Devices;
 
 namespace SverkerDLL
 {

@@ -31,7 +31,12 @@ namespace SverkerDLL
             /// </summary>
             FILE_OK = 0,
             WRONG_SERIAL_NUMBER = 1,
-            CORRUPT_FILE = 2
+            CORRUPT_FILE = 2,
+            // CANNOT_CREAT_FILE means nothing was read; the other two are the names the licence
+            // screen uses.
+            CANNOT_CREAT_FILE = 3,
+            NO_ERROR = FILE_OK,
+            NOT_THIS_DEVICE = WRONG_SERIAL_NUMBER
         };
 
         /// <summary>
@@ -597,14 +602,14 @@ namespace SverkerDLL
             {
                 return false;
             }
-            else if (variant == (int)Halloween.SystemSettings.VARIANT.EXTENDED)
+            else if (variant == (int)SystemSettings.VARIANT.EXTENDED)
             {
                 variant = licVariant;
                 return true;
             }
-            else if (variant == (int)Halloween.SystemSettings.VARIANT.ADVANCED || variant == 2)
+            else if (variant == (int)SystemSettings.VARIANT.ADVANCED || variant == 2)
             {
-                if (licVariant == (int)Halloween.SystemSettings.VARIANT.BASIC)
+                if (licVariant == (int)SystemSettings.VARIANT.BASIC)
                 {
                     variant = licVariant;
                     return true;

@@ -64,70 +64,70 @@ namespace SverkerDLL
 			if ((igens[1].MODE == GeneratorModeEnum.ParallelSlave) &&
 				(igens[2].MODE == GeneratorModeEnum.ParallelSlave) &&
 				(igens[3].MODE == GeneratorModeEnum.Parallel) )
-				currentGenConfig = GENERATOR_CONFIG.PARALLEL_GENERATORS;
+				currentGenConfig = GENERATOR_CONFIG.Parallel;
 			else if ((igens[1].MODE == GeneratorModeEnum.SerialSlave) &&
 					 (igens[2].MODE == GeneratorModeEnum.SerialSlave) &&
 					 (igens[3].MODE == GeneratorModeEnum.Serial) )
-				currentGenConfig = GENERATOR_CONFIG.SERIAL_GENERATORS;
+				currentGenConfig = GENERATOR_CONFIG.Serial;
 			else if ((igens[1].MODE == GeneratorModeEnum.Normal) &&
 					 (igens[2].MODE == GeneratorModeEnum.Normal) &&
 					 (igens[3].MODE == GeneratorModeEnum.Normal) )
-				currentGenConfig = GENERATOR_CONFIG.SEPARATE_GENERATORS;
+				currentGenConfig = GENERATOR_CONFIG.Individual;
 			else
-				currentGenConfig = GENERATOR_CONFIG.SOME_ILLEGAL;
+				currentGenConfig = GENERATOR_CONFIG.Undefined;
 
 			if ((vgens[1].MODE == GeneratorModeEnum.Parallel) &&
 				(vgens[2].MODE == GeneratorModeEnum.ParallelSlave) &&
 				(vgens[3].MODE == GeneratorModeEnum.ParallelSlave) &&
 				(vgens[4].MODE == GeneratorModeEnum.Normal) && vgens[4].IS_SUPPLY)
 			{
-				voltageGenConfig = GENERATOR_CONFIG.PARALLEL_GENERATORS;
-				u4Config = U4_USAGE.LTC_AS_SUPPLY;
+				voltageGenConfig = GENERATOR_CONFIG.Parallel;
+				u4Config = U4_USAGE.DC_Supply;
 			}
 			else if ((vgens[1].MODE == GeneratorModeEnum.Serial) &&
 					 (vgens[2].MODE == GeneratorModeEnum.SerialSlave) &&
 					 (vgens[3].MODE == GeneratorModeEnum.SerialSlave) &&
 					 (vgens[4].MODE == GeneratorModeEnum.Normal) && vgens[4].IS_SUPPLY)
 			{
-				voltageGenConfig = GENERATOR_CONFIG.SERIAL_GENERATORS;
-				u4Config = U4_USAGE.LTC_AS_SUPPLY;
+				voltageGenConfig = GENERATOR_CONFIG.Serial;
+				u4Config = U4_USAGE.DC_Supply;
 			}
 			else if ((vgens[1].MODE == GeneratorModeEnum.Normal) &&
 					 (vgens[2].MODE == GeneratorModeEnum.Normal) &&
 					 (vgens[3].MODE == GeneratorModeEnum.Normal) &&
 					 (vgens[4].MODE == GeneratorModeEnum.Normal) && vgens[4].IS_SUPPLY  )
 			{
-				voltageGenConfig = GENERATOR_CONFIG.SEPARATE_GENERATORS;
-				u4Config = U4_USAGE.LTC_AS_SUPPLY;
+				voltageGenConfig = GENERATOR_CONFIG.Individual;
+				u4Config = U4_USAGE.DC_Supply;
 			}
 			else if ( (vgens[1].MODE == GeneratorModeEnum.Parallel) &&
 						(vgens[2].MODE == GeneratorModeEnum.ParallelSlave) &&
 						(vgens[3].MODE == GeneratorModeEnum.ParallelSlave) &&
 						(vgens[4].MODE == GeneratorModeEnum.ParallelSlave) && !vgens[4].IS_SUPPLY )
 			{
-				voltageGenConfig = GENERATOR_CONFIG.PARALLEL_GENERATORS;
-				u4Config = U4_USAGE.LTC_AS_QMS;
+				voltageGenConfig = GENERATOR_CONFIG.Parallel;
+				u4Config = U4_USAGE.Generator;
 			}
 			else if ((vgens[1].MODE == GeneratorModeEnum.Serial) &&
 				(vgens[2].MODE == GeneratorModeEnum.SerialSlave) &&
 				(vgens[3].MODE == GeneratorModeEnum.SerialSlave) &&
 				(vgens[4].MODE == GeneratorModeEnum.SerialSlave) && !vgens[4].IS_SUPPLY)
 			{
-				voltageGenConfig = GENERATOR_CONFIG.SERIAL_GENERATORS;
-				u4Config = U4_USAGE.LTC_AS_QMS;
+				voltageGenConfig = GENERATOR_CONFIG.Serial;
+				u4Config = U4_USAGE.Generator;
 			}
 			else if ((vgens[1].MODE == GeneratorModeEnum.Normal) &&
 				(vgens[2].MODE == GeneratorModeEnum.Normal) &&
 				(vgens[3].MODE == GeneratorModeEnum.Normal) &&
 				(vgens[4].MODE == GeneratorModeEnum.Normal) && !vgens[4].IS_SUPPLY)
 			{
-				voltageGenConfig = GENERATOR_CONFIG.SEPARATE_GENERATORS;
-				u4Config = U4_USAGE.LTC_AS_QMS;
+				voltageGenConfig = GENERATOR_CONFIG.Individual;
+				u4Config = U4_USAGE.Generator;
 			}
 			else
 			{
-				voltageGenConfig = GENERATOR_CONFIG.SOME_ILLEGAL;
-				u4Config = U4_USAGE.LTC_NOT_USED;
+				voltageGenConfig = GENERATOR_CONFIG.Undefined;
+				u4Config = U4_USAGE.Undefined;
 			}
 		}
 

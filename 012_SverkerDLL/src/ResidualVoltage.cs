@@ -1,11 +1,6 @@
 using System;
 using System.Xml.XPath;
 using System.Collections.Generic;
-using LowLevel.Objects;
-using LowLevel.Facs;
-using LowLevel.Scl;
-using LowLevel.SclStatements;
-using Cigre_generator_planning;
 using SverkerDLL.Database;
 
 namespace SverkerDLL

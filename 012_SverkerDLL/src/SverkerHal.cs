@@ -638,23 +638,23 @@ namespace SverkerDLL
 
             // The high byte selects which input to change, and the low byte gives its sense bit; 0
             // means SenseLow.
-            DownloadSdo(Convert.ToUInt32(IO), (uint)index, (uint)subindex, ((UInt16)bi << 8) | ((sense == Sense.SenseHigh) ? (UInt16)bi : (UInt16)0));
+            DownloadSdo(Convert.ToUInt32(IO), (uint)index, (uint)subindex, ((UInt16)bi << 8) | ((sense == Sense.Contact) ? (UInt16)bi : (UInt16)0));
         }
 
         public void SetBiChange(object bi, Change change)
         {
             // Exactly one of each Both/High/Low register ends up holding the bit, or none for
             // ChangeNone. The 0x600x and 0x601x banks are kept in step.
-            if (change == Change.ChangeBoth)
+            if (change == Change.Any)
                 SetBi((UInt16)bi, 0x6006, 1);
             else
                 ClrBi((UInt16)bi, 0x6006, 1);
 
-            if (change == Change.ChangeHigh)
+            if (change == Change.Close)
                 SetBi((UInt16)bi, 0x6007, 1);
             else
                 ClrBi((UInt16)bi, 0x6007, 1);
-            if (change == Change.ChangeLow)
+            if (change == Change.Open)
                 SetBi((UInt16)bi, 0x6008, 1);
             else
                 ClrBi((UInt16)bi, 0x6008, 1);
@@ -662,15 +662,15 @@ namespace SverkerDLL
 
 
 
-            if (change == Change.ChangeBoth)
+            if (change == Change.Any)
                 SetBi((UInt16)bi, 0x6016, 1);
             else
                 ClrBi((UInt16)bi, 0x6016, 1);
-            if (change == Change.ChangeHigh)
+            if (change == Change.Close)
                 SetBi((UInt16)bi, 0x6017, 1);
             else
                 ClrBi((UInt16)bi, 0x6017, 1);
-            if (change == Change.ChangeLow)
+            if (change == Change.Open)
                 SetBi((UInt16)bi, 0x6018, 1);
             else
                 ClrBi((UInt16)bi, 0x6018, 1);
@@ -814,7 +814,7 @@ namespace SverkerDLL
 
         public Sense GetBiSense(object bi)
         {
-            return GetBi(bi, 0x6001, 1) ? Sense.SenseHigh : Sense.SenseLow;
+            return GetBi(bi, 0x6001, 1) ? Sense.Contact : Sense.Voltage;
         }
 
         /// <summary>
@@ -824,12 +824,12 @@ namespace SverkerDLL
         public Change GetBiChange(object bi)
         {
             if (GetBi(bi, 0x6016, 1))
-                return Change.ChangeBoth;
+                return Change.Any;
             if (GetBi(bi, 0x6017, 1))
-                return Change.ChangeHigh;
+                return Change.Close;
             if (GetBi(bi, 0x6018, 1))
-                return Change.ChangeLow;
-            return Change.ChangeNone;
+                return Change.Open;
+            return Change.None;
         }
 
         private bool GetBi(object bi, uint index, uint subindex)

@@ -1,8 +1,8 @@
 using System;
 using SverkerDLL;
-using SverkerHAL;
 using P2pQueue;
 using SverkerDLL.CANOpen;
+using EvroBex;
 
 namespace SverkerDLL
 {
@@ -401,7 +401,7 @@ namespace SverkerDLL
         {
             // The high byte holds the mask of the bit being written, and the low byte its new
             // value: the bit for active high, zero otherwise.
-            DownloadSdo((uint)IO, 0x6001, 0x01, ((ushort)bi << 8) | (sense == Sense.Activehigh ? (ushort)bi : (ushort)0));
+            DownloadSdo((uint)IO, 0x6001, 0x01, ((ushort)bi << 8) | (sense == Sense.Contact ? (ushort)bi : (ushort)0));
         }
 
         public void SetBiChange(object bi, Change change)
@@ -416,7 +416,7 @@ namespace SverkerDLL
             {
                 ClrBi((ushort)bi, 0x6006, 0x01);
             }
-            if (change == Change.Positive)
+            if (change == Change.Close)
             {
                 SetBi((ushort)bi, 0x6007, 0x01);
             }
@@ -424,7 +424,7 @@ namespace SverkerDLL
             {
                 ClrBi((ushort)bi, 0x6007, 0x01);
             }
-            if (change == Change.Negative)
+            if (change == Change.Open)
             {
                 SetBi((ushort)bi, 0x6008, 0x01);
             }
@@ -529,6 +529,68 @@ namespace SverkerDLL
         {
             // Always reports 0. No node is queried.
             response = 0;
+        }
+
+        public void EnableHeartbeat()
+        {
+            CanOpenManager.Instance.EnableHeartbeat();
+        }
+
+        public void DisableHeartbeat()
+        {
+            CanOpenManager.Instance.DisableHeartbeat();
+        }
+
+        public void SendHeartbeat(int nodeId, byte data)
+        {
+            CanOpenManager.Instance.SendHeartbeat(nodeId, data);
+        }
+
+        public double GetBoardTemp(object device)
+        {
+            return UploadSdo((uint)device, 0x2220, 0x00) / 1000.0;
+        }
+
+        public void CalibrateBoard(object device)
+        {
+            DownloadSdo((uint)device, 0x6125, 0x01, 0);
+        }
+
+        public VamRange GetVoltMeterRange()
+        {
+            return (VamRange)UploadSdo((uint)IO, 0x2203, 0x00);
+        }
+
+        public void SetVoltMeterRange(VamRange range)
+        {
+            DownloadSdo((uint)IO, 0x2203, 0x00, (int)range);
+        }
+        #endregion
+        #region Binary input read back.
+        public Sense GetBiSense(object bi)
+        {
+            return (UploadSdo((uint)IO, 0x6001, 0x01) & (ushort)bi) != 0 ? Sense.Contact : Sense.Voltage;
+        }
+
+        public Change GetBiChange(object bi)
+        {
+            // Reads back the three edge registers that SetBiChange keeps mutually exclusive.
+            if ((UploadSdo((uint)IO, 0x6006, 0x01) & (ushort)bi) != 0) return Change.Both;
+            if ((UploadSdo((uint)IO, 0x6007, 0x01) & (ushort)bi) != 0) return Change.Close;
+            if ((UploadSdo((uint)IO, 0x6008, 0x01) & (ushort)bi) != 0) return Change.Open;
+            return Change.None;
+        }
+
+        public void GetBiVoltageLevels(object bi, ref double lo, ref double hi)
+        {
+            System.Diagnostics.Trace.Assert((ushort)bi == (ushort)BI1);
+            hi = UploadSdo((uint)IO, 0x2124, 0x01) / 1000.0;
+            lo = UploadSdo((uint)IO, 0x2125, 0x01) / 1000.0;
+        }
+
+        public double GetBiFilterTime(object bi)
+        {
+            return UploadSdo((uint)IO, 0x2127, (ushort)bi) / 1000000.0;
         }
         #endregion
     }

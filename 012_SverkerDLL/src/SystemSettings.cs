@@ -316,7 +316,17 @@ namespace SverkerDLL
             BASIC = 1,
             DEMO = 2,
             EXTENDED = 3,
-            STANDARD = 4
+            STANDARD = 4,
+            // The licence level between BASIC and EXTENDED (RAMP, SEQUENCER and CTMAG without
+            // IMPEDANCE), as License names it.
+            ADVANCED = STANDARD,
+            // The hardware variants SSModel.CheckVariantNumber accepts: the unit code of the IO
+            // board holds one of the variant numbers above.
+            SVERKER_25XXXXXX = BASIC,
+            FREJA_804_805_806 = DEMO,
+            SVERKER_65XX = EXTENDED,
+            SVERKER_45XXXXXX = STANDARD,
+            FREJA_807 = STANDARD
         };
 
         /// <summary>

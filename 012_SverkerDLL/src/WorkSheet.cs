@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Win32;
-using SverkerDLL.BeckhoffDevices;
 using SverkerDLL.CANOpen;
 using System.Collections.Generic;
 using SverkerDLL.Database;

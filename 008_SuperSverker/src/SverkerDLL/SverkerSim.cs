@@ -426,8 +426,8 @@ namespace SverkerDLL
 		}
 		public Sense GetBiSense(object bi)
 		{
-			// Unconfigured inputs default to Opto here, Change.No below and a 0.01 filter time.
-			var sense = biSense.ContainsKey(bi) ? biSense[bi] : Sense.Opto;
+			// Unconfigured inputs default to Voltage here, Change.No below and a 0.01 filter time.
+			var sense = biSense.ContainsKey(bi) ? biSense[bi] : Sense.Voltage;
 			if (trace)
 				Trace.WriteLine(string.Format("GetBiSense({0}) == {1}", bi, sense));
 			return sense;

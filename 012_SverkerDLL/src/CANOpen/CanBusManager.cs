@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 
 using P2pQueue;
-using SverkerHal;
 
 namespace SverkerDLL.CANOpen
 {

@@ -1,6 +1,5 @@
 namespace SverkerDLL.CANOpen
 {
-    using HallowenManagedInterface;
     using System.Xml.Serialization;
 
     /// <summary>

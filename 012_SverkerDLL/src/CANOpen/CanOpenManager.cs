@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Threading;
 using SverkerDLL.Database;
 using Microsoft.Win32;
-using SverkerDLL.CANOpen.iseg;
 using Halloween;
 using LowLevel;
 
@@ -167,7 +166,7 @@ namespace SverkerDLL.CANOpen {
                 CanWrap = new AccessWrapperCanbus();
                 // Only the target id, the timeout and the mode are overwritten per node. Index,
                 // subindex and data come from the caller's message unchanged.
-                sdo_msg.tx_can_id = new LowLevel.CanID(12, node);
+                sdo_msg.tx_can_id = new CanID(12, node);
                 sdo_msg.rx_time_out_ms = timeout;                    
                 if(wait) {
                     sdo_msg.mode = LOCALMODE_SYNC;
@@ -429,7 +428,7 @@ namespace SverkerDLL.CANOpen {
             // is used as the subscription position.
             const UInt32 POFF_DEACTIVATE_COBID = (UInt32)IoCobAndEvtIds.IOAPP_IO_BOARD_POFF_STATUS + POFF_DEACTIVATE_POS;
             const int timeout = 100;
-            cobIdSubSription.Add(POFF_DEACTIVATE_COBID, POFF_DEACTIVATE_POS);
+            cobIdSubSription.Add((ushort)POFF_DEACTIVATE_COBID, (ushort)POFF_DEACTIVATE_POS);
 
             UInt32 h_deactivateQueue = AccessWrapperCanbus.CANWrapper_PdoSubscribe("POFF_DEACTIVATE_Q", cobIdSubSription);
             var pdoq_msg = new P2pQueue.PdoQmsg();
@@ -667,7 +666,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
             NodeID nodeId = (NodeID)systemDictionary.GetNodeID(device);
-            sdo_msg.tx_can_id = new LowLevel.CanID(12, nodeId);
+            sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_UPLOAD_SERVICE_CODE;
             sdo_msg.sdo_index = index;
             sdo_msg.sdo_subindex = subindex;
@@ -721,7 +720,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
             NodeID nodeId = (NodeID)systemDictionary.GetNodeID(device);
-            sdo_msg.tx_can_id = new LowLevel.CanID(12, nodeId);
+            sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_DOWNLOAD_SERVICE_CODE;
             sdo_msg.sdo_subindex = subindex;
             sdo_msg.sdo_index = index;
@@ -766,7 +765,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
             NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
-            sdo_msg.tx_can_id = new LowLevel.CanID(12, nodeId);
+            sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_DOWNLOAD_SERVICE_CODE;
             sdo_msg.sdo_subindex = 0;
             sdo_msg.sdo_index = 0x2102;
@@ -788,13 +787,13 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
             NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
-            sdo_msg.tx_can_id = new LowLevel.CanID(12, nodeId);
+            sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_UPLOAD_SERVICE_CODE;
             // Measured RMS comes from 0x2209 on VAM boards and from 0x2201 on other boards. A
             // worksheet amplitude comes from 0x2008.
             if((fetchMask & (1u << 0)) > 0) {
                 if (fetchMeasValues) {
-                    if (nodeId.PERIPHTYPE == (int) BoardType.VAM) {
+                    if (nodeId.PERIPHTYPE == PeripheralType.IO) {
                         sdo_msg.sdo_index = 0x2209;
                     } else {
                         sdo_msg.sdo_index = 0x2201;
@@ -832,7 +831,7 @@ namespace SverkerDLL.CANOpen {
             // 0x2000. One retry, and the error length is stored on failure.
             if((fetchMask & (1u << 1)) > 0) {
                 if (fetchMeasValues) {
-                    if (nodeId.PERIPHTYPE == (int) BoardType.VAM) {
+                    if (nodeId.PERIPHTYPE == PeripheralType.IO) {
                         sdo_msg.sdo_index = 0x2208;
                     } else {
                         sdo_msg.sdo_index = 0x2200;
@@ -913,7 +912,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
             NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
-            sdo_msg.tx_can_id = new LowLevel.CanID(12, nodeId);
+            sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_UPLOAD_SERVICE_CODE;
 
             sdo_msg.sdo_index = 0x2209;
@@ -958,7 +957,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
             NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
-            sdo_msg.tx_can_id = new LowLevel.CanID(12, nodeId);
+            sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_DOWNLOAD_SERVICE_CODE;
             sdo_msg.sdo_index = OD_CAL_DATE_AND_TIME_INDEX;
             sdo_msg.sdo_data = (Int32)(date);
@@ -982,7 +981,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
             NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
-            sdo_msg.tx_can_id = new LowLevel.CanID(12, nodeId);
+            sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_UPLOAD_SERVICE_CODE;
             sdo_msg.sdo_index = OD_CAL_DATE_AND_TIME_INDEX;
             sdo_msg.sdo_data = 0;
@@ -1060,7 +1059,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
             NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
-            sdo_msg.tx_can_id = new LowLevel.CanID(12, nodeId);
+            sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_DOWNLOAD_SERVICE_CODE;
             sdo_msg.sdo_subindex = wsNumber;
             if(wsData.amp1.dirty || wsData.harmonicsBaseProcentage.dirty) {
@@ -1857,7 +1856,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.mode = LOCALMODE_ASYNC_CHKABORT;
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
-            sdo_msg.tx_can_id = new LowLevel.CanID(0x639);
+            sdo_msg.tx_can_id = new CanID(0x639);
             sdo_msg.sdo_cmd = SystemSettings.SDO_DOWNLOAD_SERVICE_CODE;
             sdo_msg.sdo_index = cmd;
             for( uint subIndex = 1; subIndex < SetUpTab.Length; ++subIndex) {
@@ -1895,7 +1894,7 @@ namespace SverkerDLL.CANOpen {
             AccessWrapperCanbus.CanSendSdoMsg sdo_msg = new AccessWrapperCanbus.CanSendSdoMsg();
             sdo_msg.sdo_index = 0x2104;
             // The CAN id 0 here is a placeholder. Send2All replaces it with each node's id.
-            sdo_msg.SetTxChkAbortMode(new LowLevel.CanID(0), 0);
+            sdo_msg.SetTxChkAbortMode(new CanID(0), 0);
             sdo_msg.sdo_data = ZXatStop;
             Instance.Send2All(true, GenList, sdo_msg, SystemSettings.SDO_SEND_ALL_RX_TIMEOUT);
         }
@@ -1903,7 +1902,7 @@ namespace SverkerDLL.CANOpen {
         public void SetZXatGenerationEnd(List<string> GenList, bool enable) {
             AccessWrapperCanbus.CanSendSdoMsg sdo_msg = new AccessWrapperCanbus.CanSendSdoMsg();
             sdo_msg.sdo_index = 0x2104;
-            sdo_msg.SetTxChkAbortMode(new LowLevel.CanID(0), 0);
+            sdo_msg.SetTxChkAbortMode(new CanID(0), 0);
             sdo_msg.sdo_data = enable ? 1 : 0;
             Instance.Send2All(true, GenList, sdo_msg, SystemSettings.SDO_SEND_ALL_RX_TIMEOUT);
         }
@@ -1990,7 +1989,7 @@ namespace SverkerDLL.CANOpen {
 
             AccessWrapperCanbus.CanSendSdoMsg sdo_msg = new AccessWrapperCanbus.CanSendSdoMsg();
             NodeID nodeId = (NodeID)systemDictionary.GetNodeID(module);
-            LowLevel.CanID tx_can_id = new LowLevel.CanID(12, nodeId);
+            CanID tx_can_id = new CanID(12, nodeId);
             sdo_msg.SetTxChkAbortMode(tx_can_id, 0);
             sdo_msg.mode = LOCALMODE_SYNC ;
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
@@ -2046,7 +2045,7 @@ namespace SverkerDLL.CANOpen {
             }
             AccessWrapperCanbus.CanSendSdoMsg sdo_msg = new AccessWrapperCanbus.CanSendSdoMsg();
             sdo_msg.sdo_index = 0x6601;
-            sdo_msg.SetTxChkAbortMode(new LowLevel.CanID(0), 0);
+            sdo_msg.SetTxChkAbortMode(new CanID(0), 0);
             sdo_msg.sdo_data = on_off ? 1 : 0;
             Instance.Send2All(true, GenNameList, sdo_msg, SystemSettings.SDO_SEND_ALL_RX_TIMEOUT);
             sdo_msg.sdo_index = 0x6701;
@@ -2068,7 +2067,7 @@ namespace SverkerDLL.CANOpen {
             }
             AccessWrapperCanbus.CanSendSdoMsg sdo_msg = new AccessWrapperCanbus.CanSendSdoMsg();
             sdo_msg.sdo_index = 0x2025;
-            sdo_msg.SetTxChkAbortMode(new LowLevel.CanID(0), 0);
+            sdo_msg.SetTxChkAbortMode(new CanID(0), 0);
             sdo_msg.sdo_data = max_ws_nr;
             Instance.Send2All(true, GenNameList, sdo_msg, SystemSettings.SDO_SEND_ALL_RX_TIMEOUT);
         }
@@ -2079,7 +2078,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
             NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
-            sdo_msg.tx_can_id = new LowLevel.CanID(12, nodeId);
+            sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_DOWNLOAD_SERVICE_CODE;
             sdo_msg.sdo_subindex = worksheet;
             sdo_msg.sdo_index = 0x200A;
@@ -2096,7 +2095,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
             NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
-            sdo_msg.tx_can_id = new LowLevel.CanID(12, nodeId);
+            sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_DOWNLOAD_SERVICE_CODE;
             sdo_msg.sdo_subindex = 0x00;
             sdo_msg.sdo_index = 0x2208;
@@ -2113,7 +2112,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
             NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
-            sdo_msg.tx_can_id = new LowLevel.CanID(12, nodeId);
+            sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_UPLOAD_SERVICE_CODE;
             sdo_msg.sdo_subindex = 0x00;
             sdo_msg.sdo_index = 0x2208;
@@ -2132,7 +2131,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
             NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
-            sdo_msg.tx_can_id = new LowLevel.CanID(12, nodeId);
+            sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_DOWNLOAD_SERVICE_CODE;
             sdo_msg.sdo_subindex = 0x00;
             sdo_msg.sdo_index = 0x2200;
@@ -2149,7 +2148,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
             NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
-            sdo_msg.tx_can_id = new LowLevel.CanID(12, nodeId);
+            sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_UPLOAD_SERVICE_CODE;
             sdo_msg.sdo_subindex = 0x00;
             sdo_msg.sdo_index = 0x2200;
@@ -2174,7 +2173,7 @@ namespace SverkerDLL.CANOpen {
             }
             AccessWrapperCanbus.CanSendSdoMsg sdo_msg = new AccessWrapperCanbus.CanSendSdoMsg();
             sdo_msg.sdo_index = OD_CC_MODE_INDEX;
-            sdo_msg.SetTxChkAbortMode(new LowLevel.CanID(0), 0);
+            sdo_msg.SetTxChkAbortMode(new CanID(0), 0);
             sdo_msg.sdo_data = enable ? 1 : 0;
             Instance.Send2All(true, GenNameList, sdo_msg, SystemSettings.SDO_SEND_ALL_RX_TIMEOUT);                        
         }
@@ -2191,7 +2190,7 @@ namespace SverkerDLL.CANOpen {
             }
             AccessWrapperCanbus.CanSendSdoMsg sdo_msg = new AccessWrapperCanbus.CanSendSdoMsg();
             sdo_msg.sdo_index = OD_OC_TRIP_INDEX;
-            sdo_msg.SetTxChkAbortMode(new LowLevel.CanID(0), 0);
+            sdo_msg.SetTxChkAbortMode(new CanID(0), 0);
             sdo_msg.sdo_data = enable ? 1 : 0;
             Instance.Send2All(true, GenNameList, sdo_msg, SystemSettings.SDO_SEND_ALL_RX_TIMEOUT);                        
         }
@@ -2206,7 +2205,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
             NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
-            sdo_msg.tx_can_id = new LowLevel.CanID(12, nodeId);
+            sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_DOWNLOAD_SERVICE_CODE;
             sdo_msg.sdo_subindex = worksheet;
             if(isPeakValue) {

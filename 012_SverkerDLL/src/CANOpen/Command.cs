@@ -4,6 +4,12 @@ using System;
 namespace SverkerDLL.CANOpen
 {
     /// <summary>
+    /// Positions in the string array that execute takes: [0] is not read, then "RD" or "WR", the
+    /// module name, the data and an extra value.
+    /// </summary>
+    enum parameters { COMMAND_NAME = 0, COMMAND_TYPE, MODNAME, DATA, EXTRA }
+
+    /// <summary>
     /// Base for bus parameter commands: subclasses set index/subindex, execute builds an SDO, and
     /// TranslateSDO copies it into CanSDO.
     /// </summary>
@@ -22,7 +28,7 @@ namespace SverkerDLL.CANOpen
         protected NodeID nodeid;
         protected CanID canid;
         protected UInt32 index = 0;
-        protected int subindex = 0;
+        protected uint subindex = 0;
         public AccessWrapperCanbus.CanSendSdoMsg CanSDO;
         protected int data = 0;
 
@@ -45,7 +51,7 @@ namespace SverkerDLL.CANOpen
         public void SetSubIndex(int subindex)
         {
             CanSDO.sdo_subindex = (uint)subindex;
-            this.subindex = subindex;
+            this.subindex = (uint)subindex;
         }
 
         public void SetTimeOut(uint time_out_ms)

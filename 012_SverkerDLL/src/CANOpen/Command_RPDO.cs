@@ -16,23 +16,23 @@ namespace SverkerDLL.CANOpen
 			{
 				case 1:
 					index = 0x1400;
-					func_code = Function.RECEIVE_PDO_1;
+					func_code = FunctionCode.RPDO1;
 					break;
 				case 2:
 					index = 0x1401;
-					func_code = Function.RECEIVE_PDO_2;
+					func_code = FunctionCode.RPDO2;
 					break;
 				case 3:
 					index = 0x1402;
-					func_code = Function.RECEIVE_PDO_3;
+					func_code = FunctionCode.RPDO3;
 					break;
 				case 4:
 					index = 0x1403;
-					func_code = Function.RECEIVE_PDO_4;
+					func_code = FunctionCode.RPDO4;
 					break;
 				default:
 					index = 0x1400;
-					func_code = Function.RECEIVE_PDO_1;
+					func_code = FunctionCode.RPDO1;
 					break;
 			}
 		}
@@ -54,7 +54,7 @@ namespace SverkerDLL.CANOpen
 				}
 				else
 				{
-					if (func_code.Equals(Function.RECEIVE_PDO_1))
+					if (func_code.Equals(FunctionCode.RPDO1))
 					{
 						int cobid = 0x199;
 						// RPDO 1 uses the fixed COB-ID 0x199 with the data value in bit 31, as in

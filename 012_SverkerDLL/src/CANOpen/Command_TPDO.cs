@@ -16,19 +16,19 @@ namespace SverkerDLL.CANOpen
 			{
 				case 1:
 					index = 0x1800;
-					func_code = Function.TRANSMIT_PDO_1;
+					func_code = FunctionCode.TPDO1;
 					break;
 				case 2:
 					index = 0x1801;
-					func_code = Function.TRANSMIT_PDO_2;
+					func_code = FunctionCode.TPDO2;
 					break;
 				case 3:
 					index = 0x1802;
-					func_code = Function.TRANSMIT_PDO_3;
+					func_code = FunctionCode.TPDO3;
 					break;
 				case 4:
 					index = 0x1803;
-					func_code = Function.TRANSMIT_PDO_4;
+					func_code = FunctionCode.TPDO4;
 					break;
 				case 5:
 					index = 0x1804;
@@ -40,7 +40,7 @@ namespace SverkerDLL.CANOpen
 					break;
 				default:
 					index = 0x1800;
-					func_code = Function.TRANSMIT_PDO_1;
+					func_code = FunctionCode.TPDO1;
 					break;
 			}
 		}
@@ -63,7 +63,7 @@ namespace SverkerDLL.CANOpen
 				}
 				else
 				{
-					if (func_code.Equals(Function.TRANSMIT_PDO_1))
+					if (func_code.Equals(FunctionCode.TPDO1))
 					{
 						int cobid = 0x199;
 						// PDO 1 uses the fixed COB-ID 0x199; the data value goes to bit 31, so "1"

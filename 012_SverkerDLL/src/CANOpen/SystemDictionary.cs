@@ -103,10 +103,9 @@ namespace SverkerDLL.CANOpen
 		}
 
         /// <summary>
-        /// Returns a NodeID boxed as object, or null when no name matches; comparison is
-        /// case-sensitive.
+        /// Returns the NodeID, or null when no name matches; comparison is case-sensitive.
         /// </summary>
-        public object GetNodeID(string moduleName)
+        public NodeID GetNodeID(string moduleName)
         {
             NodeID nodeId = null;
 
