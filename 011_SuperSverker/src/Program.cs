@@ -8,7 +8,6 @@ using Halloween;
 using Microsoft.Win32;
 using SverkerDLL;
 using SverkerDLL.CANOpen;
-using SverkerDLL.SverkerInterface;
 
 namespace SuperSverker
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Halloween;
-using Microsoft.WindowsCE.Forms;
+using System.Windows.Forms;
 
 namespace SuperSverker
 {
@@ -206,12 +206,21 @@ namespace SuperSverker
             messageWindow.UsbConnected = UsbConnected;
             messageWindow.UsbDisconnected = UsbDisconnected;
 
+            // Off Windows CE no WM_DEVICECHANGE arrives: a drive is seen as a root folder coming
+            // or going.
+            rootWatcher = new FileSystemWatcher("\\");
+            rootWatcher.NotifyFilter = NotifyFilters.DirectoryName;
+            rootWatcher.Created += (s, e) => UsbConnected(e.FullPath);
+            rootWatcher.Deleted += (s, e) => UsbDisconnected(e.FullPath);
+            rootWatcher.EnableRaisingEvents = true;
+
             var devices = GetUsbPaths();
             numberOfConnectedDevices = devices.Count;
             UsbPath = devices.FirstOrDefault();
         }
 
 	    private MsgWindow messageWindow;
+	    private FileSystemWatcher rootWatcher;
 	}
 
 
@@ -219,7 +228,7 @@ namespace SuperSverker
 	/// <summary>
 	/// class that listens to usb messages
 	/// </summary>
-	public class MsgWindow : MessageWindow
+	public class MsgWindow : NativeWindow
 	{
 		public struct DEV_BROADCAST_HDR
 		{

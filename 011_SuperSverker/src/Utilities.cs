@@ -12,10 +12,8 @@ using IGen = SverkerDLL.GeneratorBase;
 using Microsoft.Win32;
 using Languages;
 using SverkerDLL;
-using Helny.GUI;
 using ImageContainer;
 using System.IO.Ports;
-using AutoExec.Logic.IoLink;
 using Crypto;
 
 namespace SuperSverker
@@ -499,6 +497,24 @@ namespace SuperSverker
                 }
             }
             return bi;
+        }
+
+        /// <summary>
+        /// Bits of BI1 to BI4 in the status and trip-source words and the BI setup masks (bit 0
+        /// is the binary output / trip flag).
+        /// </summary>
+        [Flags]
+        public enum BiBITMASKS { BI1 = 0x02, BI2 = 0x04, BI3 = 0x08, BI4 = 0x10 }
+
+        /// <summary>
+        /// The mask byte of each binary input, as Val2BiBits and BiBits2Val take it.
+        /// </summary>
+        public static class BIRegister
+        {
+            public const byte BI1 = (byte)BiBITMASKS.BI1;
+            public const byte BI2 = (byte)BiBITMASKS.BI2;
+            public const byte BI3 = (byte)BiBITMASKS.BI3;
+            public const byte BI4 = (byte)BiBITMASKS.BI4;
         }
 
         /// <summary>

@@ -1,5 +1,3 @@
-using SuperSverker.logic.file_data;
-using SuperSverker.logic.file_data.instances_consts;
 
 namespace SuperSverker.logic
 {

@@ -1,4 +1,3 @@
-using SuperSverker.logic.file_data;
 
 namespace SuperSverker.logic
 {

@@ -5,7 +5,6 @@ using SverkerDLL;
 using SverkerDLL.CANOpen;
 using SverkerDLL.Database;
 using SuperSverker.hmi.tools;
-using AutoExecCreator;
 using System.Windows.Forms;
 
 namespace SuperSverker.logic

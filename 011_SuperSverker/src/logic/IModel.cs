@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SuperSverker.Session.Start;
-using SuperSverker.Session.Stop;
-using SuperSverker.Session.Generate.On;
 using SuperSverker.Messages;
 
 namespace SuperSverker.logic

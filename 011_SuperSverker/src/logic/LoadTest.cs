@@ -6,7 +6,6 @@ using SverkerDLL.CANOpen;
 using SverkerDLL.Database;
 using SuperSverker.hmi.tools;
 using SverkerDLL;
-using SverkerDLL.ProgressBar;
 
 namespace SuperSverker.logic
 {

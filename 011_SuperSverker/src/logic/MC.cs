@@ -1,14 +1,6 @@
 using Languages;
-using Sverker_Base.ImageManager;
-using SuperSverker.Controllers;
 using SuperSverker.logic.Sessions;
-using SuperSverker.properties;
-using SuperSverker.Device;
-using SuperSverker.hmi.frames.high_level_frames;
 using SuperSverker.Messages.ToSession;
-using SuperSverker.Messages.ResultMessages;
-using SuperSverker.Helpers.Interfaces;
-using Sverker.Core;
 
 namespace SuperSverker.logic
 {

@@ -18,6 +18,10 @@ namespace SuperSverker.logic
 		public enum STATE_TYPE { OFF, ON, END_STATE, OFF_DELAY, OFF_DELAY_IDMT };
 		public enum TRIP_TYPE { IGNORE, TRIP, REGISTER, TRIP_STOP_EXE };
 		public enum NO_TRIP_TYPE { IGNORE, STOP_EXE, NEXT_STATE };
+		/// <summary>
+		/// Index of the prefault test's states in a recording (worksheets 1 to 3).
+		/// </summary>
+		public enum STATE_NR { PRETRIGGER = 0, FAULT, OFF_DELAY };
 
 		/// <summary>
 		/// Stored in the registry as raw REG_BINARY bytes of this struct's marshalled layout, so

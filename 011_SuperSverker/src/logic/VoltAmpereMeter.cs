@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using SverkerDLL;
 using P2pQueue;
-using BulkParser.BulkPackets;
 using SuperSverker.hmi.applications;
 using SuperSverker.logic;
 using SuperSverker.logic.Report;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using SuperSverker.hmi.tools;
-using SuperSverker.Messages.Common;
 
 namespace SuperSverker.Messages.ToGui
 {

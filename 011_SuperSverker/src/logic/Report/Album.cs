@@ -274,7 +274,7 @@ namespace SuperSverker.logic.Report
 
         public AlbumHead()
         {
-            Id = PocketGuid.NewGuid().ToString();
+            Id = Guid.NewGuid().ToString();
             // Sortable ISO form, for example 2010-01-01T10:00:00, so comparing the strings orders
             // the albums by time.
             Created = string.Format("{0:s}", DateTime.Now);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Numerics;
 using SverkerDLL;
 using SuperSverker.hmi;
 using SuperSverker.logic.Sessions;
@@ -892,24 +893,24 @@ namespace SuperSverker.logic.Report
         {
             string inString = PreviewBaseInfo(rec, false, false);
 
-            ImpSet? setting = rec.RecSettings as ImpSet?;
-            ImpRes? result = rec.RecResult as ImpRes?;
+            ImpSet setting = rec.RecSettings as ImpSet;
+            ImpRes result = rec.RecResult as ImpRes;
 
-            inString += setting.Value.Phases.ToString() + " " + Languages.Translate.T("phase") + System.Environment.NewLine;
+            inString += setting.Phases.ToString() + " " + Languages.Translate.T("phase") + System.Environment.NewLine;
             inString += Languages.Translate.T("CT direction") + ":  ";
-            inString += ((setting.Value.Goofy.HasValue && setting.Value.Goofy.Value == true) ? "<-" : "->") + System.Environment.NewLine;
+            inString += ((setting.Goofy.HasValue && setting.Goofy.Value == true) ? "<-" : "->") + System.Environment.NewLine;
 
-            inString += Languages.Translate.T("Frequency") + ":  " + setting.Value.Frequency.ToString() + " Hz" + System.Environment.NewLine;
+            inString += Languages.Translate.T("Frequency") + ":  " + setting.Frequency.ToString() + " Hz" + System.Environment.NewLine;
 
-            inString += Languages.Translate.T("Pre-fault Voltage") + ":  " + (setting.Value.Upe.HasValue ? setting.Value.Upe.Value : 0.1).ToString("F1") + " V,  0°";
+            inString += Languages.Translate.T("Pre-fault Voltage") + ":  " + (setting.Upe.HasValue ? setting.Upe.Value : 0.1).ToString("F1") + " V,  0°";
             inString += System.Environment.NewLine;
 
-            inString += Languages.Translate.T("Prefault Current") + ":  " + setting.Value.Ih.Complex.Magnitude.ToString("F1") + " A,  ";
-            inString += SuperSverker.logic.Sessions.ComplexElement.ToAngle(setting.Value.Ih.Complex.Phase).ToString("F1") + "°" + System.Environment.NewLine + System.Environment.NewLine;
+            inString += Languages.Translate.T("Prefault Current") + ":  " + setting.Ih.Complex.Magnitude.ToString("F1") + " A,  ";
+            inString += SuperSverker.logic.Sessions.ComplexElement.ToAngle(setting.Ih.Complex.Phase).ToString("F1") + "°" + System.Environment.NewLine + System.Environment.NewLine;
 
             // test method
             inString += Languages.Translate.T("Test Method") + ":  ";
-            switch (setting.Value.TestMethod)
+            switch (setting.TestMethod)
             {
                 case ImpedanceTestMethod.ConstantCurrent:
                     inString += Languages.Translate.T("Constant Current") + System.Environment.NewLine;
@@ -926,22 +927,22 @@ namespace SuperSverker.logic.Report
             }
 
             inString += Languages.Translate.T("GCF") + ":  ";
-            if (setting.Value.GCMode == ImpedanceGCMode.K)
+            if (setting.GCMode == ImpedanceGCMode.K)
             {
-                inString += Languages.Translate.T("KNMag") + ": " + String.Format("{0:F1}", setting.Value.K.Complex.Magnitude) + ";  ";
-                inString += Languages.Translate.T("KNAng") + ": " + SuperSverker.logic.Sessions.ComplexElement.ToAngle(setting.Value.K.Complex.Phase).ToString("F1") + "°" + System.Environment.NewLine;
+                inString += Languages.Translate.T("KNMag") + ": " + String.Format("{0:F1}", setting.K.Complex.Magnitude) + ";  ";
+                inString += Languages.Translate.T("KNAng") + ": " + SuperSverker.logic.Sessions.ComplexElement.ToAngle(setting.K.Complex.Phase).ToString("F1") + "°" + System.Environment.NewLine;
             }
-            else if (setting.Value.GCMode == ImpedanceGCMode.Kxr)
+            else if (setting.GCMode == ImpedanceGCMode.Kxr)
             {
-                inString += Languages.Translate.T("Kr") + ": " + String.Format("{0:F1}", setting.Value.S.Kr) + ";  ";
-                inString += Languages.Translate.T("Kx") + ": " + String.Format("{0:F1}", setting.Value.S.Kx) + System.Environment.NewLine;
+                inString += Languages.Translate.T("Kr") + ": " + String.Format("{0:F1}", setting.S.Kr) + ";  ";
+                inString += Languages.Translate.T("Kx") + ": " + String.Format("{0:F1}", setting.S.Kx) + System.Environment.NewLine;
             }
             else
             {
                 inString += System.Environment.NewLine;
             }
             inString += Languages.Translate.T("Testing with") + ":  ";
-            inString += (setting.Value.Ratios == true) ? Languages.Translate.T("Primary values") : Languages.Translate.T("Secondary values");
+            inString += (setting.Ratios == true) ? Languages.Translate.T("Primary values") : Languages.Translate.T("Secondary values");
             inString += System.Environment.NewLine;
 
 
@@ -958,7 +959,7 @@ namespace SuperSverker.logic.Report
             string PFF = null;
             foreach (ImpedanceFaultType type in types)
             {
-                string str_tmp = FaultList(result.Value.Sequence, type);
+                string str_tmp = FaultList(result.Sequence, type);
                 if (str_tmp != null)
                 {
                     PFF += "    " + Languages.Translate.T("Fault type") + ": ";
@@ -969,7 +970,7 @@ namespace SuperSverker.logic.Report
             string MPF = null;
             foreach (ImpedanceFaultType type in types)
             {
-                string str_tmp = FaultList(result.Value.Pulse, type);
+                string str_tmp = FaultList(result.Pulse, type);
                 if (str_tmp != null)
                 {
                     MPF += "    " + Languages.Translate.T("Fault type") + ": ";
@@ -2436,30 +2437,30 @@ namespace SuperSverker.logic.Report
         private static void OBSImpedanceToTSV(Recording rec, System.IO.TextWriter tw)
         {
             // Generator settings
-            ImpSet? setting = rec.RecSettings as ImpSet?;
-            ImpRes? result = rec.RecResult as ImpRes?;
-            tw.WriteLine(Convert.ToString(setting.Value.Phases) + " " + Languages.Translate.T("phase"));
-            tw.Write(Languages.Translate.T("Frequency") + ":" + "\t" + Convert.ToString(setting.Value.Frequency) + " Hz" + System.Environment.NewLine);
+            ImpSet setting = rec.RecSettings as ImpSet;
+            ImpRes result = rec.RecResult as ImpRes;
+            tw.WriteLine(Convert.ToString(setting.Phases) + " " + Languages.Translate.T("phase"));
+            tw.Write(Languages.Translate.T("Frequency") + ":" + "\t" + Convert.ToString(setting.Frequency) + " Hz" + System.Environment.NewLine);
 
             tw.WriteLine();
             tw.WriteLine(Languages.Translate.T("Pre-fault Voltage") + ":" + "\t???");
-            tw.WriteLine(Languages.Translate.T("Prefault Current") + ":" + "\t" + setting.Value.Ih.Complex.Magnitude.ToString() + "A\t" + setting.Value.Ih.Complex.Phase.ToString() + "°");
+            tw.WriteLine(Languages.Translate.T("Prefault Current") + ":" + "\t" + setting.Ih.Complex.Magnitude.ToString() + "A\t" + setting.Ih.Complex.Phase.ToString() + "°");
             tw.WriteLine();
-            tw.WriteLine(Languages.Translate.T("Prefault time") + ":" + "\t" + Convert.ToString(setting.Value.PrefaultTime) + " S");
-            tw.WriteLine(Languages.Translate.T("Max fault time") + ":" + "\t" + Convert.ToString(setting.Value.MaxTime) + " S");
-            tw.WriteLine(Languages.Translate.T("Off delay time") + ":" + "\t" + Convert.ToString(setting.Value.OffDelay) + " S");
-            tw.WriteLine(Languages.Translate.T("Zero voltage time") + ":" + "\t" + Convert.ToString(setting.Value.ZeroVoltage) + " S");
-            tw.WriteLine(Languages.Translate.T("Post fault time") + ":" + "\t" + Convert.ToString(setting.Value.PostFault) + " S");
+            tw.WriteLine(Languages.Translate.T("Prefault time") + ":" + "\t" + Convert.ToString(setting.PrefaultTime) + " S");
+            tw.WriteLine(Languages.Translate.T("Max fault time") + ":" + "\t" + Convert.ToString(setting.MaxTime) + " S");
+            tw.WriteLine(Languages.Translate.T("Off delay time") + ":" + "\t" + Convert.ToString(setting.OffDelay) + " S");
+            tw.WriteLine(Languages.Translate.T("Zero voltage time") + ":" + "\t" + Convert.ToString(setting.ZeroVoltage) + " S");
+            tw.WriteLine(Languages.Translate.T("Post fault time") + ":" + "\t" + Convert.ToString(setting.PostFault) + " S");
 
-            if (result.Value.Sequence.Count > 0)
+            if (result.Sequence.Count > 0)
             {
                 tw.WriteLine(Languages.Translate.T("Fault type") + ":\tR(Ω)\tX(Ω)\tZ(Ω)\tΦ(°)\t" + Languages.Translate.T("Trip time") + "\t" + Languages.Translate.T("BI #"));
             }
 
             // Pre/Fault Search
-            for (int i = 0; i < result.Value.Sequence.Count; i++)
+            for (int i = 0; i < result.Sequence.Count; i++)
             {
-                ImpResTrip tmp = result.Value.Sequence[i];
+                ImpResTrip tmp = result.Sequence[i];
                 Complex z = new Complex();
                 z = tmp.Zl.Complex;
                 tw.Write(tmp.FaultType.ToString() + "\t" + z.Real.ToString() + "\t" + z.Imaginary.ToString() + "\t" + z.Magnitude.ToString() + "\t" + z.Phase.ToString() + "\t" + ((tmp.Trip != null && tmp.Trip == true) ? tmp.TripTime.ToString() + "\t" + tmp.Source.ToString() : ""));

@@ -38,4 +38,19 @@ namespace SuperSverker.logic.Report
         bool Equals(RecSettings r);
     }
 
+    /// <summary>
+    /// The result section of a recording (StorableResult, or an instrument's own from
+    /// RecSectionFactory)
+    /// </summary>
+    public interface RecResult : TransferableSection
+    {
+    }
+
+    /// <summary>
+    /// The event section of a recording (StorableEventResult by default)
+    /// </summary>
+    public interface RecEventResult : TransferableSection
+    {
+    }
+
 }

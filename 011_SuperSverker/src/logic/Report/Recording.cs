@@ -139,7 +139,7 @@ namespace SuperSverker.logic.Report
 		#region constructor
 		public Recording()
 		{
-			Id = PocketGuid.NewGuid().ToString();
+			Id = Guid.NewGuid().ToString();
 			Created = DateTime.Now.ToString();
 		}
 		#endregion

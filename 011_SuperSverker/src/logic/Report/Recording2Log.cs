@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Languages;
 using SuperSverker;
-using SuperSverker.logic.MachineManagement;
 
 namespace SuperSverker.logic.Report
 {

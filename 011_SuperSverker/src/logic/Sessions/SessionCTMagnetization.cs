@@ -10,7 +10,7 @@ using SverkerDLL.CANOpen;
 using SuperSverker.logic.Report;
 using SuperSverker.Messages;
 using SuperSverker.hmi.tools;
-using SverkerHalInterface;
+using SuperLanledex.hmi.tools;
 using SverkerDLL;
 using SuperSverker.Messages.ToGui;
 using SuperSverker.Messages.ToSession;

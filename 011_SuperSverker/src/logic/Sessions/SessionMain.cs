@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Microsoft.Win32;
-using Microsoft.WindowsCE.Forms;
 
 using SverkerDLL;
 using SverkerDLL.CANOpen;

@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SuperSverker.logic;
-using Helny;
 using SverkerDLL;
 using SverkerDLL.Database;
 using SverkerDLL.CANOpen;
-using SverkerDLL.BulkParser;
 using Microsoft.Win32;
 using SuperSverker.Messages;
+using ToGui = SuperSverker.Messages.ToGui;
 using System.Diagnostics;
 using BulkParser;
 using Languages;
@@ -19,6 +18,7 @@ using SuperSverker.logic.Sessions;
 using System.Runtime.InteropServices;
 using Halloween;
 using SuperSverker.hmi.tools.Diagram;
+using ReferenceGraphData = SuperSverker.hmi.tools.Diagram.ReferenceGraphData;
 
 namespace SuperSverker.logic.Sessions
 {
@@ -108,11 +108,11 @@ namespace SuperSverker.logic.Sessions
             if (settings.EXPERT_MODE_ON_OFF == 0)
             {
                 Utilities.SetHarmonicsDefault(mainColumns, new List<string>() { "PR_F" }, new List<int>() { 3 });
-                Utilities.EnableTimingMode(false,"SOFTWARE\\Sverker900\\APP\\PREFAULT\\BiSettings");
+                Utilities.EnableTimingMode(false,"SOFTWARE\\Sverker900\\APP\\PREFAULT\\BiSettings", false);
             }
             else
             {
-                Utilities.EnableTimingMode(true, "SOFTWARE\\Sverker900\\APP\\PREFAULT\\BiSettings");
+                Utilities.EnableTimingMode(true, "SOFTWARE\\Sverker900\\APP\\PREFAULT\\BiSettings", false);
             }
 
             MachineState state = new MachineState(MachineState.STATE_TYPE.ON);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using SuperSverker.Messages;
+using ToGui = SuperSverker.Messages.ToGui;
 
 namespace SuperSverker.logic.Sessions
 {

@@ -5,6 +5,7 @@ using System.Linq;
 using SverkerDLL.Database;
 using SverkerDLL.CANOpen;
 using SverkerDLL;
+using SuperSverker.Messages;
 using SuperSverker.Messages.ToGui;
 using SuperSverker.Messages.ToSession;
 using SuperSverker.logic;
@@ -44,7 +45,7 @@ namespace SuperSverker.logic.Sessions
 
 			// Get settings regarding timer
             SYSTEM_SETTINGS ss = new SYSTEM_SETTINGS();
-            ss.Reg2val(MainForm.REGISTRY_ROOT);
+            ss.Reg2val(SystemSettings.DEVICE_REGISTRY);
             timeInCycles = ss.TimeInCycles == 1;            
 			// Get setting regarding Frequency
             DEFAULT_GENERATOR_SETUP defGenSetup = new DEFAULT_GENERATOR_SETUP();
@@ -62,12 +63,12 @@ namespace SuperSverker.logic.Sessions
             ResetWorkSheet();
             int lastState = GetCurrentLastStateNumber();
             // A sequence filling all sixteen states is passed on as -1 instead of the state count.
-            if (lastState == TheStateMachine.MAX_MACHINE_STATES)
+            if (lastState == TheStateMachine.MAX_NR_STATES)
             {
                 lastState = -1;
             }
             canopen.SetMaxUsedWorksheets(currentlyActiveDevices, lastState);
-            SM = new TheStateMachine(this, dataBase, TheStateMachine.MAX_MACHINE_STATES);
+            SM = new TheStateMachine(this, dataBase, TheStateMachine.MAX_NR_STATES);
             SM.SeqLoadFromReg(DEVICE + "\\Sequencer");
             canopen.SetBiVoltandModefromReg(@"APP\SEQUENCER\Sequencer\1");
 
@@ -95,7 +96,7 @@ namespace SuperSverker.logic.Sessions
             // enables timing mode.
             if (ss.EXPERT_MODE_ON_OFF == 0)//MODE_BASIC
             {
-                SuperSverker.Utilities.SetHarmonicsDefault(AllPhases, new List<string> { "SEQR" }, new List<int> { TheStateMachine.MAX_MACHINE_STATES });
+                SuperSverker.Utilities.SetHarmonicsDefault(AllPhases, new List<string> { "SEQR" }, new List<int> { TheStateMachine.MAX_NR_STATES });
 
                 // Timing Mode
                 SuperSverker.Utilities.EnableTimingMode(false, @"SOFTWARE\Sverker900\APP\SEQUENCER\Sequencer\1", true);
@@ -106,11 +107,11 @@ namespace SuperSverker.logic.Sessions
                 SuperSverker.Utilities.EnableTimingMode(true, @"SOFTWARE\Sverker900\APP\SEQUENCER\Sequencer\1", true);
             }
 			// Initialize Worksheets and DSP variables
-            SuperSverker.Utilities.InitializeWS(applicationName, TheStateMachine.MAX_MACHINE_STATES);
+            SuperSverker.Utilities.InitializeWS(applicationName, TheStateMachine.MAX_NR_STATES);
             
             List<uint> bordsToSendDataTo = new List<uint>();
             // Worksheets are numbered from 1 to MAX_MACHINE_STATES, one per sequence state.
-            for (uint i = 1; i <= TheStateMachine.MAX_MACHINE_STATES; i++)
+            for (uint i = 1; i <= TheStateMachine.MAX_NR_STATES; i++)
             {
                 bordsToSendDataTo.Add(i);
             }
@@ -118,7 +119,7 @@ namespace SuperSverker.logic.Sessions
             dataBase.ConnectionDependentPrep(bordsToSendDataTo);
             SuperSverker.Utilities.SaveWSToRegistry(applicationName);
 
-            for (uint tempWs = 1; tempWs <= TheStateMachine.MAX_MACHINE_STATES; tempWs++)
+            for (uint tempWs = 1; tempWs <= TheStateMachine.MAX_NR_STATES; tempWs++)
             {	
                 dataBase.WriteWorksheetToBoard(tempWs, true);
             }
@@ -238,7 +239,7 @@ namespace SuperSverker.logic.Sessions
 
         private  void LoadSMStateSettings(SuperSverker.logic.Report.Recording rec)
         {
-            SM.SeqLoadFromReg(MainForm.REGISTRY_ROOT +@"\APP\SEQUENCER\Sequencer");
+            SM.SeqLoadFromReg(SystemSettings.DEVICE_REGISTRY +@"\APP\SEQUENCER\Sequencer");
             int ws_nr = 0;
             MachineState tm;
             for (int st = 0; st < rec.Settings.States.Count; st++)
@@ -348,7 +349,7 @@ namespace SuperSverker.logic.Sessions
 
 			// Get settings regarding timer
             SYSTEM_SETTINGS ss = new SYSTEM_SETTINGS();
-            ss.Reg2val(MainForm.REGISTRY_ROOT);
+            ss.Reg2val(SystemSettings.DEVICE_REGISTRY);
 			// Get setting regarding Frequency
             DEFAULT_GENERATOR_SETUP defGenSetup = new DEFAULT_GENERATOR_SETUP();
             defGenSetup.Reg2val();
@@ -783,7 +784,7 @@ namespace SuperSverker.logic.Sessions
 
         public override void UpdateBISettingsStates(string keyName)
         {
-            SM.SeqLoadFromReg(MainForm.REGISTRY_ROOT +@"\"+keyName);
+            SM.SeqLoadFromReg(SystemSettings.DEVICE_REGISTRY +@"\"+keyName);
         }
 
         #region BaseSession overrides
@@ -816,9 +817,9 @@ namespace SuperSverker.logic.Sessions
         private int GetCurrentLastStateNumber(params int[] ignoreStates)
         {
             const string RegRoot = DEVICE + "\\Sequencer";
-            MachineState[] machinestate = new MachineState[TheStateMachine.MAX_MACHINE_STATES + 2];
+            MachineState[] machinestate = new MachineState[TheStateMachine.MAX_NR_STATES + 2];
             int state = 1;
-            for (; state <= TheStateMachine.MAX_MACHINE_STATES; state++)
+            for (; state <= TheStateMachine.MAX_NR_STATES; state++)
             {
                 // Skipped states are passed over, and their array slot stays null.
                 if (ignoreStates.Contains(state))
@@ -835,7 +836,7 @@ namespace SuperSverker.logic.Sessions
             }
             // If the loop ran past the last slot without finding an end, state is
             // MAX_MACHINE_STATES + 1 and is pulled back to MAX_MACHINE_STATES.
-            state = (TheStateMachine.MAX_MACHINE_STATES < state) ? state - 1 : state;
+            state = (TheStateMachine.MAX_NR_STATES < state) ? state - 1 : state;
 
             return state;
         }
@@ -852,11 +853,11 @@ namespace SuperSverker.logic.Sessions
             DisplayingErrorMsg = false;
             // Get settings regarding timer
             SYSTEM_SETTINGS ss = new SYSTEM_SETTINGS();
-            ss.Reg2val(MainForm.REGISTRY_ROOT);
+            ss.Reg2val(SystemSettings.DEVICE_REGISTRY);
             // Binary-input event logging is enabled only in expert mode. StateMachineDone always
             // turns it off.
             AdvancedModeEnabled = ss.EXPERT_MODE_ON_OFF == 1;
-            SM.SeqLoadFromReg(MainForm.REGISTRY_ROOT +@"\APP\SEQUENCER\Sequencer");
+            SM.SeqLoadFromReg(SystemSettings.DEVICE_REGISTRY +@"\APP\SEQUENCER\Sequencer");
             if (AdvancedModeEnabled)
             {
                 EnableBIEventLogging(true);
@@ -902,7 +903,7 @@ namespace SuperSverker.logic.Sessions
 
         public override void EnableBIEventLogging(bool enabled)
         {
-            string key = MainForm.REGISTRY_ROOT + @"\" + "APP\\SEQUENCER\\Sequencer\\1"; 
+            string key = SystemSettings.DEVICE_REGISTRY + @"\" + "APP\\SEQUENCER\\Sequencer\\1"; 
             BIEventHndl.EnabelBIEventLogging(enabled, key);  
             SM.BI_EVENT_ENABLED = enabled;    
         }

@@ -1,10 +1,8 @@
 namespace SuperLanledex.logic.Sessions
 {
     #region Using
+    using SuperSverker.logic.Sessions;
 
-    using SuperLanledex.hmi.language;
-    using SuperLanledex.logic.data;
-    using SuperLanledex.LanledexUtils.Text;
     #endregion Using
 
     public class ResultEventArgs : System.EventArgs

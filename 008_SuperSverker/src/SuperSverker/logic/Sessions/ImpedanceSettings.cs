@@ -5,6 +5,7 @@ using System.Numerics;
 using System.Runtime.CompilerServices;
 using System.Xml.Serialization;
 using System.Collections.Generic;
+using SuperLanledex.logic.Sessions;
 
 namespace SuperSverker.logic.Sessions
 {

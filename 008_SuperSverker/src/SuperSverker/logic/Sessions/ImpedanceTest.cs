@@ -2,6 +2,7 @@ using System;
 using System.Xml.Serialization;
 using System.IO;
 using SuperSverker.logic.Sessions;
+using SuperLanledex.logic.Sessions;
 
 namespace SuperSverker.logic.Sessions
 {

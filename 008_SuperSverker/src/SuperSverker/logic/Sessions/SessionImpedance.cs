@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using System.Numerics;
 using SverkerDLL;
+using SuperLanledex.logic.Sessions;
 
 namespace SuperSverker.logic.Sessions {
     /// <summary>

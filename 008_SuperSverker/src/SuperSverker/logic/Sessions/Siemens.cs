@@ -1,3 +1,4 @@
+using System.Numerics;
 using System.Xml.Serialization;
 
 namespace SuperSverker.logic.Sessions {
