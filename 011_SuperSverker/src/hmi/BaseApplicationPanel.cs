@@ -5,7 +5,6 @@ using System.Drawing;
 using Languages;
 
 using SuperSverker.Messages;
-using SuperSverker.Messages.FromGui;
 using SuperSverker.Messages.ToGui;
 
 using SuperSverker.hmi.applications;

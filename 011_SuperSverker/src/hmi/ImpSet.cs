@@ -1,4 +1,5 @@
 using System;
+using System.Numerics;
 
 using BulkParser;
 using SuperSverker.logic.Report;

@@ -22,7 +22,6 @@ using ImageContainer;
 using System.Net;
 using System.Net.Sockets;
 using SverkerDLL.Database;
-using Communication.Command;
 
 namespace SuperSverker.hmi
 {
@@ -70,12 +69,12 @@ namespace SuperSverker.hmi
 		private Label labelAdvancedMode;
 		private Button buttonZXonOff;
 		private Label labelZX;
-		private ImageButton imageButtonVersion;
-		private ImageButton imageButtonSetDateTime;
-		private ImageButton imageButtonTouchCal;
-		private ImageButton imageButtonLabels;
-		private ImageButton imageButtonLicense;
-		private ImageButton imageButtonCalibrate;
+		private ImageContainer.ImageButton imageButtonVersion;
+		private ImageContainer.ImageButton imageButtonSetDateTime;
+		private ImageContainer.ImageButton imageButtonTouchCal;
+		private ImageContainer.ImageButton imageButtonLabels;
+		private ImageContainer.ImageButton imageButtonLicense;
+		private ImageContainer.ImageButton imageButtonCalibrate;
 		private Label lblHideWarningMsgs;
 		private Button btnHideWarningMsgs;
 		private Label labelShow3Uo;

@@ -68,7 +68,7 @@ namespace SuperSverker.hmi
 				// sunken.
 				this.Sunken = this.Checked;
 
-				if (Style != ImageButtonStyle.Button) OnCheckedChanged(EventArgs.Empty);
+				if (Style != ImageButtonStyle.PushButton) OnCheckedChanged(EventArgs.Empty);
 				if (Style == ImageButtonStyle.CheckBox) OnCheckStateChanged(EventArgs.Empty);
 			}
 		}

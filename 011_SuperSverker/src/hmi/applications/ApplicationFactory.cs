@@ -1,4 +1,3 @@
-using SuperSverker.hmi.applications.sequencing;
 using System.Windows.Forms;
 namespace SuperSverker.hmi.applications
 {

@@ -13,11 +13,11 @@ using SuperSverker.hmi.applications.GuiStates.Action;
 using SuperSverker.hmi.applications.GuiStates;
 using SuperSverker.Messages;
 using SuperSverker.Messages.ToGui;
-using SuperSverker.hmi.property;
-using SuperSverker.hmi.property.SecondaryInjection;
 using Keypad = SuperSverker.hmi.tools.Keypad;
 using SuperSverker.hmi.tools.Keypad;
 using SuperSverker.hmi.tools.CTMagnetization;
+using CTMagnetization = SuperSverker.hmi.tools.CTMagnetization;
+using Enumerations = SuperSverker.hmi.tools.Keypad.Enumerations;
 using static Languages.Translate;
 
 
@@ -375,7 +375,7 @@ namespace SuperSverker.hmi.applications
         {
             if (generatorTable.GeneratorVoltage > 5)
             {
-                CreateInfoWarning(T("Warning, transformer magnetized. \nSee manual for further instructions how to demagnetize."), 6);
+                CreateInfoWarning(Translate.T("Warning, transformer magnetized. \nSee manual for further instructions how to demagnetize."), 6);
             }
         }
 
@@ -492,7 +492,7 @@ namespace SuperSverker.hmi.applications
                 // Voltage limit entry is capped at the top voltage of the current setup's limit
                 // curve.
                 property.MAX_VALUE_HIGH = property.MAX_VALUE_LIMIT = maxLimits[(Configs)SetupState].Curve.Last().V;
-                keypad = new GenericToolsForm<Keypad.KeypadUi>(new Keypad.KeypadUi(T("Max ramp voltage"), property.PropType, CTMeasurements.Instance.UserVoltageLimit.ToString()));
+                keypad = new GenericToolsForm<Keypad.KeypadUi>(new Keypad.KeypadUi(Translate.T("Max ramp voltage"), property.PropType, CTMeasurements.Instance.UserVoltageLimit.ToString()));
                 keypad.Child.KeypadConfirmHandler += (sender, args) =>
                 {
                     if (args.Function == Enumerations.FunctionEnum.Ok)
@@ -524,7 +524,7 @@ namespace SuperSverker.hmi.applications
             {
                 BaseProperty property = new PropertyCurrentRms(this, 4);
                 property.MAX_VALUE_HIGH = property.MAX_VALUE_LIMIT = 4;
-                keypad = new GenericToolsForm<Keypad.KeypadUi>(new Keypad.KeypadUi(T("Test current limit"), property.PropType, CTMeasurements.Instance.UserCurrentLimit.ToString()));
+                keypad = new GenericToolsForm<Keypad.KeypadUi>(new Keypad.KeypadUi(Translate.T("Test current limit"), property.PropType, CTMeasurements.Instance.UserCurrentLimit.ToString()));
                 keypad.Child.KeypadConfirmHandler += (sender, args) =>
                 {
                     if (args.Function == Enumerations.FunctionEnum.Ok)
@@ -819,16 +819,16 @@ namespace SuperSverker.hmi.applications
                 case 3:
                 case 4:
                     SetupState = message.Data;
-                    CreateInfoWarning(T("Establish test setup as shown."), message.Data);
+                    CreateInfoWarning(Translate.T("Establish test setup as shown."), message.Data);
                     break;
                 case 5:
                     GeneratorSetupOk = message.ErrorMessage != "GENERATOR_SETUP_NOT_OK";
                     actionButton.Enabled = GeneratorSetupOk;
                     actionButton.Visible = GeneratorSetupOk;
-                    CreateInfoWarning(T("An error detected!") + "\n" + T("Please verify the circuit setup and the U/I configuration."), message.Data);
+                    CreateInfoWarning(Translate.T("An error detected!") + "\n" + Translate.T("Please verify the circuit setup and the U/I configuration."), message.Data);
                     break;
                 case 6:
-                    CreateInfoWarning(T("Warning, transformer magnetized. \nSee manual for further instructions how to demagnetize."), message.Data);
+                    CreateInfoWarning(Translate.T("Warning, transformer magnetized. \nSee manual for further instructions how to demagnetize."), message.Data);
                     break;
                 default:
                     break;

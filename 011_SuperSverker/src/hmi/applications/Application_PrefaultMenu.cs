@@ -13,10 +13,10 @@ using SuperSverker.hmi.controls;
 using SuperSverker.hmi.controls.distance;
 using SuperSverker.hmi.controls.buttons;
 using SuperSverker.hmi.applications.GuiStates;
-using SuperSverker.hmi.popups;
 using SuperSverker.hmi.applications.GuiStates.Action;
 using System.Drawing;
 using System.Linq;
+using SuperLanledex.hmi.tools;
 
 using Halloween;
 using Microsoft.Win32;

@@ -14,24 +14,18 @@ using SuperSverker.hmi.controls;
 using SuperSverker.hmi.controls.buttons;
 using SuperSverker.hmi.controls.distance;
 
-using SuperSverker.hmi.tools.errors;
 using SuperSverker.hmi.tools;
 using SuperSverker.hmi.applications.GuiStates;
 using SuperSverker.hmi.applications.GuiStates.Action;
 using SuperSverker.logic;
-using SuperSverker.logic.GenList;
-using SuperSverker.logic.MC;
-using SuperSverker.logic.GenList.Items;
-using SuperSverker.logic.GenList.Items.Settings;
+using static SuperSverker.logic.MC;
 
 using SuperSverker.Messages;
 using SuperSverker.Messages.ToGui;
 using SuperSverker.Messages.ToSession;
 
 using SverkerDLL;
-using SverkerDLL.GenData;
 using SverkerDLL.Database;
-using SverkerDLL.Test2;
 
 namespace SuperSverker.hmi.applications
 {

@@ -10,6 +10,7 @@ using Microsoft.Win32;
 
 using SuperSverker.hmi;
 using SuperSverker.hmi.controls.buttons;
+using DisableConfirmation = SuperSverker.hmi.controls.buttons.DisableConfirmation;
 using SuperSverker.Messages;
 using SuperSverker.Messages.ToGui;
 using SuperSverker.hmi.tools.Bi;

@@ -11,7 +11,7 @@ using SverkerDLL;
 using SverkerDLL.Database;
 
 using SuperSverker.hmi.tools.Keypad;
-using SuperSverker.logic.MC;
+using static SuperSverker.logic.MC;
 using SuperSverker.hmi.tools;
 using SuperSverker.hmi.applications.GeneratorItems;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using SuperSverker.WidgetExtensionMethods;
 using SuperSverker.hmi.tools.Keypad.Type;
 using SverkerDLL;
 

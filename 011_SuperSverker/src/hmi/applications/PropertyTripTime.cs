@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using SuperSverker.hmi.controls.header;
-using SuperSverker.hmi.controller;
 using SuperSverker.hmi.tools.Keypad;
 using Languages;
 

@@ -5,7 +5,6 @@ using ImageContainer;
 using Languages;
 using SuperSverker.hmi.controls;
 using SuperSverker.hmi.controls.buttons;
-using BaseStation.Avalanche.Enums;
 namespace SuperSverker.hmi.applications
 {
     /// <summary>

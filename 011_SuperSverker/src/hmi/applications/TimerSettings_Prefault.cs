@@ -1,10 +1,9 @@
 using System.Windows.Forms;
-using SuperSverker.Languages;
+using Languages;
 using System.Drawing;
 using SuperSverker.hmi.tools;
 using SverkerDLL.Database;
 using SverkerDLL.CANOpen;
-using SverkerHal;
 using System.Linq;
 
 namespace SuperSverker.hmi.applications

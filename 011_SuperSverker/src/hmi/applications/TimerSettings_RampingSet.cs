@@ -1,10 +1,8 @@
 using System.Windows.Forms;
-using Microsoft.WindowsCE.Forms;
 using Halloween;
 using BulkParser;
 using System.Drawing;
 using System.Drawing.Imaging;
-using SuperSverker.hmi.messagebox;
 using SuperSverker.hmi;
 using SuperSverker.logic;
 using Languages;

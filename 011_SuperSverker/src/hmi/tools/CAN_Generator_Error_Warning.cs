@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 
 using Languages;
-using SverkerHalHughModule;
 
 namespace SuperSverker.hmi.tools
 {

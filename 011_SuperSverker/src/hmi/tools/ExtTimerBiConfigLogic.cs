@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using SuperSverker.hmi.controls.buttons;
-using SuperSverker.hmi.tools.DataGrid;
-using SuperSverker.hmi.tools.Keypad.Grid.Cells;
 using SuperSverker.logic;
 
 namespace SuperSverker.hmi.tools

@@ -38,8 +38,8 @@ namespace SuperSverker.hmi.tools
 
 		public ExtTimerBinaryInputType Type { get; private set; }
 
-		string OC_MESSAGE_ENABLED = SuperSverker.Languages.Translate.T("Note: \nOpen current circuit alarm is now enabled\n");
-		string OC_MESSAGE_DISABLED = SuperSverker.Languages.Translate.T("Note: \nOpen current circuit alarm is now disabled\n");
+		string OC_MESSAGE_ENABLED = Languages.Translate.T("Note: \nOpen current circuit alarm is now enabled\n");
+		string OC_MESSAGE_DISABLED = Languages.Translate.T("Note: \nOpen current circuit alarm is now disabled\n");
 		string MCB_MODE_MESSAGE_ENABLED = Languages.Translate.T("MCB mode\n Note: Open current circuit alarm is now disabled\n");
 		string MCB_MODE_MESSAGE_DISABLED = Languages.Translate.T("MCB mode disabled\n Note: Open current circuit alarm is now enabled\n");
 		string Header = Languages.Translate.T("Information");

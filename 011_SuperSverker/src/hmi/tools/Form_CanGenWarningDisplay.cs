@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Languages;
-using SuperSverker.hmi.controls.buttons.Enter;
 using P2pQueue;
 
 namespace SuperSverker.hmi.tools

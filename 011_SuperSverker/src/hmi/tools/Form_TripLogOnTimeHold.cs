@@ -10,6 +10,7 @@ using SuperSverker.hmi.controls;
 using SuperSverker.hmi.tools.Diagram;
 using SuperSverker.logic.Sessions;
 using SverkerDLL;
+using License = SverkerDLL.License;
 using System.ComponentModel;
 using System.Collections.Generic;
 using System.Linq;

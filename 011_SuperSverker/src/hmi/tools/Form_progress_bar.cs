@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
 using SuperSverker;
-using SuperSverker.hmi.screen;
 namespace SuperSverker.hmi.tools
 {
     /// <summary>

@@ -62,7 +62,7 @@ namespace SuperSverker.hmi.tools
             this.close_110x50.Location = new System.Drawing.Point(306, 330);
             this.close_110x50.Name = "close_110x50";
             this.close_110x50.Size = new System.Drawing.Size(110, 50);
-            this.close_110x50.Style = SuperSverker.hmi.ImageButtonStyle.Normal;
+            this.close_110x50.Style = SuperSverker.hmi.ImageButtonStyle.PushButton;
             this.close_110x50.TabIndex = 8;
             this.close_110x50.Click += new System.EventHandler(this.close_110x50_Click);
             // 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using SverkerDLL;
 using SuperSverker.hmi.controls.buttons;
 using SuperSverker.hmi.controls.buttons.DisableSelection;
-using AutoExecCreator;
 using Languages;
 using SuperSverker.hmi.controls.tab;
 using System.Drawing;

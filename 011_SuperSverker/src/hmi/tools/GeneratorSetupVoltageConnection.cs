@@ -1,9 +1,6 @@
-using DallenoSverkerHel;
-using SuperSverker.hmi.measurment;
 using System.Collections.Generic;
 using System.Linq;
 using SverkerDLL;
-using SverkerHal;
 
 namespace SuperSverker.hmi.tools
 {

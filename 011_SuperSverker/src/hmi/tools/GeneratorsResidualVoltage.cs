@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Numerics;
 using SuperSverker.hmi.applications;
 using SuperSverker.hmi.applications.GeneratorItems;
 using SuperSverker.logic;

@@ -2,10 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Threading;
-using SuperSverker.hmi.applications.banner;
-using SuperSverker.hmi.controls.windowSelector;
 using SuperSverker.logic;
-using SuperSverker.hmi.applications.content;
 using System.ComponentModel;
 
 namespace SuperSverker.hmi.tools

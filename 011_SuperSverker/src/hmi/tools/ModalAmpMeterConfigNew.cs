@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Globals;
 using P2pQueue;
 using SuperSverker.hmi;
 

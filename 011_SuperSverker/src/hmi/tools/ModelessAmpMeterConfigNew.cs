@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using System.Threading;
-using Globals;
 using P2pQueue;
 using SuperSverker.hmi;
 

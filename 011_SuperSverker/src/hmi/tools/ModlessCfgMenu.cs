@@ -1,26 +1,15 @@
 using System;
 using System.Windows.Forms;
 using SverkerDLL.CANOpen;
-using Renlabex.Velroren.Meter.CollectorXp.SuperSverker;
 using System.Threading;
 using SuperSverker.logic.Sessions;
 using P2pQueue;
 using Languages;
 using SuperSverker.logic;
 using SuperSverker.hmi.applications;
-using SuperSverker.hmi.controls.scroll;
-using SuperSverker.hmi.form;
-using SuperSverker.hmi.tools.KeyPad;
 using SuperSverker.hmi.tools.Keypad;
 using SuperSverker.hmi.tools.Keypad.Type;
-using SuperSverker.hmi.controls.windowSelector;
-using SuperSverker.hmi.tools.IconBars;
-using SuperSverker.hmi.screen;
-using SuperSverker.hmi.applications.content;
 using System.Drawing;
-using SuperSverker.hmi.applications.banner;
-using SuperSverker.logic.Percentages;
-using SuperSverker.logic.tools;
 
 namespace SuperSverker.hmi.tools
 {

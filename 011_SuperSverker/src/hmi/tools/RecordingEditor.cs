@@ -1,11 +1,9 @@
 using System;
 using System.Windows.Forms;
-using SuperSverker.hmi.controls.tools;
 using SuperSverker.hmi.applications;
 using Languages;
 using SuperSverker;
 using SuperSverker.logic.Report;
-using SuperSverker.logic.Storage;
 namespace SuperSverker.hmi.tools
 {
     /// <summary>

@@ -14,9 +14,7 @@ using System.Linq;
 using System.IO;
 using SuperSverker.hmi.controls;
 using Halloween;
-using DallenoTools;
 using ImageContainer;
-using SuperSverker.hmi.SuperSverkerWarnings;
 
 namespace SuperSverker.hmi.tools
 {

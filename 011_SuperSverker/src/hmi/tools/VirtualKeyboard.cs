@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using Sverker.tools;
 
-using Sverker.hmi.displays;
 using System.Runtime.CompilerServices;
 using Languages;
 

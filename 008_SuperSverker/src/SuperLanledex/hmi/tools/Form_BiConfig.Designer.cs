@@ -1,6 +1,6 @@
 #region Using
 
-using Language = SuperLanledex.hmi.language.Language;
+using SuperSverker.hmi.tools;
 
 #endregion
 
@@ -22,15 +22,15 @@ namespace SuperLanledex.hmi.tools
         {
             this.groupBox1 = new GroupBox();
             this.panel1 = new System.Windows.Forms.Panel();
-            this.biConfigPanel1 = new SuperLanledex.hmi.tools.BiConfigPanel();
-            this.biConfigPanel4 = new SuperLanledex.hmi.tools.BiConfigPanel();
-            this.biConfigPanel3 = new SuperLanledex.hmi.tools.BiConfigPanel();
-            this.biConfigPanel2 = new SuperLanledex.hmi.tools.BiConfigPanel();
+            this.biConfigPanel1 = new SuperSverker.hmi.tools.BiConfigPanel();
+            this.biConfigPanel4 = new SuperSverker.hmi.tools.BiConfigPanel();
+            this.biConfigPanel3 = new SuperSverker.hmi.tools.BiConfigPanel();
+            this.biConfigPanel2 = new SuperSverker.hmi.tools.BiConfigPanel();
             this.panel2 = new System.Windows.Forms.Panel();
-            this.imageButton4 = new SuperLanledex.hmi.tools.BiButton();
-            this.imageButton3 = new SuperLanledex.hmi.tools.BiButton();
-            this.imageButton2 = new SuperLanledex.hmi.tools.BiButton();
-            this.imageButton1 = new SuperLanledex.hmi.tools.BiButton();
+            this.imageButton4 = new SuperSverker.hmi.tools.BiButton();
+            this.imageButton3 = new SuperSverker.hmi.tools.BiButton();
+            this.imageButton2 = new SuperSverker.hmi.tools.BiButton();
+            this.imageButton1 = new SuperSverker.hmi.tools.BiButton();
             this.label4 = new System.Windows.Forms.Label();
             this.label3 = new System.Windows.Forms.Label();
             this.label2 = new System.Windows.Forms.Label();
@@ -116,7 +116,7 @@ namespace SuperLanledex.hmi.tools
             this.imageButton4.Location = new System.Drawing.Point(344, 12);
             this.imageButton4.Name = "imageButton4";
             this.imageButton4.Size = new System.Drawing.Size(84, 86);
-            this.imageButton4.Style = SuperLanledex.hmi.tools.ImageButtonStyle.RadioButton;
+            this.imageButton4.Style = SuperSverker.hmi.ImageButtonStyle.RadioButton;
             this.imageButton4.TabIndex = 10;
             this.imageButton4.CheckedChanged += new System.EventHandler(this.imageButton_CheckedChanged);
             // 
@@ -128,7 +128,7 @@ namespace SuperLanledex.hmi.tools
             this.imageButton3.Location = new System.Drawing.Point(233, 12);
             this.imageButton3.Name = "imageButton3";
             this.imageButton3.Size = new System.Drawing.Size(84, 86);
-            this.imageButton3.Style = SuperLanledex.hmi.tools.ImageButtonStyle.RadioButton;
+            this.imageButton3.Style = SuperSverker.hmi.ImageButtonStyle.RadioButton;
             this.imageButton3.TabIndex = 9;
             this.imageButton3.CheckedChanged += new System.EventHandler(this.imageButton_CheckedChanged);
             // 
@@ -140,7 +140,7 @@ namespace SuperLanledex.hmi.tools
             this.imageButton2.Location = new System.Drawing.Point(123, 12);
             this.imageButton2.Name = "imageButton2";
             this.imageButton2.Size = new System.Drawing.Size(84, 86);
-            this.imageButton2.Style = SuperLanledex.hmi.tools.ImageButtonStyle.RadioButton;
+            this.imageButton2.Style = SuperSverker.hmi.ImageButtonStyle.RadioButton;
             this.imageButton2.TabIndex = 8;
             this.imageButton2.CheckedChanged += new System.EventHandler(this.imageButton_CheckedChanged);
             // 
@@ -152,7 +152,7 @@ namespace SuperLanledex.hmi.tools
             this.imageButton1.Location = new System.Drawing.Point(13, 12);
             this.imageButton1.Name = "imageButton1";
             this.imageButton1.Size = new System.Drawing.Size(84, 86);
-            this.imageButton1.Style = SuperLanledex.hmi.tools.ImageButtonStyle.RadioButton;
+            this.imageButton1.Style = SuperSverker.hmi.ImageButtonStyle.RadioButton;
             this.imageButton1.TabIndex = 7;
             this.imageButton1.CheckedChanged += new System.EventHandler(this.imageButton_CheckedChanged);
             // 

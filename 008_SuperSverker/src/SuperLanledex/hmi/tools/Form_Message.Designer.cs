@@ -1,4 +1,6 @@
 #pragma warning disable 1591
+using SuperSverker.hmi;
+
 namespace SuperLanledex.hmi.tools
 {
     partial class Form_Message

@@ -2,6 +2,7 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
+using SuperSverker.hmi;
 
 namespace SuperLanledex.hmi.tools
 {

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Languages;
 using SuperSverker.hmi.controls;
-using SuperSverker.hmi.drawing;
 using SuperSverker.logic.Sessions;
 
 namespace SuperSverker.hmi.applications

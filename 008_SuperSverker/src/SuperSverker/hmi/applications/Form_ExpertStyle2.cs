@@ -8,5 +8,5 @@ namespace SuperSverker.hmi.applications
     /// <summary>
     /// There is no None value, so the default value is Fault.
     /// </summary>
-    public enum Form_ExpertStyle2 { Fault, Sequence, Pulse }
+    public enum Form_ExpertStyle2 { Fault, Sequence, Pulse, Distance }
 }

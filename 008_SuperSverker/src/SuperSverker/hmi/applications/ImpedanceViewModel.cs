@@ -1,9 +1,11 @@
 using System;
 using System.ComponentModel;
+using System.Numerics;
 using System.Diagnostics;
 using System.Windows.Forms;
 using SuperSverker.logic;
 using SuperSverker.logic.Sessions;
+using SuperLanledex.logic.Sessions;
 
 namespace SuperSverker.hmi.applications
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
+using System.Numerics;
 using System.Windows.Forms;
 using SuperSverker.logic;
 using SuperSverker.logic.Sessions;
@@ -10,6 +11,7 @@ using SuperSverker.hmi.tools;
 using SverkerDLL;
 using Languages;
 using SverkerUtils.hmi;
+using SuperLanledex.hmi.tools;
 
 namespace SuperSverker.hmi.applications
 {
@@ -1713,9 +1715,9 @@ namespace SuperSverker.hmi.applications
 			debugZsBox.ValueChanged += delegate { vm.Zs = debugZsBox.Value; };
 			p["NotReadOnly"] += delegate { debugPanel.Enabled = vm.NotReadOnly; };
 
-			debugIfBox.GotFocus += delegate { vm.TestMethodIndex = (int)TestMethod.CONST_CURRENT; };
-			debugUfBox.GotFocus += delegate { vm.TestMethodIndex = (int)TestMethod.CONST_VOLTAGE; };
-			debugZsBox.GotFocus += delegate { vm.TestMethodIndex = (int)TestMethod.CONST_SOURCE_Z; };
+			debugIfBox.GotFocus += delegate { vm.TestMethodIndex = (int)ImpedanceTestMethod.CONST_CURRENT; };
+			debugUfBox.GotFocus += delegate { vm.TestMethodIndex = (int)ImpedanceTestMethod.CONST_VOLTAGE; };
+			debugZsBox.GotFocus += delegate { vm.TestMethodIndex = (int)ImpedanceTestMethod.CONST_SOURCE_Z; };
 
 			p["Stopped"] += delegate { menuButton.Enabled = vm.Stopped; };
 

@@ -29,17 +29,17 @@ namespace SuperSverker.hmi.tools
         private void InitializeComponent()
         {
             this.panel1 = new System.Windows.Forms.Panel();
-            this.contactRadioButton = new SuperSverker.hmi.tools.ImageButton();
-            this.thresholdButton = new SuperSverker.hmi.tools.ImageButton();
-            this.voltageRadioButton = new SuperSverker.hmi.tools.ImageButton();
+            this.contactRadioButton = new SuperSverker.hmi.ImageButton();
+            this.thresholdButton = new SuperSverker.hmi.ImageButton();
+            this.voltageRadioButton = new SuperSverker.hmi.ImageButton();
             this.panel2 = new System.Windows.Forms.Panel();
-            this.anyRadioButton = new SuperSverker.hmi.tools.ImageButton();
-            this.openRadioButton = new SuperSverker.hmi.tools.ImageButton();
-            this.closeRadioButton = new SuperSverker.hmi.tools.ImageButton();
+            this.anyRadioButton = new SuperSverker.hmi.ImageButton();
+            this.openRadioButton = new SuperSverker.hmi.ImageButton();
+            this.closeRadioButton = new SuperSverker.hmi.ImageButton();
             this.panel3 = new System.Windows.Forms.Panel();
-            this.okButton = new SuperSverker.hmi.tools.ImageButton();
-            this.timeButton = new SuperSverker.hmi.tools.ImageButton();
-            this.onCheckBox = new SuperSverker.hmi.tools.ImageButton();
+            this.okButton = new SuperSverker.hmi.ImageButton();
+            this.timeButton = new SuperSverker.hmi.ImageButton();
+            this.onCheckBox = new SuperSverker.hmi.ImageButton();
             this.panel1.SuspendLayout();
             this.panel2.SuspendLayout();
             this.panel3.SuspendLayout();
@@ -62,7 +62,7 @@ namespace SuperSverker.hmi.tools
             this.contactRadioButton.Location = new System.Drawing.Point(302, 9);
             this.contactRadioButton.Name = "contactRadioButton";
             this.contactRadioButton.Size = new System.Drawing.Size(120, 55);
-            this.contactRadioButton.Style = SuperSverker.hmi.tools.ImageButtonStyle.RadioButton;
+            this.contactRadioButton.Style = SuperSverker.hmi.ImageButtonStyle.RadioButton;
             this.contactRadioButton.TabIndex = 3;
             // 
             // thresholdButton
@@ -75,7 +75,7 @@ namespace SuperSverker.hmi.tools
             this.thresholdButton.Location = new System.Drawing.Point(156, 9);
             this.thresholdButton.Name = "thresholdButton";
             this.thresholdButton.Size = new System.Drawing.Size(120, 55);
-            this.thresholdButton.Style = SuperSverker.hmi.tools.ImageButtonStyle.PushButton;
+            this.thresholdButton.Style = SuperSverker.hmi.ImageButtonStyle.PushButton;
             this.thresholdButton.TabIndex = 2;
             this.thresholdButton.Text = "10.0 V";
             this.thresholdButton.Visible = false;
@@ -89,7 +89,7 @@ namespace SuperSverker.hmi.tools
             this.voltageRadioButton.Location = new System.Drawing.Point(10, 9);
             this.voltageRadioButton.Name = "voltageRadioButton";
             this.voltageRadioButton.Size = new System.Drawing.Size(120, 55);
-            this.voltageRadioButton.Style = SuperSverker.hmi.tools.ImageButtonStyle.RadioButton;
+            this.voltageRadioButton.Style = SuperSverker.hmi.ImageButtonStyle.RadioButton;
             this.voltageRadioButton.TabIndex = 1;
             this.voltageRadioButton.CheckedChanged += new System.EventHandler(this.voltageRadioButton_CheckedChanged);
             // 
@@ -110,7 +110,7 @@ namespace SuperSverker.hmi.tools
             this.anyRadioButton.Location = new System.Drawing.Point(302, 9);
             this.anyRadioButton.Name = "anyRadioButton";
             this.anyRadioButton.Size = new System.Drawing.Size(120, 55);
-            this.anyRadioButton.Style = SuperSverker.hmi.tools.ImageButtonStyle.RadioButton;
+            this.anyRadioButton.Style = SuperSverker.hmi.ImageButtonStyle.RadioButton;
             this.anyRadioButton.TabIndex = 3;
             // 
             // openRadioButton
@@ -121,7 +121,7 @@ namespace SuperSverker.hmi.tools
             this.openRadioButton.Location = new System.Drawing.Point(156, 9);
             this.openRadioButton.Name = "openRadioButton";
             this.openRadioButton.Size = new System.Drawing.Size(120, 55);
-            this.openRadioButton.Style = SuperSverker.hmi.tools.ImageButtonStyle.RadioButton;
+            this.openRadioButton.Style = SuperSverker.hmi.ImageButtonStyle.RadioButton;
             this.openRadioButton.TabIndex = 2;
             // 
             // closeRadioButton
@@ -132,7 +132,7 @@ namespace SuperSverker.hmi.tools
             this.closeRadioButton.Location = new System.Drawing.Point(10, 9);
             this.closeRadioButton.Name = "closeRadioButton";
             this.closeRadioButton.Size = new System.Drawing.Size(120, 55);
-            this.closeRadioButton.Style = SuperSverker.hmi.tools.ImageButtonStyle.RadioButton;
+            this.closeRadioButton.Style = SuperSverker.hmi.ImageButtonStyle.RadioButton;
             this.closeRadioButton.TabIndex = 1;
             // 
             // panel3
@@ -152,7 +152,7 @@ namespace SuperSverker.hmi.tools
             this.okButton.Location = new System.Drawing.Point(302, 9);
             this.okButton.Name = "okButton";
             this.okButton.Size = new System.Drawing.Size(120, 55);
-            this.okButton.Style = SuperSverker.hmi.tools.ImageButtonStyle.PushButton;
+            this.okButton.Style = SuperSverker.hmi.ImageButtonStyle.PushButton;
             this.okButton.TabIndex = 3;
             // 
             // timeButton
@@ -165,7 +165,7 @@ namespace SuperSverker.hmi.tools
             this.timeButton.Location = new System.Drawing.Point(156, 9);
             this.timeButton.Name = "timeButton";
             this.timeButton.Size = new System.Drawing.Size(120, 55);
-            this.timeButton.Style = SuperSverker.hmi.tools.ImageButtonStyle.PushButton;
+            this.timeButton.Style = SuperSverker.hmi.ImageButtonStyle.PushButton;
             this.timeButton.TabIndex = 2;
             this.timeButton.Text = "10 ms";
             this.timeButton.Click += new System.EventHandler(this.timeButton_Click);
@@ -178,7 +178,7 @@ namespace SuperSverker.hmi.tools
             this.onCheckBox.Location = new System.Drawing.Point(10, 9);
             this.onCheckBox.Name = "onCheckBox";
             this.onCheckBox.Size = new System.Drawing.Size(120, 55);
-            this.onCheckBox.Style = SuperSverker.hmi.tools.ImageButtonStyle.CheckBox;
+            this.onCheckBox.Style = SuperSverker.hmi.ImageButtonStyle.CheckBox;
             this.onCheckBox.TabIndex = 1;
             this.onCheckBox.CheckedChanged += new System.EventHandler(this.onCheckBox_CheckedChanged);
             // 

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Languages;
-using SverkerHal;
 
 namespace SuperSverker.hmi.tools
 {

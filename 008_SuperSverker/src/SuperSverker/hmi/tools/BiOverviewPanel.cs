@@ -1,8 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
-using SuperSverker.Languages;
 using SuperSverker.hmi;
-using Event = SuperSverker.logic.Event;
 using SuperSverker.logic;
 using SuperSverker.hmi.tools;
 
@@ -11,7 +9,7 @@ namespace SuperSverker.hmi.tools
     public class BiOverviewPanel : UserControl
     {
         private System.ComponentModel.IContainer components;
-		private GroupBox groupBox1;
+		private SuperLanledex.hmi.GroupBox groupBox1;
 		public BiButton biButton;
 		public System.Windows.Forms.Panel panel2;
 		public System.Windows.Forms.Panel panel1;
@@ -62,7 +60,7 @@ namespace SuperSverker.hmi.tools
 
         private void InitializeComponent()
         {
-			this.groupBox1 = new SuperSverker.hmi.GroupBox();
+			this.groupBox1 = new SuperLanledex.hmi.GroupBox();
 			this.panel2 = new System.Windows.Forms.Panel();
             this.openRadioButton = new SuperSverker.hmi.ImageButton();
             this.closeRadioButton = new SuperSverker.hmi.ImageButton();
@@ -70,7 +68,7 @@ namespace SuperSverker.hmi.tools
 			this.panel1 = new System.Windows.Forms.Panel();
             this.voltageRadioButton = new SuperSverker.hmi.ImageButton();
             this.contactRadioButton = new SuperSverker.hmi.ImageButton();
-            this.biButton = new SuperSverker.hmi.BiButton();
+            this.biButton = new SuperSverker.hmi.tools.BiButton();
 			this.groupBox1.SuspendLayout();
             this.panel2.SuspendLayout();
             this.panel1.SuspendLayout();

@@ -8,7 +8,7 @@ namespace SuperSverker.hmi.tools
 	public class Form_BiVoltage : Form
 	{
 		private System.ComponentModel.IContainer components;
-		private GroupBox groupBox1;
+		private SuperLanledex.hmi.GroupBox groupBox1;
         private ImageButton okButton;
 		private PictureBox pictureBox2;
 		private PictureBox pictureBox1;
@@ -38,7 +38,7 @@ namespace SuperSverker.hmi.tools
 		private void InitializeComponent()
 		{
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(Form_BiVoltage));
-            this.groupBox1 = new SuperSverker.hmi.GroupBox();
+            this.groupBox1 = new SuperLanledex.hmi.GroupBox();
             this.hysteresisBox = new SuperSverker.hmi.NumericBox();
             this.thresholdBox = new SuperSverker.hmi.NumericBox();
             this.okButton = new SuperSverker.hmi.ImageButton();

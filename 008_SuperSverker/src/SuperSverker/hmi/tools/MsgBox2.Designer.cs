@@ -29,8 +29,8 @@ namespace SuperSverker.hmi.tools
         private void InitializeComponent()
         {
             this.labelInformation = new System.Windows.Forms.Label();
-            this.buttonOK = new SuperSverker.hmi.tools.ImageButton();
-            this.buttonCancel = new SuperSverker.hmi.tools.ImageButton();
+            this.buttonOK = new SuperSverker.hmi.ImageButton();
+            this.buttonCancel = new SuperSverker.hmi.ImageButton();
             this.SuspendLayout();
             // 
             // labelInformation
@@ -51,7 +51,7 @@ namespace SuperSverker.hmi.tools
             this.buttonOK.Location = new System.Drawing.Point(267, 118);
             this.buttonOK.Name = "buttonOK";
             this.buttonOK.Size = new System.Drawing.Size(110, 50);
-            this.buttonOK.Style = SuperSverker.hmi.tools.ImageButtonStyle.PushButton;
+            this.buttonOK.Style = SuperSverker.hmi.ImageButtonStyle.PushButton;
             this.buttonOK.TabIndex = 3;
             this.buttonOK.Visible = true;
             this.buttonOK.Click += new System.EventHandler(this.button1_Click);
@@ -65,7 +65,7 @@ namespace SuperSverker.hmi.tools
             this.buttonCancel.Location = new System.Drawing.Point(9, 118);
             this.buttonCancel.Name = "buttonCancel";
             this.buttonCancel.Size = new System.Drawing.Size(110, 50);
-            this.buttonCancel.Style = SuperSverker.hmi.tools.ImageButtonStyle.PushButton;
+            this.buttonCancel.Style = SuperSverker.hmi.ImageButtonStyle.PushButton;
             this.buttonCancel.TabIndex = 4;
             this.buttonCancel.Visible = false;
             this.buttonCancel.Click += new System.EventHandler(this.buttonCancel_Click);

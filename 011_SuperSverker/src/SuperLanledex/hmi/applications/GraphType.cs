@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace SuperLanledex.hmi.applications
+namespace SuperSverker.hmi.applications
 {
     /* Graph Property
      * 
@@ -33,6 +33,11 @@ namespace SuperLanledex.hmi.applications
                     new RangeSpec(100, 0.1, 1)
                     });
             }
+        }
+
+        public override SuperSverker.hmi.tools.Keypad.Type.PropertyType PropType
+        {
+            get { return m_PropType ?? (m_PropType = new SuperSverker.hmi.tools.Keypad.Type.PropertyType(this)); }
         }
 
         /// <summary>

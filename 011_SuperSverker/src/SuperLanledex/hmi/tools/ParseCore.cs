@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 
-using SuperLanledex.hmi.applications;
+using SuperSverker;
+using SuperSverker.hmi.tools;
 
 namespace SuperLanledex.hmi.tools
 {

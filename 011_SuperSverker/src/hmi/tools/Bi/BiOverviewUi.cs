@@ -38,8 +38,8 @@ namespace SuperSverker.hmi.tools.Bi
         private Overview_BI_4_110x110 Bi4;
         private Panel panelBi4Mode;
         private Panel panelBi4Type;
-        private ImageButton buttonCancel;
-        private ImageButton buttonSaveAndExit;
+        private ImageContainer.ImageButton buttonCancel;
+        private ImageContainer.ImageButton buttonSaveAndExit;
         private BiSetupWrapper m_BiSetupWrapper;
         private BiSetupWrapper m_GlobalBiSetupWrapper;
         private bool ExpertModeEnabled;

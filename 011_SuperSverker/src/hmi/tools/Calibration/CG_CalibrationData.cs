@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using SverkerDLL;
-using SverkerDLL.IO.Ports.Serial;
 using System.Windows.Forms;
 using Languages;
 using System.Threading;
-using BackupReportSettings;
 
 namespace SuperSverker.hmi.tools.Calibration
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Xml;
-using SverkerDLL.ReportHandling;
 
 namespace SuperSverker.hmi.tools.Calibration
 {

@@ -5,10 +5,8 @@ using System.Drawing;
 using System.Threading;
 using System.Windows;
 using System.Windows.Forms;
-using SVERKER_MessageBox;
 using SverkerDLL;
 using System.Linq;
-using SuperSverker.Properties;
 using Languages;
 using ImageContainer;
 #endregion

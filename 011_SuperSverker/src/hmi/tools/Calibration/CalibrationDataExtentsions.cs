@@ -1,13 +1,6 @@
 using System;
-using SuperSverker.CalTable;
 using System.Xml;
 using System.Windows.Forms;
-using Sverker.Calibration;
-using Sverker.Sverker;
-using SComp;
-using Ccrp;
-using Ccrp.MeasuredData;
-using Ccrp.CalTable;
 using GardeRix;
 
 namespace SuperSverker.hmi.tools.Calibration {

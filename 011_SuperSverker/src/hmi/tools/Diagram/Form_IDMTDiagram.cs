@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using SuperSverker.hmi.controls.buttons;
 using SuperSverker.hmi.controls.buttons.Confirmation;
-using SuperSverker.hmi.measurements;
+using ButtonState = SuperSverker.hmi.controls.buttons.ButtonState;
 namespace SuperSverker.hmi.tools.Diagram
 {
     public class Form_IDMTDiagram : Form

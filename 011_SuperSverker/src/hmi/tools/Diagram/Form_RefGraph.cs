@@ -183,12 +183,10 @@ namespace SuperSverker.hmi.tools.Diagram
             {
                 if (!background)
                 {
-                    // Sends message 0x14f to the combo box, with wParam 1, to open its drop-down
-                    // on its own. This only happens when no stored curves were loaded and the form
-                    // is not being built in the background, so a new user lands straight on the
-                    // curve type list.
-                    Microsoft.WindowsCE.Forms.Message msg = Microsoft.WindowsCE.Forms.Message.Create(this.graphType.Handle, 0x14f, (IntPtr)1, IntPtr.Zero);
-                    Microsoft.WindowsCE.Forms.MessageWindow.SendMessage(ref msg);
+                    // Opens the combo box's drop-down on its own. This only happens when no stored
+                    // curves were loaded and the form is not being built in the background, so a
+                    // new user lands straight on the curve type list.
+                    this.graphType.DroppedDown = true;
                 }
 
             }

@@ -1,12 +1,8 @@
-using BaseDef;
-using CommunicationLib;
 using SuperSverker.hmi.controls;
-using SuperSverker.hmi.controls.parameter;
 using System.Windows.Forms;
 using SuperSverker.hmi.applications;
 using Keypad = SuperSverker.hmi.tools.Keypad;
 using Enumerations = SuperSverker.hmi.tools.Keypad.Enumerations;
-using Resources = SuperSverker.hmi.res.Resources;
 
 namespace SuperSverker.hmi.tools.Keypad.Type
 {

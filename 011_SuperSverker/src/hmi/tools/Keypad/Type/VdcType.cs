@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using SuperSverker.hmi.applications;
-using SuperSverker.hmi.extensions;
 using SuperSverker.hmi.tools.Keypad.Enumerations;
 
 namespace SuperSverker.hmi.tools.Keypad.Type

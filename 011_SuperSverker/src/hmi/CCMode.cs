@@ -1,0 +1,13 @@
+namespace SuperSverker.hmi
+{
+    /// <summary>
+    /// Values of SYSTEM_SETTINGS.CCModeEnabledDisabled: whether the instrument offers continuous
+    /// current mode.
+    /// </summary>
+    public enum CCMEnable { Disabled = 0, Enabled = 1 }
+
+    /// <summary>
+    /// Values of SYSTEM_SETTINGS.CCModeOnOff: continuous current mode off or on.
+    /// </summary>
+    public enum CCMMode { CCM_OFF = 0, CCM_REF = 1 }
+}
