@@ -30,19 +30,19 @@ namespace SverkerUtils.hmi
         private void InitializeComponent()
         {
             this.panel_bottom = new System.Windows.Forms.Panel();
-            this.OnOffButton = new GardeRix.hmi.ImageButton();
-            this.SaveHoldButton = new GardeRix.hmi.ImageButton();
-            this.ConfirmButton = new GardeRix.hmi.ImageButton();
+            this.OnOffButton = new SverkerUtils.hmi.ImageButton();
+            this.SaveHoldButton = new SverkerUtils.hmi.ImageButton();
+            this.ConfirmButton = new SverkerUtils.hmi.ImageButton();
             this.FilterButton = new System.Windows.Forms.Button();
             this.panel1 = new System.Windows.Forms.Panel();
-            this.ContactButton = new GardeRix.hmi.ImageButton();
+            this.ContactButton = new SverkerUtils.hmi.ImageButton();
             this.ThresholdButton = new System.Windows.Forms.Button();
-            this.InternalButton = new GardeRix.hmi.ImageButton();
-            this.VoltageButton = new GardeRix.hmi.ImageButton();
+            this.InternalButton = new SverkerUtils.hmi.ImageButton();
+            this.VoltageButton = new SverkerUtils.hmi.ImageButton();
             this.panel10 = new System.Windows.Forms.Panel();
-            this.ChangeButton = new GardeRix.hmi.ImageButton();
-            this.OpenButton = new GardeRix.hmi.ImageButton();
-            this.CloseButton = new GardeRix.hmi.ImageButton();
+            this.ChangeButton = new SverkerUtils.hmi.ImageButton();
+            this.OpenButton = new SverkerUtils.hmi.ImageButton();
+            this.CloseButton = new SverkerUtils.hmi.ImageButton();
             this.panel_bottom.SuspendLayout();
             this.panel1.SuspendLayout();
             this.panel10.SuspendLayout();

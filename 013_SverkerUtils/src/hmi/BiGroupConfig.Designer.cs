@@ -30,12 +30,12 @@ namespace SverkerUtils.hmi {
         {
             this.panel_top = new System.Windows.Forms.Panel();
             this.ConfigOptionSelectorPlaceHolder = new SverkerUtils.hmi.BiChannelConfig();
-            this.ExtStopButton = new GardeRix.hmi.ImageButton();
-            this.ExtStartButton = new GardeRix.hmi.ImageButton();
-            this.BI4Button = new GardeRix.hmi.ImageButton();
-            this.BI3Button = new GardeRix.hmi.ImageButton();
-            this.BI2Button = new GardeRix.hmi.ImageButton();
-            this.BI1Button = new GardeRix.hmi.ImageButton();
+            this.ExtStopButton = new SverkerUtils.hmi.ImageButton();
+            this.ExtStartButton = new SverkerUtils.hmi.ImageButton();
+            this.BI4Button = new SverkerUtils.hmi.ImageButton();
+            this.BI3Button = new SverkerUtils.hmi.ImageButton();
+            this.BI2Button = new SverkerUtils.hmi.ImageButton();
+            this.BI1Button = new SverkerUtils.hmi.ImageButton();
             this.panel_top.SuspendLayout();
             this.SuspendLayout();
             // 
