@@ -100,21 +100,27 @@ public class SverkerUtilsTests
             Click(Field<SverkerUtils.hmi.ImageButton>(view, "OpenButton"));
             // The debounce filter is typed on GardeRix's keypad, which shows its button images.
             var keypadImages = new List<Image>();
+            Exception failure = null;
             var timer = new Timer { Interval = 50 };
             timer.Tick += delegate
             {
                 Form keypad = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Debounce filter");
                 if (keypad == null) return;
                 timer.Stop();
-                var buttons = All(keypad).OfType<ImageButtonBase>().ToDictionary(b => b.Name);
-                keypadImages.Add(ImageOf(buttons["Button2"]));
-                keypadImages.Add(ImageOf(buttons["ButtonOk"]));
-                Click(buttons["Button2"]);
-                Click(buttons["Button5"]);
-                Click(buttons["ButtonOk"]);
+                try
+                {
+                    var buttons = All(keypad).OfType<ImageButtonBase>().ToDictionary(b => b.Name);
+                    keypadImages.Add(ImageOf(buttons["Button2"]));
+                    keypadImages.Add(ImageOf(buttons["ButtonOk"]));
+                    Click(buttons["Button2"]);
+                    Click(buttons["Button5"]);
+                    Click(buttons["ButtonOk"]);
+                }
+                catch (Exception e) { failure = e; keypad.Close(); } // a failure must not hang the modal keypad
             };
             timer.Start();
             Field<Button>(view, "FilterButton").PerformClick();
+            if (failure != null) throw failure;
 
             Assert.Equal(Sense.Contact, settings[1].SenseMode);
             Assert.Equal(Change.Open, settings[1].Direction);
