@@ -37,10 +37,23 @@ namespace SverkerDLL
     }
 
 
+    /// <summary>
+    /// How a BI setup is edited: an application's own table, the sequencer's global setup (state
+    /// 1's key) or one sequencer state against it. TIMED, BINARY_INPUT_INV_OR_TIMED and ANSI are
+    /// display modes the BI screens test for; no setup is made in them.
+    /// </summary>
     public enum BI_SETUP_MODE
     {
         Default,
         Sequencer_Global,
         Sequencer_State,
+        BI_SETUP_TABLE = Default,
+        BI_SETUP_SEQ_GLOBAL = Sequencer_Global,
+        BiWorkSheet = Sequencer_Global,
+        BI_SETUP_SEQ_LOCAL = Sequencer_State,
+        SEQUENCER = Sequencer_State,
+        TIMED = 3,
+        BINARY_INPUT_INV_OR_TIMED = 4,
+        ANSI = 5,
     }
 }

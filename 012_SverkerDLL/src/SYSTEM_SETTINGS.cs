@@ -29,6 +29,14 @@ namespace SverkerDLL {
         public static UInt32 CG_IMPROVED = (UInt32)0;
         public static int MaxUsedWorksheets;
 
+        /// <summary>
+        /// Values of TimeInCycles, CCModeEnabledDisabled, CCModeOnOff and Show3UoOnOff.
+        /// </summary>
+        public enum TIMEINCYCLES { DISABLED = 0, ENABLED = 1 }
+        public enum CONSTANT_CYCLE_AVAILABILITY { NOT_AVAILABLE = 0, AVAILABLE = 1 }
+        public enum CONSTANT_CYCLE_ONOFF { OFF = 0, ON = 1 }
+        public enum SHOW3UO_ON_OFF { OFF = 0, ON = 1 }
+
         public SYSTEM_SETTINGS() {
         }
 

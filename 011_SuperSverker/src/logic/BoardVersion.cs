@@ -149,39 +149,39 @@ namespace SuperSverker.logic
                 // get version
                 // application
                 uint type = 1;
-                if (canbusIf.GetVersion(name, out version, type))
+                if (canbusIf.GetVersion(name, ref version, type))
                     list.Add(version);
                 else
                     list.Add(VERSION.NO_VALUE);
                 // bootloader
                 type = 2;
-                if (canbusIf.GetVersion(name, out version, type))
+                if (canbusIf.GetVersion(name, ref version, type))
                     list.Add(version);
                 else
                     list.Add(VERSION.NO_VALUE);
                 // crc releated to application
                 bool IsApplication = false;
-                if (canbusIf.GetFlashCRC(name, out version, IsApplication))
+                if (canbusIf.GetFlashCRC(name, ref version, IsApplication))
                     list.Add(version);
                 else
                     list.Add(VERSION.NO_VALUE);
                 // hardware version
                 type = 3;
-                if (canbusIf.GetVersion(name, out version, type))
+                if (canbusIf.GetVersion(name, ref version, type))
                     list.Add(version);
                 else
                     list.Add(VERSION.NO_VALUE);
 
                 // flash version
                 type = 4;
-                if (canbusIf.GetVersion(name, out version, type))
+                if (canbusIf.GetVersion(name, ref version, type))
                     list.Add(version);
                 else
                     list.Add(VERSION.NO_VALUE);
 
                 // bootloader crc
                 IsApplication = true;
-                if (canbusIf.GetFlashCRC(name, out version, IsApplication))
+                if (canbusIf.GetFlashCRC(name, ref version, IsApplication))
                     list.Add(version);
                 else
                     list.Add(VERSION.NO_VALUE);

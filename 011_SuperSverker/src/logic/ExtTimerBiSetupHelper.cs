@@ -8,13 +8,13 @@ namespace SuperSverker.logic
     public static class ExtTimerBiSetupHelper
     {
         /// <summary>
-        /// ExtTimerBinaryInput2 maps to 0x20 and Stop to 0x40. Any other type gives 0, so setting
+        /// Start maps to 0x20 and Stop to 0x40. Any other type gives 0, so setting
         /// or clearing with it changes nothing and every check reads false.
         /// </summary>
         public static byte ByteMask(this ExtTimerBinaryInputType type)
         {
             byte mask = 0;
-            if (type == ExtTimerBinaryInputType.ExtTimerBinaryInput2)
+            if (type == ExtTimerBinaryInputType.Start)
                 mask = 0x20;
             if (type == ExtTimerBinaryInputType.Stop)
                 mask = 0x40;
@@ -22,12 +22,12 @@ namespace SuperSverker.logic
         }
 
         /// <summary>
-        /// ExtTimerBinaryInput2 maps to 0x01, and every other type, Stop included, maps to 0x80.
+        /// Start maps to 0x01, and every other type, Stop included, maps to 0x80.
         /// </summary>
         public static byte InternalByteMask(this ExtTimerBinaryInputType type)
         {
             byte mask = 0;
-            if (type == ExtTimerBinaryInputType.ExtTimerBinaryInput2)
+            if (type == ExtTimerBinaryInputType.Start)
                 mask = 0x01;
             else
                 mask = 0x80;
@@ -70,7 +70,7 @@ namespace SuperSverker.logic
         
         /// <summary>
         /// Moves the TRIP bit and the first active NO, NC or CHG flag between the external and
-        /// internal bit. Example for ExtTimerBinaryInput2 with NO_Mask 0x20 and isActive true: TRIP
+        /// internal bit. Example for Start with NO_Mask 0x20 and isActive true: TRIP
         /// gets 0x01 and loses 0x20, and NO_Mask becomes 0x01.
         /// </summary>
         public static void SetInternal(BiSetupWrapper setup, ExtTimerBinaryInputType type,  bool isActive)

@@ -157,7 +157,7 @@ namespace SuperSverker.logic
 
 							// U4 used as the auxiliary supply keeps its worksheet; its data is not
 							// overwritten by the test.
-							if (rptTest.MachineConfig.U4Config != Report.MachineConfig.U4_SUPPLY_CFGS.Use_CC700 ||
+							if (rptTest.MachineConfig.U4Config != Report.MachineConfig.U4_USAGE.DC_Supply ||
 								!genBase.NAME.Equals("U4"))
 							{
 
@@ -310,7 +310,7 @@ namespace SuperSverker.logic
 				{
 					if (gen.IS_ENABLED)
 					{
-						if (gen.NAME.Equals("U4") && (rptTest.MachineConfig.U4Config == Report.MachineConfig.U4_SUPPLY_CFGS.Use_CC700))
+						if (gen.NAME.Equals("U4") && (rptTest.MachineConfig.U4Config == Report.MachineConfig.U4_USAGE.DC_Supply))
 						{
 							if (resetU4)
 							{
@@ -382,7 +382,7 @@ namespace SuperSverker.logic
 			bool u4SupplySpecificTime = false; // ctrl if supply should be active in test
 
 			// When U4 is the supply its AC type comes from SupplyType; Undefined counts as DC.
-			if (rptTest.MachineConfig.U4Config == Report.MachineConfig.U4_SUPPLY_CFGS.Use_CC700)
+			if (rptTest.MachineConfig.U4Config == Report.MachineConfig.U4_USAGE.DC_Supply)
 			{
 				forceU4AC = true;
 				

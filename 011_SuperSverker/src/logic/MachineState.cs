@@ -17,7 +17,7 @@ namespace SuperSverker.logic
 	{
 		public enum STATE_TYPE { OFF, ON, END_STATE, OFF_DELAY, OFF_DELAY_IDMT };
 		public enum TRIP_TYPE { IGNORE, TRIP, REGISTER, TRIP_STOP_EXE };
-		public enum NO_TRIP_TYPE { IGNORE, STOP_EXE, NEXT_STATE };
+		public enum NO_TRIP_TYPE { IGNORE, STOP_EXE, NEXT_STATE, ON_NO_TRIP = NEXT_STATE };
 		/// <summary>
 		/// Index of the prefault test's states in a recording (worksheets 1 to 3).
 		/// </summary>

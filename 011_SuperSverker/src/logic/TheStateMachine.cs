@@ -865,7 +865,7 @@ namespace SuperSverker.logic
                 return;
             /* Get sverker state for source information */
             state = this.States[current_state];
-            if (state.Property.do_on_trip == MachineState.TRIP_TYPE.NONE)
+            if (state.Property.do_on_trip == MachineState.TRIP_TYPE.IGNORE)
                 return;
 
             // This is unsigned subtraction, so a timestamp before the start wraps around. The

@@ -223,7 +223,7 @@ namespace SuperSverker.logic.Report
                     if (r.Result.Records.Count > 0)
                     {
                         ResultRecord rr = r.Result.Records[0];
-                        if (rr.Event == EventType.OC_1)
+                        if (rr.Event == ResultRecord.RecordEvent.Trip)
                         {
                             cw.WriteLine(T.T("Trip time") + ":\t" + rr.Time);
                             cw.WriteLine();

@@ -78,7 +78,7 @@ namespace SuperSverker.logic.Report
             {
                 return Languages.Translate.T("Timeout");
             }
-            else if (EventType == BI.BI_EVENT_TYPE.Trig)
+            else if (EventType == BI.BI_EVENT_TYPE.Trip)
             {
                 return Languages.Translate.T("Trig");
             }

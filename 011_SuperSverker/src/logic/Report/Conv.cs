@@ -219,7 +219,7 @@ namespace SuperSverker.logic.Report
                 {
                     for (int i = 0; i < rec.Result.Records.Count; i++)
                     {
-                        if (rec.Result.Records[i].Event == Recording.BI_EVENT_TYPE.STOPPED)
+                        if (rec.Result.Records[i].Event == ResultRecord.RecordEvent.ManualStop)
                         {
                             displayResultRecord = i;
                             break;
@@ -749,7 +749,7 @@ namespace SuperSverker.logic.Report
                 string unit = UNIT_CURRENT;
                 if ("U1".Contains(gen.Name) || "U2".Contains(gen.Name) || "U3".Contains(gen.Name) || "U4".Contains(gen.Name) || "3Uo".Contains(gen.Name))
                 {
-                    if (config.VoltageGenConfig != MachineConfig.GENERATOR_CONFIG.Single)
+                    if (config.VoltageGenConfig != MachineConfig.GENERATOR_CONFIG.Individual)
                     {
                         if ("U1".Contains(gen.Name))
                         {
@@ -766,7 +766,7 @@ namespace SuperSverker.logic.Report
                     }
                     unit = UNIT_VOLTAGE;
                 }
-                else if(config.CurrentGenConfig != MachineConfig.GENERATOR_CONFIG.Single)
+                else if(config.CurrentGenConfig != MachineConfig.GENERATOR_CONFIG.Individual)
                 {
                     if ("I3".Contains(gen.Name))
                     {
@@ -912,13 +912,13 @@ namespace SuperSverker.logic.Report
             inString += Languages.Translate.T("Test Method") + ":  ";
             switch (setting.TestMethod)
             {
-                case ImpedanceTestMethod.ConstantCurrent:
+                case ImpedanceTestMethod.If:
                     inString += Languages.Translate.T("Constant Current") + System.Environment.NewLine;
                     break;
-                case ImpedanceTestMethod.ConstantVoltage:
+                case ImpedanceTestMethod.Uf:
                     inString += Languages.Translate.T("Constant Voltage") + System.Environment.NewLine;
                     break;
-                case ImpedanceTestMethod.ConstantZs:
+                case ImpedanceTestMethod.Zs:
                     inString += Languages.Translate.T("Constant Source Impedance") + System.Environment.NewLine;
                     break;
                 default:
@@ -927,12 +927,12 @@ namespace SuperSverker.logic.Report
             }
 
             inString += Languages.Translate.T("GCF") + ":  ";
-            if (setting.GCMode == ImpedanceGCMode.K)
+            if (setting.GCMode == ImpedanceGCMode.Classic)
             {
                 inString += Languages.Translate.T("KNMag") + ": " + String.Format("{0:F1}", setting.K.Complex.Magnitude) + ";  ";
                 inString += Languages.Translate.T("KNAng") + ": " + SuperSverker.logic.Sessions.ComplexElement.ToAngle(setting.K.Complex.Phase).ToString("F1") + "°" + System.Environment.NewLine;
             }
-            else if (setting.GCMode == ImpedanceGCMode.Kxr)
+            else if (setting.GCMode == ImpedanceGCMode.Siemens)
             {
                 inString += Languages.Translate.T("Kr") + ": " + String.Format("{0:F1}", setting.S.Kr) + ";  ";
                 inString += Languages.Translate.T("Kx") + ": " + String.Format("{0:F1}", setting.S.Kx) + System.Environment.NewLine;
@@ -948,13 +948,13 @@ namespace SuperSverker.logic.Report
 
             inString += System.Environment.NewLine;
             List<ImpedanceFaultType> types = new List<ImpedanceFaultType>();
-            types.Add(ImpedanceFaultType.AG);
-            types.Add(ImpedanceFaultType.BG);
-            types.Add(ImpedanceFaultType.CG);
-            types.Add(ImpedanceFaultType.AB);
-            types.Add(ImpedanceFaultType.BC);
-            types.Add(ImpedanceFaultType.CA);
-            types.Add(ImpedanceFaultType.ABCG);
+            types.Add(ImpedanceFaultType.L1E);
+            types.Add(ImpedanceFaultType.L2E);
+            types.Add(ImpedanceFaultType.L3E);
+            types.Add(ImpedanceFaultType.L1L2);
+            types.Add(ImpedanceFaultType.L2L3);
+            types.Add(ImpedanceFaultType.L3L1);
+            types.Add(ImpedanceFaultType.L1L2L3);
 
             string PFF = null;
             foreach (ImpedanceFaultType type in types)
@@ -1079,7 +1079,7 @@ namespace SuperSverker.logic.Report
             int i;
             for (i = 0; i < rec.Result.Records.Count; i++)
             {
-                if (rec.Result.Records[i].Event == Recording.BI_EVENT_TYPE.STOPPED)
+                if (rec.Result.Records[i].Event == ResultRecord.RecordEvent.ManualStop)
                 {
                     index2show = i;
                     break;
@@ -1224,7 +1224,7 @@ namespace SuperSverker.logic.Report
             if (rec.HasMachineConfig)
             {
                 if (rec.MachineConfig.CurrentGenConfig != MachineConfig.GENERATOR_CONFIG.Undefined &&
-                    rec.MachineConfig.CurrentGenConfig != MachineConfig.GENERATOR_CONFIG.Single)
+                    rec.MachineConfig.CurrentGenConfig != MachineConfig.GENERATOR_CONFIG.Individual)
                 {
                     inString = System.Environment.NewLine;
                     inString += Languages.Translate.T("CG mode") + ": ";
@@ -1238,7 +1238,7 @@ namespace SuperSverker.logic.Report
                     }
                 }
                 if (rec.MachineConfig.VoltageGenConfig != MachineConfig.GENERATOR_CONFIG.Undefined &&
-                    rec.MachineConfig.VoltageGenConfig != MachineConfig.GENERATOR_CONFIG.Single)
+                    rec.MachineConfig.VoltageGenConfig != MachineConfig.GENERATOR_CONFIG.Individual)
                 {
                     if (inString == null)
                     {
@@ -1260,9 +1260,9 @@ namespace SuperSverker.logic.Report
                 }
 
                 string line2 = null;
-                if (rec.MachineConfig.U4Config == MachineConfig.U4_MODE.Unit4 &&
+                if (rec.MachineConfig.U4Config == MachineConfig.U4_USAGE.DC_Supply &&
                    (rec.MachineConfig.VoltageGenConfig != MachineConfig.GENERATOR_CONFIG.Undefined) &&
-                    rec.MachineConfig.VoltageGenConfig != MachineConfig.GENERATOR_CONFIG.Single)
+                    rec.MachineConfig.VoltageGenConfig != MachineConfig.GENERATOR_CONFIG.Individual)
                 {
                     // add short info on supply type
                     if (line2 == null)
@@ -1717,7 +1717,7 @@ namespace SuperSverker.logic.Report
                         {
                             for (int i = 0; i < rec.Result.Records.Count; i++)
                             {
-                                if (rec.Result.Records[i].Event == Recording.BI_EVENT_TYPE.STOPPED ||
+                                if (rec.Result.Records[i].Event == ResultRecord.RecordEvent.ManualStop ||
                                     (rec.Result.Records[i].Time != null && rec.Result.Records[i].TrippingBi != null))
                                 {
                                     resultIndexToDisplay = i;

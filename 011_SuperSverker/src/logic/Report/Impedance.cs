@@ -46,15 +46,15 @@ namespace SuperSverker.logic.Report
             tw.Write(Translate.T("Test Method") + ":\t");
             switch (settings.TestMethod)
             {
-                case ImpedanceTestMethod.constant_current:
+                case ImpedanceTestMethod.If:
                     tw.WriteLine(Translate.T("Constant Current"));
                     break;
 
-                case ImpedanceTestMethod.voltage_compensated:
+                case ImpedanceTestMethod.Uf:
                     tw.WriteLine(Translate.T("Constant Voltage"));
                     break;
 
-                case ImpedanceTestMethod.current_compensated:
+                case ImpedanceTestMethod.Zs:
                     tw.WriteLine(Translate.T("Constant Source Impedance"));
                     break;
 
@@ -64,12 +64,12 @@ namespace SuperSverker.logic.Report
                     break;
             }
             tw.Write(Translate.T("GCF:\t"));
-            if (settings.GCMode == ImpedanceGCMode.KN)
+            if (settings.GCMode == ImpedanceGCMode.Classic)
             {
                 tw.WriteLine(Translate.T("KNMag") + "\t" + String.Format("{0:F1}",settings.K.Complex.Magnitude));
                 tw.WriteLine("\t" + Translate.T("KNAng") + "\t" + ComplexElement.ToAngle(settings.K.Complex.Phase).ToString("F1") + " °");
             }
-            else if (settings.GCMode == ImpedanceGCMode.Split)
+            else if (settings.GCMode == ImpedanceGCMode.Siemens)
             {
                 tw.WriteLine(Translate.T("Kr") + "\t" + String.Format("{0:F1}", settings.S.Kr));
                 tw.WriteLine("\t" + Translate.T("Kx") + "\t" + String.Format("{0:F1}", settings.S.Kx));
@@ -96,13 +96,13 @@ namespace SuperSverker.logic.Report
             // This fixed order sets the order of fault sections in both result blocks. A type not
             // in the list is never printed.
             List<ImpedanceFaultType> fttypes = new List<ImpedanceFaultType>() { 
-                    ImpedanceFaultType.ag_TYPE,
-                    ImpedanceFaultType.bg_TYPE,
-                    ImpedanceFaultType.cg_TYPE,
-                    ImpedanceFaultType.ab_TYPE,
-                    ImpedanceFaultType.bc_TYPE,
-                    ImpedanceFaultType.ca_TYPE,
-                    ImpedanceFaultType.abc_TYPE};
+                    ImpedanceFaultType.L1E,
+                    ImpedanceFaultType.L2E,
+                    ImpedanceFaultType.L3E,
+                    ImpedanceFaultType.L1L2,
+                    ImpedanceFaultType.L2L3,
+                    ImpedanceFaultType.L3L1,
+                    ImpedanceFaultType.L1L2L3};
 
             tw.WriteLine(Translate.T("Results"));
             tw.WriteLine();

@@ -178,7 +178,7 @@ namespace SuperSverker.logic.Report
 
                     if (genType == 1)
                     {
-                        if (voltageGenType == MachineConfig.GENERATOR_CONFIG.Independent)
+                        if (voltageGenType == MachineConfig.GENERATOR_CONFIG.Individual)
                         {
                             this.m_tripLog.DefineColumn(TRIP_LOG_FIELD_TYPE.Voltage, Utilities.GetGenDisplayName(genName), 90);
                         }
@@ -192,7 +192,7 @@ namespace SuperSverker.logic.Report
                     }
                     else
                     {
-                        if (currentGenType == MachineConfig.GENERATOR_CONFIG.Independent)
+                        if (currentGenType == MachineConfig.GENERATOR_CONFIG.Individual)
                         {
                             this.m_tripLog.DefineColumn(TRIP_LOG_FIELD_TYPE.Current, Utilities.GetGenDisplayName(genName), 90);
                         }
@@ -249,7 +249,7 @@ namespace SuperSverker.logic.Report
 
                     if (genType == 1)
                     {
-                        if (voltageGenType == MachineConfig.GENERATOR_CONFIG.Independent)
+                        if (voltageGenType == MachineConfig.GENERATOR_CONFIG.Individual)
                         {
                             this.m_tripLog.DefineColumn(TRIP_LOG_FIELD_TYPE.Voltage, Utilities.GetGenDisplayName(genName), 90);
                         }
@@ -261,7 +261,7 @@ namespace SuperSverker.logic.Report
                     }
                     else
                     {
-                        if (currentGenType == MachineConfig.GENERATOR_CONFIG.Independent)
+                        if (currentGenType == MachineConfig.GENERATOR_CONFIG.Individual)
                         {
                             this.m_tripLog.DefineColumn(TRIP_LOG_FIELD_TYPE.Current, Utilities.GetGenDisplayName(genName), 90);
                         }
@@ -651,7 +651,7 @@ namespace SuperSverker.logic.Report
                 // With more than one state and a short BI response, state 1's MaxDuration is
                 // subtracted and shown as "Σt -S1". The full sum follows on a second "Σt" row. For
                 // example, states of 100, 30 and 20 ms give 50 and then 150.
-                if (stateCount > 1 && this.m_recording.Settings.States[0].Bi.BI_Response == BI.BI_GUI_RESPONSE.Short)
+                if (stateCount > 1 && this.m_recording.Settings.States[0].Bi.BI_Response == BI_Settings.BI_ACTION.None)
                 {
                 	showTime -= (int)this.m_recording.Settings.States[0].MaxDuration;
                 }

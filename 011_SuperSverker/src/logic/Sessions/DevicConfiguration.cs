@@ -63,8 +63,8 @@ namespace SuperSverker.logic.Sessions
 
             List<GeneratorBase> activeDeviceList = DeviceDatabase.Instance.GetActiveGenerators();
 
-            CGConfiguration_Normal = GetNodeList(activeDeviceList, (uint)deviceType.CURRENT, ref cgConfigList_String, ref cgConfigList_Int);
-            VGConfiguration_Normal = GetNodeList(activeDeviceList, (uint)deviceType.VOLTAGE, ref vgConfigList_String, ref vgConfigList_Int);
+            CGConfiguration_Normal = GetNodeList(activeDeviceList, (uint)DeviceTypeEnum.CG, ref cgConfigList_String, ref cgConfigList_Int);
+            VGConfiguration_Normal = GetNodeList(activeDeviceList, (uint)DeviceTypeEnum.VG, ref vgConfigList_String, ref vgConfigList_Int);
             VG4_IsSupply = VG4IsSupply(activeDeviceList);
 
             CanOpenManager.Instance.SetVamMicroResolution("IO", new Dictionary<uint, uint>(){{1, 0},{2, 0},{3, 1}});
@@ -77,7 +77,7 @@ namespace SuperSverker.logic.Sessions
             // supply-mode ones that the CG group leaves out.
             foreach (GeneratorBase generator in activeDeviceList)
             {
-               if (generator.Generator_Setup.deviceType == (long)deviceType.CURRENT)
+               if (generator.Generator_Setup.deviceType == (long)DeviceTypeEnum.CG)
                     zxCG.Add(generator.NAME);
 
             }

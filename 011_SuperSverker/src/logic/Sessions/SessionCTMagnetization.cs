@@ -62,6 +62,11 @@ namespace SuperSverker.logic.Sessions
             public const int FAULT_INDEX = 2;
             public const int RAMPING_INDEX = 3;
         }
+
+        /// <summary>
+        /// The state machine's states of this session, as added in the constructor.
+        /// </summary>
+        internal enum CurrentState { ON = 1 }
         #endregion
 
         #region refactoring help
@@ -211,7 +216,7 @@ namespace SuperSverker.logic.Sessions
 
             foreach (GeneratorBase gen in currentlyActiveDevices)
             {
-                if (gen.DEVICE_TYPE != (ushort)DeviceData.DEVICE_TYPE.GENERATOR)
+                if (gen.DEVICE_TYPE != (ushort)DeviceTypeEnum.VG)
                     continue;
                 if (gen.NAME.Equals("U1"))
                 {
@@ -257,7 +262,7 @@ namespace SuperSverker.logic.Sessions
             bool supply_ok = true;
             foreach (GeneratorBase gen in currentlyActiveDevices)
             {
-                if (gen.DEVICE_TYPE != (ushort)DeviceData.DEVICE_TYPE.GENERATOR)
+                if (gen.DEVICE_TYPE != (ushort)DeviceTypeEnum.VG)
                     continue;
 
                 if (gen.NAME.Equals("U1"))
@@ -479,7 +484,7 @@ namespace SuperSverker.logic.Sessions
         public override void SessionMessage(StopMessage message)
         {
             // task: allow stop abruptly
-            SM.Stop();
+            SM.Stop(0);
             Stop = true;
             Measuring = false;
             // The GUI receives a single zero point as a non-live result to clear the plot.
@@ -540,7 +545,7 @@ namespace SuperSverker.logic.Sessions
                                 gens.Status.Contains(RawMeasurement.STATUS.CURRENT_SPAN_ERROR))
                             {
                                 Measuring = false;
-                                SM.Stop();
+                                SM.Stop(0);
                                 MessageToGuiAction(new Error { Data = 5 });
                             }
                         }
@@ -613,7 +618,7 @@ namespace SuperSverker.logic.Sessions
 
         public override bool  StopTestSession()
         {
-            SM.Stop();
+            SM.Stop(0);
             // This local list shadows the field, so the stored newMeasurements is left unchanged
             // here.
             List<CTMeasurement> newMeasurements = new List<CTMeasurement> { new CTMeasurement(0, 0) };

@@ -478,7 +478,7 @@ namespace SuperSverker.logic.Sessions {
             manualStop = false;
             SYSTEM_SETTINGS settings = new SYSTEM_SETTINGS();
             settings.Reg2val(@"SOFTWARE\Sverker900");
-            if(settings.EXPERT_MODE_ON_OFF == (uint)EXPERTMODE.ON)
+            if(settings.EXPERT_MODE_ON_OFF == (uint)Report.MachineConfig.EXPERTMODE.ON)
                 AdvancedModeOn = true;
 
             if(!(currentState == HMISettings.MODE_ONTIME_HOLD))
@@ -887,7 +887,7 @@ namespace SuperSverker.logic.Sessions {
                 }
                 
                 if(addToTripLog) {
-                    if(generator.DEVICE_TYPE == (long)DeviceType.VOLTAGE)
+                    if(generator.DEVICE_TYPE == (long)DeviceTypeEnum.VG)
                         tripResult.tripLog.DefineColumn(TRIP_LOG_FIELD_TYPE.Voltage, genDisplayName);
                     else
                         tripResult.tripLog.DefineColumn(TRIP_LOG_FIELD_TYPE.Current, genDisplayName); 
@@ -946,7 +946,7 @@ namespace SuperSverker.logic.Sessions {
                 }
                 
                 if(addToTripLog) {
-                    if(generator.DEVICE_TYPE == (long)DeviceType.VOLTAGE)
+                    if(generator.DEVICE_TYPE == (long)DeviceTypeEnum.VG)
                         tripResult.tripLog.DefineColumn(TRIP_LOG_FIELD_TYPE.Voltage, genDisplayName);
                     else
                         tripResult.tripLog.DefineColumn(TRIP_LOG_FIELD_TYPE.Current, genDisplayName); 
@@ -1611,7 +1611,7 @@ namespace SuperSverker.logic.Sessions {
                     uint i = 1;
                     {
                         SuperSverker.logic.Report.State inState = new SuperSverker.logic.Report.State();
-                        inState.BO = SM.States[i].BO ? SuperSverker.logic.Report.State.BO_STATUS.UP : SuperSverker.logic.Report.State.BO_STATUS.DOWN;
+                        inState.BO = SM.States[i].BO ? SuperSverker.logic.Report.State.BO_STATUS.On : SuperSverker.logic.Report.State.BO_STATUS.Off;
                         inState.Bi.BI_Response = SuperSverker.logic.Report.BI_Settings.BI_ACTION.None;
                         // The BI response stays None when state 1 has no trip type set.
                         if(SM.States[1].ON_TRIP != 0) {
@@ -1623,7 +1623,7 @@ namespace SuperSverker.logic.Sessions {
                         SuperSverker.logic.Report.Generator_Settings genList = new SuperSverker.logic.Report.Generator_Settings();
                         foreach (GeneratorBase g in listGen) {
                             if(g.ACTIVE) {
-                                SuperSverker.logic.Report.RptGenerator genSettings = AddSettings(g, i, g.DEVICE_TYPE == (uint)DeviceType.VOLTAGE, machineConfig);
+                                SuperSverker.logic.Report.RptGenerator genSettings = AddSettings(g, i, g.DEVICE_TYPE == (uint)DeviceTypeEnum.VG, machineConfig);
                                 if(genSettings != null)
                                     genList.Add(genSettings);
                             }
@@ -1661,7 +1661,7 @@ namespace SuperSverker.logic.Sessions {
                 // the off-delay state (state 2).
                 if(testRpt.Settings.States[0].OffDelay > 0 && machineConfig.ExpertMode == SuperSverker.logic.Report.MachineConfig.EXPERTMODE.ON) {
                     SuperSverker.logic.Report.State tempState = new SuperSverker.logic.Report.State();
-                    tempState.BO = SM.States[2].BO ? SuperSverker.logic.Report.State.BO_STATUS.UP : SuperSverker.logic.Report.State.BO_STATUS.DOWN;
+                    tempState.BO = SM.States[2].BO ? SuperSverker.logic.Report.State.BO_STATUS.On : SuperSverker.logic.Report.State.BO_STATUS.Off;
                     testRpt.Settings.States.Add(tempState);
                 }
                 RegBinaryAccess.RegCloseKey(hKey);
@@ -1686,7 +1686,7 @@ namespace SuperSverker.logic.Sessions {
             }
             else if(currentState == HMISettings.MODE_OFFTIME && machineConfig.ExpertMode == SuperSverker.logic.Report.MachineConfig.EXPERTMODE.ON) {
                 SuperSverker.logic.Report.State tempState = new SuperSverker.logic.Report.State();
-                tempState.BO = SM.States[2].BO ? SuperSverker.logic.Report.State.BO_STATUS.UP : SuperSverker.logic.Report.State.BO_STATUS.DOWN;
+                tempState.BO = SM.States[2].BO ? SuperSverker.logic.Report.State.BO_STATUS.On : SuperSverker.logic.Report.State.BO_STATUS.Off;
                 testRpt.Settings.States.Add(tempState);
             }
         }

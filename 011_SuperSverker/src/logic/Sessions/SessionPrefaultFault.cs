@@ -367,7 +367,7 @@ namespace SuperSverker.logic.Sessions
         {
             this.StopTickCounter = System.Environment.TickCount;
             this.manualStop = true;
-            this.SM.Stop();
+            this.SM.Stop(0);
 
             if ((currentState == "MTT"))
             {
@@ -1205,9 +1205,9 @@ namespace SuperSverker.logic.Sessions
                     // First load WS saved to Save Device
                     if (gen.ACTIVE)
                     {
-                        gen.setCurrentWorksheet(false, 2);
+                        gen.setCurrentWorksheet(false, 2, false);
                         gen.getWorksheet();
-                        gen.setCurrentWorksheet(false, old_ws);
+                        gen.setCurrentWorksheet(false, old_ws, false);
                     }
 
                     string columnName = Utilities.GetGenDisplayName(gen.NAME);
@@ -1508,7 +1508,7 @@ namespace SuperSverker.logic.Sessions
                 if(ws < maxStateCount || (ws == maxStateCount && includeOffDelayState && expert))
                 { 
                     logState = new Report.State();
-                    logState.BO = (dataState.BO) ? Report.State.BO_STATUS.ON : Report.State.BO_STATUS.OFF;
+                    logState.BO = (dataState.BO) ? Report.State.BO_STATUS.On : Report.State.BO_STATUS.Off;
                 }
 
                 // logState is non-null here because every ws below maxStateCount passed the
@@ -1585,7 +1585,7 @@ namespace SuperSverker.logic.Sessions
         {
             SYSTEM_SETTINGS settings = new SYSTEM_SETTINGS();
             settings.Reg2val("SOFTWARE\\Sverker900");
-            bool showTime = (settings.TimeInCycles == (uint)HMISettings.TIMER_CYCLES.ON);
+            bool showTime = (settings.TimeInCycles == (uint)SYSTEM_SETTINGS.TIMEINCYCLES.ENABLED);
 
             DEFAULT_GENERATOR_SETUP tcs = new DEFAULT_GENERATOR_SETUP();
 
@@ -1629,7 +1629,7 @@ namespace SuperSverker.logic.Sessions
                                 // The values are read from worksheet 2, and the generator's
                                 // previous worksheet is restored afterwards, so the rest of the
                                 // run is not affected.
-                                gen.setCurrentWorksheet(false, ws); // Always save values from worksheet, ws is always the USER worksheet
+                                gen.setCurrentWorksheet(false, ws, false); // Always save values from worksheet, ws is always the USER worksheet
                                 WorkSheet worksheet = gen.getWorksheet();
                                 frequency = worksheet.WsData.frequency;
                                 angle = worksheet.WsData.angle;
@@ -1662,7 +1662,7 @@ namespace SuperSverker.logic.Sessions
                                 {
                                     resultRecord.Event = ResultRecord.RecordEvent.Timeout;
                                 }
-                                gen.setCurrentWorksheet(false, currentWS);
+                                gen.setCurrentWorksheet(false, currentWS, false);
                             }
                             else
                             {

@@ -957,7 +957,7 @@ namespace SuperSverker.logic.Sessions
 
 			SuperSverker.logic.MachineState State2 = new SuperSverker.logic.MachineState(SuperSverker.logic.MachineState.STATE_TYPE.ON);
 			State2.Reg2val("SOFTWARE\\Sverker900\\APP\\RAMPING\\Ramping", 2);
-			tmpRptState.BO = State2.BO ? SuperSverker.logic.Report.State.BO_STATUS.ON : SuperSverker.logic.Report.State.BO_STATUS.OFF;
+			tmpRptState.BO = State2.BO ? SuperSverker.logic.Report.State.BO_STATUS.On : SuperSverker.logic.Report.State.BO_STATUS.Off;
 
 			tmpRptState.Bi.BI_Response = SuperSverker.logic.Report.BI_Settings.BI_ACTION.None;
 			// TRIP maps to Next, and any other non-ignore action maps to Trip.
@@ -1329,7 +1329,7 @@ namespace SuperSverker.logic.Sessions
 								// name, which maps back to U1 for voltage or I3 for current.
 								if (generator.DEVICE_TYPE == 1)
 								{
-									if (voltageConfig != Report.MachineConfig.GENERATOR_CONFIG.None)
+									if (voltageConfig != Report.MachineConfig.GENERATOR_CONFIG.Undefined)
 									{
 										if (generator.NAME.Equals("U1"))
 										{
@@ -1341,7 +1341,7 @@ namespace SuperSverker.logic.Sessions
 										found = true;
 									}
 								}
-								else if (currentConfig != Report.MachineConfig.GENERATOR_CONFIG.None)
+								else if (currentConfig != Report.MachineConfig.GENERATOR_CONFIG.Undefined)
 								{
 									if (generator.NAME.Equals("I3"))
 									{
@@ -1363,7 +1363,7 @@ namespace SuperSverker.logic.Sessions
 
 					if (found && generator.IS_ENABLED)
 					{
-						if ((rptTest.MachineConfig.U4Config != Report.MachineConfig.U4_CONFIG.None) || (!rptGen.Name.Equals("U4")))
+						if ((rptTest.MachineConfig.U4Config != Report.MachineConfig.U4_USAGE.DC_Supply) || (!rptGen.Name.Equals("U4")))
 						{
 							generator.setCurrentWorksheet(false, 1, false);
 							SverkerDLL.WorkSheet wsPrefault = generator.getWorksheet();
@@ -1379,7 +1379,7 @@ namespace SuperSverker.logic.Sessions
 			{
 				if (!usedGenerators.Contains(device.NAME))
 				{
-					if ((rptTest.MachineConfig.U4Config != Report.MachineConfig.U4_CONFIG.None) || (!device.NAME.Equals("U4")))
+					if ((rptTest.MachineConfig.U4Config != Report.MachineConfig.U4_USAGE.DC_Supply) || (!device.NAME.Equals("U4")))
 					{
 						device.setCurrentWorksheet(false, 1, false);
 						SverkerDLL.WorkSheet wsPrefault = device.getWorksheet();
@@ -1522,7 +1522,7 @@ namespace SuperSverker.logic.Sessions
 			for (int j = 0; j < rptGenList.Count; j++)
 			{
 				Report.RptGenerator rptGen = rptGenList[j];
-				if ((rptTest.MachineConfig.U4Config != Report.MachineConfig.U4_CONFIG.None) || (!rptGen.Name.Equals("U4")))
+				if ((rptTest.MachineConfig.U4Config != Report.MachineConfig.U4_USAGE.DC_Supply) || (!rptGen.Name.Equals("U4")))
 				{
 					bool isAc = true;
 					if (checkACSettings)
@@ -1725,7 +1725,7 @@ namespace SuperSverker.logic.Sessions
 				rptGen.Name = gen.NAME;
 
 				#region parallella moduler
-				if (isVoltageGen && config.VoltageGenConfig != Report.MachineConfig.GENERATOR_CONFIG.None)
+				if (isVoltageGen && config.VoltageGenConfig != Report.MachineConfig.GENERATOR_CONFIG.Undefined)
 				{
 					if (gen.NAME.Equals("U1"))
 					{
@@ -1736,7 +1736,7 @@ namespace SuperSverker.logic.Sessions
 						return null;
 					}
 				}
-				if (!isVoltageGen && config.CurrentGenConfig != Report.MachineConfig.GENERATOR_CONFIG.None)
+				if (!isVoltageGen && config.CurrentGenConfig != Report.MachineConfig.GENERATOR_CONFIG.Undefined)
 				{
 					if (gen.NAME.Equals("I3"))
 					{

@@ -449,7 +449,7 @@ namespace SuperSverker.logic.Sessions
         {
             SuperSverker.logic.Report.MachineConfig.GENERATOR_CONFIG ugen = rec.MachineConfig.VoltageGenConfig;
             SuperSverker.logic.Report.MachineConfig.GENERATOR_CONFIG igen = rec.MachineConfig.CurrentGenConfig;
-            SuperSverker.logic.Report.MachineConfig.GENERATOR_CONFIG u4gen = rec.MachineConfig.U4Config;
+            SuperSverker.logic.Report.MachineConfig.U4_USAGE u4gen = rec.MachineConfig.U4Config;
             List<GeneratorBase> genBase = dataBase.GetActiveGenerators();
 
             /* Adjust the maximum machines states if machine has been stopped due to trip or CAN error etc. */

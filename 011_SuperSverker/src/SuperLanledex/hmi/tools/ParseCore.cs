@@ -714,7 +714,10 @@ namespace SuperLanledex.hmi.tools
 			DONE,
 			MAX_LEVEL_FOUND,
 			OFF,
-			RECALLED
+			RECALLED,
+			// The screens' names for "a knee has been found": from here on the knee is marked.
+			KNEE = KNEE_FOUND,
+			CALCULATE_RESULT = KNEE_FOUND
 		};
 
 		public enum CTMKneeType
