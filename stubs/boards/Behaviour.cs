@@ -32,15 +32,20 @@ namespace Boards
         bool Computed(int index, int sub, out int value)
         {
             value = 0;
-            if (!running || sub != 0)
+            if (!running)
+                return false;
+            if (Type == IO && index == 0x6000 && sub == 1)
+            {
+                // Read input 8-bit, the first (and only) eight inputs.
+                value = inputs;
+                return true;
+            }
+            if (sub != 0)
                 return false;
             if (Type == IO)
             {
                 switch (index)
                 {
-                    case 0x6000:
-                        value = inputs;
-                        return true;
                     case 0x2200: case 0x2201: case 0x2202:
                     case 0x2208: case 0x2209: case 0x220A: case 0x2210:
                         // The meter's inputs: nothing is connected to them here.
@@ -222,11 +227,11 @@ namespace Boards
                 if (now - lastMeter >= 500)
                 {
                     lastMeter = now;
-                    foreach (int index in new[] { 0x2201, 0x2209, 0x6000 })
+                    foreach (int key in new[] { Key(0x2201, 0), Key(0x2209, 0), Key(0x6000, 1) })
                     {
                         int value;
-                        Computed(index, 0, out value);
-                        SendPdo(0x1802, 0x43 | (index << 8), (uint)value);
+                        Computed(key >> 8, key & 0xff, out value);
+                        SendPdo(0x1802, 0x43 | (key << 8), (uint)value);
                     }
                 }
             }

@@ -148,7 +148,7 @@ namespace Boards
                     if ((cmd & 1) != 0)
                     {
                         transfer = Transfer.None;
-                        Write(tIndex, tSub, tData.ToArray(), false);
+                        Store(tIndex, tSub, tData.ToArray());
                     }
                     return;
                 case 1: // initiate download
@@ -157,7 +157,11 @@ namespace Boards
                         int size = (cmd & 1) != 0 ? 4 - ((cmd >> 2) & 3) : 4;
                         byte[] value = new byte[size];
                         Array.Copy(d, 4, value, 0, size);
-                        Write(index, sub, value, true);
+                        Write(index, sub, value);
+                    }
+                    else if (Refuse(index, sub, new byte[0]) != 0)
+                    {
+                        Abort(index, sub, Refuse(index, sub, new byte[0]));
                     }
                     else
                     {
@@ -289,8 +293,8 @@ namespace Boards
             Store(tIndex, tSub, tData.ToArray());
         }
 
-        /// <summary>An expedited or segmented write; answers it, unless it is refused, then acts on it.</summary>
-        void Write(int index, int sub, byte[] value, bool expedited)
+        /// <summary>An expedited write; answers it, unless it is refused, then acts on it.</summary>
+        void Write(int index, int sub, byte[] value)
         {
             uint refused = Refuse(index, sub, value);
             if (refused != 0)
