@@ -216,13 +216,14 @@ namespace Boards
                 {
                     if (inputChanges[i].Key <= now)
                     {
-                        int bit = inputChanges[i].Value;
+                        // Time stamps are the moments the changes were due, not the tick's.
+                        KeyValuePair<uint, int> change = inputChanges[i];
                         inputChanges.RemoveAt(i--);
-                        Inputs(inputs | bit, now);
+                        Inputs(inputs | change.Value, change.Key);
                     }
                 }
                 if (nextAt >= 0 && now >= nextAt)
-                    Activate(nextWorksheet, now);
+                    Activate(nextWorksheet, (uint)nextAt);
                 // The meter (TPDO3) every 500 ms: voltage and current RMS, and the inputs.
                 if (now - lastMeter >= 500)
                 {
