@@ -7,6 +7,7 @@ using System.Linq;
 using P2pQueue;
 using SuperSverker.logic;
 using SverkerDLL;
+using AccessWrapperCanbus = SuperSverker.logic.AccessWrapperCanbus;
 
 namespace Initialization
 {

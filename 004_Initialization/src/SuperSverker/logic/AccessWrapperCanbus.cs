@@ -24,7 +24,7 @@ namespace SuperSverker.logic
             }
             // Opens channel 0 at 250 kbit/s. A negative result is a driver error code and is
             // carried in the exception text.
-            int retVal = SShw.Open_CAN(0, Halloween.CAN.HiCOCAN_baudrates.Baud_250k);
+            int retVal = SShw.Open_CAN(0, Halloween.CAN.HiCOCAN_baudrates.HiCOCAN_BAUD250K);
             if (retVal < 0)
             {
                 throw new Exception("Open CAN-bus error: " + retVal);

@@ -37,7 +37,7 @@ namespace SuperSverker.logic.CANOpen
         /// Returns null when the name is not present. The whole map is scanned, so on repeated keys
         /// the last match would win, but Add never allows repeats.
         /// </summary>
-        public Object GetNodeID(String moduleName)
+        public NodeID GetNodeID(String moduleName)
         {
             NodeID ret_val = null;
 
