@@ -334,7 +334,8 @@ namespace SuperSverker.logic.Report
     public class BI : TransferableSection
     {
         public enum STATUS { Off = 0, On, Undefined };
-        public enum SENSE { Contact = 0, Voltage, Undefined };
+        // High and Low are the impedance screens' names: a contact reads high, a voltage low.
+        public enum SENSE { Contact = 0, Voltage, Undefined, High = Contact, Low = Voltage };
         public enum DIRECTION { Close = 0, Open, CloseOrOpen, Undefined };
         public enum AND { No = 0, Yes, Undefined };
         public enum TRIP { No = 0, Yes, Undefined };
