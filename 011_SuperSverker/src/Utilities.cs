@@ -675,7 +675,7 @@ namespace SuperSverker
             {
                 try
                 {
-                    messageOk = AutoExec.Logic.CANOpen.CanOpenManager.Instance.getGeneratorArticleNumber(nodeName, 2, ref data);
+                    messageOk = SverkerDLL.CANOpen.CanOpenManager.Instance.getGeneratorArticleNumber(nodeName, 2, ref data);
                     if (messageOk == true)
                     {
                         IsInFWBL = true;

@@ -9,6 +9,8 @@ namespace SverkerDLL
     {
         public const int DEFAULT_INDEX_RMS = 0;
         public const int DEFAULT_INDEX_FREQUENCY = 1 ;
+        /// <summary>What a frequency field shows for a DC output.</summary>
+        public const string ENUM_DC = "DC";
         public const int DEFAULT_INDEX_PHASE = 2;
         public const int DEFAULT_INDEX_MULTIPLIER_2 = 3;
         public const int DEFAULT_INDEX_MULTIPLIER_3 = 4;

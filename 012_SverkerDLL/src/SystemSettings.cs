@@ -142,11 +142,16 @@ namespace SverkerDLL
         public const string HOST1_NAME_ID = "HOST1";
         public const string HOST15_NAME_ID = "HOST15";
         public const string RESIDUALVOLTAGE_NAME_ID = "3Uo";
+        // The same ids under the names the main program's generator table uses.
+        public const string VG1_NAME = VG1_NAME_ID, VG2_NAME = VG2_NAME_ID, VG3_NAME = VG3_NAME_ID,
+            VG4_NAME = DC_NAME_ID, CG1_NAME = CG1_NAME_ID, CG2_NAME = CG2_NAME_ID,
+            CG3_NAME = CG3_NAME_ID, RESIDUALVOLTAGE_ID = RESIDUALVOLTAGE_NAME_ID;
 
         public const string VG_CHAR_V = @"V";
         public const string VG_CHAR_U = @"U";
         public const string CG_CHAR_I = @"I";
         public const string CG_CHAR_A = @"A";
+        public const string VG_ID = VG_CHAR_U, CG_ID = CG_CHAR_I;
 
         public const string NO_VALUE_STRING = "---";
 
@@ -172,6 +177,10 @@ namespace SverkerDLL
         public const string APP_DIFFERENTIAL_ID = "DIFF";
         public const string APP_CT_MAGNETIZATION_ID = "CT_M";
         public const string APP_SEQUENCER_ID = "SEQR";
+        // The application ids under the names the generator table uses; live editing while armed
+        // is the prefault-fault test's.
+        public const string ID_MAIN = APP_MAIN_ID, ID_RAMPING = APP_RAMPING_ID,
+            ID_SEQUENCER = APP_SEQUENCER_ID, ID_PASS_FAIL = APP_PREFAULT_ID;
         public const string PREFAULT_MTT_ID = "PR_F_MTT";
         public const string PREFAULT_MTT_REFERENCE_ID = "PR_F_MTT_REFERENCE";
         public const string APP_IMPEDANCE_ID = "IMPE";
@@ -326,7 +335,9 @@ namespace SverkerDLL
             FREJA_804_805_806 = DEMO,
             SVERKER_65XX = EXTENDED,
             SVERKER_45XXXXXX = STANDARD,
-            FREJA_807 = STANDARD
+            FREJA_807 = STANDARD,
+            // What SystemSetup shows for an unprogrammed variant, read as BASIC like License does.
+            STS5 = BASIC
         };
 
         /// <summary>

@@ -55,6 +55,7 @@ namespace SverkerDLL.CANOpen {
         private const uint OD_CAL_DATE_SUBINDEX = 1;
         private const uint OD_CAL_TIME_SUBINDEX = 2;
         private const uint OD_CC_MODE_INDEX = 0x2105;
+        private const uint OD_ARTICLE_NUMBER_INDEX = 0x3205;
         private const uint OD_OC_TRIP_INDEX = 0x2110;
         private const uint OD_BI_FILTER_TIME_US_INDEX = 0x2127;
         private const uint OD_TEMPERATURE_INDEX = 0x2220;
@@ -679,6 +680,24 @@ namespace SverkerDLL.CANOpen {
             }
         }
 
+
+        /// <summary>
+        /// Reads the article number words of a generator from object 0x3205: subindex 0 holds how
+        /// many words follow, each read from its own subindex. Only the first read decides the
+        /// result; peripheralType is not used.
+        /// </summary>
+        public bool getGeneratorArticleNumber(string module, uint peripheralType, ref List<UInt32> boardData) {
+            int used = 0, word = 0;
+            bool ok = UploadSdo(ref used, module, OD_ARTICLE_NUMBER_INDEX, 0);
+            if (used > 0) {
+                for (uint i = 1; i <= used; i++) {
+                    UploadSdo(ref word, module, OD_ARTICLE_NUMBER_INDEX, i);
+                    boardData.Add((UInt32)word);
+                }
+            } else
+                boardData.Add((UInt32)used);
+            return ok;
+        }
         
         private int previousHeartbeatTimestamp = 0;
 
