@@ -45,8 +45,22 @@ namespace AutoExec
     /// Which fields are used depends on Type. DIALOG and OK use dialogData, TRX_INFO uses dataList
     /// with 3 values, ENABLE_PROGRESS_BAR uses displayProgressBar, and MSG and EXIT use Msg.
     /// </summary>
+    public delegate void UserActionEventHandler(object sender, UserActionEventArgs evt);
+
     public class UserActionEventArgs : EventArgs
     {
+        public const int ACTIONTYPE_SENDSTATUS = TYPES.TYPE_MSG;
+        public const int ACTIONTYPE_RESPONSE = TYPES.TYPE_DIALOG;
+        public const int ACTIONTYPE_ERROR = TYPES.TYPE_OK;
+        public const int ACTIONTYPE_INFO = TYPES.TYPE_TRX_INFO;
+        public const int ACTIONTYPE_PROGRESS_BAR = TYPES.TYPE_ENABLE_PROGRESS_BAR;
+        public const int ACTIONTYPE_EXIT = TYPES.TYPE_EXIT;
+        public const int ACTIONTYPE_FAILED_AI = TYPES.TYPE_EXIT_DLG;
+        // The response types are the number of buttons the dialog shows.
+        public const int RESPONSETYPE_OK = 1;
+        public const int RESPONSETYPE_YESNO = 2;
+        public const int RESPONSETYPE_ERROR = 1;
+
         private int type;
         private String msg;
         public DialogData dialogData;

@@ -1,6 +1,6 @@
 using System;
 using Halloween;
-using Halloween.CAN;
+using static Halloween.CAN;
 using AutoExec.Logic.CANOpen;
 using System.Runtime.InteropServices;
 
@@ -195,7 +195,7 @@ namespace AutoExec.Logic
         {
             if (CANOpen)
                 return;
-            SShw.Open_CAN(0, HiCOCAN_baudrates.BAUD_100K);
+            SShw.Open_CAN(0, HiCOCAN_baudrates.HiCOCAN_BAUD100K);
             CANOpen = true;
         }
 

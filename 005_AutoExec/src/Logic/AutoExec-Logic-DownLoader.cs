@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AutoExec.Logic.CANOpen;
-using LanledexDLL;
 using System.Threading;
 
 namespace AutoExec.Logic

@@ -1,7 +1,6 @@
 using System.Xml.XPath;
 using AutoExec.Properties;
 using Microsoft.Win32;
-using Sverker_DLL;
 
 namespace AutoExec.Logic
 {

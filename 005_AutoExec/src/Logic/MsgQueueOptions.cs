@@ -6,6 +6,7 @@ namespace AutoExec.Logic
     /// <summary>
     /// Marshalled to CreateMsgQueue as its options structure. Field order and size must not change.
     /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
     public class MsgQueueOptions
     {
         public const int MSGQUEUE_NOPRECOMMIT = 0;

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 
 namespace AutoExec.Logic
 {
@@ -6,6 +7,7 @@ namespace AutoExec.Logic
     /// Three UInt32 fields, 12 bytes. Their size sets the queue's message size, and their order is
     /// the layout on the queue.
     /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
     public class PdoQmsg
     {
         public UInt32 cmd;
@@ -19,6 +21,7 @@ namespace AutoExec.Logic
         }
     }
 
+    [StructLayout(LayoutKind.Sequential)]
     public class WinQmsg
     {
         public UInt32 cmd;

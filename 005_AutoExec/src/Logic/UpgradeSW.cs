@@ -1320,7 +1320,7 @@ namespace AutoExec.Logic
                     {
                         if (client != null)
                         {
-                            client.Dispose();
+                            client.Close();
                         }
                     }
                     hmiMsg.enableProgressBar(false);
@@ -1339,7 +1339,7 @@ namespace AutoExec.Logic
         private static void SetPfcRelay(bool status)
         {
             var gpio = SverkerDLL.AccessWrapperGpio.Instance;
-            bool pinStatus = gpio.GetPinValue(SverkerDLL.GPIOPinMap.PFC_RELAY);
+            bool pinStatus = gpio.GetPinValue(SverkerDLL.GPIOPinMap.PFC_RELAY) != 0;
             if (status)
             {
                 gpio.SetOutput(SverkerDLL.GPIOPinMap.PFC_RELAY);

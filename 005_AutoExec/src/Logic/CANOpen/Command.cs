@@ -1,4 +1,5 @@
 using System;
+using SystemSettings = SverkerDLL.SystemSettings;
 
 namespace AutoExec.Logic.CANOpen
 {
