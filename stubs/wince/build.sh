@@ -7,7 +7,7 @@ cd "$(dirname "$0")/../.."
 mkdir -p bin tests/bin
 gcc -shared -fPIC -O2 -Wall -o bin/libwince.so stubs/wince/wince.c -lpthread
 for dir in bin tests/bin; do
-  for name in coredll Coredll; do
+  for name in coredll Coredll SuperSverkerHW i2csdk PInvoke; do
     ln -sf "$(realpath --relative-to="$dir" bin/libwince.so)" "$dir/lib$name.so"
   done
 done

@@ -14,6 +14,9 @@
  *   /tmp/wince-<uid>), is removed and releases the next wait on that event: that is how a run
  *   presses the power button. SetSystemPowerState(POWER_STATE_OFF) ends the process.
  * - SetLocalTime keeps the device clock as an offset to the host clock in $WINCE_DIR/clock.
+ * - SuperSverkerHW.dll: GPIO pins are files $WINCE_DIR/gpio/<pin>, the EEPROM is $WINCE_DIR/eeprom,
+ *   and knob steps written into $WINCE_DIR/knob go as key presses to the capturing window.
+ * - i2csdk.dll and PInvoke.dll: I2C buses of register devices.
  */
 #define _GNU_SOURCE
 #include <dirent.h>
@@ -269,6 +272,38 @@ static event_t *find_event(const char *name)
 }
 
 static void start_watcher(void);
+static HANDLE knob_window;
+BOOL PostMessage(HANDLE hwnd, DWORD msg, DWORD wparam, DWORD lparam);
+extern void *mono_get_root_domain(void);
+extern void *mono_thread_attach(void *domain);
+extern void mono_thread_detach(void *thread);
+
+/* A number of knob steps written into $WINCE_DIR/knob (positive forward, negative backward) is
+ * posted to the window that captured the knob as presses of key 146 or 147; turns with no window
+ * capturing the knob go nowhere. */
+static void turn_knob(void)
+{
+    char path[1200];
+    int steps = 0;
+    snprintf(path, sizeof path, "%s/knob", state_dir());
+    FILE *f = fopen(path, "r");
+    if (!f) return;
+    int got = fscanf(f, "%d", &steps);
+    fclose(f);
+    if (got != 1) return; /* not written yet */
+    unlink(path);
+    lock_all();
+    HANDLE w = knob_window;
+    unlock_all();
+    if (!w || !steps) return;
+    /* Attached to Mono only while posting, so that it does not hold the process at its exit. */
+    void *thread = mono_thread_attach(mono_get_root_domain());
+    for (int i = 0; i < abs(steps); i++) {
+        PostMessage(w, 0x100, steps > 0 ? 146 : 147, 0);
+        PostMessage(w, 0x101, steps > 0 ? 146 : 147, 0);
+    }
+    mono_thread_detach(thread);
+}
 
 HANDLE CreateEvent(void *sa, BOOL manual, BOOL initial, const char *name)
 {
@@ -348,6 +383,7 @@ static void *watch_events(void *arg)
             }
             closedir(d);
         }
+        turn_knob();
         usleep(100000);
     }
     return NULL;
@@ -912,5 +948,140 @@ BOOL PostMessage(HANDLE hwnd, DWORD msg, DWORD wparam, DWORD lparam)
     int failed = 0;
     MonoObject *ok = call(swf, "System.Windows.Forms", "XplatUI", "XplatUI:PostMessage(intptr,Msg,intptr,intptr)", NULL, args, &failed);
     if (!ok || !*(uint8_t *)mono_object_unbox(ok)) { set_error(ERROR_INVALID_HANDLE); return 0; }
+    return 1;
+}
+
+/* ---------------------------------------------------------------- board: SuperSverkerHW.dll */
+
+/* The board's GPIO pins are files $WINCE_DIR/gpio/<pin> holding 0 or 1: LED_set drives them,
+ * PIN_read reads them back, and a run may set or look at them. */
+static int gpio_open;
+
+static void pin_path(char *path, size_t size, DWORD pin)
+{
+    snprintf(path, size, "%s/gpio/%u", state_dir(), (unsigned)pin);
+}
+
+int SShw_Open_GPIO(DWORD i2c_frequency)
+{
+    (void)i2c_frequency;
+    char path[1200];
+    mkdir(state_dir(), 0777);
+    snprintf(path, sizeof path, "%s/gpio", state_dir());
+    mkdir(path, 0777);
+    gpio_open = 1;
+    return 0;
+}
+
+int SShw_Close_GPIO(void)
+{
+    if (!gpio_open) return -1;
+    gpio_open = 0;
+    return 0;
+}
+
+int SShw_LED_set(DWORD pin, BOOL on)
+{
+    char path[1300];
+    if (!gpio_open) return -1;
+    pin_path(path, sizeof path, pin);
+    FILE *f = fopen(path, "w");
+    if (!f) return -1;
+    fprintf(f, "%d\n", on ? 1 : 0);
+    fclose(f);
+    return 0;
+}
+
+DWORD SShw_PIN_read(DWORD pin)
+{
+    char path[1300];
+    int level = 0;
+    if (!gpio_open) return 0;
+    pin_path(path, sizeof path, pin);
+    FILE *f = fopen(path, "r");
+    if (f) { if (fscanf(f, "%d", &level) != 1) level = 0; fclose(f); }
+    return level ? 1 : 0;
+}
+
+/* The window that gets the knob's key presses (see watch_events). */
+HANDLE SShw_CaptureKnob(HANDLE hwnd)
+{
+    lock_all();
+    HANDLE before = knob_window;
+    knob_window = hwnd;
+    unlock_all();
+    start_watcher();
+    return before;
+}
+
+/* Nothing of the boot configuration or shell is changed on this host, so nothing to restore. */
+int SShw_Deploy(void) { return 0; }
+
+/* The touch calibration values go into the EEPROM, the file $WINCE_DIR/eeprom. */
+int SShw_SaveReg2Eeprom(const char *values)
+{
+    char path[1200];
+    if (!values) return -1;
+    mkdir(state_dir(), 0777);
+    snprintf(path, sizeof path, "%s/eeprom", state_dir());
+    FILE *f = fopen(path, "w");
+    if (!f) return -1;
+    fputs(values, f);
+    fclose(f);
+    return 0;
+}
+
+/* ---------------------------------------------------------------- I2C: i2csdk.dll, PInvoke.dll */
+
+/* Each bus "I2C<n>:" holds register devices: a write sets a device's register pointer (first
+ * byte) and stores the bytes after it there; a read returns the registers from the pointer on. */
+typedef struct {
+    unsigned char reg[128][256];
+    unsigned char ptr[128];
+    DWORD freq;
+    int master;
+} i2c_bus_t;
+
+static i2c_bus_t *i2c_buses[8];
+
+intptr_t I2COpenHandle(const uint16_t *name)
+{
+    unsigned n = 0;
+    if (!name || name[0] != 'I' || name[1] != '2' || name[2] != 'C' || name[3] < '0' || name[3] > '7' || name[4] != ':') {
+        set_error(ERROR_FILE_NOT_FOUND);
+        return -1;
+    }
+    n = name[3] - '0';
+    lock_all();
+    if (!i2c_buses[n]) i2c_buses[n] = calloc(1, sizeof(i2c_bus_t));
+    unlock_all();
+    return (intptr_t)(n + 1);
+}
+
+static i2c_bus_t *i2c_bus(intptr_t h)
+{
+    if (h < 1 || h > 8 || !i2c_buses[h - 1]) { set_error(ERROR_INVALID_HANDLE); return NULL; }
+    return i2c_buses[h - 1];
+}
+
+BOOL I2CSetMasterMode(intptr_t h) { i2c_bus_t *b = i2c_bus(h); if (b) b->master = 1; return b != NULL; }
+BOOL I2CSetFrequency(intptr_t h, DWORD freq) { i2c_bus_t *b = i2c_bus(h); if (b) b->freq = freq; return b != NULL; }
+BOOL I2CCloseHandle(intptr_t h) { return i2c_bus(h) != NULL; }
+
+BOOL I2CWriteAndRead(intptr_t h, unsigned char addr, const unsigned char *wr, int16_t wr_len, int32_t *wr_result,
+                     unsigned char *rd, int16_t rd_len, int32_t *rd_result)
+{
+    i2c_bus_t *b = i2c_bus(h);
+    if (!b) return 0;
+    if (!b->master || addr > 127 || wr_len < 0 || rd_len < 0) { set_error(ERROR_INVALID_PARAMETER); return 0; }
+    lock_all();
+    if (wr && wr_len > 0) {
+        b->ptr[addr] = wr[0];
+        for (int i = 1; i < wr_len; i++) b->reg[addr][b->ptr[addr]++] = wr[i];
+    }
+    for (int i = 0; rd && i < rd_len; i++) rd[i] = b->reg[addr][b->ptr[addr]++];
+    unlock_all();
+    if (wr_result) *wr_result = 0;
+    if (rd_result) *rd_result = 0;
     return 1;
 }
