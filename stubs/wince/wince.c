@@ -794,11 +794,12 @@ static DWORD open_key(HANDLE parent, const char *sub, int create, HANDLE *out, D
     }
     if (failed) return ERROR_ACCESS_DENIED;
     if (!sk) return ERROR_FILE_NOT_FOUND;
+    uint32_t gch = mono_gchandle_new(sk, 0);
     lock_all();
     HANDLE h = new_handle(H_KEY, NULL);
-    if (h) get_handle(h, H_KEY)->gchandle = mono_gchandle_new(sk, 0);
+    if (h) get_handle(h, H_KEY)->gchandle = gch;
     unlock_all();
-    if (!h) return ERROR_INVALID_HANDLE;
+    if (!h) { mono_gchandle_free(gch); return ERROR_INVALID_HANDLE; }
     *out = h;
     return ERROR_SUCCESS;
 }
