@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using Halloween;
+using System.Threading;
+using LowLevel;
 using Microsoft.Win32;
+using P2pQueue;
 using RegistryWrapper;
 using Xunit;
 
@@ -110,6 +113,115 @@ public class HalloweenTests : IDisposable
             Assert.Equal(0x7FFFFFF0, k.GetValue("Big"));
             Assert.Equal(1L << 40, k.GetValue("Q"));
             Assert.Equal(new byte[] { 0, 7, 255 }, k.GetValue("Bin"));
+        }
+    }
+}
+
+/// <summary>Halloween's CAN and fan jobs against the boards' stand-in (CAN_BUS).</summary>
+public class HalloweenBoardsTests : IDisposable
+{
+    readonly CANopen can;
+
+    public HalloweenBoardsTests()
+    {
+        Environment.SetEnvironmentVariable("CAN_BUS", "Boards.BoardsCan, Boards");
+        can = new CANopen(1000000);
+    }
+
+    public void Dispose()
+    {
+        can.Close();
+        Environment.SetEnvironmentVariable("CAN_BUS", null);
+    }
+
+    [Fact]
+    public void PdoSubscriptionFillsItsNamedQueueWithTheListedIdsOnly()
+    {
+        SShw.Open_CAN(0, CAN.HiCOCAN_baudrates.HiCOCAN_BAUD1M);
+        uint q = SShw.CAN_PdoSubscribe("HalloweenTestsQ", new uint[] { 0x07140000, 0x07FF0000 }, 2);
+        try
+        {
+            Assert.True(can.Ensure(0x14, 1));
+            Assert.True(can.Ensure(0x15, 1));
+            // Both boards send heartbeats; only 0x714 is subscribed.
+            can.SdoDownload(0x15, 0x1017, 0, 20);
+            can.SdoDownload(0x14, 0x1017, 0, 50);
+            PdoQmsg msg = new PdoQmsg();
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.True(P2PQ.ReadPdoQ(q, msg, 2000));
+                Assert.Equal(0x714u, msg.cmd);
+                Assert.Equal(5u, msg.MDL);
+            }
+        }
+        finally
+        {
+            can.SdoDownload(0x14, 0x1017, 0, 0);
+            can.SdoDownload(0x15, 0x1017, 0, 0);
+            SShw.CAN_PdoUnSubscribe(q);
+            SShw.Close_CAN();
+        }
+    }
+
+    [Fact]
+    public void Send2ReturnsTheAnswerToItsRequestAndFailsOnAnAbort()
+    {
+        SShw.Open_CAN(0, CAN.HiCOCAN_baudrates.HiCOCAN_BAUD1M);
+        try
+        {
+            Assert.True(can.Ensure(0x39, 3));
+            // SDO upload of the IO board's variant, 0x100E: 1 (BASIC).
+            CAN.sPCCanMsg msg = new CAN.sPCCanMsg();
+            msg.id = 0x639;
+            msg.dlc = 8;
+            msg.MDL = 0x40 | (0x100E << 8);
+            Assert.Equal(8, SShw.CAN_Send2(ref msg, 2, 500));
+            Assert.Equal(0x5B9, msg.id);
+            Assert.Equal(0x100E00, msg.MDL & 0xFFFFFF00);
+            Assert.Equal(1, msg.MDH);
+
+            msg.id = 0x639;
+            msg.MDL = 0x40 | (0x5555 << 8);
+            Assert.Equal(-1, SShw.CAN_Send2(ref msg, 2, 500));
+        }
+        finally
+        {
+            SShw.Close_CAN();
+        }
+    }
+
+    [Fact]
+    public void FanControlRaisesTheDutyCycleWhenTheFinsAreHot()
+    {
+        // The fan chip (I2C 0x1b) reads 4000 and 2300 rpm, duty cycle 15; U1 (node 0x14) has 60 °C
+        // fins. Hot fins raise the duty cycle a step a pass (from 0 after the hand-over), cold
+        // ones would set it to 0.
+        I2c i2c = I2c.Create(100000);
+        i2c.Write(0x1b, new byte[] { 0x00, 80, 46, 0, 0, 0, 0, 15 }, 8);
+        Assert.True(can.Ensure(0x14, 1));
+        can.SdoDownload(0x14, 0x221d, 0, 60000);
+        Fanctrl fans = new Fanctrl(I2c.Create(100000), new LedCtrl(), Path.GetTempFileName());
+        try
+        {
+            fans.StartFanController();
+            // A negative speed hands the fans to the fin temperature.
+            fans.SetFanSpeed(0, -1);
+            fans.SetFanSpeed(1, -1);
+            byte[] duty = new byte[] { 15 };
+            for (int i = 0; i < 80 && duty[0] == 15; i++)
+            {
+                Thread.Sleep(250);
+                i2c.WriteAndRead(0x1b, new byte[] { 0x06 }, 1, duty, 1);
+            }
+            Assert.InRange(duty[0], 1, 14);
+        }
+        finally
+        {
+            fans.StopFanCtrl();
+            // A new channel: this one holds the fan controller's answers from node 0x14 by now.
+            CANopen reset = new CANopen(1000000);
+            reset.SdoDownload(0x14, 0x221d, 0, 0);
+            reset.Close();
         }
     }
 }

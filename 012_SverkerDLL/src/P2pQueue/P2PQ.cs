@@ -5,6 +5,7 @@ using SverkerDLL.CANOpen;
 namespace P2pQueue
 {
     // Msg queue options
+    [StructLayout(LayoutKind.Sequential)]
     public class MsgQueueOptions
     {
         public const int MSGQUEUE_NOPRECOMMIT = 0;
@@ -30,6 +31,7 @@ namespace P2pQueue
     // PdoQmsg is a copy of CanmsgS but with a cmd field instead of flags. This is done in order to provide the same name on the
     // processor independent queue message element, as we cannot use the flags on the same way as they are used on other CAN
     // interfaces.
+    [StructLayout(LayoutKind.Sequential)]
     public class PdoQmsg
     {
         public uint cmd;
@@ -72,6 +74,7 @@ namespace P2pQueue
     // WinQmsg transports 64 bits of data. Order of PC transmitted bytes:
     // - MDL: byte0=MSB, byte3=LSB
     // - MDH: byte4=MSB, byte7=LSB
+    [StructLayout(LayoutKind.Sequential)]
     public class WinQmsg
     {
         public uint cmd;
@@ -163,6 +166,7 @@ namespace P2pQueue
     /// <summary>
     /// Same 12-byte size as WinQmsg, but MDL and MDH carry floats instead of raw bits.
     /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
     public class WinFloatQmsg
     {
         public uint cmd;
