@@ -279,12 +279,16 @@ extern void *mono_thread_attach(void *domain);
 extern void mono_thread_detach(void *thread);
 
 /* A number of knob steps written into $WINCE_DIR/knob (positive forward, negative backward) is
- * posted to the window that captured the knob as presses of key 146 or 147; turns with no window
- * capturing the knob go nowhere. */
+ * posted to the window that captured the knob as presses of key 146 or 147, by the process
+ * that has such a window. */
 static void turn_knob(void)
 {
     char path[1200];
     int steps = 0;
+    lock_all();
+    HANDLE w = knob_window;
+    unlock_all();
+    if (!w) return; /* left for a process whose window has the knob */
     snprintf(path, sizeof path, "%s/knob", state_dir());
     FILE *f = fopen(path, "r");
     if (!f) return;
@@ -292,10 +296,7 @@ static void turn_knob(void)
     fclose(f);
     if (got != 1) return; /* not written yet */
     unlink(path);
-    lock_all();
-    HANDLE w = knob_window;
-    unlock_all();
-    if (!w || !steps) return;
+    if (!steps) return;
     /* Attached to Mono only while posting, so that it does not hold the process at its exit. */
     void *thread = mono_thread_attach(mono_get_root_domain());
     for (int i = 0; i < abs(steps); i++) {
