@@ -131,7 +131,21 @@ public class HalloweenBoardsTests : IDisposable
     public void Dispose()
     {
         can.Close();
+        ResetToBootLoader(0x14, 0x15, 0x39);
         Environment.SetEnvironmentVariable("CAN_BUS", null);
+    }
+
+    /// <summary>Puts the boards whose applications a test started back in their boot loaders,
+    /// as they came up.</summary>
+    internal static void ResetToBootLoader(params int[] nodes)
+    {
+        CANopen reset = new CANopen(1000000);
+        foreach (int node in nodes)
+        {
+            try { reset.SdoDownload(node, 0x6300, 0, 1); }
+            catch (TimeoutException) { }
+        }
+        reset.Close();
     }
 
     [Fact]
