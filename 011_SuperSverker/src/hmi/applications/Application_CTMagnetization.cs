@@ -16,6 +16,7 @@ using SuperSverker.Messages.ToGui;
 using Keypad = SuperSverker.hmi.tools.Keypad;
 using SuperSverker.hmi.tools.Keypad;
 using SuperSverker.hmi.tools.CTMagnetization;
+using SuperLanledex.hmi.tools;
 using CTMagnetization = SuperSverker.hmi.tools.CTMagnetization;
 using Enumerations = SuperSverker.hmi.tools.Keypad.Enumerations;
 using static Languages.Translate;

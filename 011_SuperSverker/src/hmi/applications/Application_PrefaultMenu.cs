@@ -527,7 +527,7 @@ namespace SuperSverker.hmi.applications
             float[] curTimerVal = new float[3];
 
             hWindow = SuperSverker.logic.RegBinaryAccess.RegCreateKey(DEVICE);
-            uint hTnum = SuperSverker.logic.RegBinaryAccess.RegReadValue(hWindow, "AppTimers", curTimerVal);
+            int hTnum = SuperSverker.logic.RegBinaryAccess.RegReadValue(hWindow, "AppTimers", curTimerVal);
             bool same = false;
             // The registry is written, and GUIValuesChanges raised, only when at least one timer
             // actually differs from the stored value. A re-entry of the same values marks nothing
@@ -1001,7 +1001,7 @@ namespace SuperSverker.hmi.applications
             bool timeInCycles = (ss.TimeInCycles == 0 ? false : true);
             float[] curTimerVal = new float[3];
             uint hWindow = SuperSverker.logic.RegBinaryAccess.RegCreateKey(DEVICE);
-            uint hTnum = SuperSverker.logic.RegBinaryAccess.RegReadValue(hWindow, "AppTimers", curTimerVal);
+            int hTnum = SuperSverker.logic.RegBinaryAccess.RegReadValue(hWindow, "AppTimers", curTimerVal);
 
             BaseProperty prop = prefaultTimer.PropertyList.ElementAt(0);
             ((PropertyTime)prop).TIMEINCYCLES = timeInCycles;
@@ -1029,7 +1029,7 @@ namespace SuperSverker.hmi.applications
         {
             float[] curTimerVal = new float[3];
             uint hWindow = SuperSverker.logic.RegBinaryAccess.RegCreateKey(DEVICE);
-            uint hTnum = SuperSverker.logic.RegBinaryAccess.RegReadValue(hWindow, "AppTimers", curTimerVal);
+            int hTnum = SuperSverker.logic.RegBinaryAccess.RegReadValue(hWindow, "AppTimers", curTimerVal);
             SuperSverker.logic.RegBinaryAccess.RegCloseKey(hWindow);
 
             List<BaseProperty> pcos = timerInFocus.PropertyList;

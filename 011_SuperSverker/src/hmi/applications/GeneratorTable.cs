@@ -11,6 +11,7 @@ using SverkerDLL;
 using SverkerDLL.Database;
 
 using SuperSverker.hmi.tools.Keypad;
+using Enumerations = SuperSverker.hmi.tools.Keypad.Enumerations;
 using static SuperSverker.logic.MC;
 using SuperSverker.hmi.tools;
 using SuperSverker.hmi.applications.GeneratorItems;

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using GraphicsExtensions;
 using SuperSverker;
 using SuperSverker.hmi;
+using SuperLanledex.hmi.tools;
 
 namespace SuperSverker.hmi.tools
 {

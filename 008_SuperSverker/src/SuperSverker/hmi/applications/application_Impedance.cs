@@ -1715,9 +1715,9 @@ namespace SuperSverker.hmi.applications
 			debugZsBox.ValueChanged += delegate { vm.Zs = debugZsBox.Value; };
 			p["NotReadOnly"] += delegate { debugPanel.Enabled = vm.NotReadOnly; };
 
-			debugIfBox.GotFocus += delegate { vm.TestMethodIndex = (int)ImpedanceTestMethod.CONST_CURRENT; };
-			debugUfBox.GotFocus += delegate { vm.TestMethodIndex = (int)ImpedanceTestMethod.CONST_VOLTAGE; };
-			debugZsBox.GotFocus += delegate { vm.TestMethodIndex = (int)ImpedanceTestMethod.CONST_SOURCE_Z; };
+			debugIfBox.GotFocus += delegate { vm.TestMethodIndex = (int)TestMethod.CONST_CURRENT; };
+			debugUfBox.GotFocus += delegate { vm.TestMethodIndex = (int)TestMethod.CONST_VOLTAGE; };
+			debugZsBox.GotFocus += delegate { vm.TestMethodIndex = (int)TestMethod.CONST_SOURCE_Z; };
 
 			p["Stopped"] += delegate { menuButton.Enabled = vm.Stopped; };
 

@@ -702,10 +702,10 @@ namespace SuperSverker.hmi.tools.Calibration
         {
             int messageSleepTime = 700;
             string result = null;
-            if (parent.theDMM.Write(message) == SverkerDLL.ResultCode.OK)
+            if (parent.theDMM.Write(message) == COM_RESPONSE.OK)
             {
                 System.Threading.Thread.Sleep(messageSleepTime);
-                if (parent.theDMM.Read(out result) == SverkerDLL.ResultCode.OK)
+                if (parent.theDMM.Read(out result) == COM_RESPONSE.OK)
                 {
                     if (parent.theDMM.ParseMessage(result, message) == null)
                     {

@@ -570,9 +570,9 @@ namespace SuperSverker.hmi.tools.Calibration {
     private string WriteReadMsg(string message) {
       int sleepTime = 700;
       string respons = null;
-      if (parent.theDMM.Write(message) == RetCodes.eSuccess) {
+      if (parent.theDMM.Write(message) == COM_RESPONSE.OK) {
         Thread.Sleep(sleepTime);
-        if (parent.theDMM.Read(out respons) != RetCodes.eSuccess) {
+        if (parent.theDMM.Read(out respons) != COM_RESPONSE.OK) {
           respons = null;
         }
         else if (parent.theDMM.ParseMessage(respons, message) == null) {

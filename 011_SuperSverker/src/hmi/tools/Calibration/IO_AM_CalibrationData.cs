@@ -48,6 +48,17 @@ namespace SuperSverker.hmi.tools.Calibration
 
             SIZE = 5
         }
+
+        /// <summary>
+        /// The wiring pictures getImageName chooses from.
+        /// </summary>
+        private enum ImageNumber { SHORCUT, RANGE }
+
+        /// <summary>
+        /// The meters of the IO board, numbered as CalibrateBoard and SetVamMicroResolution take
+        /// them.
+        /// </summary>
+        private enum CalibrationDevice : uint { CURRENT_AMP = SverkerDLL.SystemSettings.VAM_AMPERE_METER }
         #endregion
 
         /// <summary>

@@ -343,7 +343,7 @@ namespace SuperSverker.hmi.tools.Calibration
             result_NOT_OK = false;
             storeCounter = 0;
             TEST_READY = false;
-            CURRENT_TEST = (int)CALIB_MEASUREMENT_NO.RANGE_1_POS_BEF;
+            CURRENT_TEST = (int)MEASURE_TYPE.RANGE_1_POS_BEF;
             // All eight entries are reset; CURRENT_TEST is stepped through each index and then put
             // back to the first test.
             for (int i = 0; i < 8; i++)
@@ -354,7 +354,7 @@ namespace SuperSverker.hmi.tools.Calibration
                 AM_MeasuredValues[i] = 0;                
                 CalculatedError[i] = 0;
             }
-            CURRENT_TEST = (int)CALIB_MEASUREMENT_NO.RANGE_1_POS_BEF;
+            CURRENT_TEST = (int)MEASURE_TYPE.RANGE_1_POS_BEF;
         }
 
         public override void Generate()

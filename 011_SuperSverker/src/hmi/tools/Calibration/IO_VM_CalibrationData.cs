@@ -18,6 +18,11 @@ namespace SuperSverker.hmi.tools.Calibration
     public class IO_VM_CalibrationData : CalibrationData
     {
         #region Private data
+        /// <summary>
+        /// Worksheet 1 holds the amplitude just written to the generator, as the other
+        /// calibrations activate it.
+        /// </summary>
+        private enum ACTIVATE_WORKSHEET { OBJECT_SET = 1 }
         public string errString;
         private string vgName;
         public const string TEST_NAME = "VM";

@@ -2385,7 +2385,13 @@ namespace SuperSverker.hmi.tools.Calibration
             }
         }
 
-        public enum NETWORK_CONNECTION { NOT_CONNECTED, CONNECTED, NETWORK_UNAVAILABLE };
+        /// <summary>
+        /// The multimeter's search reports COMPLETE when the meter answered, INCOMPLETE when it
+        /// did not (the address may be edited and retried), and COMPUTER_NOT_AVAILABLE when this
+        /// instrument has no network address.
+        /// </summary>
+        public enum NETWORK_CONNECTION { NOT_CONNECTED, CONNECTED, NETWORK_UNAVAILABLE,
+            COMPLETE = CONNECTED, INCOMPLETE = NOT_CONNECTED, COMPUTER_NOT_AVAILABLE = NETWORK_UNAVAILABLE };
         public delegate void UP_IP_PNUM(string ipAddress, string portNum);
         public delegate void SET_IS_CONNECTED(NETWORK_CONNECTION connectState);
         public delegate void RESTART(bool restartCtrl);

@@ -357,7 +357,7 @@ namespace SuperSverker.hmi.tools.Diagram
                             // them; the measured markers below are always drawn over them.
                             if (referenceGraphData.referenceData == true)
                             {
-                                List <ReferenceCurvePoint> curve = referenceGraphData.GetFinalCurve(this.IDMT_Measurements, demoMode: false);
+                                List <ReferenceCurvePoint> curve = referenceGraphData.GetFinalCurve(this.IDMT_Measurements, false);
                                 using (System.Drawing.Pen refCurveLinePen = new Pen(System.Drawing.Color.Black, 3f))  // Pen width can be anything here, but 3 is max.
                                 {
                                     bool firstPoint = true;
