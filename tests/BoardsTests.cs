@@ -26,7 +26,8 @@ public class BoardsTests : IDisposable
         CANopen can = new CANopen(1000000);
         try
         {
-            // The IO board (address 9) comes up in its boot loader with an application in flash.
+            // The IO board's boot loader (node 9, its address) answers; it has an application in flash.
+            Assert.True(can.Ensure(0x39, 0));
             Assert.Equal(0x00010000, can.SdoUpload(9, 0x1002, 0));
             Assert.Equal("R01E", CANopen.FromGQB(can.SdoUpload(9, 0x6305, 0)));
             Assert.Equal("R02A", CANopen.FromGQB(can.SdoUpload(9, 0x6304, 0)));
@@ -37,6 +38,8 @@ public class BoardsTests : IDisposable
             Assert.Equal(1500, can.SdoUpload(0x39, 0x2049, 2));
             CANopenException e = Assert.Throws<CANopenException>(() => can.SdoUpload(0x39, 0x5555, 0));
             Assert.Equal(0x06020000, e.AbortCode);
+            // Back to the boot loader, as at power-on, for the tests that follow.
+            can.SdoDownload(0x39, 0x6300, 0, 0);
         }
         finally
         {
@@ -63,7 +66,7 @@ public class BoardsTests : IDisposable
         try
         {
             // As AutoExec does: the boot loader of I1 (address 1) takes the image.
-            Assert.True(can.Ensure(1, 0));
+            Assert.True(can.Ensure(0x21, 0));
             can.Flash(1, image, null);
             Assert.Equal(-sum & 0xffff, can.SdoUpload(1, 0x6303, 0));
             // Flash ends with a reset: the boot loader answers, not the application.
@@ -92,6 +95,7 @@ public class BoardsTests : IDisposable
             can.SdoDownload(0x14, 0x1017, 0, 50);
             Assert.True(heard.WaitOne(2000));
             can.SdoDownload(0x14, 0x1017, 0, 0);
+            can.SdoDownload(0x14, 0x6300, 0, 0);
         }
         finally
         {
