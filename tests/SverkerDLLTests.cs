@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text;
 using Halloween;
 using Microsoft.Win32;
 using SverkerDLL;
@@ -46,6 +47,9 @@ public class SverkerDLLFixture : IDisposable
 
     public void Dispose()
     {
+        // The boards go back to their boot loaders, as at power-on, for the tests that follow.
+        foreach (string name in Names)
+            CanOpenManager.Instance.ResetBoard(name, 1, 500);
         // Ends the bus manager's thread, which would otherwise keep the process alive.
         CanOpenManager.Instance.CloseInterface();
         Environment.SetEnvironmentVariable("CAN_BUS", null);
@@ -95,6 +99,10 @@ public class SverkerDLLTests : IClassFixture<SverkerDLLFixture>
         Assert.True(can.GetFlashCRC("U3", ref data, true));
         Assert.Equal(0x1e5au, data);
         Assert.True(can.GetApplicationStatus("U3"));
+        // The article number, four characters a word, as Utilities.CheckCGImp reads it.
+        List<uint> words = new List<uint>();
+        Assert.True(can.getGeneratorArticleNumber("U3", 2, ref words));
+        Assert.Equal("A1000101", string.Concat(words.ConvertAll(w => Encoding.ASCII.GetString(BitConverter.GetBytes(w)))));
     }
 
     [Fact]
