@@ -702,6 +702,7 @@ extern MonoObject *mono_runtime_invoke(void *method, void *obj, void **params, M
 extern void *mono_class_get_field_from_name(void *klass, const char *name);
 extern void *mono_class_vtable(void *domain, void *klass);
 extern void mono_field_static_get_value(void *vtable, void *field, void *value);
+extern void mono_runtime_class_init(void *vtable);
 extern void *mono_string_new(void *domain, const char *text);
 extern void *mono_string_new_utf16(void *domain, const uint16_t *text, int32_t len);
 extern char *mono_string_to_utf8(void *str);
@@ -753,7 +754,9 @@ static MonoObject *root_key(HANDLE h)
     void *klass = mono_class_from_name(mono_get_corlib(), "Microsoft.Win32", "Registry");
     void *field = mono_class_get_field_from_name(klass, roots[h - 0x80000000u]);
     MonoObject *key = NULL;
-    mono_field_static_get_value(mono_class_vtable(mono_domain_get(), klass), field, &key);
+    void *vtable = mono_class_vtable(mono_domain_get(), klass);
+    mono_runtime_class_init(vtable); /* the root keys are set by Registry's static constructor */
+    mono_field_static_get_value(vtable, field, &key);
     return key;
 }
 
