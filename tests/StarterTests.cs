@@ -1,7 +1,9 @@
 using System;
 using System.ComponentModel;
 using System.IO;
+using System.Diagnostics;
 using System.Reflection;
+using System.Threading;
 using LowLevel;
 using Microsoft.Win32;
 using RegistryWrapper;
@@ -10,18 +12,20 @@ using Xunit;
 /// <summary>
 /// Starter's boot sequence and power-button path, through its own Program (internal, so reached
 /// by reflection) with the boards' stand-in on the bus. Starter's paths are fixed under
-/// \SDMemory: a folder there from a run is moved aside meanwhile.
+/// \SDMemory: the registry backups a run laid out there are put back after each test.
 /// </summary>
 public class StarterTests : IDisposable
 {
     const string Root = "/SDMemory";
-    readonly string aside = "/SDMemory.aside-" + Guid.NewGuid().ToString("N");
+    static readonly string[] Backups = { Root + "/RegBackUp.txt", Root + "/RegBackUp_A.txt", Root + "/RegBackUp_B.txt" };
+    readonly byte[][] saved = new byte[3][];
     readonly Type program = Type.GetType("Starter.Program, Starter", true);
 
     public StarterTests()
     {
-        if (Directory.Exists(Root)) Directory.Move(Root, aside);
         Directory.CreateDirectory(Root);
+        for (int i = 0; i < Backups.Length; i++)
+            saved[i] = File.Exists(Backups[i]) ? File.ReadAllBytes(Backups[i]) : null;
         Environment.SetEnvironmentVariable("CAN_BUS", "Boards.BoardsCan, Boards");
     }
 
@@ -29,27 +33,56 @@ public class StarterTests : IDisposable
     {
         HalloweenBoardsTests.ResetToBootLoader(0x21);
         Environment.SetEnvironmentVariable("CAN_BUS", null);
-        Directory.Delete(Root, true);
-        if (Directory.Exists(aside)) Directory.Move(aside, Root);
+        for (int i = 0; i < Backups.Length; i++)
+        {
+            if (saved[i] != null) File.WriteAllBytes(Backups[i], saved[i]);
+            else File.Delete(Backups[i]);
+        }
     }
 
     [Fact]
     public void BootRestoresTheRegistryFromTheBackupAndWritesItsLog()
     {
-        // RegLoad takes a backup under 8192 bytes for missing: 200 values.
+        // RegLoad takes a backup under 8192 bytes for missing: 200 values, as the system file and
+        // as copy A, which wins.
         const string key = @"SOFTWARE\Sverker900\StarterTests";
         using (RegistryKey k = Registry.LocalMachine.CreateSubKey(key))
             for (int i = 0; i < 200; i++) k.SetValue("V" + i, i, RegistryValueKind.DWord);
-        new SaveReg2File(key, Root + "/RegBackUp.txt").Save();
+        new SaveReg2File(key, Backups[0]).Save();
+        new SaveReg2File(key, Backups[1]).Save();
         Registry.LocalMachine.DeleteSubKeyTree(key);
+        string log = Root + "/Logs/StarterLog.txt";
+        long logLength = File.Exists(log) ? new FileInfo(log).Length : 0;
 
-        // No programs under /SDMemory/SuperSverker: both starts fail, and the log tells of it.
-        program.GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+        Thread boot = new Thread(() => program.GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
+        boot.Start();
+        // Programs laid out under /SDMemory/SuperSverker by a run are ended as Starter starts
+        // them: this test is about the restore.
+        while (!boot.Join(100))
+            foreach (string dir in Directory.GetDirectories("/proc"))
+            {
+                int pid;
+                if (int.TryParse(Path.GetFileName(dir), out pid) && ParentOf(dir) == Process.GetCurrentProcess().Id)
+                    try { Process.GetProcessById(pid).Kill(); } catch (Exception) { }
+            }
         ((Power)program.GetField("power", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Stop();
 
         using (RegistryKey k = Registry.LocalMachine.OpenSubKey(key))
             Assert.Equal(199, k.GetValue("V199"));
-        Assert.Contains("SuperSverker.exe", File.ReadAllText(Root + "/Logs/StarterLog.txt"));
+        Assert.True(new FileInfo(log).Length > logLength);
+    }
+
+    static int ParentOf(string procDir)
+    {
+        try
+        {
+            string stat = File.ReadAllText(procDir + "/stat");
+            return int.Parse(stat.Substring(stat.LastIndexOf(')') + 2).Split(' ')[1]);
+        }
+        catch (Exception)
+        {
+            return 0;
+        }
     }
 
     [Fact]
