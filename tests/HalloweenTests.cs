@@ -213,6 +213,7 @@ public class HalloweenBoardsTests : IDisposable
         I2c i2c = I2c.Create(100000);
         i2c.Write(0x1b, new byte[] { 0x00, 80, 46, 0, 0, 0, 0, 15 }, 8);
         Assert.True(can.Ensure(0x14, 1));
+        int fins = can.SdoUpload(0x14, 0x221d, 0);
         can.SdoDownload(0x14, 0x221d, 0, 60000);
         Fanctrl fans = new Fanctrl(I2c.Create(100000), new LedCtrl(), Path.GetTempFileName());
         try
@@ -234,7 +235,7 @@ public class HalloweenBoardsTests : IDisposable
             fans.StopFanCtrl();
             // A new channel: this one holds the fan controller's answers from node 0x14 by now.
             CANopen reset = new CANopen(1000000);
-            reset.SdoDownload(0x14, 0x221d, 0, 0);
+            reset.SdoDownload(0x14, 0x221d, 0, fins);
             reset.Close();
         }
     }
