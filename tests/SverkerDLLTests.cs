@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using Halloween;
 using Microsoft.Win32;
+using P2pQueue;
 using SverkerDLL;
 using SverkerDLL.CANOpen;
 using SverkerDLL.Database;
@@ -139,6 +140,27 @@ public class SverkerDLLTests : IClassFixture<SverkerDLLFixture>
         Assert.Equal(1u, read.ZXOnOff);
         Assert.Equal(1053u, read.KeyBoardLayout);
         Assert.Equal(1u, read.CCModeOnOff);
+    }
+
+    [Fact]
+    public void ExternalTimerTimesFromTheStartToTheStopTrigger()
+    {
+        // CanOpenManager started the bus manager, whose thread times the external timer.
+        uint view = P2PQ.CreateWinQ("AppMeasureViewQ", 256, true);
+        uint rx = P2PQ.CreatePdoQ("CanbusManagerCanRxQ", 64, false);
+        // As the state machine sends the start and stop triggers: the input in bits 8 to 15 of
+        // MDL, the time in ms in MDH.
+        P2PQ.WritePdoQ(rx, new PdoQmsg(2) { MDL = 0x100, MDH = 1000 }, 200);
+        P2PQ.WritePdoQ(rx, new PdoQmsg(2) { MDL = 0x8000, MDH = 3500 }, 200);
+        WinFloatQmsg msg = new WinFloatQmsg();
+        Assert.True(P2PQ.ReadWinFloatQ(view, msg, 3000));
+        Assert.Equal(0x30064u, msg.cmd); // started
+        Assert.True(P2PQ.ReadWinFloatQ(view, msg, 3000));
+        Assert.Equal(0x30065u, msg.cmd); // stopped
+        Assert.Equal(2.5f, msg.MDL);
+        Assert.Equal(2.5f, CanbusManager.ExtTimerTripValue);
+        P2PQ.Close(rx);
+        P2PQ.Close(view);
     }
 
     [Fact]
