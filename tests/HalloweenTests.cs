@@ -151,6 +151,8 @@ public class HalloweenBoardsTests : IDisposable
     [Fact]
     public void PdoSubscriptionFillsItsNamedQueueWithTheListedIdsOnly()
     {
+        // Another test may have left Halloween's bus open without the stand-in.
+        SShw.Close_CAN();
         SShw.Open_CAN(0, CAN.HiCOCAN_baudrates.HiCOCAN_BAUD1M);
         uint q = SShw.CAN_PdoSubscribe("HalloweenTestsQ", new uint[] { 0x07140000, 0x07FF0000 }, 2);
         try
@@ -180,6 +182,7 @@ public class HalloweenBoardsTests : IDisposable
     [Fact]
     public void Send2ReturnsTheAnswerToItsRequestAndFailsOnAnAbort()
     {
+        SShw.Close_CAN();
         SShw.Open_CAN(0, CAN.HiCOCAN_baudrates.HiCOCAN_BAUD1M);
         try
         {
