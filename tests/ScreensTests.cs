@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using SuperSverker;
+using SuperSverker.hmi;
+using SuperSverker.hmi.applications;
+using SuperSverker.hmi.controls.buttons;
+using SuperSverker.hmi.controls.tab;
+using SuperSverker.hmi.tools;
+using SuperSverker.logic;
+using Xunit;
+
+// The screens of SuperSverker's main window, built as MainForm_ApplicationFacade opens them, on
+// the boards' stand-in and the registry SverkerDLLFixture lays out (a BASIC instrument with no
+// licence file, U1 to U3 in series): the advanced menu, the binary input configuration and the
+// generator connection setup, seen in their first state.
+public class ScreensTests : IClassFixture<SverkerDLLFixture>
+{
+
+    static IEnumerable<Control> All(Control control)
+    {
+        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+    }
+
+    static void Press(Control button)
+    {
+        foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
+        {
+            typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(MouseEventArgs) }, null)
+                .Invoke(button, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+        }
+    }
+
+    [Fact]
+    public void AdvancedMenuOffersOnlyWhatTheLicenceAllowsSoImpedanceStaysRefused()
+    {
+        using (var form = new Form())
+        {
+            var menu = new Application_AdvancedMenu(null);
+            string choice = null;
+            menu.AdvancedMenuAction = name => choice = name;
+            form.Controls.Add(menu);
+            form.Show();
+
+            Func<string, Button> button = name => (Button)menu.Controls["button" + name];
+            Assert.False(menu.Licenced);
+            Assert.True(button("MAIN").Visible && button("PR_F").Visible);
+            foreach (string refused in new[] { "IMPE", "RAMP", "SEQR", "CT_M" })
+            {
+                Assert.False(button(refused).Visible || button(refused).Enabled);
+            }
+
+            button("IMPE").PerformClick();
+            Assert.Null(choice);
+            button("ConfigUI").PerformClick();
+            Assert.Equal("ConfigUI", choice);
+        }
+    }
+
+    [Fact]
+    public void BiConfigurationShowsTheChosenInputAndConfirmsWithOk()
+    {
+        var wrapper = new BiSetupWrapper(@"APP\MAIN\BiSettings");
+        using (var form = new GenericToolsForm<BiConfigNew>(new BiConfigNew(new BiConfigLogic(wrapper, BinaryInputType.BinaryInput1, true, false, 0))))
+        {
+            form.Show();
+            var inputs = All(form).OfType<BiSelectionImageButton>().ToList();
+            Assert.Equal(new[] { BinaryInputType.BinaryInput1, BinaryInputType.BinaryInput2, BinaryInputType.BinaryInput3, BinaryInputType.BinaryInput4 }, inputs.Select(b => b.Type).ToArray());
+            Assert.Equal(new[] { true, false, false, false }, inputs.Select(b => b.Selected).ToArray());
+            // Only input 1 has a voltage level, the second settings button.
+            Assert.Equal(5, All(form).OfType<UppDownDisableImageButton>().Count());
+            Assert.Equal(2, All(form).Count(c => c.GetType() == typeof(Button)));
+
+            Press(inputs[2]);
+            Assert.Equal(new[] { false, false, true, false }, inputs.Select(b => b.Selected).ToArray());
+            Assert.Equal(5, All(form).OfType<UppDownDisableImageButton>().Count());
+            Assert.Equal(1, All(form).Count(c => c.GetType() == typeof(Button)));
+
+            Press(All(form).OfType<ConfirmationImageButton>().Single());
+            Assert.Equal(DialogResult.OK, form.DialogResult);
+        }
+    }
+
+    [Fact]
+    public void GeneratorConnectionSetupShowsHowTheGeneratorsAreConnected()
+    {
+        var voltage = new GeneratorSetupConnectionVoltage();
+        var current = new GeneratorSetupConnectionCurrent();
+        var tabs = new List<TabItemToViewLinker>
+        {
+            new TabItemToViewLinker(new TabImageButton("U_110x110.bmp"), voltage, true),
+            new TabItemToViewLinker(new TabImageButton("I_110x110.bmp"), current, true)
+        };
+        using (var form = new GenericToolsForm<TabUserControl>(new TabUserControl(tabs, new GeneratorSetupCommon("", "", false)), ScreenPositions.CenterOfScreen))
+        {
+            form.Show();
+            var buttons = All(voltage).Concat(All(current)).OfType<DisableSelectionImageButton>().ToList();
+            Func<string, bool> selected = name => buttons.Single(b => b.GetType().Name == name).Selected;
+            Assert.True(selected("U_series_120x55") && !selected("U_normal_120x55") && !selected("U_parallel_120x55"));
+            Assert.True(selected("I_normal_120x55") && !selected("I_series_120x55") && !selected("I_parallel_120x55"));
+        }
+    }
+}
