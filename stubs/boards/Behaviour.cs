@@ -1,9 +1,10 @@
 // Stands in for the instrument's boards on the CAN bus: what a generator or the IO board does
 // beyond its dictionary. A generator measures what its active worksheet sets while its control
 // mode is on; the IO board steps through the worksheets (timeouts, binary-input trips), sends
-// them and its binary inputs as PDOs, and closes the inputs the data file names ("delay IO BIn
-// ms") that long after the outputs go on, as the relay under test would. A board watching a
-// heartbeat (0x1016) that stops sends an emergency frame.
+// them and its binary inputs as PDOs, closes the inputs the data file names ("delay IO BIn ms")
+// that long after the outputs go on, as the relay under test would, and its meters read the
+// generators the data file wires to them ("wire IO VM U1"). A board watching a heartbeat (0x1016)
+// that stops sends an emergency frame.
 using System;
 using System.Collections.Generic;
 
@@ -47,13 +48,21 @@ namespace Boards
                 switch (index)
                 {
                     case 0x2200: case 0x2201: case 0x2202:
-                    case 0x2208: case 0x2209: case 0x220A: case 0x2210:
-                        // The meter's inputs: nothing is connected to them here.
+                        value = Measure("VM", index);
+                        return true;
+                    case 0x2208: case 0x2209: case 0x220A:
+                        value = Measure("AM", index - 8);
+                        return true;
+                    case 0x2210:
+                        // Phase of the current against the voltage, in 1/60 degree.
+                        Board vm = Wired("VM"), am = Wired("AM");
+                        if (vm != null && am != null && vm.On && am.On)
+                            value = am.Get(0x200C, am.worksheet) - vm.Get(0x200C, vm.worksheet);
                         return true;
                 }
                 return false;
             }
-            bool on = Get(0x2101, 0) != 0 && worksheet != 0;
+            bool on = On;
             switch (index)
             {
                 case 0x2201:
@@ -71,6 +80,29 @@ namespace Boards
                     return true;
             }
             return false;
+        }
+
+        /// <summary>A generator puts out its active worksheet while its control mode is on.</summary>
+        bool On
+        {
+            get { return running && Get(0x2101, 0) != 0 && worksheet != 0; }
+        }
+
+        /// <summary>The generator the IO board's meter (VM or AM) is wired to, or null.</summary>
+        Board Wired(string meter)
+        {
+            string name;
+            return Wires.TryGetValue(meter, out name) ? Bus.Find(name) : null;
+        }
+
+        /// <summary>What the meter reads: the wired generator's RMS (0x2201), DC (0x2200) or frequency (0x2202), else 0.</summary>
+        int Measure(string meter, int index)
+        {
+            Board generator = Wired(meter);
+            int value = 0;
+            if (generator != null)
+                generator.Computed(index, 0, out value);
+            return value;
         }
 
         /// <summary>After a host write.</summary>

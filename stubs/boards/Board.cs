@@ -23,6 +23,8 @@ namespace Boards
         internal readonly Dictionary<int, byte[]> Application = new Dictionary<int, byte[]>();
         /// <summary>Named delays in ms from the data file.</summary>
         internal readonly Dictionary<string, int> Delays = new Dictionary<string, int>();
+        /// <summary>The IO board's meters (VM, AM) and the generator each one measures.</summary>
+        internal readonly Dictionary<string, string> Wires = new Dictionary<string, string>();
 
         /// <summary>What the host wrote; read back before the power-on values.</summary>
         readonly Dictionary<int, byte[]> written = new Dictionary<int, byte[]>();

@@ -132,6 +132,12 @@ namespace Boards
             }
         }
 
+        /// <summary>The board of that name, or null; called with the bus lock held.</summary>
+        internal static Board Find(string name)
+        {
+            return boards.Find(b => b.Name == name);
+        }
+
         /// <summary>A board's frame; called with the bus lock held.</summary>
         internal static void Transmit(int canId, byte[] data)
         {

@@ -28,6 +28,12 @@ namespace Boards
                         boards.Add(new Board(f[1], Number(f[2]), Number(f[3])));
                         continue;
                     }
+                    if (f[0] == "wire")
+                    {
+                        foreach (Board board in Match(boards, f[1]))
+                            board.Wires[f[2]] = f[3];
+                        continue;
+                    }
                     if (f[0] == "delay")
                     {
                         foreach (Board board in Match(boards, f[1]))
