@@ -6,15 +6,17 @@ cd "$(dirname "$0")"
 stubs/wince/build.sh
 dotnet build Relay.sln -nologo -v:q
 runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
-export MONO_IOMAP=all MONO_REGISTRY_PATH="$PWD/run/test-registry" WINCE_DIR="$PWD/run/test-wince"
-rm -rf run/test-registry run/test-wince; mkdir -p run
+# Each run keeps its registry, device state and results in a folder of its own.
+t="$PWD/run/test-$$"
+export MONO_IOMAP=all MONO_REGISTRY_PATH="$t/registry" WINCE_DIR="$t/wince"
+rm -rf "$t"; mkdir -p "$t"
 set +e
-xvfb-run -a mono "$runner" tests/bin/Tests.dll -noshadow -parallel none -xml run/tests.xml | tee run/tests.log
+xvfb-run -a mono "$runner" tests/bin/Tests.dll -noshadow -parallel none -xml "$t/tests.xml" | tee "$t/tests.log"
 rc=$?
 set -e
-python3 - <<'PY'
-import xml.etree.ElementTree as E
-a = E.parse('run/tests.xml').getroot().find('assembly')
+python3 - "$t/tests.xml" <<'PY'
+import sys, xml.etree.ElementTree as E
+a = E.parse(sys.argv[1]).getroot().find('assembly')
 print('%s passed, %s failed' % (a.get('passed'), int(a.get('failed')) + int(a.get('errors', '0'))))
 PY
 exit $rc
