@@ -54,16 +54,23 @@ public class AutoExecTests : IDisposable
         return (Button)typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
     }
 
+    /// <summary>Runs the form's messages, as its message loop would, until done is true.</summary>
+    static void Pump(Func<bool> done, string what)
+    {
+        DateTime end = DateTime.Now.AddSeconds(120);
+        while (!done())
+        {
+            Assert.True(DateTime.Now < end, what);
+            Application.DoEvents();
+            Thread.Sleep(20);
+        }
+    }
+
     static void Press(MainForm form, string name)
     {
         Button button = FormButton(form, name);
-        DateTime end = DateTime.Now.AddSeconds(120);
-        while (!(bool)form.Invoke(new Func<bool>(() => button.Visible && button.Enabled)))
-        {
-            Assert.True(DateTime.Now < end, name + " was not shown");
-            Thread.Sleep(100);
-        }
-        form.Invoke(new Action(button.PerformClick));
+        Pump(() => button.Visible && button.Enabled, name + " was not shown");
+        button.PerformClick();
     }
 
     /// <summary>Starts the upgrade, answers YES, waits for its EXIT and returns the log.</summary>
@@ -71,30 +78,18 @@ public class AutoExecTests : IDisposable
     {
         StreamWriter log = new StreamWriter(Sd + "/LogFile.txt", false);
         typeof(MainForm).Assembly.GetType("AutoExec.Program").GetField("logFile").SetValue(null, log);
-        MainForm form = null;
-        UpgradeSW upgrade = null;
-        ManualResetEvent shown = new ManualResetEvent(false);
-        Thread ui = new Thread(() =>
-        {
-            form = new MainForm();
-            form.Shown += (s, e) => shown.Set();
-            upgrade = new UpgradeSW(form, log);
-            // The program ends on the "remove the stick" screen; the test ends it from outside.
-            upgrade.threadId.IsBackground = true;
-            Application.Run(form);
-        });
-        ui.SetApartmentState(ApartmentState.STA);
-        ui.Start();
-        Assert.True(shown.WaitOne(30000));
+        MainForm form = new MainForm();
+        form.Show();
+        UpgradeSW upgrade = new UpgradeSW(form, log);
+        // The program ends on the "remove the stick" screen; the test ends it from outside.
+        upgrade.threadId.IsBackground = true;
         Press(form, "button_Yes");
         Press(form, "button_OK");
         // Closed once it shows its last screen, which the upgrade thread waits on.
         Label text = (Label)typeof(MainForm).GetField("label_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-        while (!((string)form.Invoke(new Func<string>(() => text.Text))).Contains(HMIMsg.TEXT_END_UPGRADE))
-            Thread.Sleep(100);
+        Pump(() => text.Text.Contains(HMIMsg.TEXT_END_UPGRADE), "no last screen");
         response = upgrade.Response;
-        form.Invoke(new Action(form.Close));
-        ui.Join();
+        form.Close();
         log.Close();
         return File.ReadAllText(Sd + "/LogFile.txt");
     }
@@ -109,7 +104,7 @@ public class AutoExecTests : IDisposable
         int response;
         string log = Upgrade(out response);
         Assert.Equal(UpgradeSW.RESPONSE_REBOOT, response);
-        Assert.Contains("Host SW upgraded", log);
+        Assert.True(log.Contains("Host SW upgraded"), log);
         Assert.Equal("new", File.ReadAllText(Sd + "/UpgradeTest/app.txt"));
         string backup = Assert.Single(Directory.GetDirectories(Sd, "SVERKER_BACKUP_*"));
         Assert.Equal("old", File.ReadAllText(backup + "/UpgradeTest/app.txt"));
