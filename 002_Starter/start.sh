@@ -1,12 +1,16 @@
 #!/usr/bin/env bash
-# Starts the instrument as it boots: lays out /SDMemory (its SD card) with the built programs in
-# /SDMemory/SuperSverker and the registry backup RegBackUp.txt, then runs Starter.exe under Mono
-# with the stand-ins (Windows CE, the boards on the CAN bus) on $DISPLAY, or on an Xvfb display
-# when none is set. The registry starts empty, as on the device, and Starter restores it from the
-# backup (RegBackUp_A.txt, written at the power button, wins over the factory RegBackUp.txt).
+# Starts the instrument as it boots, or one of its programs on its own:
+#   002_Starter/start.sh [Starter|Initialization|SuperSverker|AutoExec]   (default Starter)
+# Lays out /SDMemory (its SD card) with the built programs in /SDMemory/SuperSverker and the
+# registry backup RegBackUp.txt, then runs the program under Mono with the stand-ins (Windows CE,
+# the boards on the CAN bus) on $DISPLAY, or on an Xvfb display when none is set. The registry
+# starts empty, as on the device; Starter restores it from the backup (RegBackUp_A.txt, written at
+# the power button, wins over the factory RegBackUp.txt), and for a program started on its own the
+# same restore (Halloween's RegistryWrapper.RegLoad, as Starter calls it) runs first.
 # Run ./build.sh first.
 set -eo pipefail
 cd "$(dirname "$0")/.."
+program=${1:-Starter}
 sd=/SDMemory
 mkdir -p "$sd/SuperSverker" "$sd/Logs"
 cp -a bin/. "$sd/SuperSverker/"
@@ -15,7 +19,10 @@ export MONO_IOMAP=all MONO_REGISTRY_PATH="$PWD/run/starter-registry" WINCE_DIR="
 export CAN_BUS="Boards.BoardsCan, Boards"
 rm -rf "$MONO_REGISTRY_PATH" "$WINCE_DIR"
 mkdir -p "$WINCE_DIR/events"
-if [ -n "$DISPLAY" ]; then
-  exec mono "$sd/SuperSverker/Starter.exe"
+if [ "$program" != Starter ]; then
+  (cd "$sd/SuperSverker" && csharp -r:Halloween.dll -e 'new RegistryWrapper.RegLoad(@"\SDMemory\RegBackUp");' >/dev/null)
 fi
-exec xvfb-run -a mono "$sd/SuperSverker/Starter.exe"
+if [ -n "$DISPLAY" ]; then
+  exec mono "$sd/SuperSverker/$program.exe"
+fi
+exec xvfb-run -a mono "$sd/SuperSverker/$program.exe"
