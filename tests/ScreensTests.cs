@@ -16,7 +16,8 @@ using Xunit;
 // the boards' stand-in and the registry SverkerDLLFixture lays out (a BASIC instrument with no
 // licence file, U1 to U3 in series): the advanced menu, the binary input configuration and the
 // generator connection setup, seen in their first state.
-public class ScreensTests : IClassFixture<SverkerDLLFixture>
+[Collection("SverkerDLL")]
+public class ScreensTests
 {
 
     static IEnumerable<Control> All(Control control)

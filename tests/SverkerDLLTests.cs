@@ -57,7 +57,12 @@ public class SverkerDLLFixture : IDisposable
     }
 }
 
-public class SverkerDLLTests : IClassFixture<SverkerDLLFixture>
+// Every class on the stand-in shares the one fixture: it is made once and disposed after them all.
+[CollectionDefinition("SverkerDLL")]
+public class SverkerDLLCollection : ICollectionFixture<SverkerDLLFixture> { }
+
+[Collection("SverkerDLL")]
+public class SverkerDLLTests
 {
     [Fact]
     public void WorksheetIsDownloadedToAGeneratorAndActivatedThroughTheIOBoard()
