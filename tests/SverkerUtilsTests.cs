@@ -119,6 +119,9 @@ public class SverkerUtilsTests
                 catch (Exception e) { failure = e; keypad.Close(); } // a failure must not hang the modal keypad
             };
             timer.Start();
+            // A quit that a program's Application.Exit left in this thread's queue in an earlier
+            // test would end the modal keypad at once.
+            Application.DoEvents();
             Field<Button>(view, "FilterButton").PerformClick();
             if (failure != null) throw failure;
 
