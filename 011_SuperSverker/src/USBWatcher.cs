@@ -191,7 +191,8 @@ namespace SuperSverker
         {
             // Lists only top-level folders of the root, so a drive shows up as a root folder such
             // as one containing "Hard Disk".
-            List<string> result = Directory.GetDirectories("\\").ToList();
+            // Each is named \name, as the code's own paths name it (Mono lists them as \/name).
+            List<string> result = Directory.GetDirectories("\\").Select(x => "\\" + Path.GetFileName(x)).ToList();
             return result.Where(x => x.Contains(usbName)).ToList();
         }
 
@@ -208,7 +209,7 @@ namespace SuperSverker
 
             // Off Windows CE no WM_DEVICECHANGE arrives: a drive is seen as a root folder coming
             // or going.
-            rootWatcher = new FileSystemWatcher("\\");
+            rootWatcher = new FileSystemWatcher(Path.DirectorySeparatorChar.ToString());
             rootWatcher.NotifyFilter = NotifyFilters.DirectoryName;
             rootWatcher.Created += (s, e) => UsbConnected(e.FullPath);
             rootWatcher.Deleted += (s, e) => UsbDisconnected(e.FullPath);
