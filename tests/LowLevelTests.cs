@@ -91,11 +91,14 @@ public class LowLevelTests
     {
         string folder = Path.GetDirectoryName(TempFile("x"));
         File.WriteAllText(Path.Combine(folder, "report.tsv"), "abc");
-        int port = new Random().Next(20000, 40000);
+        TcpListener probe = new TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
         using (FolderFtp server = new FolderFtp { Folder = folder })
         {
             server.Listen(port);
-            using (TcpClient client = new TcpClient("127.0.0.1", port))
+            using (TcpClient client = new TcpClient("127.0.0.1", port) { ReceiveTimeout = 10000 })
             {
                 StreamReader r = new StreamReader(client.GetStream());
                 StreamWriter w = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\r\n" };
@@ -107,7 +110,7 @@ public class LowLevelTests
                 w.WriteLine("PASV");
                 string pasv = r.ReadLine();
                 string[] n = pasv.Substring(pasv.IndexOf('(') + 1).TrimEnd(')', '.').Split(',');
-                using (TcpClient data = new TcpClient("127.0.0.1", int.Parse(n[4]) << 8 | int.Parse(n[5])))
+                using (TcpClient data = new TcpClient("127.0.0.1", int.Parse(n[4]) << 8 | int.Parse(n[5])) { ReceiveTimeout = 10000 })
                 {
                     w.WriteLine("LIST");
                     Assert.StartsWith("150", r.ReadLine());
