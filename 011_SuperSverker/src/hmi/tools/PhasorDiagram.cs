@@ -102,7 +102,7 @@ namespace SuperSverker.hmi.tools
                                           
             // The bitmap covers the whole control area. Each paint redraws into it and then copies
             // it to the screen in one step.
-            bmp = new Bitmap(Width, Hight, System.Drawing.Imaging.PixelFormat.Format16bppRgb565);
+            bmp = new Bitmap(Width, Hight, System.Drawing.Imaging.PixelFormat.Format32bppRgb);
             diagramHandler = new PhasorDiagramHandler(generators);
 
             // The circle diameter is 95% of the smaller side. For example, a 280x228 parent gives
