@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using Halloween;
+using Microsoft.Win32;
+using RegistryWrapper;
+using SuperSverker.hmi;
+using SuperSverker.logic;
+using SuperSverker.logic.Report;
+using SverkerDLL;
+using SverkerDLL.CANOpen;
+using Xunit;
+
+/// <summary>
+/// SuperSverker's main program brought up in the test process as its Program.Main does: the
+/// registry laid out from the factory backup (002_Starter/RegBackUp.txt) through RegLoad, the
+/// boards' stand-in on the bus (CAN_BUS), then the logger, the system settings Main resets,
+/// MainForm_ApplicationFacade, SSModel and SSController (which loads MAIN), AlbumMgr.Initialize
+/// and ImpedanceRecorder.Register; the main window is shown instead of Application.Run.
+///
+/// Use: put the test class in the collection "SuperSverker" and take the fixture in its
+/// constructor:
+///
+///     [Collection("SuperSverker")]
+///     public class MyJobTests
+///     {
+///         readonly SuperSverkerStart ss;
+///         public MyJobTests(SuperSverkerStart ss) { this.ss = ss; }
+///
+///         [Fact]
+///         public void ... { ss.Form / ss.Model / ss.Controller ...; ss.Pump(500); }
+///     }
+///
+/// SSModel can be made only once per process (it fills SystemSettings' tables), so every class
+/// shares this one instance: a test leaves the program as it found it (back in MAIN, outputs off).
+/// The window and the model are made on the thread the fixture is made on: Pump() pumps that
+/// thread's messages where a test runs on it and otherwise only waits, so drive the screens through
+/// the controls' own handlers and the controller/model as the screens call them. Dispose stops the
+/// fan controller and the bus manager and puts the boards back in their boot loaders.
+///
+/// Known gap: the program ends its other threads only by killing its process (SSModel.DeviceExit),
+/// and some of them (the state machine's, the meter's, the generator table's) block in the Windows
+/// CE stand-in's waits, so a test run that uses this fixture passes its tests but does not end by
+/// itself (the AppDomain unload waits for them). Until that is solved, no committed test uses it.
+/// </summary>
+public class SuperSverkerStart : IDisposable
+{
+    public readonly MainForm_ApplicationFacade Form;
+    public readonly SSModel Model;
+    public readonly SSController Controller;
+    readonly Thread uiThread;
+
+    public SuperSverkerStart()
+    {
+        Environment.SetEnvironmentVariable("CAN_BUS", "Boards.BoardsCan, Boards");
+        // The factory backup, copied beside the run's registry: RegLoad appends its CHK_SUM line.
+        string dir = Path.Combine(Path.GetTempPath(), "SuperSverkerStart-" + System.Diagnostics.Process.GetCurrentProcess().Id);
+        Directory.CreateDirectory(dir);
+        string backup = Path.Combine(Path.GetDirectoryName(typeof(SuperSverkerStart).Assembly.Location), "..", "..", "002_Starter", "RegBackUp.txt");
+        File.Copy(backup, Path.Combine(dir, "RegBackUp.txt"), true);
+        new RegLoad(Path.Combine(dir, "RegBackUp"));
+        // Halloween's bus may have been opened by an earlier test without the stand-in.
+        SShw.Close_CAN();
+        SShw.Open_CAN(0, CAN.HiCOCAN_baudrates.HiCOCAN_BAUD1M);
+
+        // As Program.Main, up to Application.Run.
+        Logger.Initialize("SSLoggerSHmemory", 1024);
+        SYSTEM_SETTINGS s = new SYSTEM_SETTINGS();
+        s.Reg2val("SOFTWARE\\Sverker900");
+        s.ZXOnOff = 0;
+        s.Show3UoOnOff = 0;
+        s.CCModeOnOff = 0;
+        s.CCModeIndex = 0;
+        s.Save2Reg("SOFTWARE\\Sverker900");
+        IOModule.Instance.SetZXatStateChange();
+        Form = new MainForm_ApplicationFacade();
+        Model = new SSModel();
+        Controller = new SSController(Form, Model);
+        AlbumMgr.Initialize();
+        ImpedanceRecorder.Register();
+        SYSTEM_SETTINGS.SYSTEM_SERIAL_NUMBER = SuperSverker.Utilities.GetSystemSerialNumber();
+        uiThread = Thread.CurrentThread;
+        Form.Show();
+        Pump(500);
+    }
+
+    /// <summary>Lets the program work for ms milliseconds, pumping the window's messages when the
+    /// test runs on the thread that made it.</summary>
+    public void Pump(int ms)
+    {
+        DateTime end = DateTime.Now.AddMilliseconds(ms);
+        do
+        {
+            if (Thread.CurrentThread == uiThread)
+                Application.DoEvents();
+            Thread.Sleep(20);
+        } while (DateTime.Now < end);
+    }
+
+    public void Dispose()
+    {
+        // The fan controller's thread, which SSModel started.
+        SuperSverker.logic.AccessWrapperGpio.Instance.CloseFanController();
+        if (Thread.CurrentThread == uiThread)
+            Form.Close();
+        foreach (string name in SverkerDLLFixture.Names)
+            CanOpenManager.Instance.ResetBoard(name, 1, 500);
+        // Ends the bus manager's thread, which would otherwise keep the process alive.
+        CanOpenManager.Instance.CloseInterface();
+        Environment.SetEnvironmentVariable("CAN_BUS", null);
+    }
+}
+
+[CollectionDefinition("SuperSverker")]
+public class SuperSverkerCollection : ICollectionFixture<SuperSverkerStart> { }
