@@ -1043,6 +1043,7 @@ int SShw_SaveReg2Eeprom(const char *values)
 typedef struct {
     unsigned char reg[128][256];
     unsigned char ptr[128];
+    unsigned char fan_full[2];
     DWORD freq;
     int master;
 } i2c_bus_t;
@@ -1058,7 +1059,10 @@ intptr_t I2COpenHandle(const uint16_t *name)
     }
     n = name[3] - '0';
     lock_all();
-    if (!i2c_buses[n]) i2c_buses[n] = calloc(1, sizeof(i2c_bus_t));
+    if (!i2c_buses[n]) {
+        i2c_buses[n] = calloc(1, sizeof(i2c_bus_t));
+        i2c_buses[n]->fan_full[0] = i2c_buses[n]->fan_full[1] = 80; /* 4000 rpm */
+    }
     unlock_all();
     return (intptr_t)(n + 1);
 }
@@ -1082,8 +1086,16 @@ BOOL I2CWriteAndRead(intptr_t h, unsigned char addr, const unsigned char *wr, in
     lock_all();
     if (wr && wr_len > 0) {
         b->ptr[addr] = wr[0];
-        for (int i = 1; i < wr_len; i++) b->reg[addr][b->ptr[addr]++] = wr[i];
+        for (int i = 1; i < wr_len; i++) {
+            /* The fan chip (address 0x1b): what is written to its speed registers 0 and 1 is the
+             * fans' speed at full duty (units of 50 rpm). */
+            if (addr == 0x1b && b->ptr[addr] < 2) b->fan_full[b->ptr[addr]] = wr[i];
+            b->reg[addr][b->ptr[addr]++] = wr[i];
+        }
     }
+    /* Its fans turn at the duty cycle the host sets in register 6 (0..15). */
+    if (addr == 0x1b)
+        for (int i = 0; i < 2; i++) b->reg[addr][i] = b->fan_full[i] * b->reg[addr][6] / 15;
     for (int i = 0; rd && i < rd_len; i++) rd[i] = b->reg[addr][b->ptr[addr]++];
     unlock_all();
     if (wr_result) *wr_result = 0;
