@@ -11,7 +11,7 @@ t="$PWD/run/test-$$"
 export MONO_IOMAP=all MONO_REGISTRY_PATH="$t/registry" WINCE_DIR="$t/wince"
 rm -rf "$t"; mkdir -p "$t"
 set +e
-xvfb-run -a mono "$runner" tests/bin/Tests.dll -noshadow -parallel none -xml "$t/tests.xml" | tee "$t/tests.log"
+timeout 2700 xvfb-run -a mono "$runner" tests/bin/Tests.dll -noshadow -parallel none -xml "$t/tests.xml" | tee "$t/tests.log"
 rc=$?
 set -e
 python3 - "$t/tests.xml" <<'PY'

@@ -1,6 +1,8 @@
 using System;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using System.Diagnostics;
 using System.Reflection;
 using System.Threading;
@@ -102,6 +104,13 @@ public class StarterTests : IDisposable
         }
 
         program.GetMethod("Stop").Invoke(null, new object[] { null, new CancelEventArgs() });
+        // The "Shutting Down" splash runs its window on a pool thread until the process ends: it
+        // is closed here, so that its message loop takes no window events of later tests.
+        Form splash = null;
+        for (int i = 0; i < 200 && splash == null; i++, Thread.Sleep(50))
+            splash = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Controls.OfType<Label>().Any(l => l.Text.StartsWith("Shutting")));
+        Assert.NotNull(splash);
+        splash.Invoke(new Action(splash.Close));
 
         can = new CANopen(1000000);
         try
