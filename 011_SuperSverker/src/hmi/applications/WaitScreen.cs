@@ -94,7 +94,9 @@ namespace SuperSverker.hmi.applications
             upbt = new UpdateProgressBarTitle(SetTitle);
             button_close.Enabled = false;
             thread = new Thread(new ThreadStart(UpdateScreen));
-            thread.Start();
+            // Started once the form shows, so the caller's CalibrateEventHandler is attached and the
+            // handle that Invoke needs exists.
+            this.Load += (sender, e) => thread.Start();
         }
 
         private void UpdateScreen() 
