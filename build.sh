@@ -11,12 +11,20 @@ t="$PWD/run/test-$$"
 export MONO_IOMAP=all MONO_REGISTRY_PATH="$t/registry" WINCE_DIR="$t/wince"
 rm -rf "$t"; mkdir -p "$t"
 set +e
-timeout 2700 xvfb-run -a mono "$runner" tests/bin/Tests.dll -noshadow -parallel none -xml "$t/tests.xml" | tee "$t/tests.log"
-rc=$?
+# The programs' own threads (state machine, meters) keep a process alive as on the device, so
+# the runner is ended once it has written its results.
+timeout 2700 xvfb-run -a mono "$runner" tests/bin/Tests.dll -noshadow -noappdomain -parallel none -xml "$t/tests.xml" > "$t/tests.log" 2>&1 &
+runner_pid=$!
+tail -f "$t/tests.log" --pid=$runner_pid &
+while kill -0 $runner_pid 2>/dev/null && [ ! -s "$t/tests.xml" ]; do sleep 2; done
+for i in $(seq 15); do kill -0 $runner_pid 2>/dev/null && sleep 1; done
+pkill -P $runner_pid 2>/dev/null; pkill -f "xunit.console.exe tests/bin/Tests.dll -noshadow -noappdomain -parallel none -xml $t/" 2>/dev/null
+wait $runner_pid
 set -e
 python3 - "$t/tests.xml" <<'PY'
 import sys, xml.etree.ElementTree as E
 a = E.parse(sys.argv[1]).getroot().find('assembly')
-print('%s passed, %s failed' % (a.get('passed'), int(a.get('failed')) + int(a.get('errors', '0'))))
+failed = int(a.get('failed')) + int(a.get('errors', '0'))
+print('%s passed, %s failed' % (a.get('passed'), failed))
+sys.exit(1 if failed else 0)
 PY
-exit $rc
