@@ -112,6 +112,10 @@ namespace SuperSverker.hmi.applications
             panel_time.Name = "panel_time";
             panel_time.Size = new System.Drawing.Size(width / 3, height);
             panel_time.Click += new System.EventHandler(this.panel_time_Click);
+            // On Windows CE a tap on a label reaches the panel under it; here the two labels that
+            // fill the timer panel pass their clicks on.
+            label_time.Click += new System.EventHandler(this.panel_time_Click);
+            label_timeValue.Click += new System.EventHandler(this.panel_time_Click);
 
             // panel_propA
             panel_propA.Controls.Add(label_propA_top);
