@@ -25,4 +25,4 @@ fi
 if [ -n "$DISPLAY" ]; then
   exec mono "$sd/SuperSverker/$program.exe"
 fi
-exec xvfb-run -a mono "$sd/SuperSverker/$program.exe"
+exec xvfb-run -a -s "-screen 0 1024x768x24" mono "$sd/SuperSverker/$program.exe"
