@@ -60,7 +60,7 @@ namespace SuperSverker.hmi.tools.Diagram
             
             // The bitmap is sized once from parentSize; later resizing of the control does not
             // change it.
-            bmp = new Bitmap(width, height, PixelFormat.Format16bppRgb565);
+            bmp = new Bitmap(width, height, PixelFormat.Format32bppRgb);
             
             InitializeComponent();
         }
