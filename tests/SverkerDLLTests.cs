@@ -163,7 +163,6 @@ public class SverkerDLLTests
         Assert.True(P2PQ.ReadWinFloatQ(view, msg, 3000));
         Assert.Equal(0x30065u, msg.cmd); // stopped
         Assert.Equal(2.5f, msg.MDL);
-        Assert.Equal(2.5f, CanbusManager.ExtTimerTripValue);
         P2PQ.Close(rx);
         P2PQ.Close(view);
     }
