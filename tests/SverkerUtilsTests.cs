@@ -105,7 +105,7 @@ public class SverkerUtilsTests
             timer.Tick += delegate
             {
                 Form keypad = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Debounce filter");
-                if (keypad == null) return;
+                if (keypad == null || !keypad.Visible) return;
                 timer.Stop();
                 try
                 {
