@@ -161,11 +161,9 @@ public class SuperSverkerReportsTests
     }
 }
 
-#if SUPERSVERKER_START_ENDS
 /// <summary>
 /// Save test and recall test from the program's start (SuperSverkerStart), in MAIN, with the
-/// buttons and dialogs tapped as a user taps them. They pass on that fixture, but a run that uses
-/// it does not end by itself yet: they join (define SUPERSVERKER_START_ENDS) once it does.
+/// buttons and dialogs tapped as a user taps them.
 /// </summary>
 [Collection("SuperSverker")]
 public class SuperSverkerReportsJobTests
@@ -276,4 +274,3 @@ public class SuperSverkerReportsJobTests
         }
     }
 }
-#endif

@@ -39,10 +39,9 @@ using Xunit;
 /// the controls' own handlers and the controller/model as the screens call them. Dispose stops the
 /// fan controller and the bus manager and puts the boards back in their boot loaders.
 ///
-/// Known gap: the program ends its other threads only by killing its process (SSModel.DeviceExit),
-/// and some of them (the state machine's, the meter's, the generator table's) block in the Windows
-/// CE stand-in's waits, so a test run that uses this fixture passes its tests but does not end by
-/// itself (the AppDomain unload waits for them). Until that is solved, no committed test uses it.
+/// The program ends its other threads only by killing its process (SSModel.DeviceExit), and
+/// some of them block in the Windows CE stand-in's waits, so build.sh ends the test runner once it
+/// has written its results.
 /// </summary>
 public class SuperSverkerStart : IDisposable
 {
@@ -54,6 +53,8 @@ public class SuperSverkerStart : IDisposable
     public SuperSverkerStart()
     {
         Environment.SetEnvironmentVariable("CAN_BUS", "Boards.BoardsCan, Boards");
+        // The SD card's log folder, as 002_Starter/start.sh lays it out.
+        Directory.CreateDirectory(@"\SDMemory\Logs");
         // The factory backup, copied beside the run's registry: RegLoad appends its CHK_SUM line.
         string dir = Path.Combine(Path.GetTempPath(), "SuperSverkerStart-" + System.Diagnostics.Process.GetCurrentProcess().Id);
         Directory.CreateDirectory(dir);

@@ -2,7 +2,8 @@
 // beyond its dictionary. A generator measures what its active worksheet sets while its control
 // mode is on; the IO board steps through the worksheets (timeouts, binary-input trips), sends
 // them and its binary inputs as PDOs, closes the inputs the data file names ("delay IO BIn ms")
-// that long after the outputs go on, as the relay under test would, and its meters read the
+// that long after the outputs go on and opens them that long after they go off, as the relay
+// under test would, and its meters read the
 // generators the data file wires to them ("wire IO VM U1"). A board watching a heartbeat (0x1016)
 // that stops sends an emergency frame.
 using System;
@@ -22,8 +23,10 @@ namespace Boards
         long nextAt = -1;
         int nextWorksheet;
         bool tripped;
-        /// <summary>IO board: binary inputs 1..4 in bits 1..4, and the inputs still to close.</summary>
+        /// <summary>IO board: binary inputs 1..4 in bits 1..4, and the inputs still to close (a
+        /// positive bit) or open (its negative).</summary>
         int inputs;
+        bool outputsOn;
         readonly List<KeyValuePair<uint, int>> inputChanges = new List<KeyValuePair<uint, int>>();
         uint lastMeter;
         uint lastHeard;
@@ -86,6 +89,12 @@ namespace Boards
         bool On
         {
             get { return running && Get(0x2101, 0) != 0 && worksheet != 0; }
+        }
+
+        /// <summary>A generator whose worksheet sets an amplitude.</summary>
+        internal bool Generating
+        {
+            get { return running && Type != IO && worksheet != 0 && Get(0x2008, worksheet) != 0; }
         }
 
         /// <summary>The generator the IO board's meter (VM or AM) is wired to, or null.</summary>
@@ -180,7 +189,6 @@ namespace Boards
         /// </summary>
         void Activate(int ws, uint now)
         {
-            int previous = worksheet;
             worksheet = ws;
             worksheetStart = now;
             tripped = false;
@@ -191,21 +199,32 @@ namespace Boards
                 nextAt = now + BitConverter.ToInt32(Pad(timeout), 0) / 1000;
                 nextWorksheet = Get(0x204A, ws);
             }
-            SendPdo(0x1800, ws, now);
-            SendPdo(0x1804, ws, now);
-            if (ws != 0 && previous == 0)
+            SendPdo(0x1800, ws, now * 1000);
+            SendPdo(0x1804, ws, now * 1000);
+            if (ws == 0)
             {
-                foreach (KeyValuePair<string, int> delay in Delays)
-                {
-                    if (delay.Key.StartsWith("BI"))
-                        inputChanges.Add(new KeyValuePair<uint, int>(now + (uint)delay.Value, 1 << int.Parse(delay.Key.Substring(2))));
-                }
-            }
-            else if (ws == 0)
-            {
+                outputsOn = false;
                 inputChanges.Clear();
                 if (inputs != 0)
                     Inputs(0, now);
+            }
+            else
+                Follow(now);
+        }
+
+        /// <summary>
+        /// IO board: the relay under test closes the inputs the data file names that long after a
+        /// generator's worksheet puts out an amplitude, and opens them that long after none does.
+        /// </summary>
+        void Follow(uint now)
+        {
+            if (Bus.Generating() == outputsOn)
+                return;
+            outputsOn = !outputsOn;
+            foreach (KeyValuePair<string, int> delay in Delays)
+            {
+                if (delay.Key.StartsWith("BI"))
+                    inputChanges.Add(new KeyValuePair<uint, int>(now + (uint)delay.Value, (outputsOn ? 1 : -1) << int.Parse(delay.Key.Substring(2))));
             }
         }
 
@@ -218,7 +237,7 @@ namespace Boards
         {
             int changed = inputs ^ value;
             inputs = value;
-            SendPdo(0x1805, value | (changed << 8), now);
+            SendPdo(0x1805, value | (changed << 8), now * 1000);
             if (worksheet == 0 || tripped || Get(0x6005, 0) == 0)
                 return;
             int trip = changed & (Get(0x2044, worksheet) | (value & Get(0x2045, worksheet)) | (~value & Get(0x2046, worksheet)));
@@ -229,7 +248,7 @@ namespace Boards
             if (trip == 0)
                 return;
             tripped = true;
-            SendPdo(0x1801, value | (trip << 8), now);
+            SendPdo(0x1801, value | (trip << 8), now * 1000);
             byte[] next;
             if (TryGet(0x2040, worksheet, out next))
             {
@@ -251,11 +270,13 @@ namespace Boards
                         // Time stamps are the moments the changes were due, not the tick's.
                         KeyValuePair<uint, int> change = inputChanges[i];
                         inputChanges.RemoveAt(i--);
-                        Inputs(inputs | change.Value, change.Key);
+                        Inputs(change.Value > 0 ? inputs | change.Value : inputs & ~-change.Value, change.Key);
                     }
                 }
                 if (nextAt >= 0 && now >= nextAt)
                     Activate(nextWorksheet, (uint)nextAt);
+                if (worksheet != 0)
+                    Follow(now);
                 // The meter (TPDO3) every 500 ms: voltage and current RMS, and the inputs.
                 if (now - lastMeter >= 500)
                 {

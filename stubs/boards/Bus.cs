@@ -91,7 +91,7 @@ namespace Boards
         static Thread ticker;
         static readonly Stopwatch clock = Stopwatch.StartNew();
 
-        /// <summary>Milliseconds since the boards were powered, the boards' time stamps.</summary>
+        /// <summary>Milliseconds since the boards were powered; their PDOs stamp it in µs.</summary>
         internal static uint Now
         {
             get { return (uint)clock.ElapsedMilliseconds; }
@@ -136,6 +136,12 @@ namespace Boards
         internal static Board Find(string name)
         {
             return boards.Find(b => b.Name == name);
+        }
+
+        /// <summary>Whether a generator puts out an amplitude; called with the bus lock held.</summary>
+        internal static bool Generating()
+        {
+            return boards.Exists(b => b.Generating);
         }
 
         /// <summary>A board's frame; called with the bus lock held.</summary>

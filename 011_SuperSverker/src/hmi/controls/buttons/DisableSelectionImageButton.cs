@@ -15,8 +15,8 @@ namespace SuperSverker.hmi.controls.buttons
     /// <summary>
     /// Selection button with a disabled look. Selected shows the Down frame; while Enabled is
     /// false it shows the Disabled frame, or with four frames the DownDisabled frame when
-    /// selected, and the selection is kept. A release raises button_event unless the state is
-    /// Disabled or DownDisabled; the listeners set Selected.
+    /// selected, and the selection is kept. A release raises button_event, and a tap Click, unless
+    /// the state is Disabled or DownDisabled; the listeners set Selected.
     /// </summary>
     public class DisableSelectionImageButton : BaseImageButton
     {
@@ -103,6 +103,12 @@ namespace SuperSverker.hmi.controls.buttons
             {
                 button_event(this);
             }
+        }
+
+        protected override void OnClick(EventArgs e)
+        {
+            if (State != ButtonState.Disabled && State != ButtonState.DownDisabled)
+                base.OnClick(e);
         }
     }
 }

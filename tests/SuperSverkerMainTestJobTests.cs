@@ -1,0 +1,89 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using SuperSverker.hmi.applications;
+using SuperSverker.hmi.controls.buttons;
+using Xunit;
+
+/// <summary>
+/// The main test from the program's start (SuperSverkerStart), with the mode and start buttons
+/// tapped as a user taps them. The boards' stand-in closes the IO board's BI1 100 ms after the
+/// generators start (Boards.txt).
+/// </summary>
+[Collection("SuperSverker")]
+public class SuperSverkerMainTestJobTests
+{
+    readonly SuperSverkerStart ss;
+
+    public SuperSverkerMainTestJobTests(SuperSverkerStart ss)
+    {
+        this.ss = ss;
+    }
+
+    static System.Collections.Generic.IEnumerable<Control> All(Control control)
+    {
+        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+    }
+
+    /// <summary>A touch released on the button, which raises its button_event.</summary>
+    static void Release(Control c)
+    {
+        typeof(Control).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic)
+            .Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+    }
+
+    string TripPanel()
+    {
+        return All(ss.Form).OfType<TripTimePanel>().First(p => p.Visible).trip_value.Text;
+    }
+
+    DisableSelectionImageButton Mode(string text)
+    {
+        return All(ss.Form).OfType<DisableSelectionImageButton>().First(b => b.Visible && b.Text == text);
+    }
+
+    /// <summary>Taps a button and waits out the 0.8 s (start) and 1.5 s (mode) the main menu
+    /// ignores repeated presses for.</summary>
+    void Tap(Control button)
+    {
+        Release(button);
+        ss.Pump(1700);
+    }
+
+    [Fact]
+    public void OnPlusTimeAndOffPlusTimeShowTheRelaysTripTime()
+    {
+        StartTestButton start = All(ss.Form).OfType<StartTestButton>().First(b => b.Visible);
+        // ON+TIME: the generators go on and the timer stops when BI1 closes.
+        Tap(Mode("ON+TIME"));
+        Tap(start);
+        Assert.Equal("TRIP[1] 0.100 s", TripPanel());
+        Assert.Equal(StartTestButtonState.Off, start.TestState);
+        Tap(Mode("ON+TIME"));
+
+        // OFF+TIME: the second press stops the generators and the timer stops when BI1 opens.
+        Tap(Mode("OFF+TIME"));
+        Tap(start);
+        Assert.Equal(StartTestButtonState.On, start.TestState);
+        Tap(start);
+        Assert.Equal("TRIP[1] 0.100 s", TripPanel());
+        Assert.Equal(StartTestButtonState.Off, start.TestState);
+        Tap(Mode("OFF+TIME"));
+    }
+
+    [Fact]
+    public void HoldDuringOutputHoldsAndReleasesTheTest()
+    {
+        StartTestButton start = All(ss.Form).OfType<StartTestButton>().First(b => b.Visible);
+        Tap(start);
+        Assert.Equal(StartTestButtonState.On, start.TestState);
+        Tap(Mode("HOLD"));
+        Assert.Equal("HOLD 1", TripPanel());
+        Tap(Mode("HOLD"));
+        Assert.Equal("------", TripPanel());
+        Tap(start);
+        Assert.Equal("STOPPED", TripPanel());
+        Assert.Equal(StartTestButtonState.Off, start.TestState);
+    }
+}
