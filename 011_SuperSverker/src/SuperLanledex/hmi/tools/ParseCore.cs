@@ -853,8 +853,8 @@ namespace SuperLanledex.hmi.tools
 		public int indexCurrent { get; set; }
 		
 		/// <summary>
-		/// Least-squares fit over [startIndex, endIndex) with current as x and voltage as y after
-		/// mathFunction; a is the slope, b the intercept. An empty range divides by zero.
+		/// Least-squares fit over [startIndex, endIndex], both ends included as the callers pass them,
+		/// with current as x and voltage as y after mathFunction; a is the slope, b the intercept.
 		/// </summary>
 		public void SimpleLinearRegressionWithLeastSquare(List<CTMeasurement> list,
 			int startIndex, int endIndex,
@@ -869,9 +869,9 @@ namespace SuperLanledex.hmi.tools
 			double nInv_2_Sum = 0;
 			double nInvnm_Sum = 0;
 
-			int nrOfPointsRadius = endIndex - startIndex;
+			int nrOfPointsRadius = endIndex - startIndex + 1;
 			
-			for (int i = startIndex; i < endIndex; i++)
+			for (int i = startIndex; i <= endIndex; i++)
 			{
 				double nm = mathFunction(list[i].Current);
 				double nInv = mathFunction(list[i].Voltage);
@@ -890,7 +890,7 @@ namespace SuperLanledex.hmi.tools
 
 			double yerror = 0;
 			double summ2 = 0;
-			for (int i = startIndex; i < endIndex; i++)
+			for (int i = startIndex; i <= endIndex; i++)
 			{
 				double nm = mathFunction(list[i].Current);
 				double nInv = mathFunction(list[i].Voltage);
