@@ -104,7 +104,7 @@ public class SverkerUtilsTests
             var timer = new Timer { Interval = 50 };
             timer.Tick += delegate
             {
-                Form keypad = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Debounce filter");
+                Form keypad = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Text == "Debounce filter");
                 if (keypad == null || !keypad.Visible) return;
                 timer.Stop();
                 try
@@ -118,11 +118,14 @@ public class SverkerUtilsTests
                 }
                 catch (Exception e) { failure = e; keypad.Close(); } // a failure must not hang the modal keypad
             };
-            timer.Start();
-            // A quit that a program's Application.Exit left in this thread's queue in an earlier
-            // test would end the modal keypad at once.
+            // What an earlier test's program left in this thread's queue (a quit, a close) can end
+            // the first modal keypad before it is typed on; the user then taps the button again.
             Application.DoEvents();
-            Field<Button>(view, "FilterButton").PerformClick();
+            for (int tries = 0; tries < 2 && keypadImages.Count == 0 && failure == null; tries++)
+            {
+                timer.Start();
+                Field<Button>(view, "FilterButton").PerformClick();
+            }
             if (failure != null) throw failure;
 
             Assert.Equal(Sense.Contact, settings[1].SenseMode);
