@@ -86,4 +86,23 @@ public class SuperSverkerMainTestJobTests
         Assert.Equal("STOPPED", TripPanel());
         Assert.Equal(StartTestButtonState.Off, start.TestState);
     }
+
+    static string Label(MeasureViewBase view, string name)
+    {
+        return ((Label)typeof(MeasureViewBase).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).Text;
+    }
+
+    [Fact]
+    public void MetersShowWhatTheWiredGeneratorsPutOut()
+    {
+        // Boards.txt wires the IO board's voltmeter to U1 and its ammeter to I1 (MAIN: 10 V, 1 A).
+        var measure = All(ss.Form).OfType<Application_MeasureView>().First();
+        var view = (MeasureViewBase)typeof(Application_MeasureView).GetField("currentView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(measure);
+        StartTestButton start = All(ss.Form).OfType<StartTestButton>().First(b => b.Visible);
+        Tap(start);
+        Assert.Equal("10.00 V AC", Label(view, "label_propA_bot"));
+        Assert.Equal("1.000 A AC", Label(view, "label_propB_bot"));
+        Tap(start);
+        Assert.Equal(StartTestButtonState.Off, start.TestState);
+    }
 }

@@ -54,7 +54,9 @@ namespace Boards
                         value = Measure("VM", index);
                         return true;
                     case 0x2208: case 0x2209: case 0x220A:
-                        value = Measure("AM", index - 8);
+                        // With the micro resolution the host sets (0x2129 subindex 3) the
+                        // ammeter reads a thousand times finer.
+                        value = Measure("AM", index - 8) * (index != 0x220A && Get(0x2129, 3) != 0 ? 1000 : 1);
                         return true;
                     case 0x2210:
                         // Phase of the current against the voltage, in 1/60 degree.
@@ -285,7 +287,8 @@ namespace Boards
                     {
                         int value;
                         Computed(key >> 8, key & 0xff, out value);
-                        SendPdo(0x1802, 0x43 | (key << 8), (uint)value);
+                        // As an SDO upload answer: the index in bytes 1 and 2, the subindex in byte 3.
+                        SendPdo(0x1802, 0x43 | (key >> 8) << 8 | (key & 0xff) << 24, (uint)value);
                     }
                 }
             }
