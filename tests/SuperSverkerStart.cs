@@ -76,6 +76,8 @@ public class SuperSverkerStart : IDisposable
         s.Save2Reg("SOFTWARE\\Sverker900");
         IOModule.Instance.SetZXatStateChange();
         Form = new MainForm_ApplicationFacade();
+        // SSModel lays out the LEDs' pin map, which a test of a session alone may have laid out.
+        SystemSettings.GpioPinNumber = new SafeDictionary<string, uint>();
         Model = new SSModel();
         Controller = new SSController(Form, Model);
         AlbumMgr.Initialize();
