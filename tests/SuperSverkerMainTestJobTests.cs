@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using SuperSverker.hmi.applications;
+using SuperSverker.logic;
 using SuperSverker.hmi.controls.buttons;
 using Xunit;
 
@@ -95,14 +96,31 @@ public class SuperSverkerMainTestJobTests
     [Fact]
     public void MetersShowWhatTheWiredGeneratorsPutOut()
     {
-        // Boards.txt wires the IO board's voltmeter to U1 and its ammeter to I1 (MAIN: 10 V, 1 A).
+        // Boards.txt wires the IO board's voltmeter to U1 and its ammeter to I1: they read the
+        // amplitudes MAIN sets for U and I.
+        var rec = new SuperSverker.logic.Report.Recording();
+        MC.Session.BaseSaveSettings(rec);
+        var generators = rec.Settings.States[0].Generators;
         var measure = All(ss.Form).OfType<Application_MeasureView>().First();
         var view = (MeasureViewBase)typeof(Application_MeasureView).GetField("currentView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(measure);
         StartTestButton start = All(ss.Form).OfType<StartTestButton>().First(b => b.Visible);
         Tap(start);
-        Assert.Equal("10.00 V AC", Label(view, "label_propA_bot"));
-        Assert.Equal("1.000 A AC", Label(view, "label_propB_bot"));
-        Tap(start);
+        try
+        {
+            Assert.EndsWith(" V AC", Label(view, "label_propA_bot"));
+            Assert.Equal(generators.First(g => g.Name.StartsWith("U")).Amplitude.Value, Reading(view, "label_propA_bot"), 2);
+            Assert.EndsWith(" A AC", Label(view, "label_propB_bot"));
+            Assert.Equal(generators.First(g => g.Name.StartsWith("I")).Amplitude.Value, Reading(view, "label_propB_bot"), 2);
+        }
+        finally
+        {
+            Tap(start);
+        }
         Assert.Equal(StartTestButtonState.Off, start.TestState);
+    }
+
+    static double Reading(MeasureViewBase view, string name)
+    {
+        return double.Parse(Label(view, name).Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture);
     }
 }
