@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Halloween;
@@ -11,6 +12,8 @@ using SuperSverker.logic.Report;
 using SverkerDLL;
 using SverkerDLL.CANOpen;
 using Xunit;
+
+[assembly: TestCollectionOrderer("SuperSverkerLast", "Tests")]
 
 /// <summary>
 /// SuperSverker's main program brought up in the test process as its Program.Main does: the
@@ -101,10 +104,21 @@ public class SuperSverkerStart : IDisposable
         } while (DateTime.Now < end);
     }
 
+    static System.Collections.Generic.IEnumerable<Control> All(Control control)
+    {
+        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+    }
+
     public void Dispose()
     {
         // The fan controller's thread, which SSModel started.
         SuperSverker.logic.AccessWrapperGpio.Instance.CloseFanController();
+        // The screens' timers are in no container, so they outlive the window: stopped, lest they
+        // tick into the closed bus while a later test pumps this thread.
+        foreach (Control c in new Control[] { Form }.Concat(All(Form)))
+            foreach (var f in c.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public))
+                if (f.FieldType == typeof(System.Windows.Forms.Timer) && f.GetValue(c) != null)
+                    ((System.Windows.Forms.Timer)f.GetValue(c)).Stop();
         if (Thread.CurrentThread == uiThread)
             Form.Close();
         foreach (string name in SverkerDLLFixture.Names)
@@ -117,3 +131,13 @@ public class SuperSverkerStart : IDisposable
 
 [CollectionDefinition("SuperSverker")]
 public class SuperSverkerCollection : ICollectionFixture<SuperSverkerStart> { }
+
+/// <summary>Runs the collection "SuperSverker" last: the program it starts keeps its threads and
+/// timers running after its window closes, as on the device.</summary>
+public class SuperSverkerLast : ITestCollectionOrderer
+{
+    public System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> OrderTestCollections(System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> collections)
+    {
+        return collections.OrderBy(c => c.DisplayName == "SuperSverker" ? 1 : 0);
+    }
+}
