@@ -95,10 +95,6 @@ public class SuperSverkerReportsTests
                 Control export = Field<Control>(form.Child, "exportToUsbButton");
                 Assert.True(export.Enabled);
                 Tap(export);
-                // What an earlier test left in this thread's queue can end the first modal
-                // blocker before it exports (see SverkerUtilsTests); the user then taps again.
-                if (!File.Exists(usb + "\\" + text + AlbumMgr.AlbumExt))
-                    Tap(export);
             }
             string exported = usb + "\\" + text;
             Assert.True(File.Exists(exported + AlbumMgr.AlbumExt));

@@ -132,12 +132,15 @@ public class SuperSverkerStart : IDisposable
 [CollectionDefinition("SuperSverker")]
 public class SuperSverkerCollection : ICollectionFixture<SuperSverkerStart> { }
 
-/// <summary>Runs the collection "SuperSverker" last: the program it starts keeps its threads and
-/// timers running after its window closes, as on the device.</summary>
+/// <summary>Runs the tests of the programs last: Starter's, Initialization's and AutoExec's, then
+/// the collection "SuperSverker". The programs keep their threads and timers running after their
+/// windows close, as on the device, and what they leave can end a later test's modal dialog.</summary>
 public class SuperSverkerLast : ITestCollectionOrderer
 {
+    static readonly string[] Programs = { "Test collection for StarterTests", "Test collection for InitializationTests", "Test collection for AutoExecTests", "SuperSverker" };
+
     public System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> OrderTestCollections(System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> collections)
     {
-        return collections.OrderBy(c => c.DisplayName == "SuperSverker" ? 1 : 0);
+        return collections.OrderBy(c => Array.IndexOf(Programs, c.DisplayName));
     }
 }

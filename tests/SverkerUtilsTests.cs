@@ -118,14 +118,8 @@ public class SverkerUtilsTests
                 }
                 catch (Exception e) { failure = e; keypad.Close(); } // a failure must not hang the modal keypad
             };
-            // What an earlier test's program left in this thread's queue (a quit, a close) can end
-            // the first modal keypad before it is typed on; the user then taps the button again.
-            Application.DoEvents();
-            for (int tries = 0; tries < 2 && keypadImages.Count == 0 && failure == null; tries++)
-            {
-                timer.Start();
-                Field<Button>(view, "FilterButton").PerformClick();
-            }
+            timer.Start();
+            Field<Button>(view, "FilterButton").PerformClick();
             if (failure != null) throw failure;
 
             Assert.Equal(Sense.Contact, settings[1].SenseMode);
