@@ -5,7 +5,8 @@ namespace SuperSverker.hmi.tools
 {
     /// <summary>
     /// Connection modes of the current generators I1 to I3, as GeneratorSetupVoltageConnection is
-    /// for the voltage generators. I1 is the master; I2 and I3 follow it.
+    /// for the voltage generators. I3 is the master, as DeviceDatabase reads the group; I1 and I2
+    /// follow it.
     /// </summary>
     public class GeneratorSetupCurrentConnection : GeneratorConnectionSetup
     {
@@ -33,13 +34,13 @@ namespace SuperSverker.hmi.tools
         public override void serialClick()
         {
             mode = GeneratorModeEnum.SERIAL;
-            SetGroup(GeneratorModeEnum.SERIAL1, GeneratorModeEnum.SERIAL2, 3, true);
+            SetGroup(GeneratorModeEnum.SERIAL1, GeneratorModeEnum.SERIAL2, 0, true);
         }
 
         public override void parallelClick()
         {
             mode = GeneratorModeEnum.PARALLEL;
-            SetGroup(GeneratorModeEnum.PARALLEL1, GeneratorModeEnum.PARALLEL2, 0, true);
+            SetGroup(GeneratorModeEnum.PARALLEL1, GeneratorModeEnum.PARALLEL2, 3, true);
         }
 
         private void SetGroup(GeneratorModeEnum master, GeneratorModeEnum slave, int connectedDevices, bool active)
@@ -47,7 +48,7 @@ namespace SuperSverker.hmi.tools
             for (int i = 0; i < 3; i++)
             {
                 setupList.ElementAt(i).ACTIVE = active;
-                setupList.ElementAt(i).MODE = i == 0 ? master : slave;
+                setupList.ElementAt(i).MODE = i == 2 ? master : slave;
                 setupList.ElementAt(i).CONNECTED_DEVICES = connectedDevices;
             }
         }
@@ -76,23 +77,23 @@ namespace SuperSverker.hmi.tools
                 return;
             }
 
-            masterId = setupList.ElementAt(0).NAME;
-            slaveId_1 = setupList.ElementAt(1).NAME;
-            slaveId_2 = setupList.ElementAt(2).NAME;
+            masterId = setupList.ElementAt(2).NAME;
+            slaveId_1 = setupList.ElementAt(0).NAME;
+            slaveId_2 = setupList.ElementAt(1).NAME;
 
             // The group mode is read back from the master output, as for the voltage generators;
             // the followers take the master's role and active state.
-            GeneratorModeEnum stored = setupList.ElementAt(0).MODE;
-            bool active = setupList.ElementAt(0).ACTIVE;
+            GeneratorModeEnum stored = setupList.ElementAt(2).MODE;
+            bool active = setupList.ElementAt(2).ACTIVE;
             if (stored == GeneratorModeEnum.SERIAL1 || stored == GeneratorModeEnum.SERIAL)
             {
                 mode = GeneratorModeEnum.SERIAL;
-                SetGroup(GeneratorModeEnum.SERIAL1, GeneratorModeEnum.SERIAL2, 3, active);
+                SetGroup(GeneratorModeEnum.SERIAL1, GeneratorModeEnum.SERIAL2, 0, active);
             }
             else if (stored == GeneratorModeEnum.PARALLEL1 || stored == GeneratorModeEnum.PARALLEL)
             {
                 mode = GeneratorModeEnum.PARALLEL;
-                SetGroup(GeneratorModeEnum.PARALLEL1, GeneratorModeEnum.PARALLEL2, 0, active);
+                SetGroup(GeneratorModeEnum.PARALLEL1, GeneratorModeEnum.PARALLEL2, 3, active);
             }
         }
     }
