@@ -1,0 +1,182 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using SuperSverker.hmi.applications;
+using SuperSverker.hmi.controls.buttons.Confirmation;
+using SuperSverker.hmi.controls.buttons.DisableConfirmation;
+using SuperSverker.hmi.controls.tab;
+using SuperSverker.hmi.tools;
+using SuperSverker.hmi.tools.Keypad;
+using SverkerDLL;
+using SverkerDLL.CANOpen;
+using SverkerDLL.Database;
+using Xunit;
+
+/// <summary>
+/// The DC supply output from the program's start (SuperSverkerStart): U4, not a supply on the
+/// factory registry, is made one in GENERATOR SETUP (the menu's generator connection setup), then
+/// the VDC button's keypad sets and switches the supply, which U4 on the boards' stand-in puts out.
+/// </summary>
+[Collection("SuperSverker")]
+public class SuperSverkerSupplyJobTests
+{
+    readonly SuperSverkerStart ss;
+
+    public SuperSverkerSupplyJobTests(SuperSverkerStart ss)
+    {
+        this.ss = ss;
+    }
+
+    static IEnumerable<Control> All(Control control)
+    {
+        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+    }
+
+    static void Call(Control c, string handler, EventArgs e)
+    {
+        typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e });
+    }
+
+    /// <summary>A touch released on an image button, which raises its button_event.</summary>
+    static void Release(Control c)
+    {
+        Call(c, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+    }
+
+    VDCButton DcButton()
+    {
+        return All(ss.Form).OfType<VDCButton>().First(b => b.Visible);
+    }
+
+    /// <summary>MENU, then the menu's choice (its tool dialogs are modal on this thread).</summary>
+    void Menu(string choice)
+    {
+        var menu = All(ss.Form).OfType<Application_AdvancedMenu>().FirstOrDefault();
+        if (menu == null)
+        {
+            Call(All(ss.Form).OfType<MenuButton>().First(), "OnClick", EventArgs.Empty);
+            menu = All(ss.Form).OfType<Application_AdvancedMenu>().First();
+        }
+        Call(menu.Controls["button" + choice], "OnClick", EventArgs.Empty);
+        ss.Pump(500);
+    }
+
+    /// <summary>GENERATOR SETUP: the voltage page's U4 supply and AC/DC buttons tapped, confirmed;
+    /// then back to MAIN.</summary>
+    void SetUpU4AsDcSupply()
+    {
+        var timer = new Timer { Interval = 100 };
+        timer.Tick += (s, e) =>
+        {
+            var form = Application.OpenForms.OfType<GenericToolsForm<TabUserControl>>().FirstOrDefault(f => f.Visible);
+            if (form == null)
+                return;
+            timer.Stop();
+            timer.Dispose();
+            var page = All(form).OfType<GeneratorSetupConnectionVoltage>().First();
+            Release(All(page).OfType<SuperSverker.hmi.controls.buttons.DisableSelection.U4_DC_120x55>().First());
+            var acDc = All(page).OfType<SuperSverker.hmi.controls.buttons.DisableSelection.AC_DC_60x55>().First();
+            // Selected is DC.
+            if (!acDc.Selected)
+                Release(acDc);
+            Release(All(form).OfType<ConfirmButton>().First());
+        };
+        timer.Start();
+        Menu("ConfigUI");
+        Menu("MAIN");
+    }
+
+    /// <summary>Taps the VDC button and, on the keypad it opens on its own thread, the keys given
+    /// ("ON/OFF" is the supply's power button), each as a touch on that thread.</summary>
+    void Keypad(params string[] keys)
+    {
+        Call(DcButton(), "OnClick", EventArgs.Empty);
+        GenericToolsForm<KeypadUi> form = null;
+        for (int i = 0; i < 50 && form == null; i++)
+        {
+            ss.Pump(100);
+            form = Application.OpenForms.OfType<GenericToolsForm<KeypadUi>>().FirstOrDefault(f => f.Visible);
+        }
+        Assert.NotNull(form);
+        foreach (string key in keys)
+        {
+            form.BeginInvoke(new Action(() =>
+            {
+                Release(key == "ON/OFF" ? form.Child.VDC_Button : All(form.Child).First(c => c.Text == key));
+            }));
+            ss.Pump(700);
+        }
+        for (int i = 0; i < 50 && Application.OpenForms.OfType<GenericToolsForm<KeypadUi>>().Any(); i++)
+            ss.Pump(100);
+        ss.Pump(500);
+    }
+
+    static int Board(uint index, uint subindex)
+    {
+        int value = -1;
+        Assert.True(CanOpenManager.Instance.UploadSdo(ref value, "U4", index, subindex));
+        return value;
+    }
+
+    const string Device = @"HKEY_LOCAL_MACHINE\SOFTWARE\Sverker900\Devices\U4";
+    const string SupplyKey = @"HKEY_LOCAL_MACHINE\SOFTWARE\Sverker900\Supply";
+
+    static SUPPLY_SETUP Supply()
+    {
+        SUPPLY_SETUP supply = new SUPPLY_SETUP();
+        supply.Reg2val();
+        return supply;
+    }
+
+    [Fact]
+    public void U4SetUpAsSupplyPutsOutTheVoltageTypedOnTheDcKeypad()
+    {
+        byte[] deviceSetup = (byte[])Registry.GetValue(Device, "DEVICE_SETUP", null);
+        var supplyValues = new[] { "ON_OFF", "VOLTAGE", "IS_DC_SUPPLY" }.ToDictionary(n => n, n => Registry.GetValue(SupplyKey, n, null));
+        // U4 is a phase: the DC output is refused.
+        Assert.Equal(4u, ss.Controller.GetDeviceStatus("U4"));
+        Assert.False(DcButton().Enabled);
+        try
+        {
+            SetUpU4AsDcSupply();
+            Assert.Equal(0u, ss.Controller.GetDeviceStatus("U4"));
+            Assert.True(DcButton().Enabled);
+            Assert.Equal(1, Board(0x6640, 0));
+
+            Keypad("1", "2", "ON/OFF", "Ok");
+            Assert.True(Supply().OnOff);
+            Assert.Equal(12000u, Supply().Voltage);
+            Assert.Equal("12 VDC", DcButton().Text);
+            // U4 runs worksheet 1 on its own with the DC setpoint in mV, and measures it.
+            Assert.Equal(12000, Board(0x2000, 1));
+            Assert.Equal((int)GeneratorControlModes.GenMode_Standalone, Board(0x2101, 0));
+            Assert.Equal(1, Board(0x2100, 0));
+            Assert.Equal(12000, Board(0x2200, 0));
+
+            Keypad("ON/OFF", "Cancel");
+            Assert.False(Supply().OnOff);
+            Assert.Equal("0 VDC", DcButton().Text);
+            Assert.Equal((int)GeneratorControlModes.GenMode_Inactive, Board(0x2101, 0));
+            Assert.Equal(0, Board(0x2200, 0));
+        }
+        finally
+        {
+            if (Supply().OnOff)
+                Keypad("ON/OFF", "Cancel");
+            // U4 back as it was, in the registry, the device database and on its board, as the
+            // program's start sets it; MAIN reloaded so that its DC button follows.
+            Registry.SetValue(Device, "DEVICE_SETUP", deviceSetup, RegistryValueKind.Binary);
+            foreach (var value in supplyValues)
+                Registry.SetValue(SupplyKey, value.Key, value.Value, RegistryValueKind.DWord);
+            GeneratorBase u4 = DeviceDatabase.Instance.GetGenerator("U4");
+            u4.getGeneratorSetup();
+            CanOpenManager.Instance.SetSupplyMode("U4", u4.IS_SUPPLY, !u4.IS_AC);
+            Menu("MAIN");
+        }
+        Assert.Equal(4u, ss.Controller.GetDeviceStatus("U4"));
+        Assert.False(DcButton().Enabled);
+    }
+}
