@@ -1,0 +1,164 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using SuperSverker.hmi.applications;
+using SuperSverker.hmi.controls.buttons;
+using SuperSverker.hmi.tools;
+using SuperSverker.hmi.tools.Keypad;
+using SuperSverker.logic;
+using SuperSverker.logic.Report;
+using Xunit;
+
+/// <summary>
+/// ON+TIME HOLD and the generators' keypad on the main screen, from the program's start
+/// (SuperSverkerStart), tapped as a user taps them. The boards' stand-in closes the IO board's
+/// BI1 100 ms after a generator's worksheet sets an amplitude and opens it 100 ms after none does
+/// (Boards.txt).
+/// </summary>
+[Collection("SuperSverker")]
+public class SuperSverkerOnTimeHoldJobTests
+{
+    readonly SuperSverkerStart ss;
+
+    public SuperSverkerOnTimeHoldJobTests(SuperSverkerStart ss)
+    {
+        this.ss = ss;
+    }
+
+    static System.Collections.Generic.IEnumerable<Control> All(Control control)
+    {
+        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+    }
+
+    static void Invoke(Control c, string method, EventArgs e)
+    {
+        c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e });
+    }
+
+    /// <summary>Taps a button and waits out the 0.8 s (start) and 1.5 s (mode) the main menu
+    /// ignores repeated presses for.</summary>
+    void Tap(Control button)
+    {
+        Invoke(button, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+        ss.Pump(1700);
+    }
+
+    DisableSelectionImageButton Mode(string text)
+    {
+        return All(ss.Form).OfType<DisableSelectionImageButton>().First(b => b.Visible && b.Text == text);
+    }
+
+    static object Field(object o, string name)
+    {
+        return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+    }
+
+    /// <summary>Acts on the first visible form of type T once it is shown (modal, on this thread).</summary>
+    static void WhenShown<T>(Action<T> act) where T : Form
+    {
+        var timer = new Timer { Interval = 100 };
+        timer.Tick += (s, e) =>
+        {
+            var form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+            if (form == null)
+                return;
+            timer.Stop();
+            timer.Dispose();
+            act(form);
+        };
+        timer.Start();
+    }
+
+    /// <summary>The session's worksheet. With the generators in their own (individual)
+    /// configuration it reports the currents by I3 alone, as "I" (BaseSession.AddSettings).</summary>
+    static Recording Settings()
+    {
+        Recording rec = new Recording();
+        MC.Session.BaseSaveSettings(rec);
+        return rec;
+    }
+
+    [Fact]
+    public void OnPlusTimeHoldLogsEachShotTheKnobFires()
+    {
+        double i3 = Settings().Settings.States[0].Generators[0].Amplitude.Value;
+        StartTestButton start = All(ss.Form).OfType<StartTestButton>().First(b => b.Visible);
+        string[] columns = null;
+        string[][] rows = null;
+        Tap(Mode("ON+TIME"));
+        try
+        {
+            Tap(Mode("ONTIME_HOLD"));
+            // Start arms the session (state 3, outputs off); each knob press fires one shot, which
+            // BI1 trips 100 ms after the generators go on.
+            Tap(start);
+            Assert.Equal(StartTestButtonState.On, start.TestState);
+            for (int shot = 1; shot <= 2; shot++)
+            {
+                Invoke(ss.Form, "OnKeyDown", new KeyEventArgs(Keys.Enter));
+                ss.Pump(1500);
+                Assert.Equal("TRIP[1] 0.100 s", All(ss.Form).OfType<TripTimePanel>().First(p => p.Visible).trip_value.Text);
+            }
+            // The stop shows the hold log, a row a shot; "Condensed" off shows its every column.
+            WhenShown<Form_TripLogOnTimeHold>(f =>
+            {
+                Invoke((CheckBox)Field(f, "condensedCheckBox"), "OnClick", EventArgs.Empty);
+                ListView list = (ListView)Field(f, "listView1");
+                columns = list.Columns.Cast<ColumnHeader>().Select(c => c.Text).ToArray();
+                rows = list.Items.Cast<ListViewItem>().Select(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(c => c.Text).ToArray()).ToArray();
+                f.CloseLog();
+            });
+            Tap(start);
+            Assert.Equal(StartTestButtonState.Off, start.TestState);
+        }
+        finally
+        {
+            if (start.TestState != StartTestButtonState.Off)
+                Tap(start);
+            Tap(Mode("ON+TIME"));
+        }
+        Assert.Equal(2, rows.Length);
+        foreach (string[] row in rows)
+        {
+            Assert.Equal(i3, double.Parse(row[Array.IndexOf(columns, "I3: A")], System.Globalization.CultureInfo.InvariantCulture), 3);
+            Assert.Equal("1", row[Array.IndexOf(columns, "BI")]);
+            Assert.Equal("100", row[Array.IndexOf(columns, "Time: ms")]);
+        }
+    }
+
+    /// <summary>Taps I3's amplitude cell, types text on the keypad it opens and taps OK.</summary>
+    void Keypad(string text)
+    {
+        WhenShown<GenericToolsForm<KeypadUi>>(f =>
+        {
+            var keys = All(f.Child).OfType<ConfirmationImageButton>().ToList();
+            Invoke(keys.First(k => k.Text == "Clear"), "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+            foreach (char c in text)
+                Invoke(keys.First(k => k.Text == c.ToString()), "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+            Invoke(keys.First(k => k.Text == "Ok"), "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+        });
+        BaseProperty cell = All(ss.Form).OfType<BaseProperty>().First(p => p.Visible && p.PropertyUnit == "A"
+            && p.Owner is Generator && ((Generator)p.Owner).GEN_NAME_ID == "I3");
+        Invoke(cell, "OnGotFocus", EventArgs.Empty);
+        // The focus comes back to the cell when the keypad closes, which deselects it.
+        Invoke(cell, "OnGotFocus", EventArgs.Empty);
+        ss.Pump(500);
+    }
+
+    [Fact]
+    public void KeypadSetsTheGeneratorsAmplitudeInTheSessionsWorksheet()
+    {
+        double before = Settings().Settings.States[0].Generators[0].Amplitude.Value;
+        try
+        {
+            Keypad("2.5");
+            Assert.Equal(2.5, Settings().Settings.States[0].Generators[0].Amplitude.Value, 3);
+        }
+        finally
+        {
+            Keypad(before.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        }
+        Assert.Equal(before, Settings().Settings.States[0].Generators[0].Amplitude.Value, 3);
+    }
+}
