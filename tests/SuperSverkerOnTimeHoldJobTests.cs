@@ -70,19 +70,18 @@ public class SuperSverkerOnTimeHoldJobTests
         timer.Start();
     }
 
-    /// <summary>The session's worksheet. With the generators in their own (individual)
-    /// configuration it reports the currents by I3 alone, as "I" (BaseSession.AddSettings).</summary>
-    static Recording Settings()
+    /// <summary>I1's amplitude in the session's worksheet.</summary>
+    static double I1()
     {
         Recording rec = new Recording();
         MC.Session.BaseSaveSettings(rec);
-        return rec;
+        return rec.Settings.States[0].Generators.First(g => g.Name == "I1").Amplitude.Value;
     }
 
     [Fact]
     public void OnPlusTimeHoldLogsEachShotTheKnobFires()
     {
-        double i3 = Settings().Settings.States[0].Generators[0].Amplitude.Value;
+        double i1 = I1();
         StartTestButton start = All(ss.Form).OfType<StartTestButton>().First(b => b.Visible);
         string[] columns = null;
         string[][] rows = null;
@@ -121,13 +120,13 @@ public class SuperSverkerOnTimeHoldJobTests
         Assert.Equal(2, rows.Length);
         foreach (string[] row in rows)
         {
-            Assert.Equal(i3, double.Parse(row[Array.IndexOf(columns, "I3: A")], System.Globalization.CultureInfo.InvariantCulture), 3);
+            Assert.Equal(i1, double.Parse(row[Array.IndexOf(columns, "I1: A")], System.Globalization.CultureInfo.InvariantCulture), 3);
             Assert.Equal("1", row[Array.IndexOf(columns, "BI")]);
             Assert.Equal("100", row[Array.IndexOf(columns, "Time: ms")]);
         }
     }
 
-    /// <summary>Taps I3's amplitude cell, types text on the keypad it opens and taps OK.</summary>
+    /// <summary>Taps I1's amplitude cell, types text on the keypad it opens and taps OK.</summary>
     void Keypad(string text)
     {
         WhenShown<GenericToolsForm<KeypadUi>>(f =>
@@ -139,7 +138,7 @@ public class SuperSverkerOnTimeHoldJobTests
             Invoke(keys.First(k => k.Text == "Ok"), "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
         });
         BaseProperty cell = All(ss.Form).OfType<BaseProperty>().First(p => p.Visible && p.PropertyUnit == "A"
-            && p.Owner is Generator && ((Generator)p.Owner).GEN_NAME_ID == "I3");
+            && p.Owner is Generator && ((Generator)p.Owner).GEN_NAME_ID == "I1");
         Invoke(cell, "OnGotFocus", EventArgs.Empty);
         // The focus comes back to the cell when the keypad closes, which deselects it.
         Invoke(cell, "OnGotFocus", EventArgs.Empty);
@@ -149,16 +148,16 @@ public class SuperSverkerOnTimeHoldJobTests
     [Fact]
     public void KeypadSetsTheGeneratorsAmplitudeInTheSessionsWorksheet()
     {
-        double before = Settings().Settings.States[0].Generators[0].Amplitude.Value;
+        double before = I1();
         try
         {
             Keypad("2.5");
-            Assert.Equal(2.5, Settings().Settings.States[0].Generators[0].Amplitude.Value, 3);
+            Assert.Equal(2.5, I1(), 3);
         }
         finally
         {
             Keypad(before.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
-        Assert.Equal(before, Settings().Settings.States[0].Generators[0].Amplitude.Value, 3);
+        Assert.Equal(before, I1(), 3);
     }
 }

@@ -296,10 +296,10 @@ namespace SuperSverker.logic.Sessions
                 rptGen = new RptGenerator();
                 rptGen.Name = name;
 
-                // When a voltage or current generator configuration is present, only U1 or I3 is
-                // reported, under the name "U" or "I"; every other generator of that kind returns
-                // null.
-                if (isVoltageGen && config.VoltageGenConfig != MachineConfig.GENERATOR_CONFIG.Undefined)
+                // When the voltage or current generators are grouped (parallel or serial), only U1
+                // or I3 is reported, under the name "U" or "I"; every other generator of that kind
+                // returns null.
+                if (isVoltageGen && config.VoltageGenConfig != MachineConfig.GENERATOR_CONFIG.Individual && config.VoltageGenConfig != MachineConfig.GENERATOR_CONFIG.Undefined)
                 {
                     if (name.Equals("U1"))
                         rptGen.Name = name.Substring(0, 1);
@@ -307,7 +307,7 @@ namespace SuperSverker.logic.Sessions
                         return null;
                 }
 
-                if ((isVoltageGen == false) && (config.CurrentGenConfig != MachineConfig.GENERATOR_CONFIG.Undefined))
+                if ((isVoltageGen == false) && (config.CurrentGenConfig != MachineConfig.GENERATOR_CONFIG.Individual && config.CurrentGenConfig != MachineConfig.GENERATOR_CONFIG.Undefined))
                 {
                     if (name.Equals("I3"))
                         rptGen.Name = gen.NAME.Substring(0, 1);
@@ -427,7 +427,7 @@ namespace SuperSverker.logic.Sessions
 
             rptGen = new RptGenerator();
             rptGen.Name = gen.NAME;
-            if (isVoltageGen && (config.VoltageGenConfig != MachineConfig.GENERATOR_CONFIG.Undefined))
+            if (isVoltageGen && (config.VoltageGenConfig != MachineConfig.GENERATOR_CONFIG.Individual && config.VoltageGenConfig != MachineConfig.GENERATOR_CONFIG.Undefined))
             {
                 if (gen.NAME.Equals("U1"))
                     rptGen.Name = gen.NAME.Substring(0, 1);
@@ -435,7 +435,7 @@ namespace SuperSverker.logic.Sessions
                     return null;
             }
 
-            if ((isVoltageGen == false) && (config.CurrentGenConfig != MachineConfig.GENERATOR_CONFIG.Undefined))
+            if ((isVoltageGen == false) && (config.CurrentGenConfig != MachineConfig.GENERATOR_CONFIG.Individual && config.CurrentGenConfig != MachineConfig.GENERATOR_CONFIG.Undefined))
             {
                 if (gen.NAME.Equals("I3"))
                     rptGen.Name = gen.NAME.Substring(0, 1);
