@@ -106,7 +106,7 @@ public class SuperSverkerOnTimeHoldJobTests
                 ListView list = (ListView)Field(f, "listView1");
                 columns = list.Columns.Cast<ColumnHeader>().Select(c => c.Text).ToArray();
                 rows = list.Items.Cast<ListViewItem>().Select(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(c => c.Text).ToArray()).ToArray();
-                f.CloseLog();
+                Invoke((Control)Field(f, "pictureBox1"), "OnClick", EventArgs.Empty);
             });
             Tap(start);
             Assert.Equal(StartTestButtonState.Off, start.TestState);
