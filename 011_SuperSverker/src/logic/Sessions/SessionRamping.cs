@@ -1325,11 +1325,11 @@ namespace SuperSverker.logic.Sessions
 							generator = device;
 							if (generator.NAME.Contains(rptGen.Name))
 							{
-								// With parallel modules the whole group is reported under one
-								// name, which maps back to U1 for voltage or I3 for current.
+								// With grouped (parallel or serial) modules the whole group is reported
+								// under one name, which maps back to U1 for voltage or I3 for current.
 								if (generator.DEVICE_TYPE == 1)
 								{
-									if (voltageConfig != Report.MachineConfig.GENERATOR_CONFIG.Undefined)
+									if (voltageConfig != Report.MachineConfig.GENERATOR_CONFIG.Individual && voltageConfig != Report.MachineConfig.GENERATOR_CONFIG.Undefined)
 									{
 										if (generator.NAME.Equals("U1"))
 										{
@@ -1341,7 +1341,7 @@ namespace SuperSverker.logic.Sessions
 										found = true;
 									}
 								}
-								else if (currentConfig != Report.MachineConfig.GENERATOR_CONFIG.Undefined)
+								else if (currentConfig != Report.MachineConfig.GENERATOR_CONFIG.Individual && currentConfig != Report.MachineConfig.GENERATOR_CONFIG.Undefined)
 								{
 									if (generator.NAME.Equals("I3"))
 									{
@@ -1725,7 +1725,7 @@ namespace SuperSverker.logic.Sessions
 				rptGen.Name = gen.NAME;
 
 				#region parallella moduler
-				if (isVoltageGen && config.VoltageGenConfig != Report.MachineConfig.GENERATOR_CONFIG.Undefined)
+				if (isVoltageGen && config.VoltageGenConfig != Report.MachineConfig.GENERATOR_CONFIG.Individual && config.VoltageGenConfig != Report.MachineConfig.GENERATOR_CONFIG.Undefined)
 				{
 					if (gen.NAME.Equals("U1"))
 					{
@@ -1736,7 +1736,7 @@ namespace SuperSverker.logic.Sessions
 						return null;
 					}
 				}
-				if (!isVoltageGen && config.CurrentGenConfig != Report.MachineConfig.GENERATOR_CONFIG.Undefined)
+				if (!isVoltageGen && config.CurrentGenConfig != Report.MachineConfig.GENERATOR_CONFIG.Individual && config.CurrentGenConfig != Report.MachineConfig.GENERATOR_CONFIG.Undefined)
 				{
 					if (gen.NAME.Equals("I3"))
 					{
