@@ -96,8 +96,13 @@ public class SuperSverkerSequencerTests : IDisposable
             {
                 foreach (Form_TripLog log in Application.OpenForms.OfType<Form_TripLog>().ToList())
                 {
-                    rows = All(log).OfType<ListView>().Single().Items.Cast<ListViewItem>().Where(r => r.Text != "Σt")
-                        .Select(r => string.Join(";", r.SubItems.Cast<ListViewItem.ListViewSubItem>().Take(3).Select(s => s.Text))).ToList();
+                    // The state, its tripping input and its time; the generators' columns between
+                    // them are shown unless the log is condensed.
+                    ListView list = All(log).OfType<ListView>().Single();
+                    var headers = list.Columns.Cast<ColumnHeader>().Select(c => c.Text).ToList();
+                    int[] shown = { 0, headers.IndexOf("BI"), headers.IndexOf("Time: ms") };
+                    rows = list.Items.Cast<ListViewItem>().Where(r => r.Text != "Σt")
+                        .Select(r => string.Join(";", shown.Select(c => r.SubItems[c].Text))).ToList();
                     log.BeginInvoke((Action)log.Close);
                 }
             }
@@ -130,7 +135,7 @@ public class SuperSverkerSequencerTests : IDisposable
         Assert.Equal(new[] { "S1: {0:F03} s", "TRIP[1] {0:F03} s", "S2: {0:F03} s", "SEQ END" }, texts);
         // State 1 ended on BI1's trip, state 2 ran out its 200 ms.
         Assert.Equal(2, rows.Count);
-        Assert.StartsWith("1;1;", rows[0]);
+        Assert.Equal("1;1;100", rows[0]);
         Assert.Equal("2;;200", rows[1]);
     }
 
@@ -148,7 +153,7 @@ public class SuperSverkerSequencerTests : IDisposable
         List<string> rows = Run(texts);
         Assert.Equal(new[] { 0, 2 }, Next(1));
         Assert.Equal(new[] { "S1: {0:F03} s", "TRIP[1] {0:F03} s", "SEQ END" }, texts);
-        Assert.StartsWith("1;1;", Assert.Single(rows));
+        Assert.Equal("1;1;100", Assert.Single(rows));
 
         // End on time out instead: the state runs out its 20 ms before BI1 closes, and stops there.
         Press<End_Timeout_94x38>();
