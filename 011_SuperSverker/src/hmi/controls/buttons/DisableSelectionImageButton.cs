@@ -72,10 +72,19 @@ namespace SuperSverker.hmi.controls.buttons
             }
         }
 
+        /// <summary>
+        /// A button set Disabled or DownDisabled is also disabled, so it takes no taps until the
+        /// code enables it again.
+        /// </summary>
         public ButtonState ButtonState
         {
             get { return State; }
-            set { State = value; }
+            set
+            {
+                if (value == ButtonState.Disabled || value == ButtonState.DownDisabled)
+                    Enabled = false;
+                State = value;
+            }
         }
 
         private void UpdateState()

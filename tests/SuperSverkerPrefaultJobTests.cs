@@ -1,0 +1,97 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using SuperSverker.hmi.applications;
+using SuperSverker.hmi.controls.buttons;
+using Xunit;
+
+/// <summary>
+/// Prefault/fault (PR_F) from the program's start (SuperSverkerStart), chosen in the advanced menu
+/// and driven by its buttons.
+/// </summary>
+[Collection("SuperSverker")]
+public class SuperSverkerPrefaultJobTests
+{
+    readonly SuperSverkerStart ss;
+
+    public SuperSverkerPrefaultJobTests(SuperSverkerStart ss)
+    {
+        this.ss = ss;
+    }
+
+    static System.Collections.Generic.IEnumerable<Control> All(Control control)
+    {
+        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+    }
+
+    static void Release(Control c)
+    {
+        typeof(Control).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic)
+            .Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+    }
+
+    static void Click(Control c)
+    {
+        typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { EventArgs.Empty });
+    }
+
+    void Choose(string name)
+    {
+        var navigate = (Control)MainForm_ApplicationFacadeAccess.F(ss.Form, "button_navigate");
+        if (navigate.Enabled) { Click(navigate); ss.Pump(500); }
+        var menu = (Control)MainForm_ApplicationFacadeAccess.F(ss.Form, "advancedMenu");
+        Click(All(menu).Single(c => c.Name == "button" + name));
+        ss.Pump(1500);
+    }
+
+    string TripPanel()
+    {
+        return All(ss.Form).OfType<TripTimePanel>().First(p => p.Visible).trip_value.Text;
+    }
+
+    /// <summary>PR_F from the advanced menu: its MTT mode stays refused without the PR_F_MTT
+    /// option, and the prefault runs until it is stopped.</summary>
+    [Fact]
+    public void PrefaultRunsAndItsMttModeStaysRefusedWithoutTheOption()
+    {
+        Choose("PR_F");
+        try
+        {
+            var app = All(ss.Form).OfType<Application_PrefaultMenu>().Single();
+            var mtt = All(app).OfType<DisableSelectionImageButton>().Single(b => b.Text == "MTT");
+            Assert.False(SverkerDLL.License.CheckOption("PR_F_MTT"));
+            Assert.Equal(SuperSverker.hmi.controls.buttons.ButtonState.Disabled, mtt.State);
+            Release(mtt);
+            ss.Pump(1700);
+            Assert.IsType<SuperSverker.hmi.applications.GuiStates.PrefaultPrefaultState>(MainForm_ApplicationFacadeAccess.F(app, "currentState"));
+
+            StartTestButton start = All(app).OfType<StartTestButton>().Single(b => b.Visible);
+            Release(start);
+            ss.Pump(1700);
+            Assert.Equal(StartTestButtonState.On, start.TestState);
+            Release(start);
+            ss.Pump(1700);
+            Assert.Equal(StartTestButtonState.Off, start.TestState);
+            Assert.Equal("STOPPED", TripPanel());
+        }
+        finally
+        {
+            Choose("MAIN");
+        }
+    }
+}
+
+/// <summary>A private field of the program's screens, declared on the type or a base.</summary>
+static class MainForm_ApplicationFacadeAccess
+{
+    public static object F(object o, string name)
+    {
+        for (Type t = o.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            if (f != null) return f.GetValue(o);
+        }
+        throw new MissingFieldException(name);
+    }
+}
