@@ -33,7 +33,7 @@ namespace Boards
         bool heartbeatLost;
 
         /// <summary>A value the board measures or computes rather than stores.</summary>
-        bool Computed(int index, int sub, out int value)
+        internal bool Computed(int index, int sub, out int value)
         {
             value = 0;
             if (!running)

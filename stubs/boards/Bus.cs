@@ -27,6 +27,13 @@ namespace Boards
             Bus.Open(this);
         }
 
+        /// <summary>What a meter across the named generator reads: its DC (0x2200) or RMS (0x2201)
+        /// output, 0 while it is off.</summary>
+        public static int Output(string generator, int index)
+        {
+            return Bus.Output(generator, index);
+        }
+
         public override void Tx(int canId, byte[] data)
         {
             Bus.Send(this, canId, data);
@@ -136,6 +143,18 @@ namespace Boards
         internal static Board Find(string name)
         {
             return boards.Find(b => b.Name == name);
+        }
+
+        internal static int Output(string name, int index)
+        {
+            lock (sync)
+            {
+                Board generator = boards == null ? null : Find(name);
+                int value = 0;
+                if (generator != null)
+                    generator.Computed(index, 0, out value);
+                return value;
+            }
         }
 
         /// <summary>Whether a generator puts out an amplitude; called with the bus lock held.</summary>
