@@ -18,7 +18,7 @@ using Xunit;
 /// <summary>
 /// The DC supply output from the program's start (SuperSverkerStart): U4, not a supply on the
 /// factory registry, is made one in GENERATOR SETUP (the menu's generator connection setup), then
-/// the VDC button's keypad sets and switches the supply, which U4 on the boards' stand-in puts out.
+/// the DC keypad sets and switches the supply, which U4 on the boards' stand-in puts out.
 /// </summary>
 [Collection("SuperSverker")]
 public class SuperSverkerSupplyJobTests
@@ -89,28 +89,29 @@ public class SuperSverkerSupplyJobTests
         Menu("MAIN");
     }
 
-    /// <summary>Taps the VDC button and, on the keypad it opens on its own thread, the keys given
-    /// ("ON/OFF" is the supply's power button), each as a touch on that thread.</summary>
+    /// <summary>DC/AC OUTPUT in the menu opens the DC keypad, modal on this thread (the VDC button
+    /// opens the same keypad modeless on a thread of its own, a second UI thread that Mono's X11
+    /// driver does not bear); the keys given ("ON/OFF" is the supply's power button) are touched
+    /// on it, then MAIN is loaded again.</summary>
     void Keypad(params string[] keys)
     {
-        Call(DcButton(), "OnClick", EventArgs.Empty);
-        GenericToolsForm<KeypadUi> form = null;
-        for (int i = 0; i < 50 && form == null; i++)
+        int next = 0;
+        var timer = new Timer { Interval = 700 };
+        timer.Tick += (s, e) =>
         {
-            ss.Pump(100);
-            form = Application.OpenForms.OfType<GenericToolsForm<KeypadUi>>().FirstOrDefault(f => f.Visible);
-        }
-        Assert.NotNull(form);
-        foreach (string key in keys)
-        {
-            form.BeginInvoke(new Action(() =>
+            var form = Application.OpenForms.OfType<GenericToolsForm<KeypadUi>>().FirstOrDefault(f => f.Visible);
+            if (form != null && next < keys.Length)
             {
+                string key = keys[next++];
                 Release(key == "ON/OFF" ? form.Child.VDC_Button : All(form.Child).First(c => c.Text == key));
-            }));
-            ss.Pump(700);
-        }
-        for (int i = 0; i < 50 && Application.OpenForms.OfType<GenericToolsForm<KeypadUi>>().Any(); i++)
-            ss.Pump(100);
+            }
+        };
+        timer.Start();
+        Menu("DcOutput");
+        timer.Stop();
+        timer.Dispose();
+        Assert.Equal(keys.Length, next);
+        Menu("MAIN");
         ss.Pump(500);
     }
 
