@@ -11,6 +11,7 @@ using SuperSverker.hmi.controls.tab;
 using SuperSverker.hmi.tools;
 using SuperSverker.logic;
 using Xunit;
+using static SuperSverkerStart;
 
 // The screens of SuperSverker's main window, built as MainForm_ApplicationFacade opens them, on
 // the boards' stand-in and the registry SverkerDLLFixture lays out (a BASIC instrument with no
@@ -19,11 +20,6 @@ using Xunit;
 [Collection("SverkerDLL")]
 public class ScreensTests
 {
-
-    static IEnumerable<Control> All(Control control)
-    {
-        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
-    }
 
     // The screens are not shown: another test's window on its own thread can hold the X display.
     static void Press(Control button)

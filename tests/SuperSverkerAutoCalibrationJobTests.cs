@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using SuperSverker.hmi.applications;
 using SverkerDLL.CANOpen;
 using Xunit;
+using static SuperSverkerStart;
 
 /// <summary>
 /// Auto-calibration of the generators from the program's start (SuperSverkerStart): the advanced
@@ -20,11 +21,6 @@ public class SuperSverkerAutoCalibrationJobTests
     public SuperSverkerAutoCalibrationJobTests(SuperSverkerStart ss)
     {
         this.ss = ss;
-    }
-
-    static IEnumerable<Control> All(Control control)
-    {
-        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
     }
 
     static T Field<T>(object o, string name)

@@ -11,6 +11,7 @@ using SuperSverker.hmi.controls.buttons.DisableConfirmation;
 using SuperSverker.hmi.tools;
 using SuperSverker.hmi.tools.Calibration;
 using Xunit;
+using static SuperSverkerStart;
 
 /// <summary>
 /// The factory calibration (SystemSetup's SverkerCalibrationForm) from the program's start: the
@@ -30,11 +31,6 @@ public class SuperSverkerCalibrationJobTests
     static void Handle(object form, string handler, object sender)
     {
         form.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new[] { sender, EventArgs.Empty });
-    }
-
-    static System.Collections.Generic.IEnumerable<Control> All(Control control)
-    {
-        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
     }
 
     static void Click(Control c)

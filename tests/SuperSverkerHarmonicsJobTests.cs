@@ -11,6 +11,7 @@ using SverkerDLL;
 using SverkerDLL.CANOpen;
 using SverkerDLL.Database;
 using Xunit;
+using static SuperSverkerStart;
 
 /// <summary>
 /// Generator harmonics and connection from the program's start (SuperSverkerStart): the harmonics
@@ -26,11 +27,6 @@ public class SuperSverkerHarmonicsJobTests
     public SuperSverkerHarmonicsJobTests(SuperSverkerStart ss)
     {
         this.ss = ss;
-    }
-
-    static IEnumerable<Control> All(Control control)
-    {
-        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
     }
 
     static T Field<T>(object o, string name)

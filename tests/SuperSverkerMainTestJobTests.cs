@@ -6,6 +6,7 @@ using SuperSverker.hmi.applications;
 using SuperSverker.logic;
 using SuperSverker.hmi.controls.buttons;
 using Xunit;
+using static SuperSverkerStart;
 
 /// <summary>
 /// The main test from the program's start (SuperSverkerStart), with the mode and start buttons
@@ -20,18 +21,6 @@ public class SuperSverkerMainTestJobTests
     public SuperSverkerMainTestJobTests(SuperSverkerStart ss)
     {
         this.ss = ss;
-    }
-
-    static System.Collections.Generic.IEnumerable<Control> All(Control control)
-    {
-        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
-    }
-
-    /// <summary>A touch released on the button, which raises its button_event.</summary>
-    static void Release(Control c)
-    {
-        typeof(Control).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic)
-            .Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
     }
 
     string TripPanel()

@@ -9,6 +9,7 @@ using SuperSverker.hmi.tools.Keypad;
 using SuperSverker.logic;
 using SuperSverker.logic.Report;
 using Xunit;
+using static SuperSverkerStart;
 
 /// <summary>
 /// ON+TIME HOLD and the generators' keypad on the main screen, from the program's start
@@ -24,11 +25,6 @@ public class SuperSverkerOnTimeHoldJobTests
     public SuperSverkerOnTimeHoldJobTests(SuperSverkerStart ss)
     {
         this.ss = ss;
-    }
-
-    static System.Collections.Generic.IEnumerable<Control> All(Control control)
-    {
-        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
     }
 
     static void Invoke(Control c, string method, EventArgs e)

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using SuperSverker.hmi.applications;
 using SuperSverker.hmi.controls.buttons;
 using Xunit;
+using static SuperSverkerStart;
 
 /// <summary>
 /// Prefault/fault (PR_F) from the program's start (SuperSverkerStart), chosen in the advanced menu
@@ -18,17 +19,6 @@ public class SuperSverkerPrefaultJobTests
     public SuperSverkerPrefaultJobTests(SuperSverkerStart ss)
     {
         this.ss = ss;
-    }
-
-    static System.Collections.Generic.IEnumerable<Control> All(Control control)
-    {
-        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
-    }
-
-    static void Release(Control c)
-    {
-        typeof(Control).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic)
-            .Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
     }
 
     static void Click(Control c)

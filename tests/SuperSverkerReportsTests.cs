@@ -10,6 +10,7 @@ using SuperSverker.logic;
 using SuperSverker.logic.Report;
 using SuperSverker.logic.Sessions;
 using Xunit;
+using static SuperSverkerStart;
 
 /// <summary>
 /// SuperSverker's reports as its screens drive them: a test file exported to the USB stick
@@ -173,11 +174,6 @@ public class SuperSverkerReportsJobTests
     public SuperSverkerReportsJobTests(SuperSverkerStart ss)
     {
         this.ss = ss;
-    }
-
-    static System.Collections.Generic.IEnumerable<Control> All(Control control)
-    {
-        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
     }
 
     /// <summary>Acts on the dialog GenericToolsForm&lt;T&gt; once it is shown (modal, on this

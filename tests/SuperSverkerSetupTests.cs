@@ -12,6 +12,7 @@ using SuperSverker.hmi.tools;
 using SuperSverker.hmi.tools.Calibration;
 using SverkerDLL;
 using Xunit;
+using static SuperSverkerStart;
 
 // SuperSverker's setup jobs as its screens open them, on the boards' stand-in and the registry
 // SverkerDLLFixture lays out (a BASIC instrument with no licence file): the date and time, the
@@ -20,11 +21,6 @@ using Xunit;
 [Collection("SverkerDLL")]
 public class SuperSverkerSetupTests
 {
-    static IEnumerable<Control> All(Control control)
-    {
-        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
-    }
-
     static void Click(Control control)
     {
         typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty });

@@ -104,9 +104,17 @@ public class SuperSverkerStart : IDisposable
         } while (DateTime.Now < end);
     }
 
-    static System.Collections.Generic.IEnumerable<Control> All(Control control)
+    /// <summary>A control and all the controls inside it, as the job tests look the screens through.</summary>
+    internal static System.Collections.Generic.IEnumerable<Control> All(Control control)
     {
         return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+    }
+
+    /// <summary>A touch released on a control, which raises an image button's button_event.</summary>
+    internal static void Release(Control c)
+    {
+        typeof(Control).GetMethod("OnMouseUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
     }
 
     public void Dispose()

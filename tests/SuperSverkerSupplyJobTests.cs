@@ -14,6 +14,7 @@ using SverkerDLL;
 using SverkerDLL.CANOpen;
 using SverkerDLL.Database;
 using Xunit;
+using static SuperSverkerStart;
 
 /// <summary>
 /// The DC supply output from the program's start (SuperSverkerStart): U4, not a supply on the
@@ -30,20 +31,9 @@ public class SuperSverkerSupplyJobTests
         this.ss = ss;
     }
 
-    static IEnumerable<Control> All(Control control)
-    {
-        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
-    }
-
     static void Call(Control c, string handler, EventArgs e)
     {
         typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e });
-    }
-
-    /// <summary>A touch released on an image button, which raises its button_event.</summary>
-    static void Release(Control c)
-    {
-        Call(c, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
     }
 
     VDCButton DcButton()

@@ -10,6 +10,7 @@ using SuperSverker.hmi.tools.Keypad;
 using SverkerDLL;
 using SverkerDLL.Database;
 using Xunit;
+using static SuperSverkerStart;
 
 /// <summary>
 /// The trip log after a main test and the phasor diagram on the main screen, from the program's
@@ -26,21 +27,11 @@ public class SuperSverkerTripLogJobTests
         this.ss = ss;
     }
 
-    static System.Collections.Generic.IEnumerable<Control> All(Control control)
-    {
-        return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
-    }
-
     static T Field<T>(object o, string name) { return SuperSverkerReportsTests.Field<T>(o, name); }
 
     static void Invoke(Control c, string method, EventArgs e)
     {
         typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { e });
-    }
-
-    static void Release(Control c)
-    {
-        Invoke(c, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
     }
 
     /// <summary>Taps a button and waits out the time the main menu ignores repeated presses for.</summary>
