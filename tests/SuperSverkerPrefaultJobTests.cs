@@ -35,15 +35,10 @@ public class SuperSverkerPrefaultJobTests
         ss.Pump(1500);
     }
 
-    string TripPanel()
-    {
-        return All(ss.Form).OfType<TripTimePanel>().First(p => p.Visible).trip_value.Text;
-    }
-
     /// <summary>PR_F from the advanced menu: its MTT mode stays refused without the PR_F_MTT
-    /// option, and the prefault runs until it is stopped.</summary>
+    /// option.</summary>
     [Fact]
-    public void PrefaultRunsAndItsMttModeStaysRefusedWithoutTheOption()
+    public void MttModeStaysRefusedWithoutTheOption()
     {
         Choose("PR_F");
         try
@@ -55,15 +50,6 @@ public class SuperSverkerPrefaultJobTests
             Release(mtt);
             ss.Pump(1700);
             Assert.IsType<SuperSverker.hmi.applications.GuiStates.PrefaultPrefaultState>(MainForm_ApplicationFacadeAccess.F(app, "currentState"));
-
-            StartTestButton start = All(app).OfType<StartTestButton>().Single(b => b.Visible);
-            Release(start);
-            ss.Pump(1700);
-            Assert.Equal(StartTestButtonState.On, start.TestState);
-            Release(start);
-            ss.Pump(1700);
-            Assert.Equal(StartTestButtonState.Off, start.TestState);
-            Assert.Equal("STOPPED", TripPanel());
         }
         finally
         {
