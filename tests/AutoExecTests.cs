@@ -17,7 +17,7 @@ using Xunit;
 public class AutoExecTests : IDisposable
 {
     const string Usb = "/Hard Disk", Sd = "/SDMemory";
-    static readonly string[] Kept = { Sd + "/RegBackUp.txt", Sd + "/VERSION.TXT" };
+    static readonly string[] Kept = { Sd + "/RegBackUp.txt", Sd + "/VERSION.TXT", Sd + "/SuperSverker/Starter.exe" };
     readonly byte[][] saved = new byte[Kept.Length][];
 
     public AutoExecTests()
@@ -25,14 +25,14 @@ public class AutoExecTests : IDisposable
         Directory.CreateDirectory(Sd);
         for (int i = 0; i < Kept.Length; i++)
             saved[i] = File.Exists(Kept[i]) ? File.ReadAllBytes(Kept[i]) : null;
-        if (Directory.Exists(Usb)) Directory.Delete(Usb, true);
+        EmptyStick();
         Environment.SetEnvironmentVariable("CAN_BUS", "Boards.BoardsCan, Boards");
     }
 
     public void Dispose()
     {
         Environment.SetEnvironmentVariable("CAN_BUS", null);
-        Directory.Delete(Usb, true);
+        EmptyStick();
         foreach (string dir in Directory.GetDirectories(Sd, "SVERKER_BACKUP_*"))
             Directory.Delete(dir, true);
         if (Directory.Exists(Sd + "/UpgradeTest")) Directory.Delete(Sd + "/UpgradeTest", true);
@@ -41,6 +41,15 @@ public class AutoExecTests : IDisposable
             if (saved[i] != null) File.WriteAllBytes(Kept[i], saved[i]);
             else File.Delete(Kept[i]);
         }
+    }
+
+    /// <summary>Empties the stick; its folder stays, as it may be a mount point.</summary>
+    static void EmptyStick()
+    {
+        Directory.CreateDirectory(Usb);
+        foreach (string entry in Directory.GetFileSystemEntries(Usb))
+            if (Directory.Exists(entry)) Directory.Delete(entry, true);
+            else File.Delete(entry);
     }
 
     static void Write(string path, string text)
@@ -114,6 +123,7 @@ public class AutoExecTests : IDisposable
     public void HostSoftwareThatIsNotNewerIsLeftAsItIs()
     {
         Write(Sd + "/VERSION.TXT", "200");
+        Write(Sd + "/SuperSverker/Starter.exe", "installed");
         Write(Sd + "/UpgradeTest/app.txt", "installed");
         Write(Usb + "/AUTOEXEC.XML", "<Sverker900><Autoexec>"
             + "<Setup_install forceHost=\"NO\" forceBoards=\"NO\" userAction=\"NO\" askHost=\"NO\" askBoards=\"NO\" />"
@@ -123,6 +133,8 @@ public class AutoExecTests : IDisposable
         int response;
         string log = Upgrade(out response);
         Assert.Contains("Host not upgraded", log);
+        Assert.Equal(UpgradeSW.RESPONSE_CONTINUE, response);
+        Assert.DoesNotContain(UpgradeSW.TEXT_DOES_NOT_EXIST, log);
         Assert.Equal("installed", File.ReadAllText(Sd + "/UpgradeTest/app.txt"));
         Assert.Empty(Directory.GetDirectories(Sd, "SVERKER_BACKUP_*"));
     }

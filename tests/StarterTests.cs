@@ -14,18 +14,20 @@ using Xunit;
 /// <summary>
 /// Starter's boot sequence and power-button path, through its own Program (internal, so reached
 /// by reflection) with the boards' stand-in on the bus. Starter's paths are fixed under
-/// \SDMemory: the registry backups a run laid out there are put back after each test.
+/// \SDMemory: the registry backups and programs a run laid out there are put back after each test.
 /// </summary>
 public class StarterTests : IDisposable
 {
     const string Root = "/SDMemory";
-    static readonly string[] Backups = { Root + "/RegBackUp.txt", Root + "/RegBackUp_A.txt", Root + "/RegBackUp_B.txt" };
-    readonly byte[][] saved = new byte[3][];
+    // The registry backups, then the programs Starter runs.
+    static readonly string[] Backups = { Root + "/RegBackUp.txt", Root + "/RegBackUp_A.txt", Root + "/RegBackUp_B.txt",
+        Root + "/SuperSverker/Initialization.exe", Root + "/SuperSverker/SuperSverker.exe" };
+    readonly byte[][] saved = new byte[Backups.Length][];
     readonly Type program = Type.GetType("Starter.Program, Starter", true);
 
     public StarterTests()
     {
-        Directory.CreateDirectory(Root);
+        Directory.CreateDirectory(Root + "/SuperSverker");
         for (int i = 0; i < Backups.Length; i++)
             saved[i] = File.Exists(Backups[i]) ? File.ReadAllBytes(Backups[i]) : null;
         Environment.SetEnvironmentVariable("CAN_BUS", "Boards.BoardsCan, Boards");
@@ -56,35 +58,31 @@ public class StarterTests : IDisposable
         string log = Root + "/Logs/StarterLog.txt";
         long logLength = File.Exists(log) ? new FileInfo(log).Length : 0;
 
-        Thread boot = new Thread(() => program.GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
-        boot.Start();
-        // Programs laid out under /SDMemory/SuperSverker by a run are ended as Starter starts
-        // them: this test is about the restore.
-        while (!boot.Join(100))
-            foreach (string dir in Directory.GetDirectories("/proc"))
-            {
-                int pid;
-                if (int.TryParse(Path.GetFileName(dir), out pid) && ParentOf(dir) == Process.GetCurrentProcess().Id)
-                    try { Process.GetProcessById(pid).Kill(); } catch (Exception) { }
-            }
-        ((Power)program.GetField("power", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Stop();
+        Assert.True(Boot(0));
 
         using (RegistryKey k = Registry.LocalMachine.OpenSubKey(key))
             Assert.Equal(199, k.GetValue("V199"));
         Assert.True(new FileInfo(log).Length > logLength);
+        // A start-up check that fails (a board missing: 255) keeps the main program from starting.
+        Assert.False(Boot(255));
     }
 
-    static int ParentOf(string procDir)
+    /// <summary>
+    /// Runs Starter's boot with stand-ins for the programs it starts: Initialization exits with
+    /// the given code, the main program leaves a mark. True when the main program was started.
+    /// </summary>
+    bool Boot(int initializationExitCode)
     {
-        try
-        {
-            string stat = File.ReadAllText(procDir + "/stat");
-            return int.Parse(stat.Substring(stat.LastIndexOf(')') + 2).Split(' ')[1]);
-        }
-        catch (Exception)
-        {
-            return 0;
-        }
+        string mark = Root + "/started";
+        File.WriteAllText(Backups[3], "#!/bin/sh\nexit " + initializationExitCode + "\n");
+        File.WriteAllText(Backups[4], "#!/bin/sh\ntouch " + mark + "\n");
+        File.Delete(mark);
+        Process.Start("chmod", "+x " + Backups[3] + " " + Backups[4]).WaitForExit();
+        program.GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+        ((Power)program.GetField("power", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Stop();
+        bool started = File.Exists(mark);
+        File.Delete(mark);
+        return started;
     }
 
     [Fact]

@@ -61,7 +61,6 @@ namespace Starter
                 process.WaitForExit();
                 rc = process.ExitCode;
                 process.Close();
-                rc = 0;
             }
             catch (System.InvalidOperationException e)
             {

@@ -85,7 +85,7 @@ namespace AutoExec.Logic
         HMIMsg hmiMsg;
         public StreamWriter logFile;
 
-        public const string StarterFile = "starter.exe";
+        public const string StarterFile = "Starter.exe";
 
         public const string REGBACKUP_PATH = "\\SDMemory\\RegBackUp";
 

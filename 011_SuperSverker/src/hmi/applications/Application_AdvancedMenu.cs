@@ -18,7 +18,7 @@ namespace SuperSverker.hmi.applications
         /// </summary>
         private static readonly string[] APPLICATIONS = { "MAIN", "PR_F", "RAMP", "SEQR", "CT_M", "IMPE" };
         private static readonly string[,] TOOLS = {
-            { "DcOutput", "DC/AC OUTPUT" }, { "FileBrowser", "FILE BROWSER" }, { "ReportManagement", "TEST FILE MANAGEMENT" },
+            { "DcOutput", "DC/AC OUTPUT" }, { "ReportManagement", "TEST FILE MANAGEMENT" },
             { "SystemConfig", "SYSTEM SETTINGS" }, { "CalibrationGen", "CALIBRATE GENERATORS" }, { "ConfigUI", "GENERATOR SETUP" },
             { "FlushLog", "FLUSH LOG" }, { "Exit", "EXIT" } };
 
