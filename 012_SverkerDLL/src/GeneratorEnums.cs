@@ -76,11 +76,6 @@ namespace SverkerDLL
 
 
     /// <summary>
-    /// How a BI setup is edited: an application's own table, the sequencer's global setup (state
-    /// 1's key) or one sequencer state against it. TIMED, BINARY_INPUT_INV_OR_TIMED and ANSI are
-    /// display modes the BI screens test for; no setup is made in them.
-    /// </summary>
-    /// <summary>
     /// Worksheets of a voltage generator during its calibration: 0 keeps the output off, 1 is
     /// the worksheet the calibration amplitudes are written to.
     /// </summary>
@@ -90,6 +85,11 @@ namespace SverkerDLL
         public const int WS_MVG_VOLT_GEN_STANDARD = 1;
     }
 
+    /// <summary>
+    /// How a BI setup is edited: an application's own table, the sequencer's global setup (state
+    /// 1's key) or one sequencer state against it. TIMED, BINARY_INPUT_INV_OR_TIMED and ANSI are
+    /// display modes the BI screens test for; no setup is made in them.
+    /// </summary>
     public enum BI_SETUP_MODE
     {
         Default,

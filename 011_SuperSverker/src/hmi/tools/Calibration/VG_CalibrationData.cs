@@ -311,7 +311,7 @@ namespace SuperSverker.hmi.tools.Calibration
             }
             canopen.ActivateControlMode(NAME, 0, true);
             System.Threading.Thread.Sleep(300);
-            canopen.ActivateWorksheet(new List<string> { NAME }, BoardLabels_e.WS_MVG_VOLT_GEN_CALIBRATION);
+            canopen.ActivateWorksheet(new List<string> { NAME }, SverkerDLL.BoardLabels_e.WS_MVG_VOLT_GEN_CALIBRATION);
             int controlMode = Convert.ToInt32(SverkerDLL.GeneratorControlModes.CM_Volt_Gen_DC_AC);
 
             if (currentTest.Equals(MEASURE_TYPE.FINE_POS_CAL) ||
@@ -331,7 +331,7 @@ namespace SuperSverker.hmi.tools.Calibration
             canopen.SetBoardAmplitude(NAME, false, 1, amp);
             canopen.ActivateControlMode(NAME, controlMode, true);
             System.Threading.Thread.Sleep(200);
-            canopen.ActivateWorksheet(new List<string> { NAME }, BoardLabels_e.WS_MVG_VOLT_GEN_STANDARD);
+            canopen.ActivateWorksheet(new List<string> { NAME }, SverkerDLL.BoardLabels_e.WS_MVG_VOLT_GEN_STANDARD);
         }
 
         public override int FINE_UPPER
