@@ -1562,6 +1562,7 @@ namespace SuperSverker.hmi
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "MainForm_ApplicationFacade";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "MainForm_ApplicationFacade";
             this.panel_bottom.ResumeLayout(false);
             this.panel_menubutton.ResumeLayout(false);

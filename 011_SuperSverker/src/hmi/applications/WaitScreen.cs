@@ -76,6 +76,7 @@ namespace SuperSverker.hmi.applications
             this.Controls.Add(this.label_screenTitle);
             this.Font = new System.Drawing.Font("Arial", 14F, System.Drawing.FontStyle.Regular);
             this.Name = "WaitScreen";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "Sverker 900 - Relay Tester";
 
             this.ResumeLayout(false);

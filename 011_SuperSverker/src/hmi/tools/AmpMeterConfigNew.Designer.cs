@@ -373,6 +373,7 @@ namespace SuperSverker.hmi.tools
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "AmpMeterConfigNew";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "AmpMeterConfigNew";
             this.panelContent.ResumeLayout(false);
             this.ResumeLayout(false);

@@ -36,6 +36,7 @@ namespace SuperSverker.hmi.tools
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.MinimizeBox = false;
             this.Name = "Form_CTMagnetization";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "form_ctmagnetization";
             this.Click += new EventHandler(form_CTMagnetization_Click);
 

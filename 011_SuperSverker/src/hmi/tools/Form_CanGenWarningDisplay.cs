@@ -341,6 +341,7 @@ namespace SuperSverker.hmi.tools
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "Form_CanGenWarningDisplay";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "Warning";
             this.Paint += new System.Windows.Forms.PaintEventHandler(this.Form_CanGenWarningDisplay_Paint);
             this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.OnKeyDown);

@@ -235,6 +235,7 @@ namespace SuperSverker.hmi.tools
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.MinimizeBox = false;
             this.Name = "Form_PhasorDiagram";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "form_phasor";
             this.Click += new System.EventHandler(this.form_phasor_Click);
             this.ResumeLayout(false);

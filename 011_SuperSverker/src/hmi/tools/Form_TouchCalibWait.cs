@@ -153,6 +153,7 @@ namespace SuperSverker.hmi.tools
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
 			this.Name = "Form_TouchCalibWait";
+			this.StartPosition = FormStartPosition.Manual;
 			this.Text = "Form_TouchCalibWaitDisplay";
 			this.panelBackground.ResumeLayout(false);
 			this.panelContent.ResumeLayout(false);

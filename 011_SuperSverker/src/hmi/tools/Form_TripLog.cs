@@ -333,6 +333,7 @@ namespace SuperSverker.hmi.tools
             this.Controls.Add(this.listView1);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.Name = "Form_TripLog";
+            this.StartPosition = FormStartPosition.Manual;
             this.Text = "Form_SeqTripResults";
             this.TopMost = true;
             ((ISupportInitialize)(this.displayResultsBindingSource)).EndInit();

@@ -152,6 +152,7 @@ namespace SuperSverker.hmi.tools {
             this.Controls.Add(this.listView1);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
             this.Name = "Form_TripLogOnTimeHold";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "Form_SeqTripResults";
             this.TopMost = true;
             ((System.ComponentModel.ISupportInitialize)(this.displayResultsBindingSource)).EndInit();

@@ -48,6 +48,7 @@ namespace SuperSverker.hmi.tools
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "Form_progress_bar";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "Form_progress_bar";
             this.TopMost = true;
             this.ResumeLayout(false);

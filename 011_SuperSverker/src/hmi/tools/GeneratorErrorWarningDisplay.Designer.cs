@@ -113,6 +113,7 @@ namespace SuperSverker.hmi.tools
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.KeyPreview = true;
             this.Name = "Form_GeneratorErrorWarningDisplay";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "Form_CanGenErrDisplay";
             this.TopMost = true;
             this.panelBackground.ResumeLayout(false);

@@ -122,6 +122,7 @@ namespace SuperSverker.hmi.tools
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.BackColor = Color.Black;
             this.Name = "GenericToolsForm";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "GenericToolsForm";
             this.ResumeLayout(false);
 

@@ -226,6 +226,7 @@ namespace SuperSverker.hmi.tools
             this.Menu = this.mainMenu1;
             this.MinimizeBox = false;
             this.Name = "InfoBox";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.TopMost = true;
             this.ResumeLayout(false);
 

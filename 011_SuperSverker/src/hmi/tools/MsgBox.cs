@@ -84,6 +84,7 @@ namespace SuperSverker.hmi.tools
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "MsgBox";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "Information";
             this.TopMost = true;
             ((System.ComponentModel.ISupportInitialize)(this.buttonOK)).EndInit();

@@ -115,6 +115,7 @@ namespace SuperSverker.hmi.tools
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "SavingTest";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.TopMost = true;
             this.ResumeLayout(false);
 

@@ -295,6 +295,7 @@ namespace SuperSverker.hmi.tools
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "TouchTextInput";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "TouchTextInput";
             this.ResumeLayout(false);
         }

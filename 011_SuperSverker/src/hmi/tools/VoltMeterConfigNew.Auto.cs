@@ -278,6 +278,7 @@ namespace SuperSverker.hmi.tools
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "VoltMeterConfigNew";
+            this.StartPosition = FormStartPosition.Manual;
             this.Text = "AmpMeterConfigNew";
             this.panelContent.ResumeLayout(false);
             this.ResumeLayout(false);

@@ -137,6 +137,7 @@ namespace SuperLanledex.hmi.tools
             Controls.Add(panel1);
             FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             Name = "Form_Message";
+            StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             Text = "Form_Message";
             TopMost = true;
             panel1.ResumeLayout(false);

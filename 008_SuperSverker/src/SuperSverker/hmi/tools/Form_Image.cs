@@ -120,6 +120,7 @@ namespace SuperSverker.hmi.tools
             this.Controls.Add(this.pictureBox2);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "Form_Image";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "Form_Image";
             this.ResumeLayout(false);
 

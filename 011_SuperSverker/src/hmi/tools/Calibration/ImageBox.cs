@@ -129,6 +129,7 @@ namespace SuperSverker.hmi.tools.Calibration
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "ImageBox";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "S900 Calibration";
             this.TopMost = true;
             ((System.ComponentModel.ISupportInitialize)(this.buttonClose)).EndInit();

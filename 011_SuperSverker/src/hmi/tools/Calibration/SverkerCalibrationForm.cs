@@ -734,6 +734,7 @@ namespace SuperSverker.hmi.tools.Calibration
             this.Controls.Add(this.buttonStartStopTest);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "SverkerCalibrationForm";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.tabPageMain.ResumeLayout(false);
             this.panelConnectDMM.ResumeLayout(false);
             this.panelManuel.ResumeLayout(false);

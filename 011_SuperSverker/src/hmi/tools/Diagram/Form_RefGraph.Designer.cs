@@ -105,6 +105,7 @@ namespace SuperSverker.hmi.tools.Diagram
             this.Controls.Add(this.graphType);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "Form_RefGraph";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "Form_RefGraph";
             this.TopMost = true;
             this.ResumeLayout(false);
