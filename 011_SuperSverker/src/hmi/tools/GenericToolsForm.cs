@@ -8,8 +8,8 @@ using System.ComponentModel;
 namespace SuperSverker.hmi.tools
 {
     /// <summary>
-    /// Borderless black form hosting one user control. The client height is the child's height plus
-    /// 23.
+    /// Borderless black form hosting one user control at (1, 1). The client is the child's width plus
+    /// 2, a 1-pixel margin each side, and its height plus 23.
     /// </summary>
     public class GenericToolsForm<T> : Form where T : UserControl
     {
@@ -116,7 +116,7 @@ namespace SuperSverker.hmi.tools
             this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
             this.AutoScroll = true;
-            this.ClientSize = new Size(this.Child.Width, this.Child.Height + 23);
+            this.ClientSize = new Size(this.Child.Width + 2, this.Child.Height + 23);
             this.ControlBox = false;
             this.Controls.Add(this.Child);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
