@@ -366,7 +366,6 @@ namespace SuperSverker.hmi.tools
             this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
             this.BackColor = System.Drawing.Color.Black;
-            this.ClientSize = new System.Drawing.Size(440, 379);
             this.ControlBox = false;
             this.Controls.Add(this.panelContent);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
@@ -375,6 +374,8 @@ namespace SuperSverker.hmi.tools
             this.Name = "AmpMeterConfigNew";
             this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "AmpMeterConfigNew";
+            // Set after Text, which brings a caption: the client keeps this size.
+            this.ClientSize = new System.Drawing.Size(440, 379);
             this.panelContent.ResumeLayout(false);
             this.ResumeLayout(false);
         }

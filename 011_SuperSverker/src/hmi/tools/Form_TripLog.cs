@@ -325,7 +325,6 @@ namespace SuperSverker.hmi.tools
             // 
             this.AutoScaleDimensions = new SizeF(96F, 96F);
             this.AutoScaleMode = AutoScaleMode.Dpi;
-            this.ClientSize = new Size(640, 396);
             this.ControlBox = false;
             this.Controls.Add(this.pictureBox1);
             this.Controls.Add(this.diffCheckBox);
@@ -335,6 +334,8 @@ namespace SuperSverker.hmi.tools
             this.Name = "Form_TripLog";
             this.StartPosition = FormStartPosition.Manual;
             this.Text = "Form_SeqTripResults";
+            // Set after Text, which brings a caption: the client keeps this size.
+            this.ClientSize = new Size(640, 396);
             this.TopMost = true;
             ((ISupportInitialize)(this.displayResultsBindingSource)).EndInit();
             this.ResumeLayout(false);

@@ -143,7 +143,6 @@ namespace SuperSverker.hmi.tools {
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
-            this.ClientSize = new System.Drawing.Size(640, 396);
             this.ControlBox = false;
             this.Controls.Add(this.panelLogDiagram);
             this.Controls.Add(this.buttonGraph_new);
@@ -154,6 +153,8 @@ namespace SuperSverker.hmi.tools {
             this.Name = "Form_TripLogOnTimeHold";
             this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "Form_SeqTripResults";
+            // Set after Text, which brings a caption: the client keeps this size.
+            this.ClientSize = new System.Drawing.Size(640, 396);
             this.TopMost = true;
             ((System.ComponentModel.ISupportInitialize)(this.displayResultsBindingSource)).EndInit();
             this.ResumeLayout(false);

@@ -39,7 +39,6 @@ namespace SuperSverker.hmi.tools
             // 
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
             this.BackColor = System.Drawing.SystemColors.ControlLight;
-            this.ClientSize = new System.Drawing.Size(481, 48);
             this.ControlBox = false;
             this.Controls.Add(this.progressBar);
             this.ForeColor = System.Drawing.SystemColors.ActiveCaption;
@@ -50,6 +49,8 @@ namespace SuperSverker.hmi.tools
             this.Name = "Form_progress_bar";
             this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "Form_progress_bar";
+            // Set after Text, which brings a caption: the client keeps this size.
+            this.ClientSize = new System.Drawing.Size(481, 48);
             this.TopMost = true;
             this.ResumeLayout(false);
 

@@ -107,7 +107,6 @@ namespace SuperSverker.hmi.tools
             this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
             this.AutoScroll = true;
-            this.ClientSize = new System.Drawing.Size(640, 480);
             this.ControlBox = false;
             this.Controls.Add(this.panelBackground);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
@@ -115,6 +114,8 @@ namespace SuperSverker.hmi.tools
             this.Name = "Form_GeneratorErrorWarningDisplay";
             this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "Form_CanGenErrDisplay";
+            // Set after Text, which brings a caption: the client keeps this size.
+            this.ClientSize = new System.Drawing.Size(640, 480);
             this.TopMost = true;
             this.panelBackground.ResumeLayout(false);
             this.panelContent.ResumeLayout(false);
