@@ -134,7 +134,8 @@ namespace SuperSverker.hmi.tools
                 for (int j = 0; j < tl.DisplayedColumns; j++)
                 {
                     HorizontalAlignment align = HorizontalAlignment.Right;
-                    if (j == 0)
+                    // The first column shown is left-aligned, as Windows lays out a list view's first column.
+                    if (listView1.Columns.Count == 0)
                         align = HorizontalAlignment.Left;
 
                     string label = tl.Label(j);
