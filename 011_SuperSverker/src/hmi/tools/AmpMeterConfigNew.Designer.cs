@@ -375,7 +375,7 @@ namespace SuperSverker.hmi.tools
             this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "AmpMeterConfigNew";
             // Set after Text, which brings a caption: the client keeps this size.
-            this.ClientSize = new System.Drawing.Size(440, 379);
+            this.ClientSize = new System.Drawing.Size(440, 402);
             this.panelContent.ResumeLayout(false);
             this.ResumeLayout(false);
         }

@@ -145,7 +145,7 @@ namespace SuperSverker.hmi.tools
 			this.AutoScaleDimensions = new SizeF(96F, 96F);
 			this.AutoScaleMode = AutoScaleMode.Dpi;
 			this.BackColor = Color.White;
-			this.ClientSize = new Size(348, 75);
+			this.ClientSize = new Size(350, 100);
 			this.ControlBox = false;
 			this.Controls.Add(this.panelBackground);
 			this.FormBorderStyle = FormBorderStyle.None;

@@ -271,7 +271,7 @@ namespace SuperSverker.hmi.tools
             this.AutoScaleDimensions = new SizeF(96F, 96F);
             this.AutoScaleMode = AutoScaleMode.Dpi;
             this.BackColor = Color.Black;
-            this.ClientSize = new Size(449, 376);
+            this.ClientSize = new Size(451, 401);
             this.ControlBox = false;
             this.Controls.Add(this.panelContent);
             this.FormBorderStyle = FormBorderStyle.None;
