@@ -134,7 +134,8 @@ namespace SuperSverker.hmi.tools
                 for (int j = 0; j < tl.DisplayedColumns; j++)
                 {
                     HorizontalAlignment align = HorizontalAlignment.Right;
-                    if (j == 0)
+                    // The first column shown is left-aligned, as Windows lays out a list view's first column.
+                    if (listView1.Columns.Count == 0)
                         align = HorizontalAlignment.Left;
 
                     string label = tl.Label(j);
@@ -325,7 +326,6 @@ namespace SuperSverker.hmi.tools
             // 
             this.AutoScaleDimensions = new SizeF(96F, 96F);
             this.AutoScaleMode = AutoScaleMode.Dpi;
-            this.ClientSize = new Size(640, 396);
             this.ControlBox = false;
             this.Controls.Add(this.pictureBox1);
             this.Controls.Add(this.diffCheckBox);
@@ -333,7 +333,10 @@ namespace SuperSverker.hmi.tools
             this.Controls.Add(this.listView1);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.Name = "Form_TripLog";
+            this.StartPosition = FormStartPosition.Manual;
             this.Text = "Form_SeqTripResults";
+            // Set after Text, which brings a caption: the client keeps this size.
+            this.ClientSize = new Size(640, 396);
             this.TopMost = true;
             ((ISupportInitialize)(this.displayResultsBindingSource)).EndInit();
             this.ResumeLayout(false);
