@@ -147,6 +147,14 @@ namespace SuperSverker.hmi
             // The heartbeat starts only once the form is loaded. This override does not call the
             // base OnLoad, so Load event subscribers are not raised.
             _heartbeatTimer.Enabled = true;
+            // The automatic generator calibration follows the meters' stored auto-calibration
+            // settings from the start, as it does after their setup screens close.
+            configureVoltAutoCalibration();
+            configureAmpAutoCalibration();
+            calibrateTimer = new System.Windows.Forms.Timer();
+            calibrateTimer.Interval = CALIBRATE_OFFSET;
+            calibrateTimer.Tick += new EventHandler(CalibrateDialog);
+            calibrateTimer.Enabled = true;
         }
 
         protected override void OnClosed(EventArgs e)
