@@ -19,8 +19,9 @@ using Xunit;
 /// SuperSverker's main program brought up in the test process as its Program.Main does: the
 /// registry laid out from the factory backup (002_Starter/RegBackUp.txt) through RegLoad, the
 /// boards' stand-in on the bus (CAN_BUS), then the logger, the system settings Main resets,
-/// MainForm_ApplicationFacade, SSModel and SSController (which loads MAIN), AlbumMgr.Initialize
-/// and ImpedanceRecorder.Register; the main window is shown instead of Application.Run.
+/// the meters' auto-calibration turned off, MainForm_ApplicationFacade, SSModel and SSController
+/// (which loads MAIN), AlbumMgr.Initialize and ImpedanceRecorder.Register; the main window is
+/// shown instead of Application.Run.
 ///
 /// Use: put the test class in the collection "SuperSverker" and take the fixture in its
 /// constructor:
@@ -78,6 +79,16 @@ public class SuperSverkerStart : IDisposable
         s.CCModeIndex = 0;
         s.Save2Reg("SOFTWARE\\Sverker900");
         IOModule.Instance.SetZXatStateChange();
+        // The meters' auto-calibration off (the factory backup has it on), so that the timed
+        // generator calibration never shows its wait screen in a test that did not ask for it.
+        VOLTMETER_SETUP volt = new VOLTMETER_SETUP();
+        volt.Reg2val();
+        volt.CALIBRATION_Auto_OnOff = 0;
+        volt.Save2Reg();
+        AMPMETER_SETUP amp = new AMPMETER_SETUP();
+        amp.Reg2val();
+        amp.CALIBRATION_Auto_OnOff = 0;
+        amp.Save2Reg();
         Form = new MainForm_ApplicationFacade();
         // SSModel lays out the LEDs' pin map, which a test of a session alone may have laid out.
         SystemSettings.GpioPinNumber = new SafeDictionary<string, uint>();
