@@ -22,8 +22,9 @@ namespace SverkerDLL
         ParallelSlave,
         // The same six values under the names the screens and sessions of the main program use:
         // a generator on its own, the master of a serial or parallel group, or one of its slaves.
-        NONE = None, DISABLED = None, Off = None, UI_MODE = None, Asynchronous = None,
-        NORMAL = Normal, normal = Normal, NormalSingle = Normal, Independent = Normal,
+        // Off, which the generator table gives an inactive row, shows it as a generator on its own.
+        NONE = None, DISABLED = None, UI_MODE = None, Asynchronous = None,
+        NORMAL = Normal, Off = Normal, normal = Normal, NormalSingle = Normal, Independent = Normal,
         INDEPENDENT = Normal, Synchronous = Normal, SUPPLY = Normal, DORMANT = Normal,
         GENERATOR_MODE_SIMPLE = Normal, BL0 = Normal, POLARITY = Normal, CTRIG = Normal,
         CTRIGN = Normal, VOLTAGE_GEN1 = Normal, vgenInnerview = Normal, cgenInnerview = Normal,
