@@ -14,6 +14,8 @@
  *   /tmp/wince-<uid>), is removed and releases the next wait on that event: that is how a run
  *   presses the power button. SetSystemPowerState(POWER_STATE_OFF) ends the process.
  * - SetLocalTime keeps the device clock as an offset to the host clock in $WINCE_DIR/clock.
+ * - TouchCalibrate keeps the touch driver's calibration points in the registry, as the pointer
+ *   (the host's mouse) reads them.
  * - SuperSverkerHW.dll: GPIO pins are files $WINCE_DIR/gpio/<pin>, the EEPROM is $WINCE_DIR/eeprom,
  *   and knob steps written into $WINCE_DIR/knob go as key presses to the capturing window.
  * - i2csdk.dll and PInvoke.dll: I2C buses of register devices.
@@ -680,13 +682,6 @@ DWORD ActivateKeyboardLayout(DWORD hkl, DWORD flags)
     return before;
 }
 
-/* There is no touch panel to calibrate here: the pointer is the host's mouse. */
-BOOL TouchCalibrate(void)
-{
-    set_error(ERROR_NOT_SUPPORTED);
-    return 0;
-}
-
 /* ---------------------------------------------------------------- calls into Mono */
 
 /* This library is loaded by Mono, which exports its embedding API to it. */
@@ -911,6 +906,31 @@ DWORD RegQueryValueEx(HANDLE hkey, const char *name, DWORD *reserved, DWORD *typ
         data[n - 2] = data[n - 1] = 0;
     }
     return ERROR_SUCCESS;
+}
+
+/* The touch calibration: on the device TouchCalibrate shows five crosshairs, and the touch driver
+ * keeps the points it read there as HKLM\HARDWARE\DEVICEMAP\TOUCH "CalibrationData" ("x,y x,y
+ * ..."). Here the pointer is the host's mouse, which reads each point where it is drawn: the
+ * centre and the four corners a tenth in of the instrument's 640x480 panel. */
+BOOL TouchCalibrate(void)
+{
+    const int w = 640, h = 480;
+    const int points[5][2] = { { w / 2, h / 2 }, { w / 10, h / 10 }, { w / 10, h - h / 10 },
+                               { w - w / 10, h - h / 10 }, { w - w / 10, h / 10 } };
+    char text[128];
+    uint16_t wide[128];
+    int n = 0;
+    for (int i = 0; i < 5; i++)
+        n += snprintf(text + n, sizeof text - n, "%s%d,%d", i ? " " : "", points[i][0], points[i][1]);
+    for (int i = 0; i <= n; i++) wide[i] = (unsigned char)text[i];
+    HANDLE key;
+    DWORD r = RegCreateKeyEx(0x80000002u, "HARDWARE\\DEVICEMAP\\TOUCH", 0, NULL, 0, 0, NULL, &key, NULL);
+    if (r == ERROR_SUCCESS) {
+        r = RegSetValueEx(key, "CalibrationData", 0, REG_SZ, (const uint8_t *)wide, (DWORD)(n + 1) * 2);
+        RegCloseKey(key);
+    }
+    if (r != ERROR_SUCCESS) { set_error(r); return 0; }
+    return 1;
 }
 
 /* ---------------------------------------------------------------- windows */
