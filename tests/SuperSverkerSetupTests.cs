@@ -176,19 +176,11 @@ public class SuperSverkerSetupTests
     }
 
     [Fact]
-    public void ResidualVoltageIsThePhasorSumOfU1ToU3()
+    public void ResidualVoltageIsNotAvailableWhenU1ToU3DifferInFrequency()
     {
-        var balanced = new GeneratorsResidualVoltage(new List<GeneratorType> { Voltage("U1", 100, 0), Voltage("U2", 100, 240), Voltage("U3", 100, 120) });
-        Assert.True(balanced.IsAvailable);
-        Assert.Equal(0, balanced.Amplitude, 2);
-        Assert.Equal(0, balanced.Angle);
-
-        // U3 lost: the sum is 100 V at -60 degrees, shown as 300; U4 does not count.
-        var faulted = new GeneratorsResidualVoltage(new List<GeneratorType> { Voltage("U1", 100, 0), Voltage("U2", 100, 240), Voltage("U3", 0, 120), Voltage("U4", 50, 0) });
-        Assert.Equal(100, faulted.Amplitude, 3);
-        Assert.Equal(300, faulted.Angle, 3);
-        Assert.Equal(new[] { "0", "100", "300", "50" }, faulted.PropertyList);
-
+        // The sum MAIN shows is tapped in SuperSverkerSystemSettingsJobTests; U2 at 60 Hz makes
+        // no phasor set with the others, so 3Uo is not shown.
+        Assert.True(new GeneratorsResidualVoltage(new List<GeneratorType> { Voltage("U1", 100, 0), Voltage("U2", 100, 240), Voltage("U3", 100, 120) }).IsAvailable);
         Assert.False(new GeneratorsResidualVoltage(new List<GeneratorType> { Voltage("U1", 100, 0), Voltage("U2", 100, 240, 60), Voltage("U3", 100, 120) }).IsAvailable);
     }
 
