@@ -1,11 +1,14 @@
 // Stands in for the instrument's boards on the CAN bus (voltage and current generators, the IO
 // board) off Windows CE. LowLevel.Can.Create returns a BoardsCan for every channel when the
 // environment variable CAN_BUS is "Boards.BoardsCan, Boards"; all channels of a process then share
-// one bus with the boards listed in Boards.txt next to this assembly.
+// one bus with the boards listed in Boards.txt next to this assembly. With MULTIMETER_PORT set as
+// well, the bus starts the multimeter's stand-in (stubs/multimeter) in the same process, on loopback
+// at that port, reading the output of the generator that puts one out.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Net.Sockets;
 using System.Threading;
 
 namespace Boards
@@ -25,13 +28,6 @@ namespace Boards
             this.id = id;
             this.idMask = idMask;
             Bus.Open(this);
-        }
-
-        /// <summary>What a meter across the named generator reads: its DC (0x2200) or RMS (0x2201)
-        /// output, 0 while it is off.</summary>
-        public static int Output(string generator, int index)
-        {
-            return Bus.Output(generator, index);
         }
 
         public override void Tx(int canId, byte[] data)
@@ -96,6 +92,7 @@ namespace Boards
         static readonly List<BoardsCan> channels = new List<BoardsCan>();
         static List<Board> boards;
         static Thread ticker;
+        static Multimeter.Meter meter;
         static readonly Stopwatch clock = Stopwatch.StartNew();
 
         /// <summary>Milliseconds since the boards were powered; their PDOs stamp it in µs.</summary>
@@ -117,7 +114,38 @@ namespace Boards
                     ticker.Start();
                 }
                 channels.Add(channel);
+                string port = Environment.GetEnvironmentVariable("MULTIMETER_PORT");
+                if (meter == null && port != null)
+                {
+                    try
+                    {
+                        meter = new Multimeter.Meter(int.Parse(port), Measured);
+                    }
+                    catch (SocketException)
+                    {
+                        // The port is taken by another program of the run (Starter, whose bus opens
+                        // at the power button, runs SuperSverker): the meter is that one's.
+                    }
+                }
             }
+        }
+
+        /// <summary>What the multimeter reads, in V or A, across the generator that puts out: its
+        /// RMS (0x2201) output for an AC function, else its DC one (0x2200); 0 while none does.</summary>
+        static double Measured(string function)
+        {
+            int index = function.EndsWith("AC") ? 0x2201 : 0x2200;
+            lock (sync)
+            {
+                foreach (Board board in boards)
+                {
+                    int value;
+                    // The IO board (type 3) measures rather than puts out.
+                    if (board.Type != 3 && board.Computed(index, 0, out value) && value != 0)
+                        return value / 1000.0;
+                }
+            }
+            return 0;
         }
 
         internal static void Close(BoardsCan channel)
@@ -143,18 +171,6 @@ namespace Boards
         internal static Board Find(string name)
         {
             return boards.Find(b => b.Name == name);
-        }
-
-        internal static int Output(string name, int index)
-        {
-            lock (sync)
-            {
-                Board generator = boards == null ? null : Find(name);
-                int value = 0;
-                if (generator != null)
-                    generator.Computed(index, 0, out value);
-                return value;
-            }
         }
 
         /// <summary>Whether a generator puts out an amplitude; called with the bus lock held.</summary>

@@ -3,9 +3,9 @@
 // CR LF: on a connect it sends a welcome line and its prompt; each line it gets it echoes, then,
 // for the query READ?, the reading of what it is set to measure on a line of its own, then the
 // prompt. CONF:<function> (CONF:VOLT:DC, CONF:CURR:DC) sets what it measures. What a function
-// reads, in volts or amperes, the caller's measure gives (the output of the generator wired to the
-// meter, on the boards' stand-in). It listens on loopback only, at the port it is given (0: a free
-// one).
+// reads, in volts or amperes, the caller's measure gives (the boards' stand-in starts it when
+// MULTIMETER_PORT is set, measuring the generator that puts out). It listens on loopback only, at
+// the port it is given (0: a free one).
 using System;
 using System.Globalization;
 using System.IO;
@@ -37,17 +37,20 @@ namespace Multimeter
             get { return ((IPEndPoint)listener.LocalEndpoint).Port; }
         }
 
-        /// <summary>Serves one host at a time until Dispose stops the listener.</summary>
+        /// <summary>Serves each host that connects, on a thread of its own, as a meter on a network
+        /// takes several sessions, until Dispose stops the listener.</summary>
         void Serve()
         {
             try
             {
                 while (true)
                 {
-                    using (TcpClient client = listener.AcceptTcpClient())
+                    TcpClient client = listener.AcceptTcpClient();
+                    new Thread(() =>
                     {
-                        Talk(client.GetStream());
-                    }
+                        using (client)
+                            Talk(client.GetStream());
+                    }) { IsBackground = true, Name = "Multimeter session" }.Start();
                 }
             }
             catch (SocketException)
