@@ -22,7 +22,14 @@ mkdir -p "$WINCE_DIR/events"
 if [ "$program" != Starter ]; then
   (cd "$sd/SuperSverker" && csharp -r:Halloween.dll -e 'new RegistryWrapper.RegLoad(@"\SDMemory\RegBackUp");' >/dev/null)
 fi
-if [ -n "$DISPLAY" ]; then
-  exec mono "$sd/SuperSverker/$program.exe"
+# With MULTIMETER_PORT set, the boards' stand-in starts the multimeter's stand-in on loopback at that
+# port (the factory calibration's meter), and the program runs in a network namespace of its own
+# (needs root) whose loopback has a second address, 127.0.0.2: the instrument's second interface.
+netns=()
+if [ -n "$MULTIMETER_PORT" ]; then
+  netns=(unshare -n sh -c 'ip link set lo up && ip addr add 127.0.0.2/8 dev lo && exec "$@"' netns)
 fi
-exec xvfb-run -a -s "-screen 0 1024x768x24" mono "$sd/SuperSverker/$program.exe"
+if [ -n "$DISPLAY" ]; then
+  exec "${netns[@]}" mono "$sd/SuperSverker/$program.exe"
+fi
+exec "${netns[@]}" xvfb-run -a -s "-screen 0 1024x768x24" mono "$sd/SuperSverker/$program.exe"
