@@ -201,9 +201,9 @@ namespace SuperSverker.hmi.tools.Calibration
             SaveSetup();
             UsbConnectionUpdated();
             this.panelConnectDMM.Visible = true ;
+            theDMM = new DigitalMultiMeter(this);
             InitConnectView();
 
-            theDMM = new DigitalMultiMeter(this);
             this.Refresh();
             // Blocks the UI thread for half a second after the first paint.
             System.Threading.Thread.Sleep(500); // Let GUI initiate before moving on 
@@ -1991,11 +1991,15 @@ namespace SuperSverker.hmi.tools.Calibration
                 autoTest = new AUTO_TEST(this.tabPageMain , this);
                 autoTest.enableAutoTest(testsList);
                 setupButtonState(false);
-                    // The first selected test is chosen by setting SelectedIndex. This raises
-                    // tabControl1_SelectedIndexChanged, which builds the test view. The call sets
-                    // no index when the tab is already selected.
+                    // The first selected test is chosen by setting SelectedIndex, with tab change
+                    // handling held off, and tabControl1_SelectedIndexChanged then builds its test
+                    // view: the change event comes neither for a tab already selected nor, under
+                    // Mono, while tabPageMain is hidden.
                     selectedTest = testsList.ElementAt(0);
+                    Initializing = true;
                     tabPageMain.SelectedIndex = selectedTest;
+                    Initializing = false;
+                    tabControl1_SelectedIndexChanged(tabPageMain, EventArgs.Empty);
                     
             }
             else
