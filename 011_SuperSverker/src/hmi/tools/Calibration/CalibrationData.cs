@@ -390,10 +390,7 @@ namespace SuperSverker.hmi.tools.Calibration
                 DateTime calTime = new DateTime(1984, 1, 1, 0, 0, 0);
                 calTime = calTime.AddDays(CalDate);
                 calTime = calTime.AddMilliseconds(CalDayTimeMs);
-                // Picks a fixed position in the culture-dependent GetDateTimeFormats list, so the
-                // output format depends on the device culture.
-                string[] formats = calTime.GetDateTimeFormats();
-                return formats[113];
+                return calTime.ToString("HH:mm:ss");
             }
         }
 
@@ -404,10 +401,9 @@ namespace SuperSverker.hmi.tools.Calibration
                 DateTime calTime = new DateTime(1984, 1, 1, 0, 0, 0);
                 calTime = calTime.AddDays(CalDate);
                 calTime = calTime.AddMilliseconds(CalDayTimeMs);
-                string[] formats = calTime.GetDateTimeFormats();
                 // Unlike TIME_STRING, this has no zero check, so an unset date still shows the
                 // epoch date.
-                return formats[5];
+                return calTime.ToString("yyyy-MM-dd");
             }
         }
 
