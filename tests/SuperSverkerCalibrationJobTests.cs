@@ -1,10 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
-using System.Net;
 using System.Reflection;
 using System.Windows.Forms;
-using Boards;
-using Multimeter;
 using SuperSverker;
 using SuperSverker.hmi.applications;
 using SuperSverker.hmi.controls.buttons.DisableConfirmation;
@@ -14,9 +12,12 @@ using Xunit;
 using static SuperSverkerStart;
 
 /// <summary>
-/// The factory calibration (SystemSetup's SverkerCalibrationForm) from the program's start: the
-/// multimeter's stand-in, on this machine's loopback, reads the DC output of the generator under
-/// calibration on the boards' stand-in, and the form connects to it and judges what it reads.
+/// The factory calibration from the program's start, as the README runs it: SYSTEM SETTINGS'
+/// calibration button opens SverkerCalibrationForm, which finds the multimeter at the address and
+/// port typed in it. The meter is the stand-in the boards' stand-in starts (MULTIMETER_PORT, set
+/// by SuperSverkerStart) on loopback, reading what the generator under calibration puts out; the
+/// form looks for it on the host's second address, which build.sh gives the tests' network
+/// namespace as 002_Starter/start.sh gives a run's.
 /// </summary>
 [Collection("SuperSverker")]
 public class SuperSverkerCalibrationJobTests
@@ -28,14 +29,14 @@ public class SuperSverkerCalibrationJobTests
         this.ss = ss;
     }
 
-    static void Handle(object form, string handler, object sender)
-    {
-        form.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new[] { sender, EventArgs.Empty });
-    }
-
-    static void Click(Control c)
+    static void Tap(Control c)
     {
         typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { EventArgs.Empty });
+    }
+
+    static Control Named(Control root, string name)
+    {
+        return All(root).First(c => c.Name == name);
     }
 
     /// <summary>MENU, then the menu's choice.</summary>
@@ -44,85 +45,109 @@ public class SuperSverkerCalibrationJobTests
         var menu = All(ss.Form).OfType<Application_AdvancedMenu>().FirstOrDefault();
         if (menu == null)
         {
-            Click(All(ss.Form).OfType<MenuButton>().First());
+            Tap(All(ss.Form).OfType<MenuButton>().First());
             menu = All(ss.Form).OfType<Application_AdvancedMenu>().First();
         }
-        Click(menu.Controls["button" + choice]);
+        Tap(menu.Controls["button" + choice]);
         ss.Pump(500);
     }
 
-    static void Set(object owner, string field, object value)
-    {
-        owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, value);
-    }
-
-    void WaitFor(Func<bool> done, int ms)
-    {
-        for (int t = 0; t < ms && !done(); t += 100)
-            ss.Pump(100);
-    }
-
     [Fact]
-    public void CalibrationOfU1JudgesWhatTheMultimeterReadsAcrossItsOutput()
+    public void U1CalibratedByTheAutoRouteIsStoredOnItsBoard()
     {
-        using (var meter = new Meter(0, function => function == "VOLT:DC" ? BoardsCan.Output("U1", 0x2200) / 1000.0 : 0))
-        using (var reader = new Timer { Interval = 100 })
+        var shown = new List<string>();
+        string tab = null;
+        string[] errors = null;
+        DateTime end = DateTime.Now.AddMinutes(3);
+        // The taps on the calibration form, each once the form is ready for it (false until then).
+        var steps = new Queue<Func<SverkerCalibrationForm, bool>>(new Func<SverkerCalibrationForm, bool>[]
         {
-            // The connection pictures and messages are read and closed, as a user closes them.
+            f =>
+            {
+                f.textBoxIPAddress.Text = "127.0.0.1";
+                f.textBoxPort.Text = "5024";
+                Tap(f.stateImageButtonConnect);
+                return true;
+            },
+            f =>
+            {
+                if (!f.theDMM.CONNECTED || !Named(f, "panelAutoSelected").Visible)
+                    return false;
+                // Unselect All, then VG1 alone.
+                Tap(Named(f, "buttonSelect"));
+                Tap(Named(f, "checkBoxAutoVG1"));
+                Tap(f.confirm_110x501_startTest);
+                return true;
+            },
+            f =>
+            {
+                if (!shown.Contains("Connect U1 to measurement equipment") || !f.buttonStartStopTest.Visible || !f.buttonStartStopTest.Enabled)
+                    return false;
+                Tap(f.buttonStartStopTest);
+                return true;
+            },
+            f =>
+            {
+                if (f.vg1Data == null || !f.vg1Data.STORED || !f.closeButton.Visible)
+                    return false;
+                tab = f.tabPageMain.TabPages[0].Text;
+                errors = f.currentGenControl.labelError.Take(4).Select(l => l.Text).ToArray();
+                Tap(f.closeButton);
+                Tap(f.exitButton);
+                return true;
+            },
+        });
+        using (var reader = new Timer { Interval = 100 })
+        using (var user = new Timer { Interval = 100 })
+        {
+            // The pictures and messages are read and closed, as a user closes them (from a timer
+            // of their own: a timer's tick waits while its last one is in a modal); the question
+            // at the exit (write the report to a USB stick first?) answered no.
+            var seen = new HashSet<Form>();
             reader.Tick += (s, e) =>
             {
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f is ImageBox || f is MsgBox).ToList())
-                    box.Close();
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => (f is ImageBox || f is MsgBox) && seen.Add(f)).ToList())
+                {
+                    if (box is ImageBox)
+                    {
+                        shown.Add(((ImageBox)box).Form_Header.Text);
+                        Tap(Named(box, "buttonClose"));
+                        continue;
+                    }
+                    shown.Add(Named(box, "labelInformation").Text);
+                    Tap(Named(box, Named(box, "buttonCancel").Enabled ? "buttonCancel" : "buttonOK"));
+                }
+            };
+            user.Tick += (s, e) =>
+            {
+                var form = Application.OpenForms.OfType<SverkerCalibrationForm>().FirstOrDefault(f => f.Visible);
+                if (form == null)
+                    return;
+                // Past the time a calibration takes the form is left as a user leaves it.
+                if (DateTime.Now > end)
+                    Tap(form.exitButton);
+                else if (steps.Count > 0 && steps.Peek()(form))
+                    steps.Dequeue();
             };
             reader.Start();
-            Application.DoEvents();
-            // SYSTEM SETUP (which closes MAIN's session), and its calibration button's form.
+            user.Start();
+            // SYSTEM SETTINGS (which closes MAIN's session), and its calibration button.
             Menu("SystemConfig");
-            var form = new SverkerCalibrationForm("SVERKER 900 CALIBRATION");
-            try
-            {
-                form.Show();
-                ss.Pump(500);
-                // DigitalMultiMeter takes the host's address as the second one its name's lookup
-                // lists, and Mono lists one here: the host's address is given as loopback, with the
-                // supervision that polls the lookup stopped, and reported as the supervision does.
-                form.theDMM.StopSuperVision();
-                Set(form.theDMM, "hostAddress", "127.0.0.1");
-                Set(form.theDMM, "hostIPAddress", IPAddress.Loopback);
-                form.theDMM.SetDMMIsConnected((uint)SverkerCalibrationForm.NETWORK_CONNECTION.NOT_CONNECTED);
-
-                form.textBoxIPAddress.Text = "127.0.0.1";
-                form.textBoxPort.Text = meter.Port.ToString();
-                form.stateImageButtonConnect.CurrentState = 1;
-                Handle(form, "buttonStartStopSearch_Click", form.stateImageButtonConnect);
-                WaitFor(() => form.theDMM.CONNECTED, 10000);
-                Assert.True(form.theDMM.CONNECTED);
-
-                // Manual selection starts on U1; Start sets its first point, fine positive.
-                Handle(form, "buttonStartTest_Click", null);
-                Handle(form, "buttonSelectTest_Click", null);
-                form.buttonStartStopTest.CurrentState = 1;
-                Handle(form, "buttonStartStopTest_Click", form.buttonStartStopTest);
-                CalibrationControlGenerator u1 = form.currentGenControl;
-                WaitFor(() => u1.labelError[0].Text != "", 30000);
-
-                var expected = new VG_CalibrationData("U1");
-                expected.CURRENT_TEST = (int)CalibrationDataGenerators.MEASURE_TYPE.FINE_POS_BEF;
-                Assert.Equal((expected.VALUE_TO_SET / 1000.0).ToString("F" + expected.NUMBER_OF_FORMAT_DIGITS), u1.labelMeasured[0].Text);
-                Assert.Equal("0.000", u1.labelError[0].Text);
-                Assert.Equal(u1.OK_COLOR_GEN, u1.labelError[0].BackColor);
-
-                form.buttonStartStopTest.CurrentState = 0;
-                Handle(form, "buttonStartStopTest_Click", form.buttonStartStopTest);
-            }
-            finally
-            {
-                // Exit closes the link, switches the generators off and restores the meters' setup;
-                // nothing was calibrated before the first point's reading.
-                Handle(form, "exitButton_Click", null);
-                form.Dispose();
-                Menu("MAIN");
-            }
+            Tap(Named(ss.Form, "imageButtonCalibrate"));
         }
+        Menu("MAIN");
+
+        // The pictures of the connections and the question at the exit, and no error.
+        Assert.Equal(new[]
+        {
+            "Connect Sverker900 and measurement equipment to a network",
+            "Connect U1 to measurement equipment",
+            "There exists a new Calibration report. \nDo YOU want to write it to an USB-stick before exit?",
+        }, shown);
+        // U1's four points read on the meter within their limits, and passed.
+        Assert.Equal(new[] { "0.000", "0.000", "0.000", "0.000" }, errors);
+        Assert.Equal("U1+", tab);
+        // The board holds the date of the store, as the program reads it back.
+        Assert.Equal(CalibrationData.GetSystemDate().ToString("yyyy-MM-dd"), new VG_CalibrationData("U1").CalDate_String);
     }
 }

@@ -18,7 +18,8 @@ using Xunit;
 /// <summary>
 /// SuperSverker's main program brought up in the test process as its Program.Main does: the
 /// registry laid out from the factory backup (002_Starter/RegBackUp.txt) through RegLoad, the
-/// boards' stand-in on the bus (CAN_BUS), then the logger, the system settings Main resets,
+/// boards' stand-in on the bus (CAN_BUS) with the multimeter's (MULTIMETER_PORT, as a README run of
+/// the factory calibration sets it), then the logger, the system settings Main resets,
 /// MainForm_ApplicationFacade, SSModel and SSController (which loads MAIN), AlbumMgr.Initialize
 /// and ImpedanceRecorder.Register; the main window is shown instead of Application.Run.
 ///
@@ -56,6 +57,7 @@ public class SuperSverkerStart : IDisposable
     public SuperSverkerStart()
     {
         Environment.SetEnvironmentVariable("CAN_BUS", "Boards.BoardsCan, Boards");
+        Environment.SetEnvironmentVariable("MULTIMETER_PORT", "5024");
         // The SD card's log folder, as 002_Starter/start.sh lays it out.
         Directory.CreateDirectory(@"\SDMemory\Logs");
         // The factory backup, copied beside the run's registry: RegLoad appends its CHK_SUM line.
@@ -134,6 +136,7 @@ public class SuperSverkerStart : IDisposable
         // Ends the bus manager's thread, which would otherwise keep the process alive.
         CanOpenManager.Instance.CloseInterface();
         Environment.SetEnvironmentVariable("CAN_BUS", null);
+        Environment.SetEnvironmentVariable("MULTIMETER_PORT", null);
     }
 }
 
