@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using SuperSverker.hmi.applications;
 using SuperSverker.hmi.controls.buttons;
 using SuperSverker.hmi.tools;
-using SuperSverker.hmi.tools.Keypad;
 using SuperSverker.logic;
 using SuperSverker.logic.Report;
 using Xunit;
@@ -66,12 +65,18 @@ public class SuperSverkerOnTimeHoldJobTests
         timer.Start();
     }
 
-    /// <summary>I1's amplitude in the session's worksheet.</summary>
-    static double I1()
+    /// <summary>A generator as the session's worksheet holds it.</summary>
+    static RptGenerator Worksheet(string generator)
     {
         Recording rec = new Recording();
         MC.Session.BaseSaveSettings(rec);
-        return rec.Settings.States[0].Generators.First(g => g.Name == "I1").Amplitude.Value;
+        return rec.Settings.States[0].Generators.First(g => g.Name == generator);
+    }
+
+    /// <summary>I1's amplitude in the session's worksheet.</summary>
+    static double I1()
+    {
+        return Worksheet("I1").Amplitude.Value;
     }
 
     [Fact]
@@ -122,38 +127,25 @@ public class SuperSverkerOnTimeHoldJobTests
         }
     }
 
-    /// <summary>Taps I1's amplitude cell, types text on the keypad it opens and taps OK.</summary>
-    void Keypad(string text)
-    {
-        WhenShown<GenericToolsForm<KeypadUi>>(f =>
-        {
-            var keys = All(f.Child).OfType<ConfirmationImageButton>().ToList();
-            Invoke(keys.First(k => k.Text == "Clear"), "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
-            foreach (char c in text)
-                Invoke(keys.First(k => k.Text == c.ToString()), "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
-            Invoke(keys.First(k => k.Text == "Ok"), "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
-        });
-        BaseProperty cell = All(ss.Form).OfType<BaseProperty>().First(p => p.Visible && p.PropertyUnit == "A"
-            && p.Owner is Generator && ((Generator)p.Owner).GEN_NAME_ID == "I1");
-        Invoke(cell, "OnGotFocus", EventArgs.Empty);
-        // The focus comes back to the cell when the keypad closes, which deselects it.
-        Invoke(cell, "OnGotFocus", EventArgs.Empty);
-        ss.Pump(500);
-    }
-
+    /// <summary>I1's amplitude and then U2's phase set on their keypads, each tapped as a user taps
+    /// it: each tap opens its cell's keypad once, and OK closes it for good.</summary>
     [Fact]
-    public void KeypadSetsTheGeneratorsAmplitudeInTheSessionsWorksheet()
+    public void KeypadSetsOneGeneratorAfterAnotherInTheSessionsWorksheet()
     {
-        double before = I1();
+        string i1 = I1().ToString(System.Globalization.CultureInfo.InvariantCulture);
+        string u2 = Worksheet("U2").Phase.Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
         try
         {
-            Keypad("2.5");
+            Assert.Equal(1, ss.Keypad(ss.Cell("I1", "RMS"), "2.5"));
+            Assert.Equal(1, ss.Keypad(ss.Cell("U2", "ANGLE"), "90"));
             Assert.Equal(2.5, I1(), 3);
+            Assert.Equal(90, Worksheet("U2").Phase.Value, 3);
         }
         finally
         {
-            Keypad(before.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            ss.Keypad(ss.Cell("I1", "RMS"), i1);
+            ss.Keypad(ss.Cell("U2", "ANGLE"), u2);
         }
-        Assert.Equal(before, I1(), 3);
+        Assert.Equal(i1, I1().ToString(System.Globalization.CultureInfo.InvariantCulture));
     }
 }

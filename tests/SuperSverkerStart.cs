@@ -7,6 +7,10 @@ using Halloween;
 using Microsoft.Win32;
 using RegistryWrapper;
 using SuperSverker.hmi;
+using SuperSverker.hmi.applications;
+using SuperSverker.hmi.controls.buttons;
+using SuperSverker.hmi.tools;
+using SuperSverker.hmi.tools.Keypad;
 using SuperSverker.logic;
 using SuperSverker.logic.Report;
 using SverkerDLL;
@@ -115,6 +119,64 @@ public class SuperSverkerStart : IDisposable
     {
         typeof(Control).GetMethod("OnMouseUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
             .Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+    }
+
+    /// <summary>A tap on a control as Mono's X11 driver delivers it: the mouse down and up at its
+    /// middle through the control's window procedure (a text box takes the focus on the down).</summary>
+    internal static void Tap(Control c)
+    {
+        var wndProc = typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        IntPtr at = (IntPtr)((c.Height / 2 << 16) | c.Width / 2);
+        wndProc.Invoke(c, new object[] { Message.Create(c.Handle, 0x201, (IntPtr)1, at) });  // WM_LBUTTONDOWN
+        wndProc.Invoke(c, new object[] { Message.Create(c.Handle, 0x202, IntPtr.Zero, at) }); // WM_LBUTTONUP
+    }
+
+    /// <summary>The main screen's cell of a generator: "RMS" (amplitude), "ANGLE" (phase) ...</summary>
+    public BaseProperty Cell(string generator, string type)
+    {
+        return All(Form).OfType<BaseProperty>().First(p => p.Visible && p.PropertyType == type
+            && p.Owner is Generator && ((Generator)p.Owner).GEN_NAME_ID == generator);
+    }
+
+    /// <summary>Taps a cell as a user does, types text on the keypad it opens and taps OK, then
+    /// taps nothing more: the main window, left inactive by the keypad, is activated as the next
+    /// tap activates it. Returns how many keypads the tap opened; any after the first is cancelled.</summary>
+    public int Keypad(BaseProperty cell, string text)
+    {
+        var shown = new System.Collections.Generic.List<Form>();
+        var timer = new System.Windows.Forms.Timer { Interval = 100 };
+        timer.Tick += (s, e) =>
+        {
+            var form = Application.OpenForms.OfType<GenericToolsForm<KeypadUi>>().FirstOrDefault(f => f.Visible && !shown.Contains(f));
+            if (form == null)
+                return;
+            shown.Add(form);
+            var keys = All(form.Child).OfType<ConfirmationImageButton>().ToList();
+            if (shown.Count > 1)
+            {
+                Release(keys.First(k => k.Text == "Cancel"));
+                return;
+            }
+            Release(keys.First(k => k.Text == "Clear"));
+            foreach (char c in text)
+                Release(keys.First(k => k.Text == c.ToString()));
+            Release(keys.First(k => k.Text == "Ok"));
+        };
+        timer.Start();
+        try
+        {
+            Tap(cell);
+            Pump(1000);
+            typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(Form, new object[] { Message.Create(Form.Handle, 0x6, (IntPtr)1, IntPtr.Zero) }); // WM_ACTIVATE, WA_ACTIVE
+            Pump(1000);
+        }
+        finally
+        {
+            timer.Stop();
+            timer.Dispose();
+        }
+        return shown.Count;
     }
 
     public void Dispose()

@@ -6,7 +6,6 @@ using SuperSverker.hmi.applications;
 using SuperSverker.hmi.controls.buttons;
 using SuperSverker.hmi.tools;
 using SuperSverker.hmi.tools.Diagram;
-using SuperSverker.hmi.tools.Keypad;
 using SverkerDLL;
 using SverkerDLL.Database;
 using Xunit;
@@ -124,32 +123,6 @@ public class SuperSverkerTripLogJobTests
         Assert.Equal(StartTestButtonState.Off, start.TestState);
     }
 
-    /// <summary>Taps I3's phase cell, types text on the keypad it opens and taps OK.</summary>
-    void Keypad(string text)
-    {
-        var timer = new Timer { Interval = 100 };
-        timer.Tick += (s, e) =>
-        {
-            var form = Application.OpenForms.OfType<GenericToolsForm<KeypadUi>>().FirstOrDefault(f => f.Visible);
-            if (form == null)
-                return;
-            timer.Stop();
-            timer.Dispose();
-            var keys = All(form.Child).OfType<ConfirmationImageButton>().ToList();
-            Release(keys.First(k => k.Text == "Clear"));
-            foreach (char c in text)
-                Release(keys.First(k => k.Text == c.ToString()));
-            Release(keys.First(k => k.Text == "Ok"));
-        };
-        timer.Start();
-        PropertyPhase cell = All(ss.Form).OfType<PropertyPhase>().First(p => p.Visible
-            && p.Owner is Generator && ((Generator)p.Owner).GEN_NAME_ID == "I3");
-        Invoke(cell, "OnGotFocus", EventArgs.Empty);
-        // The focus comes back to the cell when the keypad closes, which deselects it.
-        Invoke(cell, "OnGotFocus", EventArgs.Empty);
-        ss.Pump(500);
-    }
-
     /// <summary>Asserts that the diagram shows each generator as the session's worksheet 1 holds
     /// it (amplitude, phase in degrees) and returns I3's phase shown.</summary>
     double ShowsTheWorksheet()
@@ -178,12 +151,12 @@ public class SuperSverkerTripLogJobTests
         double before = ShowsTheWorksheet();
         try
         {
-            Keypad("75");
+            ss.Keypad(ss.Cell("I3", "ANGLE"), "75");
             Assert.Equal(75, ShowsTheWorksheet(), 3);
         }
         finally
         {
-            Keypad(before.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            ss.Keypad(ss.Cell("I3", "ANGLE"), before.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
         Assert.Equal(before, ShowsTheWorksheet(), 3);
     }

@@ -146,13 +146,16 @@ namespace SuperSverker.hmi.applications {
                 e1.Selected = m_selected;
                 e1.Property = m_type;
                 // Owner is set only on select, so listeners see null when the field is deselected.
+                // They hear of it once the tap is done: Mono gives the focus on the tap's mouse
+                // down and, after a keypad shown from here, selects the field again and captures
+                // the mouse for it.
                 if (m_selected == true) {
                     e1.Owner = this;
-                    di(this, e1);
+                    BeginInvoke(di, this, e1);
                 }
                 else {
                     e1.Owner = null;
-                    di(this, e1);
+                    BeginInvoke(di, this, e1);
                 }
             }
         }

@@ -1269,6 +1269,8 @@ namespace SuperSverker.hmi.applications
                             new KeypadUi(unit, propertyInFocus.PropType, value_text));
             keypad.Child.KeypadConfirmHandler += EventListener_KeypadConfirm;
             keypad.ShowDialog();
+            // The focus back on the field, as Windows CE gives it when the keypad closes, deselects it.
+            propertyInFocus.Focus();
             keypad = null;
         }
         #endregion

@@ -157,6 +157,8 @@ namespace SuperSverker.hmi.applications
             // opened the keypad when the dialog confirms.
             dlg.Child.KeypadConfirmHandler += this.EventListener_KeypadConfirm;
             dlg.ShowDialog();
+            // The focus back on the field, as Windows CE gives it when the keypad closes, deselects it.
+            propertyInFocus.Focus();
         }
         
         void EventListener_KeypadConfirm(object sender, NumericalKeypadEventArgs args)

@@ -247,6 +247,8 @@ namespace SuperSverker.hmi.tools
 				focusControl.Child.KeypadConfirmHandler += EventListener_KeypadConfirm;
 				focusControl.ShowDialog ();
 			}           
+			// The focus back on the field, as Windows CE gives it when the keypad closes, deselects it.
+			m_Time_tb.Focus();
             
         }
 
