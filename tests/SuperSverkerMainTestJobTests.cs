@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using SuperSverker.hmi.applications;
 using SuperSverker.logic;
 using SuperSverker.hmi.controls.buttons;
+using SuperSverker.hmi.tools;
 using Xunit;
 using static SuperSverkerStart;
 
@@ -107,6 +108,41 @@ public class SuperSverkerMainTestJobTests
             Tap(start);
         }
         Assert.Equal(StartTestButtonState.Off, start.TestState);
+    }
+
+    /// <summary>A tap on the Voltage box's text opens the volt meter setup, which its save button
+    /// closes.</summary>
+    [Fact]
+    public void TapOnTheVoltageBoxOpensTheVoltMeterSetup()
+    {
+        var measure = All(ss.Form).OfType<Application_MeasureView>().First();
+        var view = (MeasureViewBase)typeof(Application_MeasureView).GetField("currentView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(measure);
+        var voltage = (Label)typeof(MeasureViewBase).GetField("label_propA_top", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+        bool shown = false;
+        var timer = new Timer { Interval = 100 };
+        timer.Tick += (s, e) =>
+        {
+            var setup = Application.OpenForms.OfType<VoltMeterConfigNew>().FirstOrDefault(f => f.Visible);
+            if (setup == null)
+                return;
+            timer.Stop();
+            shown = true;
+            Release((Control)typeof(VoltMeterConfigNew).GetField("m_SaveAndExit", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(setup));
+        };
+        timer.Start();
+        try
+        {
+            Assert.Equal("Voltage", voltage.Text.Trim());
+            SuperSverkerStart.Tap(voltage);
+            ss.Pump(500);
+        }
+        finally
+        {
+            timer.Stop();
+            timer.Dispose();
+        }
+        Assert.True(shown);
+        Assert.DoesNotContain(Application.OpenForms.OfType<VoltMeterConfigNew>(), f => f.Visible);
     }
 
     static double Reading(MeasureViewBase view, string name)

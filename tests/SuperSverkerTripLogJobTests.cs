@@ -79,9 +79,11 @@ public class SuperSverkerTripLogJobTests
         return rows;
     }
 
+    /// <summary>Taps the trip panel where a user taps it: on its text, whose label fills the panel
+    /// but for its top 4 pixels.</summary>
     void TapTripPanel()
     {
-        Invoke(All(ss.Form).OfType<TripTimePanel>().First(p => p.Visible), "OnClick", EventArgs.Empty);
+        SuperSverkerStart.Tap(All(ss.Form).OfType<TripTimePanel>().First(p => p.Visible).trip_value);
     }
 
     [Fact]

@@ -113,7 +113,7 @@ namespace SuperSverker.hmi.applications
             panel_time.Size = new System.Drawing.Size(width / 3, height);
             panel_time.Click += new System.EventHandler(this.panel_time_Click);
             // On Windows CE a tap on a label reaches the panel under it; here the two labels that
-            // fill the timer panel pass their clicks on.
+            // fill each panel (timer, voltmeter, ammeter) pass their clicks on.
             label_time.Click += new System.EventHandler(this.panel_time_Click);
             label_timeValue.Click += new System.EventHandler(this.panel_time_Click);
 
@@ -127,6 +127,8 @@ namespace SuperSverker.hmi.applications
             tmp_width += panel_time.Width + 3;
             panel_propA.Location = new System.Drawing.Point(tmp_width, 0);
             panel_propA.Click += new System.EventHandler(this.panel_propA_Click);
+            label_propA_top.Click += new System.EventHandler(this.panel_propA_Click);
+            label_propA_bot.Click += new System.EventHandler(this.panel_propA_Click);
 
             // panel_propB
             panel_propB.Controls.Add(label_propB_top);
@@ -138,6 +140,8 @@ namespace SuperSverker.hmi.applications
             tmp_width += panel_propA.Width + 3;
             panel_propB.Location = new System.Drawing.Point(tmp_width, 0);
             panel_propB.Click += new System.EventHandler(this.panel_propB_Click);
+            label_propB_top.Click += new System.EventHandler(this.panel_propB_Click);
+            label_propB_bot.Click += new System.EventHandler(this.panel_propB_Click);
 
             // label_time
             this.label_time.Dock = DockStyle.Top;

@@ -65,6 +65,9 @@ namespace SuperSverker.hmi.applications
             trip_value.Size = new Size(panelSize.Width, panelSize.Height + 10);
             trip_value.Location = new Point(0, 4);
             this.Controls.Add(trip_value);
+            // On Windows CE a tap on the label reaches the panel under it; here the label passes
+            // it on.
+            trip_value.Click += (s, e) => OnClick(e);
 
             // The setters also reset the prefix and the label text, so they are called through the
             // properties and not on the fields.
