@@ -599,9 +599,9 @@ namespace SuperSverker.hmi
                 case Keys.F23:
                     measureView.ConfigureVoltMeter();
                     configureVoltAutoCalibration();
-                    // The pop-up is closed only when the menu button is enabled, meaning an
-                    // application screen is showing rather than the advanced menu.
-                    if (button_navigate.Enabled)
+                    // The pop-up is closed only when an application screen is showing rather
+                    // than the advanced menu (the pop-up itself disabled the menu button).
+                    if (!panel_menu.Controls.Contains(advancedMenu))
                     {
                         activeApplication.PopupIsActive(false);
                     }
@@ -610,7 +610,7 @@ namespace SuperSverker.hmi
                 case Keys.F24:
                     measureView.ConfigureAmpMeter();
                     configureAmpAutoCalibration();
-                    if (button_navigate.Enabled)
+                    if (!panel_menu.Controls.Contains(advancedMenu))
                     {
                         activeApplication.PopupIsActive(false);
                     }

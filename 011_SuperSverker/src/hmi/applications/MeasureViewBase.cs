@@ -41,6 +41,14 @@ namespace SuperSverker.hmi.applications
         private int width, height;
         private uint winHndl;
 
+        /// <summary>
+        /// The main window the meter setups tell of their changes, looked up again when the view
+        /// was built before Mono listed the window (it lists a form only once shown).
+        /// </summary>
+        private uint MainWindow {
+            get { return winHndl != 0 ? winHndl : (winHndl = P2PQ.FindWinHandler("MainForm_ApplicationFacade")); }
+        }
+
         protected Panel panel_time;
         protected Panel panel_propA;
         protected Panel panel_propB;
@@ -219,7 +227,7 @@ namespace SuperSverker.hmi.applications
                 {
                     if (isEnabledVAMButtons == true)
                     {
-                        new ModalVoltMeterConfigNew(this.winHndl, app_running);
+                        new ModalVoltMeterConfigNew(MainWindow, app_running);
                     }
                 }
             }
@@ -235,7 +243,7 @@ namespace SuperSverker.hmi.applications
                 {
                     if (isEnabledVAMButtons == true)
                     {
-                        new ModalAmpMeterConfigNew(this.winHndl, app_running);
+                        new ModalAmpMeterConfigNew(MainWindow, app_running);
                     }
                 }
             }
