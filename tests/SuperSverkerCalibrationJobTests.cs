@@ -39,19 +39,6 @@ public class SuperSverkerCalibrationJobTests
         return All(root).First(c => c.Name == name);
     }
 
-    /// <summary>MENU, then the menu's choice.</summary>
-    void Menu(string choice)
-    {
-        var menu = All(ss.Form).OfType<Application_AdvancedMenu>().FirstOrDefault();
-        if (menu == null)
-        {
-            Tap(All(ss.Form).OfType<MenuButton>().First());
-            menu = All(ss.Form).OfType<Application_AdvancedMenu>().First();
-        }
-        Tap(menu.Controls["button" + choice]);
-        ss.Pump(500);
-    }
-
     [Fact]
     public void U1CalibratedByTheAutoRouteIsStoredOnItsBoard()
     {
@@ -132,10 +119,10 @@ public class SuperSverkerCalibrationJobTests
             reader.Start();
             user.Start();
             // SYSTEM SETTINGS (which closes MAIN's session), and its calibration button.
-            Menu("SystemConfig");
+            ss.Menu("SystemConfig");
             Tap(Named(ss.Form, "imageButtonCalibrate"));
         }
-        Menu("MAIN");
+        ss.Menu("MAIN");
 
         // The pictures of the connections and the question at the exit, and no error.
         Assert.Equal(new[]

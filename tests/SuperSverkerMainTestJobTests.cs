@@ -118,6 +118,10 @@ public class SuperSverkerMainTestJobTests
         var measure = All(ss.Form).OfType<Application_MeasureView>().First();
         var view = (MeasureViewBase)typeof(Application_MeasureView).GetField("currentView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(measure);
         var voltage = (Label)typeof(MeasureViewBase).GetField("label_propA_top", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+        // The setup tells the main window it closed, which reads the saved auto-calibration
+        // setting again (off, as the fixture stores it).
+        var calibration = ss.Form.GetType().GetField("voltCalibration", BindingFlags.Instance | BindingFlags.NonPublic);
+        calibration.SetValue(ss.Form, true);
         bool shown = false;
         var timer = new Timer { Interval = 100 };
         timer.Tick += (s, e) =>
@@ -143,6 +147,7 @@ public class SuperSverkerMainTestJobTests
         }
         Assert.True(shown);
         Assert.DoesNotContain(Application.OpenForms.OfType<VoltMeterConfigNew>(), f => f.Visible);
+        Assert.Equal(false, calibration.GetValue(ss.Form));
     }
 
     static double Reading(MeasureViewBase view, string name)

@@ -26,11 +26,6 @@ public class SuperSverkerOnTimeHoldJobTests
         this.ss = ss;
     }
 
-    static void Invoke(Control c, string method, EventArgs e)
-    {
-        c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e });
-    }
-
     /// <summary>Taps a button and waits out the 0.8 s (start) and 1.5 s (mode) the main menu
     /// ignores repeated presses for.</summary>
     void Tap(Control button)

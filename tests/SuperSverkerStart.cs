@@ -127,6 +127,26 @@ public class SuperSverkerStart : IDisposable
         return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
     }
 
+    /// <summary>A control's own handler of an event (OnClick ...), called as the control raises it.</summary>
+    internal static void Invoke(Control c, string method, EventArgs e)
+    {
+        c.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new[] { e.GetType() }, null)
+            .Invoke(c, new object[] { e });
+    }
+
+    /// <summary>MENU, then the menu's choice (a tool's dialog is modal on this thread).</summary>
+    public void Menu(string choice)
+    {
+        var menu = All(Form).OfType<Application_AdvancedMenu>().FirstOrDefault();
+        if (menu == null)
+        {
+            Invoke(All(Form).OfType<SuperSverker.hmi.controls.buttons.DisableConfirmation.MenuButton>().First(), "OnClick", EventArgs.Empty);
+            menu = All(Form).OfType<Application_AdvancedMenu>().First();
+        }
+        Invoke(menu.Controls["button" + choice], "OnClick", EventArgs.Empty);
+        Pump(500);
+    }
+
     /// <summary>A touch released on a control, which raises an image button's button_event.</summary>
     internal static void Release(Control c)
     {

@@ -31,27 +31,9 @@ public class SuperSverkerSupplyJobTests
         this.ss = ss;
     }
 
-    static void Call(Control c, string handler, EventArgs e)
-    {
-        typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e });
-    }
-
     VDCButton DcButton()
     {
         return All(ss.Form).OfType<VDCButton>().First(b => b.Visible);
-    }
-
-    /// <summary>MENU, then the menu's choice (its tool dialogs are modal on this thread).</summary>
-    void Menu(string choice)
-    {
-        var menu = All(ss.Form).OfType<Application_AdvancedMenu>().FirstOrDefault();
-        if (menu == null)
-        {
-            Call(All(ss.Form).OfType<MenuButton>().First(), "OnClick", EventArgs.Empty);
-            menu = All(ss.Form).OfType<Application_AdvancedMenu>().First();
-        }
-        Call(menu.Controls["button" + choice], "OnClick", EventArgs.Empty);
-        ss.Pump(500);
     }
 
     /// <summary>GENERATOR SETUP: the voltage page's U4 supply and AC/DC buttons tapped, confirmed;
@@ -75,8 +57,8 @@ public class SuperSverkerSupplyJobTests
             Release(All(form).OfType<ConfirmButton>().First());
         };
         timer.Start();
-        Menu("ConfigUI");
-        Menu("MAIN");
+        ss.Menu("ConfigUI");
+        ss.Menu("MAIN");
     }
 
     /// <summary>DC/AC OUTPUT in the menu opens the DC keypad, modal on this thread (the VDC button
@@ -97,11 +79,11 @@ public class SuperSverkerSupplyJobTests
             }
         };
         timer.Start();
-        Menu("DcOutput");
+        ss.Menu("DcOutput");
         timer.Stop();
         timer.Dispose();
         Assert.Equal(keys.Length, next);
-        Menu("MAIN");
+        ss.Menu("MAIN");
         ss.Pump(500);
     }
 
@@ -165,7 +147,7 @@ public class SuperSverkerSupplyJobTests
             GeneratorBase u4 = DeviceDatabase.Instance.GetGenerator("U4");
             u4.getGeneratorSetup();
             CanOpenManager.Instance.SetSupplyMode("U4", u4.IS_SUPPLY, !u4.IS_AC);
-            Menu("MAIN");
+            ss.Menu("MAIN");
         }
         Assert.Equal(4u, ss.Controller.GetDeviceStatus("U4"));
         Assert.False(DcButton().Enabled);

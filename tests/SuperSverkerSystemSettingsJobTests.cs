@@ -11,7 +11,6 @@ using SuperSverker.hmi.controls.buttons;
 using SuperSverker.hmi.controls.buttons.DisableConfirmation;
 using SuperSverker.hmi.tools;
 using SuperSverker.hmi.tools.Diagram;
-using SuperSverker.hmi.tools.Keypad;
 using Xunit;
 using static SuperSverkerStart;
 
@@ -32,69 +31,17 @@ public class SuperSverkerSystemSettingsJobTests
 
     static T Field<T>(object o, string name) { return SuperSverkerReportsTests.Field<T>(o, name); }
 
-    static void Invoke(Control c, string method, EventArgs e)
-    {
-        typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e });
-    }
-
-    /// <summary>A tap: the window messages of the touch going down and up on the control, which
-    /// raise its MouseDown, Click and MouseUp as on the screen.</summary>
-    static void Tap(Control c)
-    {
-        MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
-        foreach (int message in new[] { 0x201, 0x202 })
-            wndProc.Invoke(c, new object[] { Message.Create(c.Handle, message, (IntPtr)(message == 0x201 ? 1 : 0), (IntPtr)(5 << 16 | 5)) });
-    }
-
-    /// <summary>MENU, then the menu's choice.</summary>
-    void Menu(string choice)
-    {
-        var menu = All(ss.Form).OfType<Application_AdvancedMenu>().FirstOrDefault();
-        if (menu == null)
-        {
-            Invoke(All(ss.Form).OfType<MenuButton>().First(), "OnClick", EventArgs.Empty);
-            menu = All(ss.Form).OfType<Application_AdvancedMenu>().First();
-        }
-        Invoke(menu.Controls["button" + choice], "OnClick", EventArgs.Empty);
-        ss.Pump(500);
-    }
-
     /// <summary>SYSTEM SETTINGS, "Show 3Uo" tapped, then MAIN.</summary>
     void TapShow3UoAndReturnToMain()
     {
-        Menu("SystemConfig");
+        ss.Menu("SystemConfig");
         Tap(Field<Button>(All(ss.Form).OfType<SystemSetup>().Single(), "buttonShow3Uo"));
-        Menu("MAIN");
+        ss.Menu("MAIN");
     }
 
     Generator Row(string name)
     {
         return All(ss.Form).OfType<Generator>().Single(g => g.Visible && g.GEN_NAME_ID == name);
-    }
-
-    /// <summary>Taps U1's amplitude cell, types text on the keypad it opens and taps OK.</summary>
-    void KeypadU1(string text)
-    {
-        var timer = new Timer { Interval = 100 };
-        timer.Tick += (s, e) =>
-        {
-            var form = Application.OpenForms.OfType<GenericToolsForm<KeypadUi>>().FirstOrDefault(f => f.Visible);
-            if (form == null)
-                return;
-            timer.Stop();
-            timer.Dispose();
-            var keys = All(form.Child).OfType<ConfirmationImageButton>().ToList();
-            Release(keys.First(k => k.Text == "Clear"));
-            foreach (char c in text)
-                Release(keys.First(k => k.Text == c.ToString()));
-            Release(keys.First(k => k.Text == "Ok"));
-        };
-        timer.Start();
-        BaseProperty cell = Row("U1").PropertyList[1];
-        Invoke(cell, "OnGotFocus", EventArgs.Empty);
-        // The focus comes back to the cell when the keypad closes, which deselects it.
-        Invoke(cell, "OnGotFocus", EventArgs.Empty);
-        ss.Pump(500);
     }
 
     static PointF Phasor(double amplitude, double radians)
@@ -117,7 +64,7 @@ public class SuperSverkerSystemSettingsJobTests
         {
             // U1 raised from the balanced set: 3Uo is the phasor sum of U1-U3, each row's
             // amplitude at its phase in degrees.
-            KeypadU1("40");
+            ss.Keypad(Row("U1").PropertyList[1], "40");
             Func<Generator, PointF> shown = g => Phasor(double.Parse(g.PropertyStringList[1]), double.Parse(g.PropertyStringList[2]) * Math.PI / 180);
             PointF u1u2u3 = new[] { "U1", "U2", "U3" }.Select(n => shown(Row(n))).Aggregate((a, b) => new PointF(a.X + b.X, a.Y + b.Y));
             Assert.InRange(Distance(u1u2u3, PointF.Empty), 1, 1000);
@@ -136,7 +83,7 @@ public class SuperSverkerSystemSettingsJobTests
         }
         finally
         {
-            KeypadU1(u1);
+            ss.Keypad(Row("U1").PropertyList[1], u1);
             TapShow3UoAndReturnToMain();
         }
         Assert.Empty(All(ss.Form).OfType<GeneratorVirtual>());
@@ -148,7 +95,7 @@ public class SuperSverkerSystemSettingsJobTests
     {
         string eeprom = Path.Combine(Environment.GetEnvironmentVariable("WINCE_DIR"), "eeprom");
         File.Delete(eeprom);
-        Menu("SystemConfig");
+        ss.Menu("SystemConfig");
         try
         {
             SystemSetup setup = All(ss.Form).OfType<SystemSetup>().Single();
@@ -186,7 +133,7 @@ public class SuperSverkerSystemSettingsJobTests
         }
         finally
         {
-            Menu("MAIN");
+            ss.Menu("MAIN");
         }
     }
 }

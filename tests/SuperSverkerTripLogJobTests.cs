@@ -28,11 +28,6 @@ public class SuperSverkerTripLogJobTests
 
     static T Field<T>(object o, string name) { return SuperSverkerReportsTests.Field<T>(o, name); }
 
-    static void Invoke(Control c, string method, EventArgs e)
-    {
-        typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { e });
-    }
-
     /// <summary>Taps a button and waits out the time the main menu ignores repeated presses for.</summary>
     void Tap(Control button)
     {
