@@ -123,27 +123,15 @@ public class SuperSverkerMainTestJobTests
         var calibration = ss.Form.GetType().GetField("voltCalibration", BindingFlags.Instance | BindingFlags.NonPublic);
         calibration.SetValue(ss.Form, true);
         bool shown = false;
-        var timer = new Timer { Interval = 100 };
-        timer.Tick += (s, e) =>
+        using (WhenShown<VoltMeterConfigNew>(setup =>
         {
-            var setup = Application.OpenForms.OfType<VoltMeterConfigNew>().FirstOrDefault(f => f.Visible);
-            if (setup == null)
-                return;
-            timer.Stop();
             shown = true;
             Release((Control)typeof(VoltMeterConfigNew).GetField("m_SaveAndExit", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(setup));
-        };
-        timer.Start();
-        try
+        }))
         {
             Assert.Equal("Voltage", voltage.Text.Trim());
             SuperSverkerStart.Tap(voltage);
             ss.Pump(500);
-        }
-        finally
-        {
-            timer.Stop();
-            timer.Dispose();
         }
         Assert.True(shown);
         Assert.DoesNotContain(Application.OpenForms.OfType<VoltMeterConfigNew>(), f => f.Visible);

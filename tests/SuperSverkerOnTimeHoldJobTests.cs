@@ -44,22 +44,6 @@ public class SuperSverkerOnTimeHoldJobTests
         return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
     }
 
-    /// <summary>Acts on the first visible form of type T once it is shown (modal, on this thread).</summary>
-    static void WhenShown<T>(Action<T> act) where T : Form
-    {
-        var timer = new Timer { Interval = 100 };
-        timer.Tick += (s, e) =>
-        {
-            var form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
-            if (form == null)
-                return;
-            timer.Stop();
-            timer.Dispose();
-            act(form);
-        };
-        timer.Start();
-    }
-
     /// <summary>A generator as the session's worksheet holds it.</summary>
     static RptGenerator Worksheet(string generator)
     {

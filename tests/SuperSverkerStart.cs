@@ -134,6 +134,24 @@ public class SuperSverkerStart : IDisposable
             .Invoke(c, new object[] { e });
     }
 
+    /// <summary>Acts on the first visible form of type T once it is shown (modal, on this thread);
+    /// disposing the timer returned ends the wait for it.</summary>
+    internal static System.Windows.Forms.Timer WhenShown<T>(Action<T> act) where T : System.Windows.Forms.Form
+    {
+        var timer = new System.Windows.Forms.Timer { Interval = 100 };
+        timer.Tick += (s, e) =>
+        {
+            var form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+            if (form == null)
+                return;
+            timer.Stop();
+            timer.Dispose();
+            act(form);
+        };
+        timer.Start();
+        return timer;
+    }
+
     /// <summary>MENU, then the menu's choice (a tool's dialog is modal on this thread).</summary>
     public void Menu(string choice)
     {

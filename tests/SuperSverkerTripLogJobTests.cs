@@ -48,28 +48,16 @@ public class SuperSverkerTripLogJobTests
     string[][] LogShownBy(Action act)
     {
         string[][] rows = null;
-        var timer = new Timer { Interval = 100 };
-        timer.Tick += (s, e) =>
+        using (WhenShown<Form_TripLog>(form =>
         {
-            var form = Application.OpenForms.OfType<Form_TripLog>().FirstOrDefault(f => f.Visible);
-            if (form == null)
-                return;
-            timer.Stop();
             ListView list = Field<ListView>(form, "listView1");
             rows = new[] { list.Columns.Cast<ColumnHeader>().Select(c => c.Text).ToArray() }
                 .Concat(list.Items.Cast<ListViewItem>().Select(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(c => c.Text).ToArray())).ToArray();
             Invoke(Field<Control>(form, "pictureBox1"), "OnClick", EventArgs.Empty);
-        };
-        timer.Start();
-        try
+        }))
         {
             act();
             ss.Pump(300);
-        }
-        finally
-        {
-            timer.Stop();
-            timer.Dispose();
         }
         return rows;
     }
