@@ -104,6 +104,25 @@ public class AutoExecTests : IDisposable
     }
 
     [Fact]
+    public void DeclinedUpgradeStartsStarter()
+    {
+        // Starter's stand-in leaves its process id and waits to be ended.
+        string mark = Sd + "/started";
+        File.Delete(mark);
+        Write(Kept[2], "#!/bin/sh\necho $$ > " + mark + ".new\nmv " + mark + ".new " + mark + "\nexec sleep 60\n");
+        System.Diagnostics.Process.Start("chmod", "+x " + Kept[2]).WaitForExit();
+        StreamWriter log = new StreamWriter(Sd + "/LogFile.txt", false);
+        MainForm form = new MainForm();
+        form.Show();
+        new UpgradeSW(form, log);
+        Press(form, "button_NO");
+        Pump(() => form.IsDisposed && File.Exists(mark), "Starter was not started");
+        log.Close();
+        System.Diagnostics.Process.GetProcessById(int.Parse(File.ReadAllText(mark))).Kill();
+        File.Delete(mark);
+    }
+
+    [Fact]
     public void NewerHostSoftwareIsCopiedAfterABackup()
     {
         Write(Sd + "/VERSION.TXT", "100");

@@ -362,7 +362,7 @@ namespace AutoExec
                 if (SystemParameters.OemInfo == "Congatec QMX6")
                 {
                     Process process = new Process();
-                    process.StartInfo.FileName = "\\SDMemory\\SuperSverker\\Starter.exe";
+                    process.StartInfo.FileName = @"/SDMemory/SuperSverker/Starter.exe";
                     process.StartInfo.Arguments = "";
                     process.StartInfo.UseShellExecute = false;
                     try
