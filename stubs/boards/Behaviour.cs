@@ -279,11 +279,12 @@ namespace Boards
                     Activate(nextWorksheet, (uint)nextAt);
                 if (worksheet != 0)
                     Follow(now);
-                // The meter (TPDO3) every 500 ms: voltage and current RMS, and the inputs.
+                // The meter (TPDO3) every 500 ms: voltage and current DC, RMS and frequency, the
+                // phase (after the RMS values, which the host reckons S, P, Q ... from), and the inputs.
                 if (now - lastMeter >= 500)
                 {
                     lastMeter = now;
-                    foreach (int key in new[] { Key(0x2201, 0), Key(0x2209, 0), Key(0x6000, 1) })
+                    foreach (int key in new[] { Key(0x2200, 0), Key(0x2201, 0), Key(0x2202, 0), Key(0x2208, 0), Key(0x2209, 0), Key(0x220A, 0), Key(0x2210, 0), Key(0x6000, 1) })
                     {
                         int value;
                         Computed(key >> 8, key & 0xff, out value);
