@@ -138,6 +138,57 @@ public class SuperSverkerMainTestJobTests
         Assert.Equal(false, calibration.GetValue(ss.Form));
     }
 
+    /// <summary>The strip's browse-right key pages to view B, which reads S and P of U1 and I1 (10 V
+    /// and 1 A in phase on MAIN); then the Voltage box's setup sets the voltmeter to DC, which
+    /// reads in V DC.</summary>
+    [Fact]
+    public void MeterStripPagesToPowerAndTheVoltmeterReadsDc()
+    {
+        var measure = All(ss.Form).OfType<Application_MeasureView>().First();
+        var field = typeof(Application_MeasureView).GetField("currentView", BindingFlags.Instance | BindingFlags.NonPublic);
+        StartTestButton start = All(ss.Form).OfType<StartTestButton>().First(b => b.Visible);
+        Tap(start);
+        try
+        {
+            Tap(All(measure).OfType<SuperSverker.hmi.controls.buttons.Confirmation.BrowseRight>().First());
+            var b = (MeasureViewBase)field.GetValue(measure);
+            Assert.Equal("S  10.0 VA", Label(b, "label_propA_top"));
+            Assert.Equal("P  10.0 W", Label(b, "label_propB_top"));
+        }
+        finally
+        {
+            Tap(All(measure).OfType<SuperSverker.hmi.controls.buttons.Confirmation.BrowseLeft>().First());
+            Tap(start);
+        }
+        var view = (MeasureViewBase)field.GetValue(measure);
+        VoltageType(view);
+        Tap(start);
+        try
+        {
+            Assert.EndsWith(" V DC", Label(view, "label_propA_bot"));
+        }
+        finally
+        {
+            Tap(start);
+            VoltageType(view);
+        }
+        Assert.EndsWith(" V AC", Label(view, "label_propA_bot"));
+    }
+
+    /// <summary>Taps the Voltage box, then the setup's Type U(V) key (AC to DC or back) and its save key.</summary>
+    void VoltageType(MeasureViewBase view)
+    {
+        using (WhenShown<VoltMeterConfigNew>(setup =>
+        {
+            SuperSverkerStart.Tap((Control)typeof(VoltMeterConfigNew).GetField("m_CurrentType", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(setup));
+            Release((Control)typeof(VoltMeterConfigNew).GetField("m_SaveAndExit", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(setup));
+        }))
+        {
+            SuperSverkerStart.Tap((Label)typeof(MeasureViewBase).GetField("label_propA_top", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view));
+            ss.Pump(1000);
+        }
+    }
+
     static double Reading(MeasureViewBase view, string name)
     {
         return double.Parse(Label(view, name).Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture);
