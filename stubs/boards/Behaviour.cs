@@ -59,10 +59,11 @@ namespace Boards
                         value = Measure("AM", index - 8) * (index != 0x220A && Get(0x2129, 3) != 0 ? 1000 : 1);
                         return true;
                     case 0x2210:
-                        // Phase of the current against the voltage, in 1/60 degree.
+                        // How far the current lags the voltage, in 1/60 degree from 0 to 360
+                        // degrees: below 180 the host tags cos φ inductive, above it capacitive.
                         Board vm = Wired("VM"), am = Wired("AM");
                         if (vm != null && am != null && vm.On && am.On)
-                            value = am.Get(0x200C, am.worksheet) - vm.Get(0x200C, vm.worksheet);
+                            value = ((vm.Get(0x200C, vm.worksheet) - am.Get(0x200C, am.worksheet)) % 21600 + 21600) % 21600;
                         return true;
                 }
                 return false;
