@@ -59,10 +59,11 @@ namespace Boards
                         value = Measure("AM", index - 8) * (index != 0x220A && Get(0x2129, 3) != 0 ? 1000 : 1);
                         return true;
                     case 0x2210:
-                        // Phase of the current against the voltage, in 1/60 degree.
+                        // How far the current lags the voltage, in 1/60 degree from 0 to 360
+                        // degrees: below 180 the host tags cos φ inductive, above it capacitive.
                         Board vm = Wired("VM"), am = Wired("AM");
                         if (vm != null && am != null && vm.On && am.On)
-                            value = am.Get(0x200C, am.worksheet) - vm.Get(0x200C, vm.worksheet);
+                            value = ((vm.Get(0x200C, vm.worksheet) - am.Get(0x200C, am.worksheet)) % 21600 + 21600) % 21600;
                         return true;
                 }
                 return false;
@@ -279,11 +280,12 @@ namespace Boards
                     Activate(nextWorksheet, (uint)nextAt);
                 if (worksheet != 0)
                     Follow(now);
-                // The meter (TPDO3) every 500 ms: voltage and current RMS, and the inputs.
+                // The meter (TPDO3) every 500 ms: voltage and current DC, RMS and frequency, the
+                // phase (after the RMS values, which the host reckons S, P, Q ... from), and the inputs.
                 if (now - lastMeter >= 500)
                 {
                     lastMeter = now;
-                    foreach (int key in new[] { Key(0x2201, 0), Key(0x2209, 0), Key(0x6000, 1) })
+                    foreach (int key in new[] { Key(0x2200, 0), Key(0x2201, 0), Key(0x2202, 0), Key(0x2208, 0), Key(0x2209, 0), Key(0x220A, 0), Key(0x2210, 0), Key(0x6000, 1) })
                     {
                         int value;
                         Computed(key >> 8, key & 0xff, out value);
