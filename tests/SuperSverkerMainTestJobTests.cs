@@ -147,6 +147,8 @@ public class SuperSverkerMainTestJobTests
         var measure = All(ss.Form).OfType<Application_MeasureView>().First();
         var field = typeof(Application_MeasureView).GetField("currentView", BindingFlags.Instance | BindingFlags.NonPublic);
         StartTestButton start = All(ss.Form).OfType<StartTestButton>().First(b => b.Visible);
+        // In phase with U1 (the current generators connected in parallel and back keep I3's phase).
+        ss.Keypad(ss.Cell("I1", "ANGLE"), "0");
         Tap(start);
         try
         {
