@@ -83,6 +83,31 @@ public class SuperSverkerMainTestJobTests
         return ((Label)typeof(MeasureViewBase).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).Text;
     }
 
+    /// <summary>The meter strip's view showing now.</summary>
+    MeasureViewBase View()
+    {
+        return SuperSverkerReportsTests.Field<MeasureViewBase>(All(ss.Form).OfType<Application_MeasureView>().First(), "currentView");
+    }
+
+    /// <summary>Taps the Voltage box's text and, in the volt meter setup it opens, the keys named,
+    /// then its save key. True when the setup was shown.</summary>
+    bool VoltmeterSetup(params string[] keys)
+    {
+        bool shown = false;
+        using (WhenShown<VoltMeterConfigNew>(setup =>
+        {
+            shown = true;
+            foreach (string key in keys)
+                SuperSverkerStart.Tap(SuperSverkerReportsTests.Field<Control>(setup, key));
+            Release(SuperSverkerReportsTests.Field<Control>(setup, "m_SaveAndExit"));
+        }))
+        {
+            SuperSverkerStart.Tap((Label)typeof(MeasureViewBase).GetField("label_propA_top", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(View()));
+            ss.Pump(1000);
+        }
+        return shown;
+    }
+
     [Fact]
     public void MetersShowWhatTheWiredGeneratorsPutOut()
     {
@@ -91,8 +116,7 @@ public class SuperSverkerMainTestJobTests
         var rec = new SuperSverker.logic.Report.Recording();
         MC.Session.BaseSaveSettings(rec);
         var generators = rec.Settings.States[0].Generators;
-        var measure = All(ss.Form).OfType<Application_MeasureView>().First();
-        var view = (MeasureViewBase)typeof(Application_MeasureView).GetField("currentView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(measure);
+        var view = View();
         StartTestButton start = All(ss.Form).OfType<StartTestButton>().First(b => b.Visible);
         Tap(start);
         try
@@ -115,25 +139,12 @@ public class SuperSverkerMainTestJobTests
     [Fact]
     public void TapOnTheVoltageBoxOpensTheVoltMeterSetup()
     {
-        var measure = All(ss.Form).OfType<Application_MeasureView>().First();
-        var view = (MeasureViewBase)typeof(Application_MeasureView).GetField("currentView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(measure);
-        var voltage = (Label)typeof(MeasureViewBase).GetField("label_propA_top", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
         // The setup tells the main window it closed, which reads the saved auto-calibration
         // setting again (off, as the fixture stores it).
         var calibration = ss.Form.GetType().GetField("voltCalibration", BindingFlags.Instance | BindingFlags.NonPublic);
         calibration.SetValue(ss.Form, true);
-        bool shown = false;
-        using (WhenShown<VoltMeterConfigNew>(setup =>
-        {
-            shown = true;
-            Release((Control)typeof(VoltMeterConfigNew).GetField("m_SaveAndExit", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(setup));
-        }))
-        {
-            Assert.Equal("Voltage", voltage.Text.Trim());
-            SuperSverkerStart.Tap(voltage);
-            ss.Pump(500);
-        }
-        Assert.True(shown);
+        Assert.Equal("Voltage", Label(View(), "label_propA_top").Trim());
+        Assert.True(VoltmeterSetup());
         Assert.DoesNotContain(Application.OpenForms.OfType<VoltMeterConfigNew>(), f => f.Visible);
         Assert.Equal(false, calibration.GetValue(ss.Form));
     }
@@ -145,7 +156,6 @@ public class SuperSverkerMainTestJobTests
     public void MeterStripPagesToPowerAndTheVoltmeterReadsDc()
     {
         var measure = All(ss.Form).OfType<Application_MeasureView>().First();
-        var field = typeof(Application_MeasureView).GetField("currentView", BindingFlags.Instance | BindingFlags.NonPublic);
         StartTestButton start = All(ss.Form).OfType<StartTestButton>().First(b => b.Visible);
         // In phase with U1 (the current generators connected in parallel and back keep I3's phase).
         ss.Keypad(ss.Cell("I1", "ANGLE"), "0");
@@ -153,7 +163,7 @@ public class SuperSverkerMainTestJobTests
         try
         {
             Tap(All(measure).OfType<SuperSverker.hmi.controls.buttons.Confirmation.BrowseRight>().First());
-            var b = (MeasureViewBase)field.GetValue(measure);
+            var b = View();
             Assert.Equal("S  10.0 VA", Label(b, "label_propA_top"));
             Assert.Equal("P  10.0 W", Label(b, "label_propB_top"));
         }
@@ -162,8 +172,8 @@ public class SuperSverkerMainTestJobTests
             Tap(All(measure).OfType<SuperSverker.hmi.controls.buttons.Confirmation.BrowseLeft>().First());
             Tap(start);
         }
-        var view = (MeasureViewBase)field.GetValue(measure);
-        VoltageType(view);
+        var view = View();
+        Assert.True(VoltmeterSetup("m_CurrentType"));
         Tap(start);
         try
         {
@@ -172,23 +182,9 @@ public class SuperSverkerMainTestJobTests
         finally
         {
             Tap(start);
-            VoltageType(view);
+            VoltmeterSetup("m_CurrentType");
         }
         Assert.EndsWith(" V AC", Label(view, "label_propA_bot"));
-    }
-
-    /// <summary>Taps the Voltage box, then the setup's Type U(V) key (AC to DC or back) and its save key.</summary>
-    void VoltageType(MeasureViewBase view)
-    {
-        using (WhenShown<VoltMeterConfigNew>(setup =>
-        {
-            SuperSverkerStart.Tap((Control)typeof(VoltMeterConfigNew).GetField("m_CurrentType", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(setup));
-            Release((Control)typeof(VoltMeterConfigNew).GetField("m_SaveAndExit", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(setup));
-        }))
-        {
-            SuperSverkerStart.Tap((Label)typeof(MeasureViewBase).GetField("label_propA_top", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view));
-            ss.Pump(1000);
-        }
     }
 
     static double Reading(MeasureViewBase view, string name)
