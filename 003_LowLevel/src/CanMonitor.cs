@@ -104,7 +104,12 @@ namespace LowLevel
 			}
 			catch (Exception x)
 			{
-				throw new Exception("CanMonitor.Run: " + x.Message + x.StackTrace);
+				System.Diagnostics.Trace.WriteLine("CanMonitor.Run: " + x.Message + x.StackTrace);
+			}
+			finally
+			{
+				monitorStarted = true;
+				monitorExited = true;
 			}
 		}
 		
