@@ -80,9 +80,8 @@ namespace LowLevel
                     bool endOfFile = false;
                     for (string line = reader.ReadLine(); !endOfFile && line != null; line = reader.ReadLine())
                     {
-                        // 16 words covers the largest record a one-byte count allows (255/2 = 127
-                        // is larger, so longer records overflow this buffer).
-                        var words = new UInt16[16];
+                        // 127 words covers the largest record a one-byte count allows (255/2 = 127).
+                        var words = new UInt16[127];
                         int address, type, wordCount = HexRecord.Parse(line, out address, out type, words);
                         switch (type)
                         {
@@ -157,12 +156,22 @@ namespace LowLevel
                 foreach (var range in Ranges.Values)
                 {
                     // Each range gets its own ELA record carrying its upper 16 address bits. A
-                    // range crossing a 64K boundary is written with wrapped low addresses under
-                    // the old ELA.
-                    writer.WriteLine(HexRecord.Format(0x0000, 0x04, (ushort)(range.Start >> 16)));
-                    // Data is emitted 16 words per line; the last line holds whatever remains.
-                    for (int address = range.Start; address < range.End; address += 0x10)
-                        writer.WriteLine(HexRecord.Format(address & 0xffff, 0x00, range.SubRange(address, 0x10).ToArray()));
+                    // range crossing a 64K boundary gets a new ELA record at the boundary.
+                    int page = range.Start >> 16;
+                    writer.WriteLine(HexRecord.Format(0x0000, 0x04, (ushort)page));
+                    // Data is emitted 16 words per line, split at 64K boundaries; the last line
+                    // holds whatever remains.
+                    for (int address = range.Start; address < range.End; )
+                    {
+                        if ((address >> 16) != page)
+                        {
+                            page = address >> 16;
+                            writer.WriteLine(HexRecord.Format(0x0000, 0x04, (ushort)page));
+                        }
+                        int count = Math.Min(0x10, 0x10000 - (address & 0xffff));
+                        writer.WriteLine(HexRecord.Format(address & 0xffff, 0x00, range.SubRange(address, count).ToArray()));
+                        address += count;
+                    }
                 }
                 writer.WriteLine(HexRecord.Format(0x0000, 0x01));
             }
