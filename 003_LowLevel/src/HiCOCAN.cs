@@ -69,20 +69,31 @@ namespace LowLevel
             uint errorCode = 0;
             if ((errorCode = HiCOCANOpenDriver()) != 0)
                 throw new HiCOCANException(errorCode);
-            if ((errorCode = HiCOCANOpen(0)) != 0)
-                throw new HiCOCANException(errorCode);
-            // The standard id is shifted into the top 11 bits of the acceptance register. The mask
-            // is inverted, so set bits in idMask become compare bits. Example: id 0x123 gives code
-            // 0x12300000.
-            if ((errorCode = HiCOCANSetAcceptMask(0, HiCOCAN_FILTERMODE_SINGLE, (uint)id << 20, ~((uint)idMask << 20))) != 0)
-                throw new HiCOCANException(errorCode);
+            try
+            {
+                if ((errorCode = HiCOCANOpen(0)) != 0)
+                    throw new HiCOCANException(errorCode);
+                // The standard id is shifted into the top 11 bits of the acceptance register. The mask
+                // is inverted, so set bits in idMask become compare bits. Example: id 0x123 gives code
+                // 0x12300000.
+                if ((errorCode = HiCOCANSetAcceptMask(0, HiCOCAN_FILTERMODE_SINGLE, (uint)id << 20, ~((uint)idMask << 20))) != 0)
+                    throw new HiCOCANException(errorCode);
 
-            // The rate is passed in units of 10 kbit/s, e.g. 500000 becomes 50. Convert.ToByte
-            // throws above 2550000.
-            if ((errorCode = HiCOCANSetBaud(0, Convert.ToByte(bitRate / 10000))) != 0)
-                throw new HiCOCANException(errorCode);
-            if ((errorCode = HiCOCANStart(0)) != 0)
-                throw new HiCOCANException(errorCode);
+                // The rate is passed in units of 10 kbit/s, e.g. 500000 becomes 50. Convert.ToByte
+                // throws above 2550000.
+                if ((errorCode = HiCOCANSetBaud(0, Convert.ToByte(bitRate / 10000))) != 0)
+                    throw new HiCOCANException(errorCode);
+                if ((errorCode = HiCOCANStart(0)) != 0)
+                    throw new HiCOCANException(errorCode);
+            }
+            catch
+            {
+                HiCOCANClose(0);
+                HiCOCANCloseDriver();
+                disposed = true;
+                GC.SuppressFinalize(this);
+                throw;
+            }
         }
 
         /// <summary>
@@ -110,9 +121,9 @@ namespace LowLevel
 
         public override void Tx(int id, byte[] data)
         {
-            // The length is always sent as 8, whatever data.Length is, and the write timeout is
+            // The length sent is data.Length, capped at 8, and the write timeout is
             // fixed.
-            uint errorCode = HiCOCANWriteBasicNormal(0, 8, (uint)id, data, 1000000);
+            uint errorCode = HiCOCANWriteBasicNormal(0, (byte)Math.Min(data.Length, 8), (uint)id, data, 1000000);
             if (errorCode == HTX_ERROR_EMPTY_QUEUE)
                 throw new TimeoutException();
             if (errorCode != 0)
