@@ -87,7 +87,8 @@ namespace LowLevel
 		public override void WriteAndRead(byte byAddr, byte[] wrBuf, short wrLen, [Out] byte[] rdBuf, short rdLen)
 		{
 			int result = 0;
-			if (!I2CWriteAndRead(hI2C, byAddr, wrBuf, wrLen, out result, rdBuf, rdLen, out result))
+			int rdResult = 0;
+			if (!I2CWriteAndRead(hI2C, byAddr, wrBuf, wrLen, out result, rdBuf, rdLen, out rdResult))
 			{
 				throw new Win32Exception(GetLastError(),
 					"LowLevel.Native.Deploy() performed?");
@@ -95,6 +96,10 @@ namespace LowLevel
 			if (result != 0)
 			{
 				throw new I2cSdkException(result);
+			}
+			if (rdResult != 0)
+			{
+				throw new I2cSdkException(rdResult);
 			}
 		}
 		protected override void Dispose(bool disposing)
