@@ -280,9 +280,9 @@ namespace Node
                 , SocketType.Stream, ProtocolType.Tcp);
             server.Bind(new IPEndPoint(IPAddress.Any, port));
             server.Listen(5);
-            // polling takes the queue result, so the accept loop runs only if the work item was
-            // queued.
-            polling = ThreadPool.QueueUserWorkItem(Run);
+            // polling is set before the work item is queued, so the accept loop sees it true.
+            polling = true;
+            ThreadPool.QueueUserWorkItem(Run);
         }
         readonly List<Client> connections = new List<Client>();
         /// <summary>
@@ -393,7 +393,8 @@ namespace Node
                 server.Listen(5);
                 servers.Add(server);
             }
-            working = ThreadPool.QueueUserWorkItem(Run);
+            working = true;
+            ThreadPool.QueueUserWorkItem(Run);
         }
         void Run(object state)
         {
@@ -472,6 +473,11 @@ namespace Node
         {
             this.client = client;
             this.client.Data += client_Data;
+            this.client.End += client_End;
+        }
+        void client_End(object sender, EventArgs e)
+        {
+            client.Close();
         }
         void client_Data(object sender, DataEventArgs e)
         {
