@@ -51,7 +51,7 @@ namespace Node
         }
         private void control_CommandLine(object sender, CommandLineEventArgs e)
         {
-            string[] args = e.CommandLine.Split(' ');
+            string[] args = e.CommandLine.Split(new char[] { ' ' }, 2);
             switch (args[0].ToUpper())
             {
                 // authentication
@@ -145,8 +145,16 @@ namespace Node
                     }
                     return;
                 case "PORT":
-                    string[] buffer = args[1].Split(',');
-                    Port = new IPEndPoint(new IPAddress(new byte[] { byte.Parse(buffer[0]), byte.Parse(buffer[1]), byte.Parse(buffer[2]), byte.Parse(buffer[3]) }), byte.Parse(buffer[4]) << 8 | byte.Parse(buffer[5]));
+                    try
+                    {
+                        string[] buffer = args[1].Split(',');
+                        Port = new IPEndPoint(new IPAddress(new byte[] { byte.Parse(buffer[0]), byte.Parse(buffer[1]), byte.Parse(buffer[2]), byte.Parse(buffer[3]) }), byte.Parse(buffer[4]) << 8 | byte.Parse(buffer[5]));
+                    }
+                    catch (Exception)
+                    {
+                        WriteLine("501 Syntax error in parameters or arguments.");
+                        return;
+                    }
                     WriteLine("200 Command okay.");
                     return;
                 case "RETR":
