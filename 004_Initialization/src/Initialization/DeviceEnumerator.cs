@@ -86,8 +86,7 @@ namespace Initialization
         // Returns, 0=OK,1=value not found,2=two or more forund (addr conflict)
         uint ReadMsgQueue(uint msgToRead, CanID canId, out uint data)
         {
-            // The message is pinned for the whole read loop, and the handle is never freed here. A
-            // new call allocates another handle.
+            // The message is pinned for the whole read loop, and the handle is freed after it.
             GCHandle h = GCHandle.Alloc(pdoMsg, GCHandleType.Pinned);
             uint matches = 0;
             data = 0;
@@ -126,6 +125,8 @@ namespace Initialization
                 if (System.Environment.TickCount - start > 100)      // 100 ms timeout
                     loop = false;
             }
+
+            h.Free();
 
             if (matches == 1)
                 return STATUS_OK;
