@@ -49,7 +49,7 @@ namespace Initialization
             }
 
             // fit the text box to the text, but keep the dialog within the screen
-            SizeF textSize = G.MeasureString(errorText, m_TextDisplay.Font);
+            SizeF textSize = G.MeasureString(errorText, m_TextDisplay.Font, win_width);
             int textHeight = (int)Math.Ceiling(textSize.Height);
             // With a base of 145, the text gets at most 275 pixels however long it is.
             if (win_base_height + textHeight > 420)
