@@ -253,7 +253,7 @@ namespace Initialization
 
                 if (!val.Equals(GPIO_VALID_MASK))
                 {
-                    status = true;
+                    status = false;
                 }
             }
             
