@@ -289,7 +289,7 @@ namespace AutoExec.Logic
                 SDOmsg.rx_length = can_msg.dlc;
                 SDOmsg.MDL = (uint)can_msg.MDL;
                 SDOmsg.MDH = (uint)can_msg.MDH;
-                if ((SDOmsg.MDL & 0x80) == 0x80) { // got an error response message
+                if ((SDOmsg.MDL & 0xE0) == 0x80) { // got an error response message
                     rc = -2;
                 }
             }
@@ -318,7 +318,7 @@ namespace AutoExec.Logic
                 SDOmsg.rx_length = can_msg.dlc;
                 SDOmsg.MDL = (uint)can_msg.MDL;
                 SDOmsg.MDH = (uint)can_msg.MDH;
-                if ((SDOmsg.MDL & 0x80) == 0x80)
+                if ((SDOmsg.MDL & 0xE0) == 0x80)
                 { // got an error response message
                     rc = -2;
                 }
