@@ -454,6 +454,7 @@ namespace AutoExec.Logic
           if ((error = canopen.SetStartAddress(boardName, downLoadInfoList.ElementAt(index).FlashAddress, ref abortCode)) != DownloaderResponse.OK)
           {
             nrOfSegmentsSent++;
+            break;
           }
           nrOfSegmentsPerBlock = 0;
           bool CRCSupport = false;
