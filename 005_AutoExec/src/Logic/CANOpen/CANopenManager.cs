@@ -332,11 +332,11 @@ namespace AutoExec.Logic.CANOpen {
             status = c.SendSDO();
 
             // Index 0 returns how many words follow, and each one is then read with its own
-            // request. Those later replies are not checked, and when the count is 0 the raw reply
-            // word is added instead.
+            // request. Those later replies are not checked, and when the count is 0 or the first
+            // request fails the raw reply word is added instead.
             uint used = c.CanSDO.MDH;
 
-            if (c.CanSDO.MDH > 0) {
+            if (status == 8 && (c.CanSDO.MDL & 0xff) != CAN_SERVICE_ABORT_RESPONSE && c.CanSDO.MDH > 0) {
                 for (uint i = 1; i <= used; i++) {
                     argsStr[5] = i.ToString();
 
