@@ -19,8 +19,8 @@ namespace AutoExec.Logic.CANOpen
         static CanbusManager instance;
         
         /// <summary>
-        /// The lock object is the list itself, and RemoveElementZeroFromPDOFifo replaces that list.
-        /// A thread still locking the old list then no longer excludes one using the new list.
+        /// The lock object is the list itself, so each list stays the same object for the life of
+        /// the manager.
         /// </summary>
         List<CANPackage> PDOFifo = new List<CANPackage>();
         List<CANPackage> VAMFifo = new List<CANPackage>();
@@ -144,8 +144,8 @@ namespace AutoExec.Logic.CANOpen
         /// </summary>
         public void RemoveElementZeroFromPDOFifo()
         {
-            // If the count is 0, the else branch runs and installs an empty new list, so an empty
-            // FIFO does not throw.
+            // If the count is 0, the else branch runs and leaves the list empty, so an empty FIFO
+            // does not throw.
             int items;
             List<CANPackage> tmpFifo;
 
@@ -158,14 +158,15 @@ namespace AutoExec.Logic.CANOpen
                 }
                 else
                 {
-                    // Rebuilds the list without element 0, which is O(n). It swaps the reference
-                    // while holding the lock on the old list.
+                    // Rebuilds the list without element 0, which is O(n). It refills the same list
+                    // object, so the lock object stays the same.
                     tmpFifo = new List<CANPackage>();
                     for (int i = 1; i < items; i++)
                     {
                         tmpFifo.Add(PDOFifo.ElementAt(i));
                     }
-                    PDOFifo = tmpFifo;
+                    PDOFifo.Clear();
+                    PDOFifo.AddRange(tmpFifo);
                 }
             }
         }
@@ -201,13 +202,13 @@ namespace AutoExec.Logic.CANOpen
         /// <returns> the VAM-fifo.</returns>
         public List<CANPackage> GetVAMFifo()
         {
-            // Hands over the current list and installs a fresh one in the same lock, so a caller
-            // gets each VAM exactly once. The lock object changes on each call.
+            // Hands over a copy of the current list and empties it in the same lock, so a caller
+            // gets each VAM exactly once. The lock object stays the same.
             List<CANPackage> vams = null;
             lock (VAMFifo)
             {
-                vams = VAMFifo;
-                VAMFifo = new List<CANPackage>();
+                vams = new List<CANPackage>(VAMFifo);
+                VAMFifo.Clear();
             }
             return vams;
         }
