@@ -27,9 +27,9 @@ namespace AutoExec.Logic.CANOpen
             nodeid = (NodeID)systemDic.GetNodeID(peripheral);
 
             //Check if the node is SCU/SMU
-            if (instance == 0)
+            if (instance == 0 && nodeid != null)
             {
-                // Dereferences nodeid before the null check below.
+                // Dereferences nodeid, so only runs when the node is known.
                 uint tmpInstance = nodeid.INSTANCE;
                 string tmpName = nodeid.NAME;
 
