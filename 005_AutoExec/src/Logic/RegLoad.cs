@@ -212,9 +212,17 @@ namespace AutoExec.Logic
                     break;
                 case "REG_DWORD:":
                     valueType = RegistryValueKind.DWord;
-                    // Values are parsed as decimal. Non-numeric or out-of-range text throws from
-                    // Convert rather than returning false.
-                    theValue = Convert.ToUInt32(keyValue[0]); ;
+                    // Values are parsed as decimal. Non-numeric or out-of-range text returns
+                    // false.
+                    uint dwordValue;
+                    if (uint.TryParse(keyValue[0], out dwordValue))
+                    {
+                        theValue = dwordValue;
+                    }
+                    else
+                    {
+                        ret = false;
+                    }
                     break;
                 case "REG_QWORD:":
                     valueType = RegistryValueKind.QWord;
@@ -249,8 +257,8 @@ namespace AutoExec.Logic
             response = true;
             for (int j = 0; j < keyValue.Length; j++)
             {
-                uint tempI = Convert.ToUInt32(keyValue[j]);
-                if (tempI > 0xff)
+                uint tempI;
+                if (!uint.TryParse(keyValue[j], out tempI) || tempI > 0xff)
                 {
                     Console.WriteLine("Illegal Binary value: " + keyValue[j]);
                     response = false;
