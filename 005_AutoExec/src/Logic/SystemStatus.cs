@@ -141,9 +141,7 @@ namespace AutoExec.Logic {
 
 
                 StartThreads();
-                // The interface is closed right after the worker thread starts, while that thread
-                // may still be using the bus.
-                closeCanInterface();
+                // The worker thread closes the interface once it has finished using the bus.
 
                 return null;
             } else {
@@ -163,7 +161,13 @@ namespace AutoExec.Logic {
         }
 
         private void StartThreads() {
-            statusThread = new Thread(new ThreadStart(thread_getSystemStatus));
+            statusThread = new Thread(new ThreadStart(() => {
+                try {
+                    thread_getSystemStatus();
+                } finally {
+                    closeCanInterface();
+                }
+            }));
             statusThread.Start();
         }
 
