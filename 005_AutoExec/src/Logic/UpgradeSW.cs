@@ -269,9 +269,8 @@ namespace AutoExec.Logic
                         this.nrOfSverkerBackupTosave = -1;
                     }
 
-                    // ElementAt throws when the file had no FTP element, since the list is then
-                    // empty.
-                    if (!autoexecFTP.ElementAt(0).Equals(""))
+                    // The list is empty when the file had no FTP element, which means no server.
+                    if (autoexecFTP.Count > 0 && !autoexecFTP.ElementAt(0).Equals(""))
                     {
                         this.ftpServerExists = true;
                         this.ftpServerName = autoexecFTP.ElementAt(0);
@@ -1140,7 +1139,7 @@ namespace AutoExec.Logic
         /// <summary>
         /// Flashes every board in the dictionary that has a hex file assigned, one at a time and in
         /// dictionary order. Returns RESPONSE_REBOOT if any board was programmed, otherwise
-        /// RESPONSE_CONTINUE. Exceptions other than the swallowed abort code are not caught here.
+        /// RESPONSE_CONTINUE. Any other CANopen abort during flashing returns ERROR_DOWNLOAD_FW_FAILED.
         /// </summary>
         public int DownloadFile(Dictionary<StatusInfo, StatusConfInfo> statusList)
         {
@@ -1310,10 +1309,14 @@ namespace AutoExec.Logic
                         catch (LowLevel.CANopenException e)
                         {
                             // Only abort code 0x08000002 is swallowed, and the board still counts
-                            // as programmed. Any other CANopen abort goes up through the finally
-                            // block to the caller.
+                            // as programmed. Any other CANopen abort ends the download with an
+                            // error.
                             if (e.AbortCode != 0x08000002)
-                                throw e;
+                            {
+                                hmiMsg.sendStatus("Programming node " + boardData.Key.usedAddress + " failed: " + e.Message);
+                                hmiMsg.enableProgressBar(false);
+                                return ERROR_DOWNLOAD_FW_FAILED;
+                            }
                         }
                     }
                     finally
@@ -1458,9 +1461,8 @@ namespace AutoExec.Logic
                         brdCurrent.Value.confMajorVer = strMajorVer;
                         brdCurrent.Value.confMinorVer = strMinorVer;
                         boardShallBeUpdated = true;
-                        // The list a board goes into depends on board.boardType, not on the file's
-                        // peripheral type.
-                        if (board.boardType == 0)
+                        // The list a board goes into depends on the file's peripheral type.
+                        if (peripheralType == 0)
                         {
                             UpdatedBL.Add(board);
                         }
