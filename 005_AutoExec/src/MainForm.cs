@@ -414,7 +414,7 @@ namespace AutoExec
             uint sendQueue = receivedList.ElementAt(2);
             // Example: total 2000, transmitted 1000 gives 50. With 20 queued, 80 * 50 / 100 gives
             // 40 shown.
-            int percentComplete = (int)(100U * (transmittedBytes))/(int)totalBytes;
+            int percentComplete = (int)((100UL * transmittedBytes) / totalBytes);
             if (percentComplete > 0) percentComplete = ((int)(100 - sendQueue) * percentComplete) / 100;
             // The result must stay within the bar's range of 0..100, or setting Value throws.
             downloadProgress.Value = percentComplete;
