@@ -116,7 +116,10 @@ namespace BulkParser
 		public void SetValue(string value)
 		{
 			if (_element.Count < 2)
+			{
 				_element.Add("=");
+				_type.Add(elementType.UnQuotedString);
+			}
 			if (_element.Count < 3)
 			{
 				_element.Add(value);
