@@ -299,8 +299,7 @@ namespace BulkParser
                 try
                 { 
                     // The invariant culture makes "1.5" read the same on every machine.
-                    // SetParam(double) writes with the current culture, though, so a save followed
-                    // by a load can differ between machines.
+                    // SetParam(double) writes with the invariant culture as well.
                     double df = Convert.ToDouble(s, CultureInfo.InvariantCulture);
                     d = df;
                 }
@@ -490,7 +489,7 @@ namespace BulkParser
 			if (_config.ExDirection == AccessMode.Append)
 			{
 				if (val.HasValue)
-					SetParam(label, val.ToString(), ' '); 
+					SetParam(label, val.Value.ToString(CultureInfo.InvariantCulture), ' '); 
 			}
 			else
 			{
@@ -503,7 +502,7 @@ namespace BulkParser
 			if (_config.ExDirection == AccessMode.Append)
 			{
 				if (val.HasValue)
-					SetParam(label, ((double)val.Value).ToString("F"+precision), ' '); 
+					SetParam(label, ((double)val.Value).ToString("F"+precision, CultureInfo.InvariantCulture), ' '); 
 			}
 			else
 			{
@@ -544,7 +543,7 @@ namespace BulkParser
 				s=falseTrueStr[1];
 			SetParamValue(path, s, ""); 
 		}
-		public void SetParam(string path, double d) { SetParamValue(path, d.ToString()); }
+		public void SetParam(string path, double d) { SetParamValue(path, d.ToString(CultureInfo.InvariantCulture)); }
 		public void SetParam(string path, string text) 
 		{ 
 			string s = text;
