@@ -64,8 +64,10 @@ namespace Halloween
                 return 0;
             }
             initDone = true;
+            if (m_can == null)
+                m_can = new CANopen(1000000);
            
-            fan_speed_semaphore = new ManualResetEvent(true);
+            fan_speed_semaphore = new ManualResetEvent(false);
             fan_fault_semaphore = new ManualResetEvent(false);
 
             // calibrate behaviour before start up
@@ -119,7 +121,7 @@ namespace Halloween
             if (fan_ctrl_thread == null)
             {
                 this.fanCtrlEnabled = true;
-                fan_ctrl_thread = new Thread(FanSpeedCtrl);
+                fan_ctrl_thread = new Thread(() => { try { FanSpeedCtrl(); } catch (Exception) { } });
                 fan_ctrl_thread_running = true;
                 fan_ctrl_thread.Start();
                 Thread.Sleep(50);
@@ -224,15 +226,14 @@ namespace Halloween
             }
             int ref_maxspeed = maxspeed;
 
-            // A fan that is stopped or below a quarter of the reference counts as failed. Only the
-            // stopped fans get a fault bit, so a slow but turning fan can signal the event with an
-            // empty map.
+            // A fan that is stopped or below a quarter of the reference counts as failed, and each
+            // failed fan gets its fault bit.
             if (GetFanSpeed(0) == 0 || GetFanSpeed(1) == 0 ||
                 GetFanSpeed(0) < ref_maxspeed / 4 || GetFanSpeed(1) < ref_maxspeed / 4)
             {
                 fan_fault = 0;
-                if (GetFanSpeed(0) == 0) fan_fault |= 1;
-                if (GetFanSpeed(1) == 0) fan_fault |= 2;
+                if (GetFanSpeed(0) == 0 || GetFanSpeed(0) < ref_maxspeed / 4) fan_fault |= 1;
+                if (GetFanSpeed(1) == 0 || GetFanSpeed(1) < ref_maxspeed / 4) fan_fault |= 2;
 
                 fan_fault_semaphore.Set();
                 return;
@@ -328,6 +329,7 @@ namespace Halloween
                     {
                         // Stop with 30%
                         pwm_speed = 30 * pwm_fan_percentage;
+                        fan_avg_speed = (GetFanSpeed(0) + GetFanSpeed(1)) / 2;
                         pwm_duty_cycle = pwm_speed / fan_speed_resolution;
                         if (pwm_duty_cycle > 15) pwm_duty_cycle = 15;
                         set_pwm_value(ref pwm_speed, ref fan_avg_speed, ref pwm_duty_cycle);
@@ -341,6 +343,7 @@ namespace Halloween
                         // Use the requested speed
                         use_temp = false;
                         pwm_speed = pwm_fan_percentage * (fan_speed[0] + fan_speed[1]) / 2;
+                        fan_avg_speed = (GetFanSpeed(0) + GetFanSpeed(1)) / 2;
                         pwm_duty_cycle = pwm_speed / fan_speed_resolution;
                         if (pwm_duty_cycle > 15) pwm_duty_cycle = 15;
                         set_pwm_value(ref pwm_speed, ref fan_avg_speed, ref pwm_duty_cycle);
@@ -589,8 +592,8 @@ namespace Halloween
                 m_can.Close();
                 m_can = null;
             }
-            // Resetting initDone allows StartFanController to run calibration again. A new CANopen
-            // instance is not created, because m_can is only created in the constructor.
+            // Resetting initDone allows StartFanController to run calibration again and to create a
+            // new CANopen instance.
             initDone = false;
             return 0;
         }
