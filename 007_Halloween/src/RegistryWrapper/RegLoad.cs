@@ -34,7 +34,7 @@ namespace RegistryWrapper
             Boolean boolRFA_FileExist = fileExists(RegisterFileA);
             Boolean boolRFB_FileExist = fileExists(RegisterFileB);
             
-            Boolean boolRFSys_FileExist = fileExists(RegisterFileSys);
+            Boolean boolRFSys_FileExist = File.Exists(RegisterFileSys);
 
             // The checksum coming back is passed in again below but is only overwritten there, so
             // it does not reach the second load.
@@ -301,7 +301,7 @@ namespace RegistryWrapper
                 case "REG_DWORD:":
                     {
                         valueType = RegistryValueKind.DWord;
-                        theValue = Convert.ToUInt32(keyValue[0]);
+                        theValue = unchecked((int)Convert.ToUInt32(keyValue[0]));
                         break;
                     }
                 case "REG_QWORD:":
