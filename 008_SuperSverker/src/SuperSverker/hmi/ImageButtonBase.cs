@@ -174,7 +174,15 @@ namespace SuperSverker.hmi
 		protected override void OnKeyUp(KeyEventArgs e)
 		{
 			// Space takes effect on release, matching the sunken look set on key down.
-			if (e.KeyCode == Keys.Space) OnClick(EventArgs.Empty);
+			if (e.KeyCode == Keys.Space)
+			{
+				if (Style == ImageButtonStyle.RadioButton) this.Checked = true;
+				else if (Style == ImageButtonStyle.CheckBox) this.Checked = !Checked;
+				else this.Checked = false;
+
+				this.Sunken = this.Checked;
+				OnClick(EventArgs.Empty);
+			}
 
 			base.OnKeyUp(e);
 		}
