@@ -80,7 +80,7 @@ namespace SuperSverker.hmi
 
 		private static int Turns(int ticks)
 		{
-			return System.Math.Max(500 / System.Math.Max(ticks,1), 1);
+			return ticks < 0 ? 1 : System.Math.Max(500 / System.Math.Max(ticks,1), 1);
 		}
 
 		protected override void OnKeyDown(KeyEventArgs e)
