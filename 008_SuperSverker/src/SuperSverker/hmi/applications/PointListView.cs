@@ -23,6 +23,8 @@ namespace SuperSverker.hmi.applications
 			{
 				if (components != null)
 					components.Dispose();
+				if (this.points != null)
+					this.points.ListChanged -= this.pointsChangedHandler;
 			}
 			base.Dispose(disposing);
 		}
