@@ -113,13 +113,13 @@ namespace SuperSverker.hmi.tools
         #region ButtonClick & Navigation
 
         /// <summary>
-        /// Detaches the knob handler, if it was attached, before closing so the panel holds no
-        /// reference back to this form.
+        /// Detaches the knob handler, if it was attached, before closing so no knob keys reach
+        /// this form after it closes.
         /// </summary>
         private void close_110x50_Click(object sender, EventArgs e)
         {
             if (keyDownEvent != null)
-                panelText.KeyDown -= keyDownEvent;
+                KeyDown -= keyDownEvent;
 
             DialogResult = DialogResult.OK;
             Close();
@@ -229,12 +229,12 @@ namespace SuperSverker.hmi.tools
                 }
                 else
                 { //let scrolling work
-                    // Focus must reach panelText, because the knob keys arrive as KeyDown on that
-                    // panel.
+                    // The form previews keys, so the knob keys are taken from the form's KeyDown
+                    // whichever control holds focus.
                     Focus();
                     panelText.Focus();
                     keyDownEvent = new KeyEventHandler(RotationKnobEventListener);
-                    panelText.KeyDown += keyDownEvent;
+                    KeyDown += keyDownEvent;
                 }
             }
             catch
