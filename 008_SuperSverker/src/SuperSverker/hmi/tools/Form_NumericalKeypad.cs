@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows.Forms;
 
 namespace SuperSverker.hmi.tools
@@ -61,7 +62,11 @@ namespace SuperSverker.hmi.tools
 
         private void button13_Click(object sender, EventArgs e)
         {
-            Value = Double.Parse(label1.Text, provider);
+            double parsed;
+            if (Double.TryParse(label1.Text, NumberStyles.Float | NumberStyles.AllowThousands, provider, out parsed))
+            {
+                Value = parsed;
+            }
             DialogResult = DialogResult.OK;
             this.Close(); // Okknapp.
         }
