@@ -44,9 +44,11 @@ namespace SuperSverker.logic.Sessions
 			{
 				System.Diagnostics.Trace.Assert(!this.ReadOnly);
 
+				if (this.settings != null)
+					this.settings.PropertyChanged -= settings_PropertyChanged;
 				this.settings = value;
-				// The handler is never taken off an older settings object, so that object can
-				// still clear results.
+				// The handler is taken off an older settings object, so that object can no
+				// longer clear results.
 				this.settings.PropertyChanged += settings_PropertyChanged;
 
 				OnPropertyChanged("Settings");
@@ -148,6 +150,9 @@ namespace SuperSverker.logic.Sessions
 				System.Diagnostics.Trace.Assert(!this.readOnly);
 
 				this.readOnly = value;
+				// A read-only test stops listening to settings it may share with a newer test.
+				if (this.readOnly && this.settings != null)
+					this.settings.PropertyChanged -= settings_PropertyChanged;
 				OnPropertyChanged("ReadOnly");
 			}
 		}
