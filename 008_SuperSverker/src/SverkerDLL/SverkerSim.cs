@@ -246,13 +246,15 @@ namespace SverkerDLL
 		}
 		public void WriteBinaryOutputState(bool wrvalue)
 		{
+			binaryOutputState = wrvalue;
 			if (trace)
-				Trace.WriteLine(string.Format("WriteBinaryOutputState({0})", binaryOutputState = wrvalue));
+				Trace.WriteLine(string.Format("WriteBinaryOutputState({0})", binaryOutputState));
 		}
 		public void SetBoWsProperty(int ws_nr, bool wrvalue)
 		{
+			boWsProperty[ws_nr] = wrvalue;
 			if (trace)
-				Trace.WriteLine(string.Format("SetBoWsProperty({0}, {1})", ws_nr, boWsProperty[ws_nr] = wrvalue));
+				Trace.WriteLine(string.Format("SetBoWsProperty({0}, {1})", ws_nr, boWsProperty[ws_nr]));
 		}
 		public int ReadBinaryInputStatus()
 		{
@@ -275,14 +277,17 @@ namespace SverkerDLL
 		}
 		public void SetBiVoltageLevels(object bi, double lo, double hi)
 		{
+			biLo = lo;
+			biHi = hi;
 			if (trace)
 				Trace.WriteLine(string.Format("SetBiVoltageLevels({0}, {1}, {2})",
-					bi, biLo = lo, biHi = hi));
+					bi, biLo, biHi));
 		}
 		public void SetBiFilterTime(object bi, double time)
 		{
+			biFilterTime[bi] = time;
 			if (trace)
-				Trace.WriteLine(string.Format("SetBiFilterTime({0}, {1})", bi, biFilterTime[bi] = time));
+				Trace.WriteLine(string.Format("SetBiFilterTime({0}, {1})", bi, biFilterTime[bi]));
 		}
 		public bool ReadActiveStatus(object device)
 		{
@@ -316,10 +321,11 @@ namespace SverkerDLL
 		{
 			if (!dcOffset.ContainsKey(device))
 				dcOffset[device] = new double[16];
+			double amp = device == I1 ? i1Amp1[wsNumber] : device == U4 ? u4Amp1[wsNumber] : 0.0;
 			if (trace)
-				Trace.WriteLine(string.Format("ReadDCOffset({0}, {1}) == {2}",
-					device, wsNumber, dcOffset[device][wsNumber]));
-			return dcOffset[device][wsNumber];
+				Trace.WriteLine(string.Format("ReadAmp1({0}, {1}) == {2}",
+					device, wsNumber, amp));
+			return amp;
 		}
 		/// <summary>
 		/// Records the device's worksheet only; unlike the int overload, it does not change
@@ -360,7 +366,7 @@ namespace SverkerDLL
 			am_rms = ReadActiveStatus(I1) ? i1Amp1[worksheet_index] : 0.0;
 			if (am_rms > 10.0)
 				am_rms = Double.PositiveInfinity;
-			am_mean = ReadActiveStatus(U4) ? ReadDCOffset(U4, ReadActiveWorksheet(U4)) : 0.0;
+			am_mean = ReadActiveStatus(I1) ? ReadDCOffset(I1, ReadActiveWorksheet(I1)) : 0.0;
 			if (am_mean > 15.0)
 				am_mean = Double.PositiveInfinity;
 			else if (am_mean < -15.0)
