@@ -35,9 +35,12 @@ namespace ImageContainer
             Assembly myAssembly = Assembly.GetExecutingAssembly();
             try
             {
-                // The first resource name that contains the requested text is used, so a short
-                // name can match a different file.
-                var resource_name = GetManifestResourceNames(myAssembly).FirstOrDefault(x => x.Contains(imageName));
+                // A resource whose name is the requested name or ends with it (or with it plus an
+                // extension) is preferred; otherwise the first name containing the requested text is used.
+                var names = GetManifestResourceNames(myAssembly);
+                var resource_name = names.FirstOrDefault(x => x == imageName || x.EndsWith("." + imageName, StringComparison.Ordinal))
+                    ?? names.FirstOrDefault(x => x.Contains("." + imageName + "."))
+                    ?? names.FirstOrDefault(x => x.Contains(imageName));
                 Stream myStream = myAssembly.GetManifestResourceStream(resource_name);
                 bmp = new Bitmap(myStream);
                 imgCache.Add(new KeyValuePair<string, Bitmap>(imageName, bmp));
