@@ -190,6 +190,10 @@ namespace ImageContainer
             }
         }
 
+        protected override void OnMouseClick()
+        {
+        }
+
         private void DisableableStateImageButton_EnabledChanged(object sender, EventArgs e)
         {
             if (Enabled) ButtonImageIx = 0;
