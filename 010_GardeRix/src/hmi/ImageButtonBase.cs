@@ -153,7 +153,7 @@ namespace GardeRix.hmi
             {
                 case Keys.Enter:
                 case Keys.Play:
-                OnClick(EventArgs.Empty);
+                PerformKeyClick();
                 break;
 
                 // A check box previews the state it will toggle to. Other styles just look
@@ -178,9 +178,30 @@ namespace GardeRix.hmi
         protected override void OnKeyUp(KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Space)
-                OnClick(EventArgs.Empty);
+                PerformKeyClick();
 
             base.OnKeyUp(e);
+        }
+
+        private void PerformKeyClick()
+        {
+            switch (Style)
+            {
+                case ImageButtonStyle.RadioButton:
+                    Checked = true;
+                    break;
+
+                case ImageButtonStyle.CheckBox:
+                    Checked = !Checked;
+                    break;
+
+                default:
+                    Checked = false;
+                    break;
+            }
+
+            base.OnClick(EventArgs.Empty);
+            Sunken = Checked;
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
@@ -242,7 +263,7 @@ namespace GardeRix.hmi
                         break;
                 }
 
-                // This is the only place Click is raised.
+                // Click is raised here for the mouse and in PerformKeyClick for the keyboard.
                 base.OnClick(EventArgs.Empty);
             }
 
