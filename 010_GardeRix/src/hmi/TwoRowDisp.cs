@@ -90,9 +90,11 @@ namespace GardeRix.hmi
 
         int pixWidth(string str)
         {
-            Graphics g = this.CreateGraphics();
-            SizeF sf = g.MeasureString(str, TwoRowDisp.font_text_label);
-            return (int)sf.Width;
+            using (Graphics g = this.CreateGraphics())
+            {
+                SizeF sf = g.MeasureString(str, TwoRowDisp.font_text_label);
+                return (int)sf.Width;
+            }
         }
 
 
