@@ -69,9 +69,9 @@ namespace GardeRix.logic
                     // Acceleration starts only when five fast gaps are buffered.
                     if(++speedClicks >= MIN_FAST_CLICKS)
                     {
-                        // Equivalent to 1000 / max(sum, 5 × latest gap) + 1. With gaps of 30 ms
+                        // Equivalent to 1000 / max(sum, 5 × latest gap, 1) + 1. With gaps of 30 ms
                         // the sum is 150, giving 6.67, so the multiple is 7.
-                        double speed = Math.Max(clickBufSum, tick_diff * MIN_FAST_CLICKS) / 5000.0;
+                        double speed = Math.Max(1, Math.Max(clickBufSum, tick_diff * MIN_FAST_CLICKS)) / 5000.0;
                         multiple = (int)((1.0 / speed) * 0.20) + 1;
                     }
                 }
