@@ -915,7 +915,7 @@ namespace SuperLanledex.hmi.tools
             {
                 for (int index = start; index < measurementList.Count - 2; index++)
                 {
-                    for (int indexAfterIndex = start + 2; indexAfterIndex < measurementList.Count; indexAfterIndex++)
+                    for (int indexAfterIndex = index + 2; indexAfterIndex < measurementList.Count; indexAfterIndex++)
                     {
                         kneeIEC = Check10p50pCriteria(measurementList, index, indexAfterIndex);
                         if (kneeIEC != null) { break; }
