@@ -102,6 +102,7 @@ namespace SuperSverker
         /// detect that the drive list has settled on a new count.
         /// </summary>
         private int numberOfConnectedDevices;
+        private readonly object syncLock = new object();
         /// <summary>
         /// called when usb connect message is received
         /// </summary>
@@ -120,6 +121,8 @@ namespace SuperSverker
                 if (nrOfDevices.Count != numberOfConnectedDevices) break;
             }
 
+            lock (syncLock)
+            {
             numberOfConnectedDevices = nrOfDevices.Count;
 
             // Keeps the first drive already reported; a second drive arriving never replaces it or
@@ -130,6 +133,7 @@ namespace SuperSverker
                 // fire with IsUsbConnected false.
                 UsbPath = nrOfDevices.FirstOrDefault();
                 SendConnectedEvent();
+            }
             }
 	    }
 
@@ -157,6 +161,8 @@ namespace SuperSverker
                 nrOfDevices = GetUsbPaths();
                 if (nrOfDevices.Count != numberOfConnectedDevices) break;
             }
+            lock (syncLock)
+            {
             numberOfConnectedDevices = nrOfDevices.Count;
 
             // Only reacts when the reported drive itself vanished; removing some other drive
@@ -171,6 +177,7 @@ namespace SuperSverker
                 else
                     SendDisconnectedEvent();
 
+            }
             }
         }
 
