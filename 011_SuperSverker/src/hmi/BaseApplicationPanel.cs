@@ -444,8 +444,8 @@ namespace SuperSverker.hmi
 
 		protected void AddCTMagnetizationDiagram (Control obj)
 		{
-			if (panel_actionbutton.Controls.Count > 0)
-				panel_actionbutton.Controls.RemoveAt(0);
+			if (panel_diagram.Controls.Count > 0)
+				panel_diagram.Controls.RemoveAt(0);
 			obj.Dock = DockStyle.Fill;
 			panel_diagram.Controls.Add (obj);
 		}
@@ -566,12 +566,12 @@ namespace SuperSverker.hmi
 		}
 		public virtual void buttonMeasMode_Click(object sender, EventArgs e)
 		{
+			measModeOn = !measModeOn;
+
 			if (measModeOn)
 				buttonMeasMode.CurrentState = 1;
 			else
 				buttonMeasMode.CurrentState = 0;
-
-			measModeOn = !measModeOn;
 		}
 		#region TEST_EsVeryLate
 		protected void EnableOnPlusTimeMaxTime (bool enabled)
