@@ -106,9 +106,12 @@ namespace SuperSverker.hmi
             {
                 List<string> generatorValue = new List<string>();
 
-                foreach (KeyValuePair<string, List<string>> generator in generatorData)
+                if (generatorData != null)
                 {
-                    generatorValue.AddRange(generator.Value);
+                    foreach (KeyValuePair<string, List<string>> generator in generatorData)
+                    {
+                        generatorValue.AddRange(generator.Value);
+                    }
                 }
 
                 return generatorValue;
