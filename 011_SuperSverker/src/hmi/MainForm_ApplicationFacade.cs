@@ -300,9 +300,9 @@ namespace SuperSverker.hmi
 
                     internalRegKey += "SEQUENCER";
                     string s = internalRegKey + @"\Sequencer";
-                    // This is a verbatim string, so the key contains two literal backslashes
+                    // This is a verbatim string, so the key contains one literal backslash
                     // before the digit 1.
-                    internalRegKey = s + @"\\" + 1;
+                    internalRegKey = s + @"\" + 1;
 
                     SuperSverker.logic.BiSetupWrapper sitingsSeq = new BiSetupWrapper(internalRegKey, BI_SETUP_MODE.BiWorkSheet);
 
@@ -654,9 +654,8 @@ namespace SuperSverker.hmi
                 return;
             }
 
-            // The timer is disabled and disposed here, yet the code below keeps using it.
+            // The timer is disabled here while the calibration dialog is shown.
             calibrateTimer.Enabled = false;
-            calibrateTimer.Dispose();
 
             calibrateScreen = new WaitScreen("CALIBRATE GENERATORS");
             calibrateScreen.CalibrateEventHandler += new EventHandler(this.EventListener_CalibrateEvent);
@@ -668,6 +667,7 @@ namespace SuperSverker.hmi
             if (!calibrateResponse)
             {
                 calibrateTimer.Interval = CALIBRATE_OFFSET_FAIL;
+                calibrateTimer.Enabled = true;
                 return;
             }
 
