@@ -713,6 +713,7 @@ namespace SuperSverker.hmi.applications
                 else
                 {
                     button.TestState = StartTestButtonState.Off;
+                    AutoState = AutoMeasureState.OFF;
                     KnobMoveTimeout.Stop();
                     Halloween.SShw.CaptureKnob(old_knob_hwnd);
                 }
@@ -769,6 +770,7 @@ namespace SuperSverker.hmi.applications
             
             if (maxVAinformationIcon != null) { maxVAinformationIcon.Close();  maxVAinformationIcon = null; }
             if (turnBackIcon != null) { turnBackIcon.Close(); turnBackIcon = null; }
+            AutoState = AutoMeasureState.OFF;
             KnobMoveTimeout.Stop();
             Halloween.SShw.CaptureKnob(old_knob_hwnd);
             this.currentState.SetStartAction();
@@ -938,7 +940,7 @@ namespace SuperSverker.hmi.applications
                         pacemaker.WaitOne(1000, false);
                         // Blocks until the next MeasurementData message so the idle loop follows
                         // incoming data. Counters reset here so the next run starts fresh.
-                        SyncWithMeasurement.WaitOne();
+                        WaitForMeasurement();
                         angleCount = 0;
                         nrOfSamples = 0;
                         break;
@@ -982,7 +984,7 @@ namespace SuperSverker.hmi.applications
                         {
                             var rampDownStep = GetStepSize(CTMeasurements.Instance.CurrentAngle, CTMeasurements.Instance.CurrentAngleRsqr);
                             generatorTable.Callback_DecreaseUserKnob(0, rampDownStep);
-                            SyncWithMeasurement.WaitOne();
+                            WaitForMeasurement();
                             MessageToSessionAction(new SuperSverker.Messages.ToSession.MeasureMessage() { Data = generatorTable.GeneratorVoltage });
                         }
                         else
@@ -1082,7 +1084,7 @@ namespace SuperSverker.hmi.applications
             {
                 MeasAtVoltage = startVoltage + diff * step / steps;
                 generatorTable.Callback_SetVoltage(MeasAtVoltage);
-                SyncWithMeasurement.WaitOne();
+                WaitForMeasurement();
             }
             return MeasAtVoltage;
         }
@@ -1093,14 +1095,24 @@ namespace SuperSverker.hmi.applications
             pacemaker.WaitOne(waitTime, false);
             // Two measurement signals are awaited so that the sample read below was taken after
             // the new setpoint had settled, not one already in progress.
-            SyncWithMeasurement.WaitOne();
-            SyncWithMeasurement.WaitOne();
-            CTMeasurement measurement = new CTMeasurement(CTMeasurements.Instance.liveVoltage, CTMeasurements.Instance.liveCurrent);
-            // Points at or below 3 V or 0.5 mA are not stored, so near-zero noise does not enter
-            // the curve.
-            if (measurement.Voltage > 3 && measurement.Current > 0.0005)
+            WaitForMeasurement();
+            WaitForMeasurement();
+            lock (updateLock)
             {
-                CTMeasurements.Instance.AddCTMeasurementPoint(measurement);
+                CTMeasurement measurement = new CTMeasurement(CTMeasurements.Instance.liveVoltage, CTMeasurements.Instance.liveCurrent);
+                // Points at or below 3 V or 0.5 mA are not stored, so near-zero noise does not enter
+                // the curve.
+                if (measurement.Voltage > 3 && measurement.Current > 0.0005)
+                {
+                    CTMeasurements.Instance.AddCTMeasurementPoint(measurement);
+                }
+            }
+        }
+
+        private void WaitForMeasurement()
+        {
+            while (autoMeasThreadRunning && !SyncWithMeasurement.WaitOne(100, false))
+            {
             }
         }
         #endregion
@@ -1302,6 +1314,10 @@ namespace SuperSverker.hmi.applications
                     if (this.CTMagnetizationTable.SelectedIndices.Count > 0)
                     {
                         index = this.CTMagnetizationTable.SelectedIndices[0];
+                    }
+                    foreach (ListViewItem item in this.CTMagnetizationTable.Items)
+                    {
+                        item.Selected = false;
                     }
                     index += direction;
                     if (index < 0)
