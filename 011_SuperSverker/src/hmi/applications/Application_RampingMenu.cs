@@ -160,7 +160,10 @@ namespace SuperSverker.hmi.applications
         {
             // The normal table is remembered so CreateGeneratorTable can put it back when the user
             // leaves the limits view.
-            tmpGeneratorTable = fa;
+            if (fa != generatorTableLimits)
+            {
+                tmpGeneratorTable = fa;
+            }
 
             // The limits table is built once and reused. It is set to null only when a recalled
             // configuration replaces the main table.
@@ -901,6 +904,8 @@ namespace SuperSverker.hmi.applications
                 AddGeneratorTable(fa.MySelf);
                 fa.TableUpdateListener += new GeneratorUpdateEventHandler(this.EventListener_GeneratorTableChanged);
                 fa.GeneratorSelectedListener += new GeneratorSelectedEventHandler(this.EventListener_GeneratorSelectedListener);
+
+                tmpGeneratorTable = null;
 
                 CreatePhasorDiagram();
 
