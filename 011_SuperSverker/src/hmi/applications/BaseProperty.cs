@@ -191,7 +191,7 @@ namespace SuperSverker.hmi.applications {
                 m_active = value;
                 base.Enabled = value;
                 if (m_active == false) {
-                    if (this.PropertyValue != INACTIVE_PATTERN) {
+                    if (this.Text != INACTIVE_PATTERN) {
                         this.lastValue = this.PropertyValue;
                         this.Text = INACTIVE_PATTERN;
                         this.BackColor = this.inactive_color;
