@@ -951,6 +951,7 @@ namespace SuperSverker.hmi.applications
             uint[] worksheets = new uint[] { 3, 2, 4, worksheet };
             List<String> result = new List<String>();
             result.Add(gen.GEN_NAME_ID);
+            uint originalWs = worksheet;
 
             foreach(uint ws in worksheets)
             {
@@ -999,6 +1000,10 @@ namespace SuperSverker.hmi.applications
                     args2.IsLiveUpdate = false;
                     TableUpdateListener(this, args2);
                 }
+            }
+            if (worksheet != originalWs)
+            {
+                UpdateTableValues(originalWs, applicationName == SystemSettings.ID_RAMPING && originalWs == 2);
             }
         }
 
@@ -1813,7 +1818,7 @@ namespace SuperSverker.hmi.applications
                 if (newValue < 0)
                     newValue = newValue + 360;
 
-				if (PhasePropList.ElementAt(position + 1) != null &&
+				if (PhasePropList.ElementAtOrDefault(position + 1) != null &&
                     isPhaseToVerify.ElementAt(position + 1) == true)
                 {
                     PhasePropList.ElementAt(position + 1).PropertyValue = newValue.ToString();
@@ -1823,7 +1828,7 @@ namespace SuperSverker.hmi.applications
                 if (newValue > 360)
                     newValue = newValue - 360;
 
-				if (PhasePropList.ElementAt(position + 2) != null &&
+				if (PhasePropList.ElementAtOrDefault(position + 2) != null &&
                     isPhaseToVerify.ElementAt(position + 2) == true)
                 {
                     PhasePropList.ElementAt(position + 2).PropertyValue = newValue.ToString();
@@ -1843,7 +1848,7 @@ namespace SuperSverker.hmi.applications
                 newValue = checkValue - 120;
                 if (newValue < 0)
                     newValue = newValue + 360;
-				if (PhasePropList.ElementAt(position + 1) != null &&
+				if (PhasePropList.ElementAtOrDefault(position + 1) != null &&
                     isPhaseToVerify.ElementAt(position + 1) == true)
                 {
                     PhasePropList.ElementAt(position + 1).PropertyValue = newValue.ToString();
