@@ -96,7 +96,7 @@ namespace SuperSverker.hmi.applications
                     }
                     else
                     {
-                        p.Active = true;
+                        p.Active = m_active;
                     }
                 }
             }  
