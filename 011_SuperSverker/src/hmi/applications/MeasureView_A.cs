@@ -205,7 +205,7 @@ namespace SuperSverker.hmi.applications
             }
             get
             {
-                String myProp = this.label_propA_bot.Text.Remove(0, this.str_propA_bot.Length - 1);
+                String myProp = this.label_propA_bot.Text.Remove(0, this.str_propA_bot.Length);
                 return (myProp.Substring(0, myProp.IndexOf(this.str_unitA_bot)));
 
             }
@@ -219,7 +219,7 @@ namespace SuperSverker.hmi.applications
             }
             get
             {
-                String myProp = this.label_propB_bot.Text.Remove(0, this.str_propB_bot.Length - 1);
+                String myProp = this.label_propB_bot.Text.Remove(0, this.str_propB_bot.Length);
                 return (myProp.Substring(0, myProp.IndexOf(this.str_unitB_bot)));
             }
         }
