@@ -116,9 +116,8 @@ namespace SuperSverker.hmi.applications
             get
             {
                 String myProp = this.label_propA_bot.Text.Remove(0, this.str_propA_bot.Length - 1);
-                // The unit here is empty, so IndexOf returns 0 and the cut starts at the beginning
-                // of the text.
-                return (myProp.Substring(0, myProp.IndexOf(this.str_unitA_bot)));
+                // The unit here is empty, so the rest of the text is the value.
+                return myProp;
             }
         }
 
