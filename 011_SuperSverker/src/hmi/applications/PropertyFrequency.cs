@@ -208,7 +208,7 @@ namespace SuperSverker.hmi.applications
                 {
                     // Saves the shown value before replacing it with the inactive placeholder, so
                     // a later activation can restore it.
-                    if (PropertyValue.Equals(INACTIVE_PATTERN) == false)
+                    if (base.PropertyValue.Equals(INACTIVE_PATTERN) == false)
                     {
                         lastValue = PropertyValue;
                         Text = INACTIVE_PATTERN;
