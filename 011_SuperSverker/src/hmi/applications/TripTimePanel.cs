@@ -165,7 +165,7 @@ namespace SuperSverker.hmi.applications
 
                 case TripPanelUpdateEventArgs.TIMER_MODE.CONTINUE:
                     // Only the format text changes here; the thread keeps counting.
-                    text_format = String.Format(TPe.trip_panel_text, timer_value);
+                    text_format = timeInCycles ? Utilities.SetCCSTextFormat(TPe.trip_panel_text) : TPe.trip_panel_text;
                     break;
 
                 case TripPanelUpdateEventArgs.TIMER_MODE.TRIP:
@@ -484,7 +484,7 @@ namespace SuperSverker.hmi.applications
 
         public void EndOfOutputGeneration()
         {
-            running_timer_on = false;
+            StopTripTimer();
         }
 
         // Blinking in a thread
