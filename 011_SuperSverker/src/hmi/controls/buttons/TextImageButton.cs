@@ -79,6 +79,7 @@ namespace SuperSverker.hmi.controls.buttons
             Width = ButtonImage.Width;
             m_TextContent = new TextContent();
             m_TextContent.Brush = new SolidBrush(HMISettings.TRAFFIC_WHITE);
+            m_TextContent.Font = base.Font;
             this.Contents.Add("TEXT", m_TextContent);
         }
 
