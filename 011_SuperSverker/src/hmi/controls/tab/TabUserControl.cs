@@ -86,9 +86,9 @@ namespace SuperSverker.hmi.controls.tab
             // Inform all Views what other TabViews exist
             Items.ForEach(x => { x.View.LinkedTabViews = tabViewUserControls; });
 
-            if (Items.FirstOrDefault() != null)
+            if (Items.FirstOrDefault(x => x.Enabled) != null)
                 // Set standard view
-                SelectAction(Items.FirstOrDefault());
+                SelectAction(Items.FirstOrDefault(x => x.Enabled));
         }
 
         /// <summary>
