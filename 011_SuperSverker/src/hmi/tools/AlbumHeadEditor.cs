@@ -70,9 +70,8 @@ namespace SuperSverker.hmi.tools
             {
                 this.albumHead = new AlbumHead();
                 AlbumHead ah = null;
-                // A new album copies its labels and ID texts from the Storage album's head, or
-                // else from the Reference head. Only when neither exists do the REPORT_SETUP field
-                // names apply.
+                // A new album copies its ID texts from the Storage album's head, or else from the
+                // Reference head. Its labels are the REPORT_SETUP field names it is saved with.
                 if (AlbumMgr.Storage != null)
                     ah = AlbumMgr.Storage.Head;
                 if (ah == null && AlbumMgr.Reference != null)
@@ -80,10 +79,10 @@ namespace SuperSverker.hmi.tools
 
                 if (ah != null)
                 {
-                    this.idLabel1.Text = ah.IdLabel1;
-                    this.idLabel2.Text = ah.IdLabel2;
-                    this.idLabel3.Text = ah.IdLabel3;
-                    this.idLabel4.Text = ah.IdLabel4;
+                    this.idLabel1.Text = REPORT_SETUP.field1;
+                    this.idLabel2.Text = REPORT_SETUP.field2;
+                    this.idLabel3.Text = REPORT_SETUP.field3;
+                    this.idLabel4.Text = REPORT_SETUP.field4;
                     this.albumHead.IdText1 = ah.IdText1;
                     this.albumHead.IdText2 = ah.IdText2;
                     this.albumHead.IdText3 = ah.IdText3;
@@ -319,8 +318,7 @@ namespace SuperSverker.hmi.tools
             albumHead.IdText2 = this.idTextBox2.Text;
             albumHead.IdText3 = this.idTextBox3.Text;
             albumHead.IdText4 = this.idTextBox4.Text;
-            // A new album always saves the REPORT_SETUP labels, whichever labels were shown on
-            // screen.
+            // A new album saves the REPORT_SETUP labels, which were shown on screen.
             if (mode == Mode.NewAlbum)
             {
                 albumHead.IdLabel1 = REPORT_SETUP.field1;
