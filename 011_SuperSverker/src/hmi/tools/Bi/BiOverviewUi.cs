@@ -436,6 +436,8 @@ namespace SuperSverker.hmi.tools.Bi
 
             // Both panels are emptied before refilling, so a paint never stacks a second button on
             // the old one.
+            for (int i = mode.Controls.Count - 1; i >= 0; i--) mode.Controls[i].Dispose();
+            for (int i = type.Controls.Count - 1; i >= 0; i--) type.Controls[i].Dispose();
             mode.Controls.Clear();
             type.Controls.Clear();
             if (l_IsActive)
