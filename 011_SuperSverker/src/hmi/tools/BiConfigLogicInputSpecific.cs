@@ -231,8 +231,8 @@ namespace SuperSverker.hmi.tools
                     m_Changing.ButtonState = (BiSetupHelper.IsChgActive(m_BiConfigLogic.BiSetupWrapper, Type) ? ButtonState.Down : ButtonState.Up);
                 }
 
-                // Re-enabled on each refresh. This does not check WorkWithRegistry.
-                m_FilterTime.Enabled = true;
+                // Re-enabled on each refresh, but only when working with the registry.
+                m_FilterTime.Enabled = m_BiConfigLogic.WorkWithRegistry;
 
                 m_BiOnOff.Selected = true;
                 switch (Type)
