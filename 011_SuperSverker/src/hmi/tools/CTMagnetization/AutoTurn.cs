@@ -74,6 +74,8 @@ namespace SuperSverker.hmi.tools.CTMagnetization
         }
         public void Stop()
         {
+            Mode = TurnMode.SINGLE;
+            Direction = 0;
             autoResetEvent.Set();
         }
 
