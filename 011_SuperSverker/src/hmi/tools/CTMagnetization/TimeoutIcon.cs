@@ -28,8 +28,9 @@ namespace SuperSverker.hmi.tools.CTMagnetization
             StartTime = new Stopwatch();
             this.milliseconds = milliseconds;
             this.filename = filename;
-            // The thread creates autoEvent itself, so a call to Start right after construction can
-            // run before autoEvent exists.
+            // autoEvent is created before the thread starts, so a call to Start right after
+            // construction finds it ready.
+            autoEvent = new AutoResetEvent(false);
             customThread.Start();
             Running = false;
             position = Position;
@@ -88,7 +89,7 @@ namespace SuperSverker.hmi.tools.CTMagnetization
 
         public void timeoutProc()
         {
-            using(autoEvent = new AutoResetEvent(false))
+            using(autoEvent)
             while(true)
             {
                 // The one-second wait means the icon can appear up to about a second after the
