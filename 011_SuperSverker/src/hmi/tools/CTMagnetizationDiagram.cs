@@ -333,6 +333,11 @@ namespace SuperSverker.hmi.tools
 
         private void onPaint(object sender, PaintEventArgs e)
         {
+            if (bmp == null)
+            {
+                e.Graphics.Clear(HMISettings.TRAFFIC_WHITE);
+                return;
+            }
             try
             {
                 graphicObj = e.Graphics;
