@@ -447,8 +447,8 @@ namespace SuperSverker.hmi.tools.Calibration
 
         /// <summary>
         /// Consumes four entries from test. Both readings are divided by 1000000.0, so a raw value
-        /// of 50000 is stored as 0.05. range_1 supplies the tolerance for all four ranges; range_2
-        /// is not read here.
+        /// of 50000 is stored as 0.05. range_1 supplies the tolerance for ranges 1.x and range_2
+        /// for ranges 2.x.
         /// </summary>
         private void SetRangeDataAM(CalibrationData data, int test, int range_1, int range_2)
         {
@@ -473,7 +473,7 @@ namespace SuperSverker.hmi.tools.Calibration
             Convert.ToDouble(amData.DMM_MeasuredValues[test]) / 1000000.0,
             Convert.ToDouble(amData.AM_MeasuredValues[test]) / 1000000.0,
             amData.CalculatedError[test],
-            amData.AcceptedDeviation[range_1],
+            amData.AcceptedDeviation[range_2],
             amData.PassFail[test]);
             test++;
             Range_22.RANGE_NAME = Range_22.RANGE_NAME.TrimStart(new char[] { '+' });
@@ -481,7 +481,7 @@ namespace SuperSverker.hmi.tools.Calibration
             Convert.ToDouble(amData.DMM_MeasuredValues[test]) / 1000000.0,
             Convert.ToDouble(amData.AM_MeasuredValues[test]) / 1000000.0,
             amData.CalculatedError[test],
-            amData.AcceptedDeviation[range_1],
+            amData.AcceptedDeviation[range_2],
             amData.PassFail[test]);
         }
 
@@ -565,7 +565,7 @@ namespace SuperSverker.hmi.tools.Calibration
 
         /// <summary>
         /// Current meters have only BEFORE and AFTER, so AFTER starts at entry 4 and the arrays
-        /// need eight entries. The low range draws its tolerance from AcceptedDeviation[4].
+        /// need eight entries. The low range draws its tolerances from AcceptedDeviation[4] and [1].
         /// </summary>
         private void UpdateAMLowRangeData(CalibrationData data)
         {
@@ -587,8 +587,8 @@ namespace SuperSverker.hmi.tools.Calibration
 
 
         /// <summary>
-        /// The high range uses the same entry layout as the low range, but draws its tolerance from
-        /// AcceptedDeviation[2].
+        /// The high range uses the same entry layout as the low range, but draws its tolerances from
+        /// AcceptedDeviation[2] and [3].
         /// </summary>
         private void UpdateAMHiRangeData(CalibrationData data)
         {
