@@ -906,9 +906,9 @@ namespace SuperSverker.hmi.tools.Calibration
 				{
 					MsgBox.Show(Translate.T("Failed to Store calibration data"), Translate.T("ERROR"));
 				}
-				if (!data.STORED && data.RESULT_OK)
+				if (!data.STORED && data.RESULT_OK && !data.Store(true))
 				{
-					data.Store(true);
+					return;
 				}
 				if (data.STORED || data.RESULT_OK)
 				{
@@ -1128,7 +1128,7 @@ namespace SuperSverker.hmi.tools.Calibration
 			}
 			try
 			{
-				if (num > 0)
+				if (num4 > 0)
 				{
 					value = Convert.ToInt32(num / num4);
 				}
@@ -1258,7 +1258,11 @@ namespace SuperSverker.hmi.tools.Calibration
 		{
 			if (!parent.theDMM.CONNECTED && buttonNext1.Enabled)
 			{
-				double num = Convert.ToDouble(textBoxManualValue.Text);
+				double num;
+				if (!double.TryParse(textBoxManualValue.Text, out num))
+				{
+					return;
+				}
 				num = data.IncreaseValue(num, speed);
 				string format = "F" + data.NUMBER_OF_FORMAT_DIGITS_MANUAL_FIELD;
 				textBoxManualValue.Text = num.ToString(format);
@@ -1269,7 +1273,11 @@ namespace SuperSverker.hmi.tools.Calibration
 		{
 			if (!parent.theDMM.CONNECTED && buttonNext1.Enabled)
 			{
-				double num = Convert.ToDouble(textBoxManualValue.Text);
+				double num;
+				if (!double.TryParse(textBoxManualValue.Text, out num))
+				{
+					return;
+				}
 				num = data.DecreaseValue(num, speed);
 				string format = "F" + data.NUMBER_OF_FORMAT_DIGITS_MANUAL_FIELD;
 				textBoxManualValue.Text = num.ToString(format);
