@@ -1035,12 +1035,12 @@ namespace SuperSverker.hmi.tools.Calibration
                         session.StopTestSession();
                     }
                     // Data is stored only once, and only for a run that passed. The pass or fail
-                    // report is shown when data is stored or the result is OK.
+                    // report is shown only when data is stored.
                     if (!data.STORED && data.RESULT_OK)
                     {
                         Store();
                     }
-                    if (data.STORED || data.RESULT_OK)
+                    if (data.STORED)
                     {
                         this.InvokeIfRequired(e =>
                         {
