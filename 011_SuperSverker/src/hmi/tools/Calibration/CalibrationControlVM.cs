@@ -1178,7 +1178,7 @@ namespace SuperSverker.hmi.tools.Calibration {
       }
       value = value + Diff;
       if (value > 305000000) {
-        value = 305000;
+        value = 305000000;
       }
       return value;
     }
@@ -1214,7 +1214,10 @@ namespace SuperSverker.hmi.tools.Calibration {
     /// </summary>
     public void Increase(int speed) {
       if (!parent.theDMM.CONNECTED && buttonNext1.Enabled) {
-        double Value = Convert.ToDouble(textBoxManualValue.Text);
+        double Value;
+        if (!double.TryParse(textBoxManualValue.Text, out Value)) {
+          return;
+        }
         Value = data.IncreaseValue(Value, speed);
         string format = "F" + data.NUMBER_OF_FORMAT_DIGITS_MANUAL_FIELD;
         textBoxManualValue.Text = Value.ToString(format);
@@ -1222,7 +1225,10 @@ namespace SuperSverker.hmi.tools.Calibration {
     }
     public void Decrease(int speed) {
       if (!parent.theDMM.CONNECTED && buttonNext1.Enabled) {
-        double Value = Convert.ToDouble(textBoxManualValue.Text);
+        double Value;
+        if (!double.TryParse(textBoxManualValue.Text, out Value)) {
+          return;
+        }
         Value = data.DecreaseValue(Value, speed);
         string format = "F" + data.NUMBER_OF_FORMAT_DIGITS_MANUAL_FIELD;
         textBoxManualValue.Text = Value.ToString(format);
