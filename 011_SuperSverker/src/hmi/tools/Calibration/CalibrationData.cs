@@ -67,7 +67,7 @@ namespace SuperSverker.hmi.tools.Calibration
             // the device named by name to answer; on failure the fields keep their defaults.
             GetCalibrationDateTime();
             // If the major version read fails, MajorVersionString stays null and VERSION_STRING
-            // will throw.
+            // returns an empty string.
             GetGeneratorVersion();
         }
 
@@ -444,6 +444,10 @@ namespace SuperSverker.hmi.tools.Calibration
                 // A major version starting with R or r is shown on its own, without the minor
                 // part. The check is on the first character only, and it throws if the string is
                 // empty.
+                if (MajorVersionString == null)
+                {
+                    return string.Empty;
+                }
                 if (MajorVersionString.Substring(0, 1).Equals("R") || MajorVersionString.Substring(0, 1).Equals("r"))
                 {
                     return MajorVersionString;
