@@ -180,6 +180,7 @@ namespace SuperSverker.hmi.tools.Calibration
             catch
             {
                 MsgBox.Show("Failed to write  " + FileNameBase + "_A.XML", "ERROR");
+                return;
             }
 
             //Step3: Delete old _B.XML calibration file if it exists
