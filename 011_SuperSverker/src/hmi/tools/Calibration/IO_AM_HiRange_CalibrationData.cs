@@ -369,9 +369,9 @@ namespace SuperSverker.hmi.tools.Calibration
             int valueToSetConverted = Convert.ToInt32(Math.Round((Convert.ToDouble(valueToset) / 1000.0), 0));
             valueToSetConverted = (valueToSetConverted > MAX_TO_GENERATE) ? MAX_TO_GENERATE : valueToSetConverted;
        
-            // Only the first test point performs the full generator start-up; every later test
-            // point only updates the amplitude and relies on that earlier setup.
-            if (currentTest.Equals(MEASURE_TYPE.RANGE_1_POS_BEF) || currentTest.Equals(MEASURE_TYPE.RANGE_1_POS_AFT))
+            // The first test point, and the first test point after a range change, perform the full
+            // generator start-up; every other test point only updates the amplitude.
+            if (currentTest.Equals(MEASURE_TYPE.RANGE_1_POS_BEF) || currentTest.Equals(MEASURE_TYPE.RANGE_1_POS_AFT) || rangeChanged)
             {              
                 //generate            
                 System.Threading.Thread.Sleep(500);
