@@ -218,10 +218,13 @@ namespace SuperSverker.hmi.tools.Calibration
         public override bool CALIBRATION_PASSED
         {
             // Checks this test and the one just before it, which are the positive and negative
-            // tests of one range when the current test is a negative one. For a positive test the
-            // pair reaches back into the previous range, and for RANGE_1_POS_BEF (index 0) the
-            // index becomes -1 and throws.
-            get { return (PassFail[(int)currentTest] && PassFail[(int)currentTest - 1]); }
+            // tests of one range when the current test is a negative one. For a positive test only
+            // its own result is checked.
+            get
+            {
+                int i = (int)currentTest;
+                return (i % 2 == 0) ? PassFail[i] : (PassFail[i] && PassFail[i - 1]);
+            }
         }
         public override bool PASSED
         {
