@@ -222,6 +222,7 @@ namespace SuperSverker.hmi.tools.Calibration
             // Just for clean-up
             SuperSverker.USBWatcher.Instance.UsbConnectedEvent -= new EventHandler<UsbNotification>(USBWatcher_UsbConnectedEvent);
             SuperSverker.USBWatcher.Instance.UsbDisconnectedEvent -= new EventHandler<UsbNotification>(USBWatcher_UsbDisconnectedEvent);
+            base.Dispose(disposing);
         }
 
         #region Windows Form Designer generated code
