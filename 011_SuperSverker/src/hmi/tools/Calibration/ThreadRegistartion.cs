@@ -66,7 +66,10 @@ namespace SuperSverker.hmi.tools.Calibration
 
         public void Add(Object thId, String name)
         { 
-	        threadList.Add(thId, name);
+	        lock (threadList)
+	        {
+	            threadList.Add(thId, name);
+	        }
         }
 
 
@@ -77,15 +80,21 @@ namespace SuperSverker.hmi.tools.Calibration
         {
             String threadName = null;
 
-            if (threadList.TryGetValue(thId, out threadName))
+            lock (threadList)
             {
-                threadList.Remove(thId);
+                if (threadList.TryGetValue(thId, out threadName))
+                {
+                    threadList.Remove(thId);
+                }
             }
         }
         
         public Int32 Count()
         {
-            return threadList.Count<KeyValuePair<Object,String>>();
+            lock (threadList)
+            {
+                return threadList.Count<KeyValuePair<Object,String>>();
+            }
         }
 
         /// <summary>
@@ -96,9 +105,12 @@ namespace SuperSverker.hmi.tools.Calibration
         {
             Dictionary<Object,String> items = new Dictionary<object,string>();
 
-            foreach (KeyValuePair<Object, String> pair in threadList)
+            lock (threadList)
             {
-                items.Add(pair.Key, pair.Value);
+                foreach (KeyValuePair<Object, String> pair in threadList)
+                {
+                    items.Add(pair.Key, pair.Value);
+                }
             }
 
             return items;
