@@ -288,7 +288,7 @@ namespace SuperSverker.hmi.tools
                 if (genSetupType == GeneratorSetupModeEnum.Parallel && gen.isSupply)
                 {
                     SetNextVoltageConnection = new Action(VoltageParallel);
-                    if (genU4_check.IsACNext == false)
+                    if (genU4_check != null && genU4_check.IsACNext == false)
                         m_NextVoltageImage = ImageFactory.GetImage("Voltage-parallel_600x200_DC.bmp");
                     else
                         m_NextVoltageImage = ImageFactory.GetImage("Voltage-parallel_600x200_AC.bmp");
@@ -303,7 +303,7 @@ namespace SuperSverker.hmi.tools
                 else if (genSetupType == GeneratorSetupModeEnum.Serial && gen.isSupply)
                 {
                     SetNextVoltageConnection = new Action(VoltageSerial);
-                    if (genU4_check.IsACNext == false)
+                    if (genU4_check != null && genU4_check.IsACNext == false)
                         m_NextVoltageImage = ImageFactory.GetImage("Voltage-serial_600x200_DC.bmp");
                     else
                         m_NextVoltageImage = ImageFactory.GetImage("Voltage-serial_600x200_AC.bmp");
@@ -318,7 +318,7 @@ namespace SuperSverker.hmi.tools
                 if (gen.isSupply)
                 {
                     SetNextVoltageConnection = new Action(VoltageNormal);
-                    if (genU4_check.IsACNext == false)
+                    if (genU4_check != null && genU4_check.IsACNext == false)
                         m_NextVoltageImage = ImageFactory.GetImage("Voltage-normal_600x200_DC.bmp");
                     else
                         m_NextVoltageImage = ImageFactory.GetImage("Voltage-normal_600x200_AC.bmp");
