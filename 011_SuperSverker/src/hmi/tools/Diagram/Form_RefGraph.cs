@@ -601,9 +601,13 @@ namespace SuperSverker.hmi.tools.Diagram
             if (referenceGraphData.Curves.Count < 3 || (sysSetup.EXPERT_MODE_ON_OFF == 1 && referenceGraphData.Curves.Count < 4) )
             {
                 changing = true;
-                // NewCurve may return null when the text does not parse. In that case a null entry
-                // is still added to Curves.
-                referenceGraphData.Curves.Add(this.NewCurve(true));
+                // NewCurve may return null when the text does not parse. In that case nothing
+                // is added to Curves.
+                ReferenceCurve curve = this.NewCurve(true);
+                if (curve != null)
+                {
+                    referenceGraphData.Curves.Add(curve);
+                }
                 if (referenceGraphData.Curves.Count < 3 || (sysSetup.EXPERT_MODE_ON_OFF == 1 && referenceGraphData.Curves.Count < 4))
                 {
                     this.btn_add.Enabled = true;
