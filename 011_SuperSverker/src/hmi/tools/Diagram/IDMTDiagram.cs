@@ -194,8 +194,10 @@ namespace SuperSverker.hmi.tools.Diagram
                 case Keys.Down: 
                 case ScaleDownKey: 
                     // Right, Down and the knob's scale down key shrink the time axis, so points
-                    // rise. scaleFactor has no lower limit here and can reach zero or go negative.
+                    // rise. scaleFactor is kept at scaleMin or above.
                     scaleFactor -= 0.1;
+                    if (scaleFactor < scaleMin)
+                        scaleFactor = scaleMin;
                     UpdateScale();
                     this.Refresh();
                     break;
@@ -618,6 +620,12 @@ namespace SuperSverker.hmi.tools.Diagram
             // Pads the bottom by 10% of the span, e.g. min 1000 and max 5000 give 600. It can go
             // below zero when the span exceeds ten times min.
             minX = IDMT_Measurements.minMeasXvalue == 0 ? 0 : IDMT_Measurements.minMeasXvalue * (1 + xMinFac - IDMT_Measurements.maxMeasXvalue / IDMT_Measurements.minMeasXvalue * xMinFac);
+            // With a zero span the range is padded from the value itself instead.
+            if (xMax == minX)
+            {
+                xMax = IDMT_Measurements.maxMeasXvalue * (1 + yMaxFac);
+                minX = IDMT_Measurements.minMeasXvalue * (1 - xMinFac);
+            }
         }
 
         private bool DrawGridLineX(Graphics gBmp, SolidBrush blackBrush, Pen p1, Pen p2, int x_value, int base10, int gridSize, int startAt)
