@@ -73,7 +73,7 @@ namespace SuperSverker.hmi.tools.Diagram
         {
             get
             {
-                if (index < 0 || index >= this.Count)
+                if (index < 0 || index >= m_GeneratorItems.Count)
                     return null;
 
                 // Positional access follows the dictionary's enumeration order, the same order
