@@ -54,6 +54,7 @@ namespace SuperSverker.hmi.tools.Diagram
         Curves.Add(new ReferenceCurve
         {
           DefTime = item.DefTime,
+          MinTime = item.MinTime,
           timeMultiplier = item.timeMultiplier,
           i_set = item.i_set,
           I_max = item.I_max,
