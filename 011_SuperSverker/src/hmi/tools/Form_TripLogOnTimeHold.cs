@@ -597,10 +597,9 @@ namespace SuperSverker.hmi.tools {
                                     }
 
                                     // Outside expert mode, the last qualifying curve overwrites
-                                    // the time instead of keeping the minimum. Because of operator
-                                    // precedence, an under curve qualifies even when it is not in
-                                    // use.
-                                    if (logDiagramForm.diagram.referenceGraphData.Curves[p].inUse && (logDiagramForm.diagram.referenceGraphData.Curves[p].i_set <= x_value && logDiagramForm.diagram.referenceGraphData.Curves[p].type != ReferenceCurveType.Definite_Time_Under) || (logDiagramForm.diagram.referenceGraphData.Curves[p].type == ReferenceCurveType.Definite_Time_Under) && (logDiagramForm.diagram.referenceGraphData.Curves[p].i_set >= x_value))
+                                    // the time instead of keeping the minimum. Only curves in use
+                                    // qualify.
+                                    if (logDiagramForm.diagram.referenceGraphData.Curves[p].inUse && ((logDiagramForm.diagram.referenceGraphData.Curves[p].i_set <= x_value && logDiagramForm.diagram.referenceGraphData.Curves[p].type != ReferenceCurveType.Definite_Time_Under) || (logDiagramForm.diagram.referenceGraphData.Curves[p].type == ReferenceCurveType.Definite_Time_Under && logDiagramForm.diagram.referenceGraphData.Curves[p].i_set >= x_value)))
 									{
 										minimum_time = temp_time;
 									}
@@ -708,7 +707,7 @@ namespace SuperSverker.hmi.tools {
 		{
 			if (ResetVisibleAtExit) tl.SetAllVisible();
 			DialogResult = DialogResult.OK;
-            // Only this close path hands the knob back.
+            // This close path hands the knob back.
             SShw.CaptureKnob(old_knob_hwnd);
 			Close();
 		}
@@ -717,6 +716,7 @@ namespace SuperSverker.hmi.tools {
         {
             if (ResetVisibleAtExit) tl.SetAllVisible();
             DialogResult = DialogResult.OK;
+            SShw.CaptureKnob(old_knob_hwnd);
             Close();
         }
 
