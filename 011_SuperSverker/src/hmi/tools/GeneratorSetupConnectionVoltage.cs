@@ -83,9 +83,9 @@ namespace SuperSverker.hmi.tools
                     u4_DC_120x55.Enabled = true;
                     u4_DC_120x55.Selected = m_Connection.getVG4SupplyState();
                     AC_DC_60x55.Enabled = m_Connection.getVG4SupplyState();
-                    // Here the AC/DC button mirrors VG4SupplyTypeAC directly, while the enabled
-                    // branch below inverts it.
-                    AC_DC_60x55.Selected = m_Connection.VG4SupplyTypeAC;
+                    // As in the enabled branch below, the AC/DC button shows the inverse of
+                    // VG4SupplyTypeAC.
+                    AC_DC_60x55.Selected = !m_Connection.VG4SupplyTypeAC;
 
                 }
                 u_series_120x55.Enabled = false;
