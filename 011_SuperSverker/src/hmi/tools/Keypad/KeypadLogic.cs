@@ -39,7 +39,7 @@ namespace SuperSverker.hmi.tools.Keypad
         {
             // An empty field counts as 0; a non-numeric string throws here, since there is no
             // catch.
-            double oldValue = m_Ui.ValueString != "" ? Convert.ToDouble(m_Ui.ValueString) : 0;
+            double oldValue = m_Ui.ValueString != "" && m_Ui.ValueString != "-" ? Convert.ToDouble(m_Ui.ValueString) : 0;
             double newVal = m_Type.Property.GetUpdatedValue(movement, oldValue);
             
             if (m_Type.CheckLimits)
@@ -154,7 +154,7 @@ namespace SuperSverker.hmi.tools.Keypad
                     // Cuts the typed text to the length of the formatted value so digits beyond
                     // the allowed decimals are dropped. For example, "1.234" formatted to two
                     // decimals as "1.23" is cut to 5 characters.
-                    m_Ui.ValueString = resultString.Length < maxSizeString.Length ? resultString : resultString.Substring(0, maxSizeString.Length);
+                    m_Ui.ValueString = m_Type.Property == null || resultString.Length < maxSizeString.Length ? resultString : resultString.Substring(0, maxSizeString.Length);
                 }
             }
             else
