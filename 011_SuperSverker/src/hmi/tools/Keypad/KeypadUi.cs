@@ -491,7 +491,9 @@ namespace SuperSverker.hmi.tools.Keypad
         // Notifies the app about the current value and the on/off state of the supply
         public void SetVdcPower()
         {
-            if (!ValueString.IsNullOrEmpty())
+            double actionValue;
+            // Typed text carries a dot; a knob-adjusted value is formatted in the system culture.
+            if (!ValueString.IsNullOrEmpty() && (double.TryParse(this.ValueString, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out actionValue) || double.TryParse(this.ValueString, out actionValue)))
             {
                 UserActionEventArgs archive = new UserActionEventArgs();
                 archive.ApplicationName = "SUPPLY";
@@ -499,7 +501,7 @@ namespace SuperSverker.hmi.tools.Keypad
                 archive.Type = "SUPPLY";
                 archive.ActionState = m_Logic.IsVdcPowerOn == true ? "ON" : "OFF";
                 archive.ActionType = "Write";
-                archive.ActionValue = Convert.ToDouble(this.ValueString);
+                archive.ActionValue = actionValue;
                 if (ce != null)
                 {
                     ce(this, archive);
