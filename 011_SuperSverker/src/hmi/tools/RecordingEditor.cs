@@ -48,8 +48,8 @@ namespace SuperSverker.hmi.tools
         private SuperSverker.hmi.controls.buttons.DisableConfirmationButton changeButton;
 
         public RecordingEditor()
-            : this(null, true, null)
         {
+            this.InitializeComponent();
         }
 
         public RecordingEditor(Recording _recording, bool enableEditing, Album a)
@@ -89,12 +89,13 @@ namespace SuperSverker.hmi.tools
                     // With no storage album chosen yet, the operator must pick one first.
                     SelectReport();
 
-                    // If the operator still picks none, the dialog cancels and closes at once.
+                    // If the operator still picks none, the dialog cancels and closes as soon as it is shown.
                     // Returning here matters because UpdateAlbumInfo below reads album.Head.
                     if (album == null)
                     {
                         this.DialogResultSet(DialogResult.Cancel);
                         CloseDlg();
+                        this.Load += delegate { this.DialogResultSet(DialogResult.Cancel); CloseDlg(); };
                         return;
                     }
                 }
@@ -269,6 +270,7 @@ namespace SuperSverker.hmi.tools
             {
                 components.Dispose();
             }
+            base.Dispose(disposing);
         }
 
         private void InitializeComponent()
