@@ -22,6 +22,7 @@ namespace SuperSverker.hmi.tools
 
             USBWatcher.Instance.UsbConnectedEvent -= new System.EventHandler<UsbNotification>(USBWatcher_UsbConnectedEvent);
             USBWatcher.Instance.UsbDisconnectedEvent -= new System.EventHandler<UsbNotification>(USBWatcher_UsbDisconnectedEvent);
+            base.Dispose(disposing);
         }
 
         #region Windows Form Designer generated code
