@@ -17,6 +17,7 @@ namespace SuperSverker.hmi.tools
             {
                 components.Dispose();
             }
+            base.Dispose(disposing);
         }
 
         #region Component Designer generated code
