@@ -372,6 +372,11 @@ namespace SuperSverker.hmi.tools
                 {
                     string buildText, versionText, imageInfo;
                     GetSoftwareRevisionTexts(out buildText, out versionText, out imageInfo);
+                    if (imageInfo != null)
+                    {
+                        labelImage.Visible = true;
+                        labelImage.Text = imageInfo;
+                    }
 
 
                     try
