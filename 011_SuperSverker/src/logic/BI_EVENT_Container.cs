@@ -334,7 +334,7 @@ namespace SuperSverker.logic
                             uint fft_fault_status_mask = firstTrip.BI_MASK & FAULT_STATUS_MASK;
                             if ((be.EVENT_TYPE != BI_EVENT_Element.BI_EVENT_TYPE.TRIP) &&
                                 ((fault_status_mask & fft_fault_status_mask)!= 0) &&
-                                (Math.Abs(be.TIME_STAMP - firstTrip.TIME_STAMP) < 500)) // 500ms
+                                (Math.Abs((long)be.TIME_STAMP - (long)firstTrip.TIME_STAMP) < 500)) // 500ms
                             {
                                 multipleEvents = true;
                                 break;
@@ -356,7 +356,7 @@ namespace SuperSverker.logic
                                 BI_EVENT_Element newBE = new BI_EVENT_Element(be.BI_MASK, be.TIME_STAMP, be.STATUS, be.EVENT_TYPE);
                                 uint fault_status_mask = be.BI_MASK & FAULT_STATUS_MASK;
                                 if ((firstTrip != null) &&
-                                    (Math.Abs(be.TIME_STAMP - firstTrip.TIME_STAMP) < 500) &&
+                                    (Math.Abs((long)be.TIME_STAMP - (long)firstTrip.TIME_STAMP) < 500) &&
                                     ((firstTrip.BI_MASK & FAULT_STATUS_MASK & fault_status_mask) != 0)){
                                     // Trips that overlap the first trip are dropped here; the
                                     // merged trip is rebuilt from the matching events below.
