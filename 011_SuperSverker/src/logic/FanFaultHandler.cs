@@ -32,6 +32,7 @@ namespace SuperSverker.logic
             // Runs above normal priority so the outputs are stopped promptly even while the UI
             // thread is busy.
             FfThread.Priority = ThreadPriority.AboveNormal;
+            FfThread.IsBackground = true;
             FfThread.Start();
 
         }
