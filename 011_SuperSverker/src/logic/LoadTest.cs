@@ -68,7 +68,8 @@ namespace SuperSverker.logic
 			// Relies on LoadMachineConfig having run first; otherwise the static flags keep their
 			// defaults or a previous test's values.
 			configChanged = ConfigChanged; // inform baseseassion
-			// Errors while writing generator data are swallowed and the result is always 0.
+			// Errors while writing generator data are not rethrown; the result is 0 on success
+			// and -1 on error.
 			try
 			{
 				LoadGeneratorData(rptTest, ResetU4);
@@ -77,6 +78,7 @@ namespace SuperSverker.logic
 			{
 				string err = exc.Message;
 				err += exc.StackTrace;
+				return -1;
 			}
 			return 0;
 		}
