@@ -79,7 +79,7 @@ namespace SuperSverker.logic
 		{
 			// Two or more upper-case hex digits, e.g. 0x0106 shows as "106".
 			get { return Property.trip_source.ToString("X02"); }
-			set { Property.trip_source = 0; }
+			set { Property.trip_source = Convert.ToUInt16(value, 16); }
 		}
 		public String STATE_NAME
 		{
