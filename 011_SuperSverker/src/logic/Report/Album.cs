@@ -363,9 +363,13 @@ namespace SuperSverker.logic.Report
                         if (Path.GetExtension(f).ToLower().Equals(".s9r"))
                         {
                             FileSection fs = new FileSection(f);
-                            Recording r = new Recording();
-                            r.Transfer(fs);
-                            _recLst.Add(r);
+                            Section sec = fs.GetSection("TEST");
+                            if (sec != null)
+                            {
+                                Recording r = new Recording();
+                                r.Transfer(sec);
+                                _recLst.Add(r);
+                            }
                         }
                     }
                     _recLst.Sort();
