@@ -67,7 +67,10 @@ namespace SuperSverker.logic.Report
             int bt = Environment.TickCount;
             if (mode == Mode.Head)
             {
-                foreach (string dir in Directory.GetDirectories(directory))
+                string[] dirs;
+                try { dirs = Directory.GetDirectories(directory); }
+                catch (Exception ex) { Logger.LoggW("AlbumLoader: " + ex.Message); dirs = new string[0]; }
+                foreach (string dir in dirs)
                 {
                     string dname = System.IO.Path.GetFileName(dir);
                     if (dname[0] == '~')
