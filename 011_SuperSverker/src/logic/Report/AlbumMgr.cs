@@ -125,6 +125,9 @@ namespace SuperSverker.logic.Report
                         tmp = tmp.Replace('\\', '_');
                         tmp = tmp.Replace('/', '-');
                         tmp = tmp.Replace('.', '_');
+                        tmp = tmp.Replace(':', '_');
+                        tmp = tmp.Replace('?', '_');
+                        tmp = tmp.Replace('*', '_');
                         int irc;
                         while ((irc = tmp.IndexOfAny(Path.GetInvalidPathChars())) > -1)
                             tmp = tmp.Replace(tmp[irc], '_');
@@ -316,7 +319,18 @@ namespace SuperSverker.logic.Report
                 a.Save();
                 _collection.Add(ah);
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                try
+                {
+                    if (Directory.Exists(dir))
+                        Directory.Delete(dir, true);
+                }
+                catch (Exception) { }
+                string msg = T.T("Failed to import test file!");
+                msg += Environment.NewLine + ah.IdText1 + Environment.NewLine;
+                SverkerMessageBox.Show(msg);
+            }
         }
         #endregion USB support
 
