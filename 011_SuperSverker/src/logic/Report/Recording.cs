@@ -238,16 +238,16 @@ namespace SuperSverker.logic.Report
 			// The conditions read the fields, not the properties, because the property getters
 			// create objects and would make every section look present.
 			TransferSubSection(sec, "MACHINE_CONFIG",
-				(_machineConfig != null), MachineConfig.Transfer);
+				(_machineConfig != null), delegate(Section s) { MachineConfig.Transfer(s); });
 
 			TransferSubSection(sec, "SETTINGS",
-                (_recSettings != null), RecSettings.Transfer);
+                (_recSettings != null), delegate(Section s) { RecSettings.Transfer(s); });
 
 			TransferSubSection(sec, "RESULT", 
-                (_recResult != null), RecResult.Transfer);
+                (_recResult != null), delegate(Section s) { RecResult.Transfer(s); });
 
             TransferSubSection(sec, "EVENT_RESULT",
-                (_recEventResult != null), RecEventResult.Transfer);
+                (_recEventResult != null), delegate(Section s) { RecEventResult.Transfer(s); });
 
 			// The VAM and Timer properties create empty objects when the section is absent; the
 			// Has checks keep those from being written.
