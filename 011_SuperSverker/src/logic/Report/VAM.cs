@@ -55,8 +55,8 @@ namespace SuperSverker.logic.Report
         {
             // The null checks run before the property is read, so an absent meter is only written
             // when it already exists.
-            Recording.TransferSubSection(sec, "VOLTMETER", (_voltMeter != null), VoltMeter.Transfer);
-            Recording.TransferSubSection(sec, "AMPMETER", (_ampMeter != null), AmpMeter.Transfer);
+            Recording.TransferSubSection(sec, "VOLTMETER", (_voltMeter != null), s => VoltMeter.Transfer(s));
+            Recording.TransferSubSection(sec, "AMPMETER", (_ampMeter != null), s => AmpMeter.Transfer(s));
 
             // The last argument appears to set decimal places, two for cos phi and one for the
             // other values.
