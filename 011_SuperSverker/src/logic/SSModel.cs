@@ -423,8 +423,7 @@ namespace SuperSverker.logic
                 session.TripPanelUpdateHandler += this.currentTestSession_TripPanelUpdateEventHandler;
                 session.SystemErrorEventHandler += this.currentTestSession_SystemErrorEventHandler;
                 this.currentTestSession = session;
-                // The error thread is only started on the first creation path. A session created
-                // when switching applications does not get this call here.
+                // The error thread is started for every newly created session.
                 session.StartErrorThread();
             }
             else if (!current_application.Equals(applicationName))
@@ -435,6 +434,7 @@ namespace SuperSverker.logic
                 session.SystemErrorEventHandler += this.currentTestSession_SystemErrorEventHandler;
                 session.TripPanelUpdateHandler += this.currentTestSession_TripPanelUpdateEventHandler;
                 this.currentTestSession = session;
+                session.StartErrorThread();
             }
 
             current_application = applicationName;
