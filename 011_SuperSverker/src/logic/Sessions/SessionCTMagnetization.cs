@@ -184,7 +184,7 @@ namespace SuperSverker.logic.Sessions
                         
             RawMeasurements = new Dictionary<string, RawMeasurement>();
             // RawMeasurements stays empty when the setup is not OK, so MeasureVoltageGenerators
-            // would divide by zero and Min would throw.
+            // would divide by zero.
             if (GeneratorSetupOk != GENERATOR_MODE.NOT_OK)
             {
                 RawMeasurements.Add("U1", new RawMeasurement());
@@ -505,9 +505,13 @@ namespace SuperSverker.logic.Sessions
 
         public void measProc()
         {
-            // Waits at most 10 ms before reporting the generator check result to the GUI; the
-            // thread then ends.
+            // Waits at least 10 ms, and until the GUI callback is assigned, before reporting the
+            // generator check result to the GUI; the thread then ends.
             autoResetEvent.WaitOne(10, false);
+            while (MessageToGuiAction == null && measThreadRunning)
+                autoResetEvent.WaitOne(10, false);
+            if (MessageToGuiAction == null)
+                return;
             if (GeneratorSetupOk == GENERATOR_MODE.NOT_OK)
             {
                 MessageToGuiAction(new Error { ErrorMessage = "GENERATOR_SETUP_NOT_OK", Data = (int)GENERATOR_MODE.NOT_OK });
@@ -721,7 +725,7 @@ namespace SuperSverker.logic.Sessions
                 Voltage += OutVoltage;
                 Current += OutCurrent;
             }
-            if (Validate && !Status.Contains(RawMeasurement.STATUS.CURRENT_READ_ERROR) && !Status.Contains(RawMeasurement.STATUS.VOLTAGE_READ_ERROR))
+            if (Validate && RawMeasurements.Count > 0 && !Status.Contains(RawMeasurement.STATUS.CURRENT_READ_ERROR) && !Status.Contains(RawMeasurement.STATUS.VOLTAGE_READ_ERROR))
             {
                 // Span errors need both a span above the absolute limit and more than 20% relative
                 // spread. Example: Vmin 10000 and Vmax 14000 gives span 4000 and deviation 0.4,
