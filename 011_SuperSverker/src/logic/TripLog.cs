@@ -96,6 +96,7 @@ namespace SuperSverker.logic
 			_trip = new List<TripLogEvent>();
 			_data = new List<object[]>();
 			_firstColLabel = rowName;
+			_col1LabelsLastRows = new List<string>();
 		}
 
 		/// <summary>
@@ -295,9 +296,9 @@ namespace SuperSverker.logic
 		/// </summary>
 		public void AddRow()
 		{
-			// A row is as wide as the visible columns at this time, while readers index it by full
-			// column position; calls to SetAllVisible or CondensedView change that width.
-			object[] temp = new object[VisibleColumns];
+			// A row is as wide as all defined columns, since readers index it by full column
+			// position whatever the visibility.
+			object[] temp = new object[_colDef.Count];
 			_data.Add(temp);
 			_inputIX = _data.Count - 1;
 		}
@@ -856,7 +857,7 @@ namespace SuperSverker.logic
 		{
 			get
 			{
-				if (Count < 1)
+				if (_trip.Count < 1)
 				{
 					return 0;
 				}
