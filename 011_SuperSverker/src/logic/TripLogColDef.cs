@@ -166,7 +166,7 @@ namespace SuperSverker.logic
 
                 // Values inside the list's range show the state text. Values past its end, or any
                 // value when there is no list, show as the plain number.
-                if (TripLog._stateConvertionList != null && val < TripLog._stateConvertionList.Count)
+                if (TripLog._stateConvertionList != null && val >= 0 && val < TripLog._stateConvertionList.Count)
                 {
                     return TripLog._stateConvertionList[val];
                 }
