@@ -41,6 +41,8 @@ namespace SverkerDLL.CANOpen
     {
       // Keeps only the 11 bits of a standard CAN id.
       canID = value & 0x7FF;
+      functionCode = (canID >> 7) & 0xF;
+      nodeid = new NodeID((canID >> 4) & 0x7, canID & 0xF);
     }
 
     /**
