@@ -888,6 +888,7 @@ namespace SverkerDLL.CANOpen {
                         angle = sdo_msg.MDH  * 1000 / 60.0;      	    
                     } else {
                         fetchMeasValues = false;
+                        try_again = false;
                         angle = txlen;
                     }                                        
                 } while(try_again);
@@ -1706,7 +1707,7 @@ namespace SverkerDLL.CANOpen {
             int ret = cmd.SendSDO();
             if (ret != 0)
             {
-                value = cmd.CanSDO.MDH / 1000 + cmd.CanSDO.MDH % 1000;
+                value = cmd.CanSDO.MDH / 1000.0;
             }
             else
             {
