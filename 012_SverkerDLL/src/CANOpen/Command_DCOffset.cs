@@ -35,7 +35,7 @@ namespace SverkerDLL.CANOpen
                 {
                     // Rounded to three decimals, then scaled, e.g. "1.2345" becomes 1.235 and then
                     // 1235.
-                    data = (Int32)(Math.Round(Convert.ToDouble(para1), 3) * 1000);
+                    data = (Int32)(Math.Round(Convert.ToDecimal(Convert.ToDouble(para1)), 3, MidpointRounding.AwayFromZero) * 1000);
                 }
 
                 canid = new CanID(0x0C, nodeid);
