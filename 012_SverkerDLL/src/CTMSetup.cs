@@ -26,7 +26,9 @@ namespace SverkerDLL
 
         public string LoadCTMFromReg(string name, string defaultState)
         {
-            RegistryKey regKey = Registry.LocalMachine.CreateSubKey(CT_MAG_DEVICE + @"\" + "CTMagnetization");
+            RegistryKey regKey = Registry.LocalMachine.OpenSubKey(CT_MAG_DEVICE + @"\" + "CTMagnetization");
+            if (regKey == null)
+                return defaultState;
 
             // Returns defaultState when the value is missing; the cast throws if the stored value
             // is not a string.
