@@ -55,7 +55,7 @@ namespace SverkerDLL
 			RegistryKey hKey;
 			Object rv;
 
-			hKey = Registry.LocalMachine.CreateSubKey(sPath);
+			hKey = Registry.LocalMachine.OpenSubKey(sPath);
 
 			if (hKey != null)
 			{
