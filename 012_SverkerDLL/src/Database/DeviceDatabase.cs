@@ -1105,7 +1105,7 @@ namespace SverkerDLL.Database
                 {
                     generator.ACTIVE = active;
                     generator.MODE = mode;
-                    generator.CONNECTED_DEVICES = 0;
+                    generator.CONNECTED_DEVICES = (int)boardsConnected;
                     generator.IS_SUPPLY = supply;
                     break;
                 }
