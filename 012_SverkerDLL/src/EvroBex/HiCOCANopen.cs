@@ -129,25 +129,34 @@ namespace EvroBex
                                             new Thread(ThreadProc),
                                             null) == null);
 
-            Assert(HiCOCANOpenDriver());
+            try
+            {
+                Assert(HiCOCANOpenDriver());
 
-            Assert(HiCOCANOpen(0));
-            Assert(HiCOCANSetBaud(0, HiCOCAN_BAUD1M), 0);
+                Assert(HiCOCANOpen(0));
+                Assert(HiCOCANSetBaud(0, HiCOCAN_BAUD1M), 0);
 
-            // The acceptance filter on channel 0 passes only identifiers whose top bits match 0x58
-            // in the masked positions, which keeps the SDO reply range (0x580 + node) and drops
-            // other traffic before Read has to skip it.
-            UInt32 code = 0x58000000;
-            UInt32 MASK = 0x78000000;
-            // The driver takes the mask register inverted, so ~MASK marks the bits that must match
-            // the code.
-            Assert(HiCOCANSetAcceptMask(0, HiCOCAN_FILTERMODE_SINGLE, code, ~MASK));
+                // The acceptance filter on channel 0 passes only identifiers whose top bits match 0x58
+                // in the masked positions, which keeps the SDO reply range (0x580 + node) and drops
+                // other traffic before Read has to skip it.
+                UInt32 code = 0x58000000;
+                UInt32 MASK = 0x78000000;
+                // The driver takes the mask register inverted, so ~MASK marks the bits that must match
+                // the code.
+                Assert(HiCOCANSetAcceptMask(0, HiCOCAN_FILTERMODE_SINGLE, code, ~MASK));
 
-            Assert(HiCOCANStart(0));
+                Assert(HiCOCANStart(0));
 
-            Assert(HiCOCANOpen(1));
-            Assert(HiCOCANSetBaud(1, HiCOCAN_BAUD1M), 1); // no filtering needed
-            Assert(HiCOCANStart(1));
+                Assert(HiCOCANOpen(1));
+                Assert(HiCOCANSetBaud(1, HiCOCAN_BAUD1M), 1); // no filtering needed
+                Assert(HiCOCANStart(1));
+            }
+            catch
+            {
+                HiCOCANCloseDriver();
+                thread = null;
+                throw;
+            }
 
             thread.Name = ToString();
             thread.IsBackground = true;
@@ -319,8 +328,11 @@ namespace EvroBex
             Read(0, ref msg, 2000, (SDOTX | node), 0x43);
 
             // Convert to value
-            return (msg.data7 << 24 | msg.data6 << 16
+            int value = (msg.data7 << 24 | msg.data6 << 16
                                     | msg.data5 << 8 | msg.data4);
+            // Bits 2 and 3 of the command byte give the number of bytes that hold no data.
+            int unused = (msg.data0 >> 2) & 3;
+            return unused == 0 ? value : value & ((1 << (8 * (4 - unused))) - 1);
         }
 
         // DownloadExpedited
@@ -379,7 +391,9 @@ namespace EvroBex
                         if (msg.id != id) break;
                         // A matching identifier with an unexpected command byte, such as an abort
                         // reply, is reported as an argument error rather than retried.
-                        if (msg.data0 != data0)
+                        // An expedited upload reply that states a smaller size is accepted as well.
+                        if (msg.data0 != data0
+                            && !(data0 == 0x43 && (msg.data0 & 0xF3) == 0x43))
                             throw new ArgumentException();
                         return;
                     default:
