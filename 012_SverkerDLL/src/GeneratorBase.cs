@@ -370,7 +370,7 @@ namespace SverkerDLL
         {
             // A different worksheet is selected first without default data or forced dirty flags;
             // when it is already current it is sent as it stands.
-            if (currentWSNumber != wsNumber)
+            if (currentWSNumber != wsNumber || currentWS == null)
             {
                 setCurrentWorksheet(useDefaultData, wsNumber, setDirtyBit);
             }
