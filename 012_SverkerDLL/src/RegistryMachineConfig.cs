@@ -135,7 +135,7 @@ namespace SverkerDLL
 		{
 			get
 			{
-				defaultSetup.Reg2val();
+				supplySetup.Reg2val();
 				return supplySetup.OnOff;
 			}
 
