@@ -411,6 +411,11 @@ namespace SverkerDLL
                     // Entries are 0 dc, 1 amplitude, 2 phase and 3 frequency, and they must be
                     // read before the next generator overwrites them.
                     SetupLimitPropertiesResidualVoltage(true, ws, gen.Generator_Setup.nameId);//sets the worksheet 3 properties
+                    if (rampingLimitsStringPropertyList.Count < 4)
+                    {
+                        allActive = false;
+                        continue;
+                    }
                     VGModule gm = new VGModule();
                     gm.Name = gen.NAME;
                     // Values here are already divided by 1000 and rounded, so unlike the worksheet
