@@ -365,7 +365,7 @@ namespace SverkerUtils.hmi
 
 		/// <summary>
 		/// The parameterless constructor leaves VM null, so the click handlers need this
-		/// constructor or a set VM.
+		/// constructor or a call to Bind.
 		/// </summary>
 		public BaseVAMConfig(VAMConfigViewModel vm) : this()
 		{
@@ -379,6 +379,7 @@ namespace SverkerUtils.hmi
 		/// </summary>
 		public void Bind(VAMConfigViewModel vm)
 		{
+			VM = vm;
 			RangePanel.Visible = vm.RangeAvail;
 			HoldOnTripPanel.Visible = vm.TripHoldAvail;
 			HoldOnStopPanel.Visible = vm.StopHoldAvail;
@@ -408,7 +409,7 @@ namespace SverkerUtils.hmi
 			}
 			AutoCalButton.DataBindings.Add("Checked", vm, "AutoCalib", false, DataSourceUpdateMode.OnPropertyChanged);
 			
-			if (HoldOnTripPanel.Visible)
+			if (vm.TripHoldAvail)
 			{
 				TripHoldButton.DataBindings.Add("Checked", vm, "TripHold", false, DataSourceUpdateMode.OnPropertyChanged);
 			}
@@ -416,7 +417,7 @@ namespace SverkerUtils.hmi
 			{
 				Height -= HoldOnTripPanel.Height;
 			}
-			if (HoldOnStopPanel.Visible)
+			if (vm.StopHoldAvail)
 			{
 				StopHoldButton.DataBindings.Add("Checked", vm, "StopHold", false, DataSourceUpdateMode.OnPropertyChanged);
 			}
