@@ -114,12 +114,15 @@ namespace SverkerUtils.hmi
             OnPropertyChanged("DirEnabled");
             OnPropertyChanged("FilterVisible");
             OnPropertyChanged("ThresholdVisible");
+            OnPropertyChanged("CloseDir");
+            OnPropertyChanged("OpenDir");
+            OnPropertyChanged("ChangeDir");
         }
 
 
         public bool CloseDir
         {
-            get { return direction == Change.Close; }
+            get { return Direction == Change.Close; }
             // Only a true value that differs from the current state selects the direction; setting
             // false never clears it, so these act like radio buttons.
             set { Dir(value && (value != this.CloseDir), Change.Close); }
@@ -127,27 +130,27 @@ namespace SverkerUtils.hmi
 
         public bool OpenDir
         {
-            get { return direction == Change.Open; }
+            get { return Direction == Change.Open; }
             set { Dir(value && (value != this.OpenDir), Change.Open); }
         }
 
         public bool ChangeDir
         {
-            get { return direction == Change.Change; }
+            get { return Direction == Change.Change; }
             set { Dir(value && (value != this.ChangeDir), Change.Change); }
         }
 
         #endregion
 
         /// <summary>
-        /// Updates only the local direction field, not the settings, and raises no change
-        /// notification.
+        /// Sets the direction on the settings through the Direction property, which raises the
+        /// change notifications.
         /// </summary>
         private void Dir(bool updateFlag, Change bd)
         {
             if (updateFlag)
             {
-                 direction = bd;
+                 Direction = bd;
             }
         }
 
@@ -179,12 +182,11 @@ namespace SverkerUtils.hmi
         }
 
         /// <summary>
-        /// Reads the local sense field, which the Sense setter never updates, so this follows that
-        /// field and not the current sense mode.
+        /// Follows the current sense mode of the settings.
         /// </summary>
         public bool ThresholdVisible
         {
-            get { return (thresholdAvail && (sense == Sense.Flex)); }
+            get { return (thresholdAvail && (Sense == Sense.Flex)); }
         }
 
         #endregion
@@ -224,15 +226,14 @@ namespace SverkerUtils.hmi
         }
 
         /// <summary>
-        /// Writes the local fields back to the settings. Sense, direction and filter come from
-        /// local copies, so this overwrites any values set through the Sense, Direction and Filter
-        /// properties.
+        /// Writes the local fields back to the settings. Sense, direction and filter are taken from
+        /// the Sense, Direction and Filter properties, so the values set through them are kept.
         /// </summary>
         public void UpdateSource()
         {
-            BaseSettings.SenseMode = sense;
-            BaseSettings.Direction = direction;
-            BaseSettings.Filter = filter;
+            BaseSettings.SenseMode = Sense;
+            BaseSettings.Direction = Direction;
+            BaseSettings.Filter = Filter;
 
             if (StdSettings != null)
             {
