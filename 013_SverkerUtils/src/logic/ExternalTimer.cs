@@ -112,7 +112,7 @@ namespace SverkerUtils.logic
                 // The difference in event timestamps, in seconds, is converted to ticks (1e7 per
                 // second), and the counted wraparounds are then added.
                 double timerSpan = time - startTimeInSec;
-                Int64 sysTicksWraparounds = 10 * (span.Ticks / WRAPAROUND_TIME.Ticks) * WRAPAROUND_TIME.Ticks;
+                Int64 sysTicksWraparounds = wraparounds * WRAPAROUND_TIME.Ticks;
 
                 measuredTime = new TimeSpan((Int64)(timerSpan * 10000000 + sysTicksWraparounds));
             }
