@@ -32,7 +32,26 @@ namespace SverkerUtils.logic
 
         public string Format(string format, object arg, IFormatProvider formatProvider)
         {
-            double val = Convert.ToDouble(arg);
+            double val;
+            string text = arg as string;
+            if (text != null)
+            {
+                if (!double.TryParse(text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.CurrentCulture, out val))
+                {
+                    return text;
+                }
+            }
+            else
+            {
+                TypeCode code = Convert.GetTypeCode(arg);
+                if (code < TypeCode.Boolean || code == TypeCode.Char || code > TypeCode.Decimal)
+                {
+                    IFormattable formattable = arg as IFormattable;
+                    if (formattable != null) return formattable.ToString(format, formatProvider);
+                    return arg == null ? string.Empty : arg.ToString();
+                }
+                val = Convert.ToDouble(arg);
+            }
             return val.ToString(Format(val), formatProvider);
         }
 
