@@ -294,6 +294,7 @@ namespace Halloween
                     {
                         // Stop with 30%
                         pwm_speed = 30 * pwm_fan_percentage;
+                        fan_avg_speed = (GetFanSpeed(0) + GetFanSpeed(1)) / 2;
                         pwm_duty_cycle = pwm_speed / fan_speed_resolution;
                         if (pwm_duty_cycle > 15) pwm_duty_cycle = 15;
                         set_pwm_value(ref pwm_speed, ref fan_avg_speed, ref pwm_duty_cycle);
