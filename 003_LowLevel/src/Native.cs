@@ -65,7 +65,7 @@ namespace LowLevel {
 							}
 
 							if (Match(line, @"^""(?<valueName>.*)""=dword:(?<value>.*)$", out match)) {
-								Registry.SetValue(keyName, match.Result("${valueName}"), uint.Parse(match.Result("${value}"), System.Globalization.NumberStyles.HexNumber), RegistryValueKind.DWord);
+								Registry.SetValue(keyName, match.Result("${valueName}"), unchecked((int)uint.Parse(match.Result("${value}"), System.Globalization.NumberStyles.HexNumber)), RegistryValueKind.DWord);
 								continue;
 							}
 
