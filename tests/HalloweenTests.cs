@@ -115,6 +115,22 @@ public class HalloweenTests : IDisposable
             Assert.Equal(new byte[] { 0, 7, 255 }, k.GetValue("Bin"));
         }
     }
+
+    [Fact]
+    public void RegLoadRestoresANegativeDword()
+    {
+        // SaveReg2File writes a DWORD unsigned, so -2 stands in the file as 4294967294.
+        string b = TempBase();
+        SetValues("sys");
+        using (RegistryKey k = Registry.LocalMachine.CreateSubKey(Key))
+            k.SetValue("Minus", -2, RegistryValueKind.DWord);
+        new SaveReg2File(Key, b + ".txt").Save();
+        Registry.LocalMachine.DeleteSubKeyTree(Key);
+
+        new RegLoad(b);
+        Assert.Equal(-2, Read("Minus"));
+        Assert.Equal("sys", Read("Source"));
+    }
 }
 
 /// <summary>Halloween's CAN and fan jobs against the boards' stand-in (CAN_BUS).</summary>

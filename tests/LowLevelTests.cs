@@ -122,4 +122,17 @@ public class LowLevelTests
             }
         }
     }
+
+    [Fact]
+    public void HexRecordOf32WordsIsLoaded()
+    {
+        ushort[] data = new ushort[32];
+        for (int i = 0; i < data.Length; i++) data[i] = (ushort)(0x200 + i);
+        F28069Memory image = new F28069Memory(WriteHex(
+            HexRecord.Format(0, HexRecord.ELA, 0x003D),
+            HexRecord.Format(0x8100, HexRecord.DATA, data),
+            HexRecord.Format(0, HexRecord.EOF)));
+        Assert.Equal(32, image.Count);
+        Assert.Equal(0x21F, image[0x3D811F]);
+    }
 }
