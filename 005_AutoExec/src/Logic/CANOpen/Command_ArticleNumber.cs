@@ -22,12 +22,10 @@ namespace AutoExec.Logic.CANOpen
             string peripheral = strArr[2].ToUpper();
             string dummyData = "";
             UInt16 instance = Convert.ToUInt16(strArr[4]);
-            // The cast result is used before the null check below, so an unknown peripheral with
-            // instance 0 throws there.
             nodeid = (NodeID)systemDic.GetNodeID(peripheral);
 
             //Check if the node is SCU/SMU
-            if (instance == 0)
+            if (instance == 0 && nodeid != null)
             {
                 uint tmpInstance = nodeid.INSTANCE;
                 string tmpName = nodeid.NAME;

@@ -26,9 +26,9 @@ namespace AutoExec.Logic.CANOpen
             nodeid = (NodeID)systemDic.GetNodeID(peripheral);
 
             //Check if the node is SCU/SMU
-            if (instance == 0)
+            if (instance == 0 && nodeid != null)
             {
-                // Throws on an unknown peripheral here, because the null check only comes later.
+                // Dereferences nodeid only when a node was found.
                 uint tmpInstance = nodeid.INSTANCE;
                 string tmpName = nodeid.NAME;
 

@@ -39,9 +39,9 @@ namespace AutoExec.Logic.CANOpen
             nodeid = (NodeID)systemDic.GetNodeID(peripheral);
 
             //Check if the node is SCU/SMU
-            if (instance == 0)
+            if (instance == 0 && nodeid != null)
             {
-                // Throws before the null check if the peripheral is unknown.
+                // Dereferences nodeid only when a node was found.
                 uint tmpInstance = nodeid.INSTANCE;
                 string tmpName = nodeid.NAME;
 

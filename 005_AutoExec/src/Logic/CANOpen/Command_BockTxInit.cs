@@ -26,9 +26,9 @@ namespace AutoExec.Logic.CANOpen
             nodeid = (NodeID)systemDic.GetNodeID(peripheral);
 
             //Check if the node is SCU/SMU
-            if (instance == 0)
+            if (instance == 0 && nodeid != null)
             {
-                // Dereferences nodeid before the null check below.
+                // Dereferences nodeid only when a node was found.
                 uint tmpInstance = nodeid.INSTANCE;
 
                 //create SCU node..

@@ -27,7 +27,7 @@ namespace AutoExec.Logic.CANOpen
             nodeid = (NodeID)systemDic.GetNodeID(peripheral);
 
             //Check if the node is SCU/SMU
-            if (instance == 0)
+            if (instance == 0 && nodeid != null)
             {
                 uint tmpInstance = nodeid.INSTANCE;
 

@@ -27,9 +27,9 @@ namespace AutoExec.Logic.CANOpen
             nodeid = (NodeID)systemDic.GetNodeID(peripheral);
 
             //Check if the node is SCU/SMU
-            if (instance0)
+            if (instance0 && nodeid != null)
             {
-                // Throws if GetNodeID returned null, because this runs before the null check.
+                // Dereferences nodeid only when a node was found.
                 uint instance = nodeid.INSTANCE;
                 string tmpName = nodeid.NAME;
                 

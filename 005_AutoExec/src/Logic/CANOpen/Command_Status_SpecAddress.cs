@@ -29,11 +29,11 @@ namespace AutoExec.Logic.CANOpen
             bool useUnknownId = Convert.ToBoolean(strArr[5]);
             nodeid = (NodeID)systemDic.GetNodeID(peripheral);
             //Check if the node is SCU/SMU
-            if (slaveNodeid <= 15)
+            if (slaveNodeid <= 15 && nodeid != null)
             {
                 UInt32 tmpType;
                 UInt32 tmpInstance = slaveNodeid;
-                // This dereferences nodeid before the null check below.
+                // Dereferences nodeid only when a node was found.
                 string tmpName = nodeid.NAME;
                 if (slaveNodeid == 0)
                 {

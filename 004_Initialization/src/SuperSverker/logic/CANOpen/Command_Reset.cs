@@ -23,7 +23,7 @@ namespace SuperSverker.logic.CANOpen
 
             nodeid = systemDic.GetNodeID(module);
 
-            if (configured_spec_address == 0)
+            if (configured_spec_address == 0 && nodeid != null)
             {
                 uint instance = nodeid.INSTANCE;
                 nodeid = new NodeID(configured_spec_address, instance);
