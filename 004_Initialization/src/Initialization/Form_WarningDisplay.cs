@@ -67,7 +67,7 @@ namespace Initialization
             }
 
 
-            SizeF size = G.MeasureString(fill, m_TextDisplay.Font);// how much size does it require
+            SizeF size = G.MeasureString(fill, m_TextDisplay.Font, win_width);// how much size does it require
 
             int win_height = (int)Math.Ceiling(size.Height);  // our new height
             // Caps the total height at 420 px, leaving at most 275 px for text with the sizes
