@@ -253,9 +253,9 @@ namespace AutoExec.Logic
                 SDOmsg.rx_length = can_msg.dlc;
                 SDOmsg.MDL = (uint)can_msg.MDL;
                 SDOmsg.MDH = (uint)can_msg.MDH;
-                // Bit 7 of byte 0 is set in the reply command, treated here as an abort/error
-                // response; rc becomes -2 whatever CAN_Send2 returned.
-                if ((SDOmsg.MDL & 0x80) == 0x80) { // got an error response message
+                // An abort reply (command 0x80) gives -2 whatever CAN_Send2 returned; block
+                // replies (0xA0) also have bit 7 set and are not errors.
+                if ((SDOmsg.MDL & 0xE0) == 0x80) { // got an error response message
                     rc = -2;
                 }
             }
