@@ -689,7 +689,7 @@ namespace SverkerDLL.CANOpen {
         public bool getGeneratorArticleNumber(string module, uint peripheralType, ref List<UInt32> boardData) {
             int used = 0, word = 0;
             bool ok = UploadSdo(ref used, module, OD_ARTICLE_NUMBER_INDEX, 0);
-            if (used > 0) {
+            if (ok && used > 0) {
                 for (uint i = 1; i <= used; i++) {
                     UploadSdo(ref word, module, OD_ARTICLE_NUMBER_INDEX, i);
                     boardData.Add((UInt32)word);
