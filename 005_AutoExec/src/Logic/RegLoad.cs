@@ -217,7 +217,7 @@ namespace AutoExec.Logic
                     uint dwordValue;
                     if (uint.TryParse(keyValue[0], out dwordValue))
                     {
-                        theValue = dwordValue;
+                        theValue = unchecked((int)dwordValue);
                     }
                     else
                     {
