@@ -196,4 +196,34 @@ public class AutoExecTests : IDisposable
         Assert.Equal(-sum & 0xffff, can.SdoUpload(9, 0x6303, 0));
         can.Close();
     }
+
+    [Fact]
+    public void AnAutoexecFileWithoutFtpElementMeansNoServer()
+    {
+        Write(Sd + "/VERSION.TXT", "200");
+        Write(Sd + "/SuperSverker/Starter.exe", "installed");
+        Write(Usb + "/AUTOEXEC.XML", "<Sverker900><Autoexec>"
+            + "<Setup_install forceHost=\"NO\" forceBoards=\"NO\" userAction=\"NO\" askHost=\"NO\" askBoards=\"NO\" />"
+            + "<Setup_backup removeRegBackup=\"NO\" keep=\"-\" /></Autoexec></Sverker900>");
+        Write(Usb + "/SoftwareUpgrade/Host/VERSION.TXT", "200");
+        int response;
+        string log = Upgrade(out response);
+        Assert.Contains("Host not upgraded", log);
+        Assert.Equal(UpgradeSW.RESPONSE_CONTINUE, response);
+    }
+
+    [Fact]
+    public void ANegativeDwordOfTheRegistryBackupIsLoaded()
+    {
+        // The backup writes a DWORD as its unsigned bits, so -1 reads 4294967295.
+        Write(Sd + "/UpgradeTest/Reg.txt", "HKEY_LOCAL_MACHINE\\SOFTWARE\\UpgradeTest\\Offset REG_DWORD: 4294967295\n"
+            + "HKEY_LOCAL_MACHINE\\SOFTWARE\\UpgradeTest\\Gain REG_DWORD: 7\n");
+        new AutoExec.Logic.RegLoad().loadReg(Sd + "/UpgradeTest/Reg");
+        using (RegistryKey k = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\UpgradeTest"))
+        {
+            Assert.Equal(-1, k.GetValue("Offset"));
+            Assert.Equal(7, k.GetValue("Gain"));
+        }
+        Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\UpgradeTest");
+    }
 }
