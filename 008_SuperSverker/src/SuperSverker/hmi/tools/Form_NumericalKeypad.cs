@@ -118,7 +118,7 @@ namespace SuperSverker.hmi.tools
         {
             // The inner Max stops a division by zero when two presses share one tick. The outer
             // Max keeps the step at least 1 when ticks exceed 500.
-            return Math.Max(500 / Math.Max(ticks, 1), 1);
+            return ticks < 0 ? 1 : Math.Max(500 / Math.Max(ticks, 1), 1);
         }
 
         public double Resolution
