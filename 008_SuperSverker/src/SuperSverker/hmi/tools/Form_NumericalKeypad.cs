@@ -101,7 +101,11 @@ namespace SuperSverker.hmi.tools
         private void button14_Click(object sender, EventArgs e)
         {
             // Cancel still parses and stores the typed value before closing.
-            Value = Double.Parse(label1.Text, provider);
+            double parsed;
+            if (Double.TryParse(label1.Text, NumberStyles.Float | NumberStyles.AllowThousands, provider, out parsed))
+            {
+                Value = parsed;
+            }
             DialogResult = DialogResult.Cancel;
             Close();
         }
