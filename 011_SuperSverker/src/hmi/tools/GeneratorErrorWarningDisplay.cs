@@ -62,12 +62,12 @@ namespace SuperSverker.hmi.tools
                 }
                 else
                 {
-                    // Scrolling needs keyboard focus on panelText, because the knob arrives as key
-                    // presses on that panel.
+                    // The form previews keys, so the knob keys are taken from the form's KeyDown
+                    // whichever control holds focus.
                     base.Focus();
                     panelText.Focus();
                     keyDownEvent = new KeyEventHandler(RotationKnobEventListener);
-                    panelText.KeyDown += keyDownEvent;
+                    KeyDown += keyDownEvent;
                 }
             }
             catch
@@ -165,7 +165,7 @@ namespace SuperSverker.hmi.tools
             // scrolling was set up.
             if (keyDownEvent != null)
             {
-                panelText.KeyDown -= keyDownEvent;
+                KeyDown -= keyDownEvent;
             }
             this.DialogResult = DialogResult.OK;
             Close();
