@@ -14,7 +14,7 @@ namespace AutoExec.Logic.CANOpen
     private uint functionCode;
     private NodeID nodeid;
     /// <summary>
-    /// Only the raw identifier is kept; FUNCCODE and NODEID stay unset with this constructor.
+    /// FUNCCODE and NODEID are taken from the raw identifier.
     /// </summary>
     public CanID(uint value)
     {
@@ -22,6 +22,8 @@ namespace AutoExec.Logic.CANOpen
       // bit 6-4 peripheral
       // bit 3-0 Instance number
       canID = (uint)(value & 0x7ff);
+      functionCode = (canID >> 7) & 0x0f;
+      nodeid = new NodeID(canID & 0x7f);
     }
 
     public CanID(uint functioncode, NodeID nodeid)

@@ -13,9 +13,10 @@ namespace SuperSverker.logic.CANOpen
 
         public CanID(UInt32 value)
         {
-            // Bits above the 11-bit range are dropped; FUNCCODE and NODEID stay unset with this
-            // constructor.
+            // Bits above the 11-bit range are dropped; FUNCCODE and NODEID are taken from the rest.
             canID = value & 0x7ff;
+            functionCode = (canID >> 7) & 0x0f;
+            nodeid = new NodeID((canID >> 4) & 0x07, canID & 0x0f);
         }
 
         public CanID(UInt32 functioncode, NodeID nodeid)
