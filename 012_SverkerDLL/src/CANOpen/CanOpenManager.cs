@@ -1749,7 +1749,7 @@ namespace SverkerDLL.CANOpen {
             double peakValue = value * 1.414;
             // RMS is converted to peak in thousandths. Example: 230 * 1.414 = 325.22, which
             // becomes 325220.
-            SetBoardAmplitude(module, true, 1, (int)(Math.Round(peakValue, 3) * 1000));
+            SetBoardAmplitude(module, true, 1, Convert.ToInt32(Math.Round(peakValue, 3) * 1000));
             SetBoardFrequency(module, 1, freq);
 
             int genModeState = Convert.ToInt32((GeneratorControlModes.GenMode_Inactive));
