@@ -403,7 +403,9 @@ namespace SuperSverker.hmi.applications
 
         private string LoadFromReg(string name, string defaultState) 
         {
-            Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("SOFTWARE\\Sverker900\\APP\\CT_MAGNETIZATION\\CTMagnetization");
+            Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Sverker900\\APP\\CT_MAGNETIZATION\\CTMagnetization");
+            if (key == null)
+                return defaultState;
             string state = (string)key.GetValue(name,defaultState);
             key.Close();
             return state;
