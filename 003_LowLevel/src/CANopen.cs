@@ -90,8 +90,8 @@ namespace LowLevel
         }
 
         /// <summary>
-        /// Expedited read; only a 4-byte response (0x43) is accepted, so shorter objects fail with
-        /// a plain Exception.
+        /// Expedited read; a response that states its size (0x43, or 0x47 to 0x4F for fewer bytes)
+        /// is accepted, and any other fails with a plain Exception.
         /// </summary>
         public int SdoUpload(int nodeId, int index, int subindex)
         {
@@ -113,8 +113,11 @@ namespace LowLevel
                     }
                     while (rxcanId != (CANopen.SDOTX | nodeId) || rxdata[1] != LOBYTE(LOWORD(index)) || rxdata[2] != HIBYTE(LOWORD(index)));
                     if (rxdata[0] == 0x80) throw new CANopenException(MAKELONG(MAKEWORD(rxdata[4], rxdata[5]), MAKEWORD(rxdata[6], rxdata[7])));
-                    if (rxdata[0] != 0x43) throw new Exception();
-                    return MAKELONG(MAKEWORD(rxdata[4], rxdata[5]), MAKEWORD(rxdata[6], rxdata[7]));
+                    if ((rxdata[0] & 0xF3) != 0x43) throw new Exception();
+                    int value = MAKELONG(MAKEWORD(rxdata[4], rxdata[5]), MAKEWORD(rxdata[6], rxdata[7]));
+                    // Bits 2 and 3 of the command byte give the number of bytes that hold no data.
+                    int unused = (rxdata[0] >> 2) & 3;
+                    return unused == 0 ? value : value & ((1 << (8 * (4 - unused))) - 1);
                 }
                 catch (TargetInvocationException e)
                 {
