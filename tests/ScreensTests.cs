@@ -103,4 +103,18 @@ public class ScreensTests
             Assert.True(selected("I_normal_120x55") && !selected("I_series_120x55") && !selected("I_parallel_120x55"));
         }
     }
+
+    [Fact]
+    public void GeneratorErrorDisplayScrollsMessagesThatOverflowWithTheKnob()
+    {
+        var messages = Enumerable.Range(1, 20).Select(i => "Message " + i).ToList();
+        using (var form = new GeneratorErrorWarningDisplay(4, messages, null))
+        {
+            form.Show();
+            Assert.Equal(0, form.panelText.AutoScrollPosition.Y);
+            // The knob's turn reaches the dialog as a key, which the form previews.
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { new KeyEventArgs(Keys.Down) });
+            Assert.Equal(-20, form.panelText.AutoScrollPosition.Y);
+        }
+    }
 }
