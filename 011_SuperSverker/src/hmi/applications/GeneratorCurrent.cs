@@ -107,7 +107,7 @@ namespace SuperSverker.hmi.applications {
                 }
                 else
                 {
-                    bp.Active = true;
+                    bp.Active = m_active;
                 }
             }
         }
