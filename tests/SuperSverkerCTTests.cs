@@ -228,4 +228,15 @@ public class SuperSverkerCTTests : IDisposable
             diagram.Dispose();
         }
     }
+
+    [Fact]
+    public void IecKneeLiesWhereASegmentMeetsTheRuleWithTheSegmentAfterIt()
+    {
+        // Sorted: 30 V 4 mA, 32 V 8 mA, 43 V 30 mA, 50 V 60 mA. The 32..43 V segment meets the
+        // 10 %/50 % rule with itself at 35 V, and with the 43..50 V segment at 41 V and 26 mA.
+        Measure(KneeType.IEC, new[] { new[] { 50, 0.06 }, new[] { 43, 0.03 }, new[] { 32, 0.008 }, new[] { 30, 0.004 } });
+        Assert.Equal(CTMState.KNEE_FOUND, CT.State);
+        Assert.Equal(41, CT.KneePoint.Voltage, 9);
+        Assert.Equal(0.026, CT.KneePoint.Current, 9);
+    }
 }
