@@ -876,7 +876,7 @@ namespace SuperSverker.hmi.tools.Calibration {
             }
           }
           if (!data.STORED && data.RESULT_OK) {
-            data.Store(true);
+            if (!data.Store(true)) return;
           }
           if (data.STORED || data.RESULT_OK) {
             data.TEST_READY = true;
