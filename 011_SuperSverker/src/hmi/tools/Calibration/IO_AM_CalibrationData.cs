@@ -145,11 +145,11 @@ namespace SuperSverker.hmi.tools.Calibration
         { get { return RangeDiff; } }
 
         /// <summary>
-        /// Pairs the current step with the one before it, so it assumes currentTest is a NEG step
-        /// (odd index); at index 0 it reads PassFail[-1] and throws.
+        /// Pairs a NEG step (odd index) with the POS step before it; a POS step is checked on its
+        /// own.
         /// </summary>
         public override bool CALIBRATION_PASSED
-        { get { return (PassFail[(int)currentTest] && PassFail[(int)currentTest - 1]); } }
+        { get { return (PassFail[(int)currentTest] && ((int)currentTest % 2 == 0 || PassFail[(int)currentTest - 1])); } }
 
         public override bool PASSED
         {
