@@ -835,7 +835,11 @@ namespace SuperSverker.hmi.tools.Diagram
 
                 changing = true;
                 ValidateValues();
-                referenceGraphData.Curves[lbx_Curves.SelectedIndex] = this.NewCurve(false);
+                ReferenceCurve curve = this.NewCurve(false);
+                if (curve != null)
+                {
+                    referenceGraphData.Curves[lbx_Curves.SelectedIndex] = curve;
+                }
                 this.lbx_Curves.Items.Clear();
                 changing = false;
                 FillLbxCurves(true);
