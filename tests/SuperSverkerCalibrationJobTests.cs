@@ -137,4 +137,19 @@ public class SuperSverkerCalibrationJobTests
         // The board holds the date of the store, as the program reads it back.
         Assert.Equal(CalibrationData.GetSystemDate().ToString("yyyy-MM-dd"), new VG_CalibrationData("U1").CalDate_String);
     }
+
+    [Fact]
+    public void AmmeterReportLimitsOfTheSecondRangeUseItsOwnTolerance()
+    {
+        // The low range's 0.2 A points are read on HI_RES, whose tolerance is 0.0027 A (its
+        // 0.05 A points on ULTRA_HI_RES, 0.002225 A); the stored limits straddle the reading.
+        IO_AM_LowRange_CalibrationData am = new IO_AM_LowRange_CalibrationData("IO", new List<string>());
+        am.DMM_MeasuredValues[2] = 100000;
+        CAL_RECORD rec = new CAL_RECORD(REC_ENTRY.IO_AM_LOW_RANGE_Hd, CAL_RECORD.CAL_BEFORE, 4);
+
+        rec.Update(am);
+
+        Assert.Equal(0.1027, rec.GetRangeData(RANGE.RANGE_21)._lim_upper.Value, 6);
+        Assert.Equal(0.0973, rec.GetRangeData(RANGE.RANGE_21)._lim_lower.Value, 6);
+    }
 }

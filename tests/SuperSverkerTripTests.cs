@@ -203,4 +203,22 @@ public class SuperSverkerTripTests
             P2pQueue.P2PQ.Close(q);
         }
     }
+
+    [Fact]
+    public void CurveEditorsCopyKeepsTheMinimumTime()
+    {
+        // IEC C, Iset 1 A, TM 1, minimum 1000 ms, measured 2 A and 10 A: the curve alone falls
+        // below 1000 ms above 9 A, so every point of the copy the curve editor works on
+        // stays at 1000 ms or more only if the minimum time is copied.
+        IDMTMeasurements m = new IDMTMeasurements();
+        m.AddX_Values(new List<int> { 2000, 10000 }, "I1", "A", "I");
+        m.AddY_Values(new List<int> { 26667, 1000 });
+        m.PrepareData();
+        ReferenceGraphData data = new ReferenceGraphData();
+        data.Curves.Add(new ReferenceCurve { type = ReferenceCurveType.IEC_C_Extremely_Inverse, i_set = 1, timeMultiplier = 1, MinTime = 1000 });
+
+        ReferenceGraphData copy = new ReferenceGraphData(data, m);
+
+        Assert.All(copy.GetFinalCurve(m, true), p => Assert.True(p.Time >= 1000, p.Current + " mA: " + p.Time + " ms"));
+    }
 }
