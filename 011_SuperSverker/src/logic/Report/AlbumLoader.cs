@@ -109,7 +109,10 @@ namespace SuperSverker.logic.Report
             }
             else // Album
             {
-                foreach (string f in Directory.GetFiles(directory, "*.s9a"))
+                string[] files;
+                try { files = Directory.GetFiles(directory, "*.s9a"); }
+                catch (Exception ex) { Logger.LoggW("AlbumLoader: " + ex.Message); files = new string[0]; }
+                foreach (string f in files)
                 {
                     try
                     {
