@@ -61,4 +61,17 @@ public class SuperSverkerStateMachineTests
             Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree("SOFTWARE\\Sverker900\\APP\\LOGIC_TEST");
         }
     }
+
+    [Fact]
+    public void AnEventJustBeforeTheTripOnTheSameInputIsMergedIntoTheTrip()
+    {
+        // BI1 (bit 1) reported as an event 5 ms before its trip: one trip remains, at the trip's time.
+        BI_EVENT_Container c = new BI_EVENT_Container(1, 0x1E);
+        c.StoreEvent(0, 0x02, 995, 0x02, BI_EVENT_Element.BI_EVENT_TYPE.EVENT);
+        c.StoreEvent(0, 0x02, 1000, 0x02, BI_EVENT_Element.BI_EVENT_TYPE.TRIP);
+        c.FilterEventContainer();
+        BI_EVENT_Element trip = Assert.Single(c.GET_EVENT_LIST_AT(0));
+        Assert.Equal(BI_EVENT_Element.BI_EVENT_TYPE.TRIP, trip.EVENT_TYPE);
+        Assert.Equal(1000u, trip.TIME_STAMP);
+    }
 }

@@ -221,4 +221,20 @@ public class SuperSverkerTripTests
 
         Assert.All(copy.GetFinalCurve(m, true), p => Assert.True(p.Time >= 1000, p.Current + " mA: " + p.Time + " ms"));
     }
+
+    [Fact]
+    public void HoldTripLogStoresARowWhileItsColumnsAreHidden()
+    {
+        // The condensed view hides columns; a shot added after that still fills every column.
+        TripLog log = new TripLog("#");
+        log.DefineColumn(TRIP_LOG_FIELD_TYPE.Current, "I1");
+        log.DefineColumn(TRIP_LOG_FIELD_TYPE.BI, "BI");
+        log.DefineColumn(TRIP_LOG_FIELD_TYPE.Time, "Time");
+        log.SetAllInvisible();
+        log.AddRow();
+        log.StoreColumnData(0, 2000);
+        log.StoreColumnData(1, 0x02);
+        log.StoreColumnData(2, 1235);
+        Assert.Equal(1, log.Count);
+    }
 }
