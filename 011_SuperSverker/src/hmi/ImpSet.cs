@@ -45,15 +45,15 @@ namespace SuperSverker.hmi
             // Each sub-object is passed with a flag that tells whether its backing field exists.
             // The flag is read from the field, not the property, because the getter would create
             // an empty object and make the flag always true.
-            Recording.TransferSubSection(sec, "CT", _ct != null, CT.Transfer);
-            Recording.TransferSubSection(sec, "VT", _vt != null, VT.Transfer);
+            Recording.TransferSubSection(sec, "CT", _ct != null, delegate(Section s) { CT.Transfer(s); });
+            Recording.TransferSubSection(sec, "VT", _vt != null, delegate(Section s) { VT.Transfer(s); });
 
-            Recording.TransferSubSection(sec, "Ih", _Ih != null, Ih.Transfer);
+            Recording.TransferSubSection(sec, "Ih", _Ih != null, delegate(Section s) { Ih.Transfer(s); });
 
             sec.TransferItem("PREFAULTTIME", ref PrefaultTime);
 
-            Recording.TransferSubSection(sec, "K", _K != null, K.Transfer);
-            Recording.TransferSubSection(sec, "S", _s != null, S.Transfer);
+            Recording.TransferSubSection(sec, "K", _K != null, delegate(Section s) { K.Transfer(s); });
+            Recording.TransferSubSection(sec, "S", _s != null, delegate(Section s) { S.Transfer(s); });
 
             // Enum items take their default value as the third argument, which is used in place of
             // a null for fields that cannot be nullable.
@@ -61,7 +61,7 @@ namespace SuperSverker.hmi
             sec.TransferItem("ZS", ref Zs);
             sec.TransferItem("UF", ref Uf);
             sec.TransferItem("IF", ref If);
-            Recording.TransferSubSection(sec, "ZL", _Zl != null, Zl.Transfer);
+            Recording.TransferSubSection(sec, "ZL", _Zl != null, delegate(Section s) { Zl.Transfer(s); });
             sec.TransferItem("FAULTTYPE", ref FaultType, default(ImpedanceFaultType));
             sec.TransferItem("GCMODE", ref GCMode, default(ImpedanceGCMode));
             sec.TransferItem("MAXTIME", ref MaxTime);
@@ -381,7 +381,7 @@ namespace SuperSverker.hmi
         public void Transfer(Section sec)
         {
             sec.TransferItem("FAULTTYPE", ref FaultType, default(ImpedanceFaultType));
-            Recording.TransferSubSection(sec, "ZL", _Zl != null, Zl.Transfer);
+            Recording.TransferSubSection(sec, "ZL", _Zl != null, delegate(Section s) { Zl.Transfer(s); });
             sec.TransferItem("TRIP", ref Trip);
             sec.TransferItem("SOURCE", ref Source);
             sec.TransferItem("TIME", ref TripTime);

@@ -157,7 +157,7 @@ namespace SuperSverker.logic.Report
         public void Transfer(Section sec)
         {
             sec.TransferItem("MEASURED", ref Measured);
-            Recording.TransferSubSection(sec, "CURVES", _curves != null, Curves.Transfer);
+            Recording.TransferSubSection(sec, "CURVES", _curves != null, delegate(Section s) { Curves.Transfer(s); });
         }
     }
 
