@@ -689,7 +689,7 @@ namespace SverkerDLL.CANOpen {
         public bool getGeneratorArticleNumber(string module, uint peripheralType, ref List<UInt32> boardData) {
             int used = 0, word = 0;
             bool ok = UploadSdo(ref used, module, OD_ARTICLE_NUMBER_INDEX, 0);
-            if (used > 0) {
+            if (ok && used > 0) {
                 for (uint i = 1; i <= used; i++) {
                     UploadSdo(ref word, module, OD_ARTICLE_NUMBER_INDEX, i);
                     boardData.Add((UInt32)word);
@@ -888,6 +888,7 @@ namespace SverkerDLL.CANOpen {
                         angle = sdo_msg.MDH  * 1000 / 60.0;      	    
                     } else {
                         fetchMeasValues = false;
+                        try_again = false;
                         angle = txlen;
                     }                                        
                 } while(try_again);
@@ -1706,7 +1707,7 @@ namespace SverkerDLL.CANOpen {
             int ret = cmd.SendSDO();
             if (ret != 0)
             {
-                value = cmd.CanSDO.MDH / 1000 + cmd.CanSDO.MDH % 1000;
+                value = cmd.CanSDO.MDH / 1000.0;
             }
             else
             {
@@ -1748,7 +1749,7 @@ namespace SverkerDLL.CANOpen {
             double peakValue = value * 1.414;
             // RMS is converted to peak in thousandths. Example: 230 * 1.414 = 325.22, which
             // becomes 325220.
-            SetBoardAmplitude(module, true, 1, (int)(Math.Round(peakValue, 3) * 1000));
+            SetBoardAmplitude(module, true, 1, Convert.ToInt32(Math.Round(peakValue, 3) * 1000));
             SetBoardFrequency(module, 1, freq);
 
             int genModeState = Convert.ToInt32((GeneratorControlModes.GenMode_Inactive));

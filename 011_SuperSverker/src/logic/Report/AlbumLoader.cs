@@ -67,7 +67,10 @@ namespace SuperSverker.logic.Report
             int bt = Environment.TickCount;
             if (mode == Mode.Head)
             {
-                foreach (string dir in Directory.GetDirectories(directory))
+                string[] dirs;
+                try { dirs = Directory.GetDirectories(directory); }
+                catch (Exception ex) { Logger.LoggW("AlbumLoader: " + ex.Message); dirs = new string[0]; }
+                foreach (string dir in dirs)
                 {
                     string dname = System.IO.Path.GetFileName(dir);
                     if (dname[0] == '~')
@@ -106,7 +109,10 @@ namespace SuperSverker.logic.Report
             }
             else // Album
             {
-                foreach (string f in Directory.GetFiles(directory, "*.s9a"))
+                string[] files;
+                try { files = Directory.GetFiles(directory, "*.s9a"); }
+                catch (Exception ex) { Logger.LoggW("AlbumLoader: " + ex.Message); files = new string[0]; }
+                foreach (string f in files)
                 {
                     try
                     {

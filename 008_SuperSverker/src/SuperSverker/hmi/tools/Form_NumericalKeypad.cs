@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows.Forms;
 
 namespace SuperSverker.hmi.tools
@@ -61,7 +62,11 @@ namespace SuperSverker.hmi.tools
 
         private void button13_Click(object sender, EventArgs e)
         {
-            Value = Double.Parse(label1.Text, provider);
+            double parsed;
+            if (Double.TryParse(label1.Text, NumberStyles.Float | NumberStyles.AllowThousands, provider, out parsed))
+            {
+                Value = parsed;
+            }
             DialogResult = DialogResult.OK;
             this.Close(); // Okknapp.
         }
@@ -96,7 +101,11 @@ namespace SuperSverker.hmi.tools
         private void button14_Click(object sender, EventArgs e)
         {
             // Cancel still parses and stores the typed value before closing.
-            Value = Double.Parse(label1.Text, provider);
+            double parsed;
+            if (Double.TryParse(label1.Text, NumberStyles.Float | NumberStyles.AllowThousands, provider, out parsed))
+            {
+                Value = parsed;
+            }
             DialogResult = DialogResult.Cancel;
             Close();
         }
@@ -113,7 +122,7 @@ namespace SuperSverker.hmi.tools
         {
             // The inner Max stops a division by zero when two presses share one tick. The outer
             // Max keeps the step at least 1 when ticks exceed 500.
-            return Math.Max(500 / Math.Max(ticks, 1), 1);
+            return ticks < 0 ? 1 : Math.Max(500 / Math.Max(ticks, 1), 1);
         }
 
         public double Resolution
