@@ -12,7 +12,7 @@ export MONO_IOMAP=all MONO_REGISTRY_PATH="$t/registry" WINCE_DIR="$t/wince"
 rm -rf "$t"; mkdir -p "$t"
 set +e
 # The tests run in a network namespace of their own whose loopback has a second address, as
-# 002_Starter/start.sh runs the program with MULTIMETER_PORT set (the factory calibration's test).
+# Starter/start.sh runs the program with MULTIMETER_PORT set (the factory calibration's test).
 # The programs' own threads (state machine, meters) keep a process alive as on the device, so
 # the runner is ended once it has written its results.
 timeout 2700 unshare -n sh -c 'ip link set lo up && ip addr add 127.0.0.2/8 dev lo && exec "$@"' netns xvfb-run -a mono "$runner" tests/bin/Tests.dll -noshadow -noappdomain -parallel none -xml "$t/tests.xml" > "$t/tests.log" 2>&1 &

@@ -17,7 +17,7 @@ using static SuperSverkerStart;
 /// port typed in it. The meter is the stand-in the boards' stand-in starts (MULTIMETER_PORT, set
 /// by SuperSverkerStart) on loopback, reading what the generator under calibration puts out; the
 /// form looks for it on the host's second address, which build.sh gives the tests' network
-/// namespace as 002_Starter/start.sh gives a run's.
+/// namespace as Starter/start.sh gives a run's.
 /// </summary>
 [Collection("SuperSverker")]
 public class SuperSverkerCalibrationJobTests

@@ -32,7 +32,7 @@ public class SuperSverkerRampTests : IDisposable
     public SuperSverkerRampTests()
     {
         Assert.False(License.CheckOption("RAMP"));
-        string backup = Path.Combine(Path.GetDirectoryName(typeof(SuperSverkerRampTests).Assembly.Location), "..", "..", "002_Starter", "RegBackUp.txt");
+        string backup = Path.Combine(Path.GetDirectoryName(typeof(SuperSverkerRampTests).Assembly.Location), "..", "..", "Starter", "RegBackUp.txt");
         foreach (string line in File.ReadAllLines(backup).Where(l => l.Contains("\\APP\\RAMPING\\")))
         {
             string[] p = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);

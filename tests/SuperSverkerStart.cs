@@ -21,7 +21,7 @@ using Xunit;
 
 /// <summary>
 /// SuperSverker's main program brought up in the test process as its Program.Main does: the
-/// registry laid out from the factory backup (002_Starter/RegBackUp.txt) through RegLoad, the
+/// registry laid out from the factory backup (Starter/RegBackUp.txt) through RegLoad, the
 /// boards' stand-in on the bus (CAN_BUS) with the multimeter's (MULTIMETER_PORT, as a README run of
 /// the factory calibration sets it), then the logger, the system settings Main resets, the meters'
 /// auto-calibration turned off, MainForm_ApplicationFacade, SSModel and SSController (which loads
@@ -63,12 +63,12 @@ public class SuperSverkerStart : IDisposable
     {
         Environment.SetEnvironmentVariable("CAN_BUS", "Boards.BoardsCan, Boards");
         Environment.SetEnvironmentVariable("MULTIMETER_PORT", "5024");
-        // The SD card's log folder, as 002_Starter/start.sh lays it out.
+        // The SD card's log folder, as Starter/start.sh lays it out.
         Directory.CreateDirectory(@"\SDMemory\Logs");
         // The factory backup, copied beside the run's registry: RegLoad appends its CHK_SUM line.
         string dir = Path.Combine(Path.GetTempPath(), "SuperSverkerStart-" + System.Diagnostics.Process.GetCurrentProcess().Id);
         Directory.CreateDirectory(dir);
-        string backup = Path.Combine(Path.GetDirectoryName(typeof(SuperSverkerStart).Assembly.Location), "..", "..", "002_Starter", "RegBackUp.txt");
+        string backup = Path.Combine(Path.GetDirectoryName(typeof(SuperSverkerStart).Assembly.Location), "..", "..", "Starter", "RegBackUp.txt");
         File.Copy(backup, Path.Combine(dir, "RegBackUp.txt"), true);
         new RegLoad(Path.Combine(dir, "RegBackUp"));
         // Halloween's bus may have been opened by an earlier test without the stand-in.

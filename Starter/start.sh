@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Starts the instrument as it boots, or one of its programs on its own:
-#   002_Starter/start.sh [Starter|Initialization|SuperSverker|AutoExec]   (default Starter)
+#   Starter/start.sh [Starter|Initialization|SuperSverker|AutoExec]   (default Starter)
 # Lays out /SDMemory (its SD card) with the built programs in /SDMemory/SuperSverker and the
 # registry backup RegBackUp.txt, then runs the program under Mono with the stand-ins (Windows CE,
 # the boards on the CAN bus) on $DISPLAY, or on an Xvfb display when none is set. The registry
@@ -14,7 +14,7 @@ program=${1:-Starter}
 sd=/SDMemory
 mkdir -p "$sd/SuperSverker" "$sd/Logs"
 cp -a bin/. "$sd/SuperSverker/"
-cp 002_Starter/RegBackUp.txt "$sd/RegBackUp.txt"
+cp Starter/RegBackUp.txt "$sd/RegBackUp.txt"
 export MONO_IOMAP=all MONO_REGISTRY_PATH="$PWD/run/starter-registry" WINCE_DIR="$PWD/run/starter-wince"
 export CAN_BUS="Boards.BoardsCan, Boards"
 rm -rf "$MONO_REGISTRY_PATH" "$WINCE_DIR"
