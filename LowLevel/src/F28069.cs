@@ -94,10 +94,10 @@ namespace LowLevel
                                 }
                                 catch (IndexOutOfRangeException)
                                 {
-                                    // When Yuck is set, an overlapping record is written word by
+                                    // When AllowOverlap is set, an overlapping record is written word by
                                     // word through the indexer, overwriting existing cells and
                                     // appending the rest.
-                                    if (!Yuck)
+                                    if (!AllowOverlap)
                                         throw;
                                     for (int wordIndex = 0; wordIndex < wordCount; wordIndex++)
                                         this[pageSelect | address++] = words[wordIndex];
@@ -118,7 +118,7 @@ namespace LowLevel
                 }
             }
         }
-        public static bool Yuck;
+        public static bool AllowOverlap;
         public int Type
         {
             get

@@ -1181,7 +1181,7 @@ namespace AutoExec.Logic
                         Func<int, int, bool> func = null;
                         // This static switch is set before the memory image is built from the hex
                         // file. It affects every later F28069Memory instance in the process.
-                        LowLevel.F28069Memory.Yuck = true;
+                        LowLevel.F28069Memory.AllowOverlap = true;
                         LowLevel.F28069Memory buffer = new LowLevel.F28069Memory(new[] { confFile });
                         // This is called before the version checks and flashing, with the board's
                         // used address as the node.
