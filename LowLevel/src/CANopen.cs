@@ -133,15 +133,15 @@ namespace LowLevel
         public bool Ensure(int nodeId, int type)
         {
             // The low four bits of nodeId address the other node, for example 0x21 gives 0x01.
-            int nodeIdIndex = nodeId & 0x0f;
-            int primaryIndex = type == 0 ? nodeIdIndex : nodeId;
-            int secondaryIndex = type == 0 ? nodeId : nodeIdIndex;
-            int subindex = type == 0 ? 0x6300 : 0x6301;
+            int otherNodeId = nodeId & 0x0f;
+            int primaryNodeId = type == 0 ? otherNodeId : nodeId;
+            int secondaryNodeId = type == 0 ? nodeId : otherNodeId;
+            int index = type == 0 ? 0x6300 : 0x6301;
 
             try
             {
                 if (SdoUpload(
-                    primaryIndex, 0x100C, 0) == type) return true;
+                    primaryNodeId, 0x100C, 0) == type) return true;
             }
             catch (TimeoutException)
             {
@@ -153,10 +153,10 @@ namespace LowLevel
             try
             {
                 SdoDownload(
-                    secondaryIndex, subindex, 0, 0);
+                    secondaryNodeId, index, 0, 0);
                 Thread.Sleep(2000);
                 return SdoUpload(
-                    primaryIndex, 0x100C, 0) == type;
+                    primaryNodeId, 0x100C, 0) == type;
             }
             catch (TimeoutException)
             {
