@@ -102,7 +102,7 @@ namespace LowLevel
         /// </summary>
         public override bool Rx(out int id, byte[] data, int timeout)
         {
-            int count = Environment.TickCount + timeout;
+            int deadline = Environment.TickCount + timeout;
             do
             {
                 byte dlc = (byte)data.Length;
@@ -115,7 +115,7 @@ namespace LowLevel
                 if (errorCode != 0)
                     throw new HiCOCANException(errorCode);
                 return true;
-            } while (Environment.TickCount < count);
+            } while (Environment.TickCount < deadline);
             return false;
         }
 

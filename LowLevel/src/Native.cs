@@ -33,7 +33,7 @@ namespace LowLevel {
 			
 			// Driver keys found under HKEY_LOCAL_MACHINE\Drivers, kept without duplicates, in
 			// order of first appearance.
-			List<string> @new = new List<string>();
+			List<string> driverKeys = new List<string>();
 			
 			string oemInfo = SystemParameters.OemInfo.Replace(' ', '_').Replace('-', '_');
 			string pattern = string.Format(@".*\.{0}\.(?<fileName>.*)", oemInfo);
@@ -54,7 +54,7 @@ namespace LowLevel {
 								keyName = match.Result("${keyName}");
 
 								if (Match(keyName, @"HKEY_LOCAL_MACHINE\\(?<devKey>Drivers\\.*)", out match))
-									Add(@new, match.Result("${devKey}"));
+									Add(driverKeys, match.Result("${devKey}"));
 
 								continue;
 							}
@@ -92,7 +92,7 @@ namespace LowLevel {
 			// Activate each driver key only after every resource has been applied, so its registry
 			// values and DLL are in place. A null handle with DriverLoadError is tolerated; any
 			// other failure throws.
-			foreach (string path in @new)
+			foreach (string path in driverKeys)
 				if (ActivateDeviceEx(path, IntPtr.Zero, 0, IntPtr.Zero) == IntPtr.Zero && Marshal.GetLastWin32Error() != DriverLoadError)
 					throw new Win32Exception();
 		}
