@@ -158,7 +158,7 @@ namespace LowLevel
                     // Each range gets its own ELA record carrying its upper 16 address bits. A
                     // range crossing a 64K boundary gets a new ELA record at the boundary.
                     int page = range.Start >> 16;
-                    writer.WriteLine(HexRecord.Format(0x0000, 0x04, (ushort)page));
+                    writer.WriteLine(HexRecord.Format(0x0000, HexRecord.ELA, (ushort)page));
                     // Data is emitted 16 words per line, split at 64K boundaries; the last line
                     // holds whatever remains.
                     for (int address = range.Start; address < range.End; )
@@ -166,14 +166,14 @@ namespace LowLevel
                         if ((address >> 16) != page)
                         {
                             page = address >> 16;
-                            writer.WriteLine(HexRecord.Format(0x0000, 0x04, (ushort)page));
+                            writer.WriteLine(HexRecord.Format(0x0000, HexRecord.ELA, (ushort)page));
                         }
                         int count = Math.Min(0x10, 0x10000 - (address & 0xffff));
-                        writer.WriteLine(HexRecord.Format(address & 0xffff, 0x00, range.SubRange(address, count).ToArray()));
+                        writer.WriteLine(HexRecord.Format(address & 0xffff, HexRecord.DATA, range.SubRange(address, count).ToArray()));
                         address += count;
                     }
                 }
-                writer.WriteLine(HexRecord.Format(0x0000, 0x01));
+                writer.WriteLine(HexRecord.Format(0x0000, HexRecord.EOF));
             }
         }
     }

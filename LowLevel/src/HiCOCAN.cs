@@ -61,29 +61,29 @@ namespace LowLevel
         bool disposed;
         static void Check(uint errorCode)
         {
-            if (errorCode != 0)
+            if (errorCode != HTX_SUCCESS)
                 throw new HiCOCANException(errorCode);
         }
         public HiCOCAN(int bitRate, int id, int idMask)
         {
             uint errorCode = 0;
-            if ((errorCode = HiCOCANOpenDriver()) != 0)
+            if ((errorCode = HiCOCANOpenDriver()) != HTX_SUCCESS)
                 throw new HiCOCANException(errorCode);
             try
             {
-                if ((errorCode = HiCOCANOpen(0)) != 0)
+                if ((errorCode = HiCOCANOpen(0)) != HTX_SUCCESS)
                     throw new HiCOCANException(errorCode);
                 // The standard id is shifted into the top 11 bits of the acceptance register. The mask
                 // is inverted, so set bits in idMask become compare bits. Example: id 0x123 gives code
                 // 0x12300000.
-                if ((errorCode = HiCOCANSetAcceptMask(0, HiCOCAN_FILTERMODE_SINGLE, (uint)id << 20, ~((uint)idMask << 20))) != 0)
+                if ((errorCode = HiCOCANSetAcceptMask(0, HiCOCAN_FILTERMODE_SINGLE, (uint)id << 20, ~((uint)idMask << 20))) != HTX_SUCCESS)
                     throw new HiCOCANException(errorCode);
 
                 // The rate is passed in units of 10 kbit/s, e.g. 500000 becomes 50. Convert.ToByte
                 // throws above 2550000.
-                if ((errorCode = HiCOCANSetBaud(0, Convert.ToByte(bitRate / 10000))) != 0)
+                if ((errorCode = HiCOCANSetBaud(0, Convert.ToByte(bitRate / 10000))) != HTX_SUCCESS)
                     throw new HiCOCANException(errorCode);
-                if ((errorCode = HiCOCANStart(0)) != 0)
+                if ((errorCode = HiCOCANStart(0)) != HTX_SUCCESS)
                     throw new HiCOCANException(errorCode);
             }
             catch
@@ -112,7 +112,7 @@ namespace LowLevel
                 id = (int)uid;
                 if (errorCode == HTX_ERROR_EMPTY_QUEUE)
                     continue;
-                if (errorCode != 0)
+                if (errorCode != HTX_SUCCESS)
                     throw new HiCOCANException(errorCode);
                 return true;
             } while (Environment.TickCount < deadline);
@@ -126,7 +126,7 @@ namespace LowLevel
             uint errorCode = HiCOCANWriteBasicNormal(0, (byte)Math.Min(data.Length, 8), (uint)id, data, 1000000);
             if (errorCode == HTX_ERROR_EMPTY_QUEUE)
                 throw new TimeoutException();
-            if (errorCode != 0)
+            if (errorCode != HTX_SUCCESS)
                 throw new HiCOCANException(errorCode);
         }
 

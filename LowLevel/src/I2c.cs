@@ -93,11 +93,11 @@ namespace LowLevel
 				throw new Win32Exception(GetLastError(),
 					"LowLevel.Native.Deploy() performed?");
 			}
-			if (result != 0)
+			if (result != I2C_NO_ERROR)
 			{
 				throw new I2cSdkException(result);
 			}
-			if (rdResult != 0)
+			if (rdResult != I2C_NO_ERROR)
 			{
 				throw new I2cSdkException(rdResult);
 			}
