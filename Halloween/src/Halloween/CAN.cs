@@ -240,7 +240,7 @@ namespace Halloween
 		internal CAN()
 		{
 			/* Open Can bus at 1000 kbit/s */
-            can = Can.Create(1000000, 0x580, 0x780);
+            can = Can.Create(1000000, CANopen.SDOTX, 0x780);
             /* CAN FATAL EMCY subscription */
             h_can_fatal_emcy_q = P2PQ.CreatePdoQ(CAN_FATAL_EMCY_Q_NAME, 128, false);
             h_can_warning_emcy_q = P2PQ.CreatePdoQ(CAN_WARNING_EMCY_Q_NAME, 128, false);
