@@ -305,7 +305,7 @@ namespace Halloween
 
             accessCounter++;
 
-            int crd;
+            int rxId;
             int request = can_msg.MDL;
             // Bytes 1..3 of MDL (bits 8..31) are what a reply has to echo to count as the answer
             // to this request.
@@ -319,7 +319,7 @@ namespace Halloween
             {
                 // Empties the receive buffer with 1 ms reads so a stale frame is not taken for the
                 // reply.
-                while (can.Rx(out crd, frame, 1))
+                while (can.Rx(out rxId, frame, 1))
                 {
                 }
             }
@@ -351,14 +351,14 @@ namespace Halloween
             while ((mode & CAN_TX_MODE_WAIT) != 0)
             {
                 /* Get the response */
-                if (!can.Rx(out crd, frame, (int)time_out_ms))
+                if (!can.Rx(out rxId, frame, (int)time_out_ms))
                 {
                     accessCounter--;
                     return (-1);
                 }
 
                 /* Save the COB ID */
-                can_msg.id = (Int16)crd;
+                can_msg.id = (Int16)rxId;
 
                 // A frame that does not match is skipped. The overall deadline is checked only
                 // here, and each Rx may wait the full time_out_ms again.
