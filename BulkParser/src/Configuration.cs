@@ -1,7 +1,7 @@
 namespace BulkParser
 {
 	/// <summary>
-	/// The shown code only checks for Append. Every other value behaves as reading.
+	/// BulkParser only checks for Append. Every other value behaves as reading.
 	/// </summary>
 	public enum AccessMode
 	{

@@ -1,7 +1,7 @@
 namespace BulkParser
 {
 	/// <summary>
-	/// The shown code only ever assigns Integer if a caller passes it to SetValue.
+	/// BulkParser itself never assigns Integer; only a caller passing it to SetValue does.
 	/// </summary>
 	public enum elementType
 	{

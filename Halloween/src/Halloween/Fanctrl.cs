@@ -550,7 +550,7 @@ namespace Halloween
                 try
                 {
                     // Writes the status register address back to the device to clear the fault
-                    // bits. The comment is based on the existing code's own label.
+                    // bits.
                     hI2C.Write(FAN_I2C_ADR, t, (short)t.Count());
                 }
                 catch (Exception ex)
