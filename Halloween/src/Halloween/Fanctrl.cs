@@ -631,11 +631,9 @@ namespace Halloween
                     continue;
                 }
 
-                int temp = tmp;
-
-                if (temp > maxTmp)
+                if (tmp > maxTmp)
                 {
-                    maxTmp = temp;
+                    maxTmp = tmp;
                 }
             }
             return maxTmp;
