@@ -222,8 +222,7 @@ namespace BulkParser
             {
                 try
                 { 
-                    int j = Convert.ToInt32(s); 
-                    i= j; 
+                    i = Convert.ToInt32(s); 
                 }
                 catch (Exception e)
                 {
@@ -242,8 +241,7 @@ namespace BulkParser
             {
                 try
                 {
-                    UInt64 j = Convert.ToUInt64(s);
-                    i = j;
+                    i = Convert.ToUInt64(s);
                 }
                 catch (Exception e)
                   {
@@ -300,8 +298,7 @@ namespace BulkParser
                 { 
                     // The invariant culture makes "1.5" read the same on every machine.
                     // SetParam(double) writes with the invariant culture as well.
-                    double df = Convert.ToDouble(s, CultureInfo.InvariantCulture);
-                    d = df;
+                    d = Convert.ToDouble(s, CultureInfo.InvariantCulture);
                 }
                 catch (Exception e)
                 {
@@ -314,14 +311,11 @@ namespace BulkParser
 
 		public string GetString(string path) 
 		{ 
-			string s = null;
-			s = GetParamValue(path);
-			return s;
+			return GetParamValue(path);
 		}
 		public string[] GetStringArray(string path) 
 		{ 
-			string[] s = GetParamArr(path);
-			return s;
+			return GetParamArr(path);
 		}
 		#endregion
 
@@ -409,8 +403,7 @@ namespace BulkParser
 					{
 						// Enum names are matched case-insensitively. A failed parse is swallowed,
 						// so val keeps the undefined value.
-						T d = (T)System.Enum.Parse(tType, s.ToString(), true);
-						val = d;
+						val = (T)System.Enum.Parse(tType, s.ToString(), true);
 					}
 					catch (Exception e)
 					{
@@ -546,8 +539,7 @@ namespace BulkParser
 		public void SetParam(string path, double d) { SetParamValue(path, d.ToString(CultureInfo.InvariantCulture)); }
 		public void SetParam(string path, string text) 
 		{ 
-			string s = text;
-				SetParamValue(path, s, "\""); 
+				SetParamValue(path, text, "\""); 
 		}
 		public void SetParam(string path, string[] args) 
 		{ 
@@ -698,8 +690,7 @@ namespace BulkParser
 				if (currentSec == null)
 					return null;
 			}
-			LineData ld = currentSec.GetLineData(pathStrings[pathStrings.Length-1]);
-			return ld;
+			return currentSec.GetLineData(pathStrings[pathStrings.Length-1]);
 		}
 
 		public bool ParamExists(string path)
