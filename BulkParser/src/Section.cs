@@ -362,7 +362,7 @@ namespace BulkParser
 			if (_config.ExDirection == AccessMode.Append)
 			{
 				if (val.HasValue)
-					SetParam(label, (double)val.Value);
+					SetParam(label, val.Value);
 			}
 			else
 				val = GetDouble(label);
@@ -495,7 +495,7 @@ namespace BulkParser
 			if (_config.ExDirection == AccessMode.Append)
 			{
 				if (val.HasValue)
-					SetParam(label, ((double)val.Value).ToString("F"+precision, CultureInfo.InvariantCulture), ' '); 
+					SetParam(label, val.Value.ToString("F"+precision, CultureInfo.InvariantCulture), ' '); 
 			}
 			else
 			{
