@@ -157,7 +157,7 @@ namespace BulkParser
 			bool changedFromRaw = false;
 			// The raw text is parsed again to find out whether Element has changed. If it has not,
 			// the original spacing and quotes are kept.
-			LineData big = new LineData(_raw);
+			LineData original = new LineData(_raw);
 			string s="";
 			for (int i=0; i<Element.Count; i++)
 			{
@@ -166,7 +166,7 @@ namespace BulkParser
 				// the quote characters stored in its text.
 				s += e + " ";
 
-				if (Element.Count != big.Element.Count || !Element[i].Equals(big.Element[i]))
+				if (Element.Count != original.Element.Count || !Element[i].Equals(original.Element[i]))
 				{
 					changedFromRaw = true;
 				}

@@ -840,22 +840,22 @@ namespace BulkParser
 			// The data is written to a ".tmp" file first, the current file is moved to ".old", and
 			// then ".tmp" is moved into place. A failure while writing leaves the original file
 			// untouched.
-			string fp2 = FilePath + ".tmp";
-			DELETE_FILE_RES res = DeleteFileIfExisting(fp2);
+			string tmpPath = FilePath + ".tmp";
+			DELETE_FILE_RES res = DeleteFileIfExisting(tmpPath);
 			try
 			{
-				System.IO.TextWriter r = new System.IO.StreamWriter(fp2, false, System.Text.Encoding.UTF8);
+				System.IO.TextWriter r = new System.IO.StreamWriter(tmpPath, false, System.Text.Encoding.UTF8);
 				SaveSection(r, this, 0);
 				r.Close();
 
-				string fp3 = FilePath + ".old";
-				res = DeleteFileIfExisting(fp3);
+				string oldPath = FilePath + ".old";
+				res = DeleteFileIfExisting(oldPath);
 
 				if (System.IO.File.Exists (FilePath))
 				{
 					try
 					{
-						System.IO.File.Move (FilePath, fp3);
+						System.IO.File.Move (FilePath, oldPath);
 					}
 					catch (Exception e)
 					{
@@ -864,14 +864,14 @@ namespace BulkParser
 				}
 				try 
 				{
-					System.IO.File.Move (fp2, FilePath);
+					System.IO.File.Move (tmpPath, FilePath);
 				}
 				catch (Exception e)
 				{
 					throw e;
 				}
-				res = DeleteFileIfExisting (fp2);
-				res = DeleteFileIfExisting (fp3);
+				res = DeleteFileIfExisting (tmpPath);
+				res = DeleteFileIfExisting (oldPath);
 			}
 			catch (Exception)
 			{
@@ -900,7 +900,7 @@ namespace BulkParser
 			return dfr;
 		}
 
-		protected void SaveSection (System.IO.TextWriter src, Section sec, int indentLevel)
+		protected void SaveSection (System.IO.TextWriter dst, Section sec, int indentLevel)
 		{
 			if (!sec.Deleted)
 			{
@@ -909,17 +909,17 @@ namespace BulkParser
 					indent += "  ";
 
 				if(sec.Name != null)
-					src.WriteLine(indent + sec.Name + " BEGIN");
+					dst.WriteLine(indent + sec.Name + " BEGIN");
 				foreach (object o in sec.Content)
 				{
 					if (o is LineData)
-						src.WriteLine(indent + "  " + (o as LineData).ToString().Trim());
+						dst.WriteLine(indent + "  " + (o as LineData).ToString().Trim());
 					else if (o is Section)
-						SaveSection(src, o as Section, indentLevel + 1);
+						SaveSection(dst, o as Section, indentLevel + 1);
 										
 				}
 				if(sec.Name != null)
-					src.WriteLine(indent + sec.Name + " END");
+					dst.WriteLine(indent + sec.Name + " END");
 			}
 		}
 		#endregion
