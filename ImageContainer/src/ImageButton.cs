@@ -32,9 +32,9 @@ namespace ImageContainer
             ResumeLayout(false);
         }
 
-        private List<Image> il;
+        private List<Image> frames;
         private int imageIx = 0;
-        protected int ImageCount { get { if (il != null) return il.Count; else return 0; } }
+        protected int ImageCount { get { if (frames != null) return frames.Count; else return 0; } }
 
         protected string _imgFileName = "";
         public virtual string ImageFile
@@ -100,12 +100,12 @@ namespace ImageContainer
             {
                 // Before the frames are built, setting the index does nothing and the stored index
                 // stays unchanged.
-                if (il != null)
+                if (frames != null)
                 {
                     // An index past the last frame wraps to 0, so stepping by one cycles through
                     // the frames. Negative values are not caught.
-                    imageIx = value < il.Count ? value : 0;
-                    base.Image = il[imageIx];
+                    imageIx = value < frames.Count ? value : 0;
+                    base.Image = frames[imageIx];
                 }
             }
         }
@@ -151,7 +151,7 @@ namespace ImageContainer
             if (Image != null)
             {
                 if (_orgImage == null) { _orgImage = Image; }
-                il = new List<Image>();
+                frames = new List<Image>();
                 Bitmap b = new Bitmap(Image);
                 int imgW = Image.Width;
                 int count;
@@ -166,7 +166,7 @@ namespace ImageContainer
                 // Integer division can leave a remainder, which adds one extra narrow frame. A 130
                 // px strip gives frames at 0, 43, 86 and 129, so four frames.
                 while (sx < b.Size.Width) {
-                    il.Add(CopyBitmap(b, new Rectangle(sx, 0, sw, b.Height)));
+                    frames.Add(CopyBitmap(b, new Rectangle(sx, 0, sw, b.Height)));
                     sx += sw;
                 }
             }
