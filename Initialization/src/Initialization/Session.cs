@@ -33,7 +33,7 @@ namespace Initialization
         /// Holds the ModelTriggerEvent subscribers. The constructor adds the handler that forwards
         /// results to the view facade.
         /// </summary>
-        private CustomEventHandler c;
+        private CustomEventHandler modelTriggerHandlers;
         
 
         #endregion
@@ -70,13 +70,13 @@ namespace Initialization
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                c += value;
+                modelTriggerHandlers += value;
 
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                c -= value;
+                modelTriggerHandlers -= value;
             }
         }
         #endregion
@@ -107,7 +107,7 @@ namespace Initialization
             viewfacade.RegisterListener(this);
             InitThread = new Thread(Thread_DeviceInitialization);
             
-            c += new CustomEventHandler(model_ModelTriggerEvent);
+            modelTriggerHandlers += new CustomEventHandler(model_ModelTriggerEvent);
             
             // The listener and the forwarding handler are attached before the thread starts, so
             // the result always has a receiver.
@@ -130,9 +130,9 @@ namespace Initialization
             if(!InitiateInputOutput())
             {
                 args.IO_INTERFACE = false;
-                if (c != null)
+                if (modelTriggerHandlers != null)
                 {
-                    c(this, args);
+                    modelTriggerHandlers(this, args);
                 }
                 return;
             }
@@ -169,9 +169,9 @@ namespace Initialization
             }
 
             
-            if(c!=null)
+            if(modelTriggerHandlers!=null)
             {
-                c(this, args);
+                modelTriggerHandlers(this, args);
             }
         }
         #endregion
