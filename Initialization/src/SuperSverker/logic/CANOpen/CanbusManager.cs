@@ -13,7 +13,7 @@ namespace SuperSverker.logic.CANOpen
     {
         private const UInt32 CAN_SYSTEM_BAUDRATE = 1000000;
         private static CanbusManager instance = null;
-        private EventHandler f = null;
+        private EventHandler binaryTripHandlers = null;
         private AccessWrapperGpio Gpio;
         private Byte io_led_state;
 
@@ -140,11 +140,11 @@ namespace SuperSverker.logic.CANOpen
         {
             add
             {
-                this.f += value;
+                this.binaryTripHandlers += value;
             }
             remove
             {
-                this.f -= value;
+                this.binaryTripHandlers -= value;
             }
         }
 
