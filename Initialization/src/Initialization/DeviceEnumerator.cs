@@ -459,7 +459,7 @@ namespace Initialization
         /// </summary>
         uint GetAddressesOutOfRange(string module, uint periheralType, ref Dictionary<uint, string> addrOutOfRangeDic)
         {
-            uint msg;
+            uint address;
             ushort loop = 0;
             bool resetMasterAddr = true;
             uint retval = 0;
@@ -482,20 +482,20 @@ namespace Initialization
                 if (loop == 1)
                     resetMasterAddr = false;
 
-                for (msg = 0; msg < 16; msg++)
+                for (address = 0; address < 16; address++)
                 {
                     bool found = false;
                     string key;
 
-                    if (addrOutOfRangeDic.TryGetValue(msg, out key) == false)
+                    if (addrOutOfRangeDic.TryGetValue(address, out key) == false)
                     {
                         // In the first pass, address 0 is always probed, even if a configured node
                         // uses it.
-                        if (msg != 0 || resetMasterAddr == false)
+                        if (address != 0 || resetMasterAddr == false)
                         {
                             foreach (KeyValuePair<string, NodeID> sysdic in systemDic.systemDictionary)
                             {
-                                if (sysdic.Value.INSTANCE == msg)   // created in system dictioary for this NODEID = instance, to pdo id
+                                if (sysdic.Value.INSTANCE == address)   // created in system dictioary for this NODEID = instance, to pdo id
                                     found = true;
                             }
                         }
@@ -507,27 +507,27 @@ namespace Initialization
 
                             if (resetMasterAddr == true)
                             {
-                                nod = new NodeID(0, msg);
+                                nod = new NodeID(0, address);
                             }
                             else
                             {
                                 // Both this probe and the ones below use the type of the node last
                                 // queried through GetBoardStatus, taken from the shared nodeId
                                 // field.
-                                nod = new NodeID(nodeId.PERIPHTYPE, msg);   // address range is 0-15 only
+                                nod = new NodeID(nodeId.PERIPHTYPE, address);   // address range is 0-15 only
                             }
 
                             canId = new CanID(11, nod);  // 11bit CAN id
                             EnablePdoSubscription(1);
-                            canopen.GetBoardStatusSpecAddress(module, Convert.ToInt32(msg), resetMasterAddr, 0, out data);
+                            canopen.GetBoardStatusSpecAddress(module, Convert.ToInt32(address), resetMasterAddr, 0, out data);
                             errStatusQ = ReadMsgQueue(4098, canId, out data);
                             DisablePdoSubscription();
 
                             if (errStatusQ == STATUS_OK || errStatusQ == STATUS_ADDRESS_CONFICT)
                             {
-                                if (addrOutOfRangeDic.TryGetValue(msg, out key) == false)
+                                if (addrOutOfRangeDic.TryGetValue(address, out key) == false)
                                 {
-                                    addrOutOfRangeDic.Add(msg, module);
+                                    addrOutOfRangeDic.Add(address, module);
                                 }
 
                                 retval = STATUS_ADDRESS_OUT_OF_RANGE;
@@ -552,7 +552,7 @@ namespace Initialization
 
         uint GetConfictingAddresses(string module, uint periheralType, ref Dictionary<uint, string> addrConflictDic)
         {
-            uint msg;
+            uint address;
             ushort loop = 0;
             bool resetMasterAddr = true;
             uint retval = 0;
@@ -567,19 +567,19 @@ namespace Initialization
                     timeout = 200;
                 }
 
-                for (msg = 0; msg < 16; msg++)
+                for (address = 0; address < 16; address++)
                 {
                     bool found = false;
 
                     foreach (KeyValuePair<string, NodeID> sysdic in systemDic.systemDictionary)
                     {
-                        if (sysdic.Value.INSTANCE == msg)   // created in system dictioary for this NODEID = instance, to pdo id
+                        if (sysdic.Value.INSTANCE == address)   // created in system dictioary for this NODEID = instance, to pdo id
                         {
                             NodeID moduleNodeId = (NodeID)systemDic.GetNodeID(module);
 
                             if (moduleNodeId != null)
                             {
-                                if (moduleNodeId.INSTANCE != msg)
+                                if (moduleNodeId.INSTANCE != address)
                                 {
                                     found = true;
                                     break;
@@ -595,14 +595,14 @@ namespace Initialization
                         uint data;
 
                         if (resetMasterAddr == true)         
-                            nod = new NodeID(0, msg);
+                            nod = new NodeID(0, address);
                         else                        
-                            nod = new NodeID(nodeId.PERIPHTYPE, msg);
+                            nod = new NodeID(nodeId.PERIPHTYPE, address);
                         
                         canId = new CanID(11, nod);  // 11bit CAN id
 
                         bool result = false;
-                        result = canopen.GetBoardStatusSpecAddress(module, Convert.ToInt32(msg), resetMasterAddr, timeout, out data);
+                        result = canopen.GetBoardStatusSpecAddress(module, Convert.ToInt32(address), resetMasterAddr, timeout, out data);
 
                         if (result == true)
                         {
