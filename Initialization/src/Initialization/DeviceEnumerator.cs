@@ -464,7 +464,7 @@ namespace Initialization
             bool resetMasterAddr = true;
             uint retval = 0;
             uint errStatusQ = STATUS_BOARD_NOT_FOUND;
-            bool oueMode = false;
+            bool stopAtFirstHit = false;
 
             if (addrOutOfRangeDic.Count() > 0)
             {
@@ -473,7 +473,7 @@ namespace Initialization
                 if (addrOutOfRangeDic.TryGetValue(0, out modName) == true)
                     return errStatusQ;
 
-                oueMode = true;
+                stopAtFirstHit = true;
             }
 
 
@@ -532,14 +532,14 @@ namespace Initialization
 
                                 retval = STATUS_ADDRESS_OUT_OF_RANGE;
 
-                                if (oueMode == true)
+                                if (stopAtFirstHit == true)
                                     break;
                             }
                         }
                     }
                 }
 
-                if (oueMode == true)
+                if (stopAtFirstHit == true)
                     break;
                 
             }
