@@ -155,21 +155,21 @@ namespace Initialization
             pdoMsg = new PdoQmsg();     // container that will hold the data from the Q
 
             // disable on queue first
-            AccessWrapperCanbus.CANWrapper_PdoSubscribeEnable(h_can_q, 0);      // stop the data stream
+            AccessWrapperCanbus.CANWrapper_PdoSubscribeEnable(h_can_q, AccessWrapperCanbus.SUBSCRIBE_ENTRY_DISABLED);      // stop the data stream
         }
 
         void DisablePdoSubscription()
         {
-            AccessWrapperCanbus.CANWrapper_PdoSubscribeEnable(h_can_q, 0);      // stop the data stream
+            AccessWrapperCanbus.CANWrapper_PdoSubscribeEnable(h_can_q, AccessWrapperCanbus.SUBSCRIBE_ENTRY_DISABLED);      // stop the data stream
         }
 
         void EnablePdoSubscription(ushort mode)
         {
             // Mode 1 maps to wrapper state 2, and any other mode maps to state 1.
             if (mode == 1)
-                AccessWrapperCanbus.CANWrapper_PdoSubscribeEnable(h_can_q, 2);      // start the data stream
+                AccessWrapperCanbus.CANWrapper_PdoSubscribeEnable(h_can_q, AccessWrapperCanbus.SUBSCRIBE_ENTRY_PROMISCIOUS);      // start the data stream
             else
-                AccessWrapperCanbus.CANWrapper_PdoSubscribeEnable(h_can_q, 1);      // start the data stream
+                AccessWrapperCanbus.CANWrapper_PdoSubscribeEnable(h_can_q, AccessWrapperCanbus.SUBSCRIBE_ENTRY_ENABLED);      // start the data stream
 
         }
 
@@ -180,7 +180,7 @@ namespace Initialization
         /// </summary>
         void ExitCanMsgQueue()
         {
-            AccessWrapperCanbus.CANWrapper_PdoSubscribeEnable(h_can_q, 0);
+            AccessWrapperCanbus.CANWrapper_PdoSubscribeEnable(h_can_q, AccessWrapperCanbus.SUBSCRIBE_ENTRY_DISABLED);
 
             // destroy subscriber queue & disable can port
             AccessWrapperCanbus.CANWrapper_PdoUnSubscribe(h_can_q);
@@ -379,13 +379,13 @@ namespace Initialization
             
             systemDic = SystemDictionary.Instance;
             nodeId = (NodeID)systemDic.GetNodeID(module);
-            canId = new CanID(11, nodeId);       // 11bit CAN id
+            canId = new CanID(FunctionCode.SDOTX, nodeId);       // 11bit CAN id
 
             EnablePdoSubscription(1);
             canopen.GetBoardStatus(module, 0, 0, out statusValue);
 
             // ueue contain 1 status 911 else 0 or 2
-            errStatusQ = ReadMsgQueue(4098, canId, out statusValue);
+            errStatusQ = ReadMsgQueue(DictionaryIndex.STATUS_REGISTER, canId, out statusValue);
             DisablePdoSubscription();
 
             string addrConflict;
@@ -407,7 +407,7 @@ namespace Initialization
                 // SEARHC AFTER BOARD, IF NO BOARD IS AVAILABLE AFTER BOOT THAN IS OUR CAN<->DEVICE UNAVAILABLE
                 EnablePdoSubscription(1);
                 canopen.GetBoardStatus(module, 0, 0, out statusValue);
-                errStatusQ = ReadMsgQueue(4098, canId, out statusValue);
+                errStatusQ = ReadMsgQueue(DictionaryIndex.STATUS_REGISTER, canId, out statusValue);
 
                 DisablePdoSubscription();
 
@@ -517,10 +517,10 @@ namespace Initialization
                                 nod = new NodeID(nodeId.PERIPHTYPE, address);   // address range is 0-15 only
                             }
 
-                            canId = new CanID(11, nod);  // 11bit CAN id
+                            canId = new CanID(FunctionCode.SDOTX, nod);  // 11bit CAN id
                             EnablePdoSubscription(1);
                             canopen.GetBoardStatusSpecAddress(module, Convert.ToInt32(address), resetMasterAddr, 0, out data);
-                            errStatusQ = ReadMsgQueue(4098, canId, out data);
+                            errStatusQ = ReadMsgQueue(DictionaryIndex.STATUS_REGISTER, canId, out data);
                             DisablePdoSubscription();
 
                             if (errStatusQ == STATUS_OK || errStatusQ == STATUS_ADDRESS_CONFICT)
@@ -599,7 +599,7 @@ namespace Initialization
                         else                        
                             nod = new NodeID(nodeId.PERIPHTYPE, address);
                         
-                        canId = new CanID(11, nod);  // 11bit CAN id
+                        canId = new CanID(FunctionCode.SDOTX, nod);  // 11bit CAN id
 
                         bool result = false;
                         result = canopen.GetBoardStatusSpecAddress(module, Convert.ToInt32(address), resetMasterAddr, timeout, out data);
