@@ -5,7 +5,7 @@ namespace SuperSverker.logic.CANOpen
         public Command_Reset() : base() 
         {
             // hardware reset index
-            index = 0x6300;
+            index = DictionaryIndex.RESET_BOARD;
         }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace SuperSverker.logic.CANOpen
                 else
                     data = System.Convert.ToInt32(dataStr);
                 
-                canid = new CanID(0xC, nodeid);
+                canid = new CanID(FunctionCode.SDORX, nodeid);
 
                 sdo = null;
                 // Create 

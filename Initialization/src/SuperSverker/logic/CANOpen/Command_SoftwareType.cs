@@ -17,7 +17,7 @@ namespace SuperSverker.logic.CANOpen
             description = "Status request - Syntax: status rd modulenumber(i.e. u1 or i3)";
 
             // software type index
-            index = 0x6308;
+            index = DictionaryIndex.SOFTWARE_TYPE;
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace SuperSverker.logic.CANOpen
                 else
                     data = Convert.ToInt32(dataStr);
 
-                canid = new CanID(0xC, nodeid);
+                canid = new CanID(FunctionCode.SDORX, nodeid);
 
                 sdo = null;
                 // Create 

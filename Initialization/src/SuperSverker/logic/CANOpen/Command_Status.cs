@@ -17,7 +17,7 @@ namespace SuperSverker.logic.CANOpen
             description = "Status request - Syntax: status rd modulenumber(i.e. u1 or i3)";
 
             // status index
-            index = 0x1002;
+            index = DictionaryIndex.STATUS_REGISTER;
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace SuperSverker.logic.CANOpen
                 else
                     data = Convert.ToInt32(dataStr);
 
-                canid = new CanID(0xC, nodeid);
+                canid = new CanID(FunctionCode.SDORX, nodeid);
 
                 sdo = null;
                 // Create 
