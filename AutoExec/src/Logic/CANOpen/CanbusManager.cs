@@ -243,8 +243,8 @@ namespace AutoExec.Logic.CANOpen
         /// </summary>
         public void Thread_ReadControllerStatusCAN()
         {
-            // The constructor argument 3 is passed to the wrapper as is.
-            this.canStatus = new AccessWrapperCanbus.CanStatusParameters(3);
+            // The constructor argument NB_TX_PRIORITIES (3) is passed to the wrapper as is.
+            this.canStatus = new AccessWrapperCanbus.CanStatusParameters(AccessWrapperCanbus.NB_TX_PRIORITIES);
             String canStatusString="";
             while (managerActive)
             {

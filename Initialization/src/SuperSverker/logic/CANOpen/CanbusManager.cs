@@ -166,7 +166,7 @@ namespace SuperSverker.logic.CANOpen
         /// </summary>
         public void Thread_ReadControllerStatusCAN()
         {
-            canStatus = new AccessWrapperCanbus.CanStatusParameters(3);
+            canStatus = new AccessWrapperCanbus.CanStatusParameters(AccessWrapperCanbus.NB_TX_PRIORITIES);
             String cmp = "";
             
             while (managerActive)
