@@ -240,7 +240,7 @@ namespace Initialization
             // loop to scan for online units
             foreach (KeyValuePair<string, NodeID> sysDic in systemDictionary.systemDictionary)
             {
-                NodeID nod = (NodeID)systemDictionary.GetNodeID(sysDic.Key);
+                NodeID nod = systemDictionary.GetNodeID(sysDic.Key);
                 CANDevice device = null;
                 switch (nod.PERIPHTYPE)
                 {
@@ -378,7 +378,7 @@ namespace Initialization
 
             
             systemDic = SystemDictionary.Instance;
-            nodeId = (NodeID)systemDic.GetNodeID(module);
+            nodeId = systemDic.GetNodeID(module);
             canId = new CanID(FunctionCode.SDOTX, nodeId);       // 11bit CAN id
 
             EnablePdoSubscription(1);
@@ -502,7 +502,7 @@ namespace Initialization
 
                         if (found == false)
                         {
-                            NodeID nod = (NodeID)systemDic.GetNodeID(module);
+                            NodeID nod = systemDic.GetNodeID(module);
                             uint data;
 
                             if (resetMasterAddr == true)
@@ -575,7 +575,7 @@ namespace Initialization
                     {
                         if (sysdic.Value.INSTANCE == address)   // created in system dictioary for this NODEID = instance, to pdo id
                         {
-                            NodeID moduleNodeId = (NodeID)systemDic.GetNodeID(module);
+                            NodeID moduleNodeId = systemDic.GetNodeID(module);
 
                             if (moduleNodeId != null)
                             {
@@ -591,7 +591,7 @@ namespace Initialization
                     if (found == true)
                     {
 
-                        NodeID nod = (NodeID)systemDic.GetNodeID(module);
+                        NodeID nod = systemDic.GetNodeID(module);
                         uint data;
 
                         if (resetMasterAddr == true)         

@@ -96,7 +96,7 @@ namespace SuperSverker.logic.CANOpen
 
             for (int i = 5; i >= 0; i--)
             {
-                byte bit_mask = (byte)(1 << ((int)i + 1));
+                byte bit_mask = (byte)(1 << (i + 1));
                 if ((leds_to_change & bit_mask) != 0)
                 {
                     // A cleared bit calls SetOutput and a set bit calls ClrOutput, so the LED
