@@ -421,7 +421,6 @@ namespace AutoExec.Logic
     /// </summary>
     private uint DownLoadDataToBoard(string boardName, ref UInt32 abortCode, bool supportNewDownloadFormat)
     {
-      uint  returnStatus = DownloaderResponse.OK;
       uint error = DownloaderResponse.OK;
       uint wordsSent = 0;
       UInt32 nrOfSegmentsPerBlock=0;
@@ -503,8 +502,7 @@ namespace AutoExec.Logic
         uint dummy = 0;
         canopen.DataTransferEnd(boardName, ref dummy);
       }
-      returnStatus = error;
-      return returnStatus;
+      return error;
     }
 
 

@@ -56,8 +56,7 @@ namespace AutoExec.Logic
         /// </summary>
         public static UInt32 Create(string q_name, ref MsgQueueOptions pMQOpts)
         {
-            var result = CreateMsgQueue(q_name, pMQOpts);
-            return result;
+            return CreateMsgQueue(q_name, pMQOpts);
         }
 
         /// <summary>
@@ -67,15 +66,13 @@ namespace AutoExec.Logic
         public static UInt32 CreatePdoQ(string q_name, int Max_msgs, bool read_access)
         {
             MsgQueueOptions pMQOpts = new MsgQueueOptions(Max_msgs, Marshal.SizeOf(new PdoQmsg()), read_access);
-            var result = CreateMsgQueue(q_name, pMQOpts);
-            return result;
+            return CreateMsgQueue(q_name, pMQOpts);
         }
 
         public static UInt32 CreateWinQ(string q_name, int Max_msgs, bool read_access)
         {
             MsgQueueOptions pMQOpts = new MsgQueueOptions(Max_msgs, Marshal.SizeOf(new WinQmsg()), read_access);
-            var result = CreateMsgQueue(q_name, pMQOpts);
-            return result;
+            return CreateMsgQueue(q_name, pMQOpts);
         }
 
         public static bool Close(UInt32 hd)

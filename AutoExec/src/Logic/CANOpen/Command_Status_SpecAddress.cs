@@ -32,7 +32,6 @@ namespace AutoExec.Logic.CANOpen
             if (slaveNodeid <= 15 && nodeid != null)
             {
                 UInt32 tmpType;
-                UInt32 tmpInstance = slaveNodeid;
                 // Dereferences nodeid only when a node was found.
                 string tmpName = nodeid.NAME;
                 if (slaveNodeid == 0)
@@ -48,7 +47,7 @@ namespace AutoExec.Logic.CANOpen
                     tmpType = nodeid.PERIPHTYPE;
                 }
                 
-                nodeid = new NodeID(tmpType, tmpInstance, tmpName);
+                nodeid = new NodeID(tmpType, slaveNodeid, tmpName);
             }
 
             if (nodeid != null)

@@ -52,8 +52,7 @@ namespace SuperSverker.logic.CANOpen
                     else
                      perpType = nodeid.PERIPHTYPE;
                 }
-                uint spec_address = configured_spec_address;
-                nodeid = new NodeID(perpType, spec_address);
+                nodeid = new NodeID(perpType, configured_spec_address);
             }
 
             if (nodeid != null)
