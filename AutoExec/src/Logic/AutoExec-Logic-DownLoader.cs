@@ -276,7 +276,7 @@ namespace AutoExec.Logic
       
       // download to all addresses
       int count = instansList.Count();
-      for (int instansIndex = 0; instansIndex < (int)count; instansIndex++)
+      for (int instansIndex = 0; instansIndex < count; instansIndex++)
       {
         KeyValuePair<string, int> nameType = instansList.ElementAt(instansIndex);
         string name = nameType.Key;
@@ -428,7 +428,7 @@ namespace AutoExec.Logic
       uint totalNrOfWords = 0;
       ushort index;
       ushort noOfDownloadBlocks = (ushort)downLoadInfoList.Count;
-      for (index = 0; index < (ushort)noOfDownloadBlocks; index++)
+      for (index = 0; index < noOfDownloadBlocks; index++)
       {
         totalNrOfWords += downLoadInfoList.ElementAt(index).NoOfWords;
       } 
@@ -447,7 +447,7 @@ namespace AutoExec.Logic
       }
       else
       {
-        for (index = 0; index < (ushort)noOfDownloadBlocks; index++)
+        for (index = 0; index < noOfDownloadBlocks; index++)
         {
           sendTransferInfo(totalNrOfWords, wordsSent, 3);
           if ((error = canopen.SetStartAddress(boardName, downLoadInfoList.ElementAt(index).FlashAddress, ref abortCode)) != DownloaderResponse.OK)

@@ -1185,7 +1185,7 @@ namespace AutoExec.Logic
                         LowLevel.F28069Memory buffer = new LowLevel.F28069Memory(new[] { confFile });
                         // This is called before the version checks and flashing, with the board's
                         // used address as the node.
-                        client.Ensure((int)boardData.Key.usedAddress, 0);
+                        client.Ensure(boardData.Key.usedAddress, 0);
 
                         if (boardData.Value.confType == 0)
                         {//bootloader
@@ -1253,7 +1253,7 @@ namespace AutoExec.Logic
                                         // This SDO write goes to index 0x63FF, subindex 0, with
                                         // value 0, before flashing. It is sent only when the
                                         // version rules above hold.
-                                        client.SdoDownload((int)boardData.Key.usedAddress, 0x63FF, 0, 0);
+                                        client.SdoDownload(boardData.Key.usedAddress, 0x63FF, 0, 0);
                                     }
                                     else
                                     {
@@ -1297,7 +1297,7 @@ namespace AutoExec.Logic
                         {
                             // The progress callback always returns false. It moves the bar to
                             // count - 1 for each report, and the shared StatusProgress draws it.
-                            client.Flash((int)boardData.Key.usedAddress, buffer, func ?? (func = (count, total) =>
+                            client.Flash(boardData.Key.usedAddress, buffer, func ?? (func = (count, total) =>
                                     {
                                         progress.currentVal = count - 1;
                                         progress.ShowProgress();

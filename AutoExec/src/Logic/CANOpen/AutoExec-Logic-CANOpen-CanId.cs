@@ -21,7 +21,7 @@ namespace AutoExec.Logic.CANOpen
       // bit 10-7 FUNCTION_CODE
       // bit 6-4 peripheral
       // bit 3-0 Instance number
-      canID = (uint)(value & 0x7ff);
+      canID = value & 0x7ff;
       functionCode = (canID >> 7) & 0x0f;
       nodeid = new NodeID(canID & 0x7f);
     }
@@ -34,7 +34,7 @@ namespace AutoExec.Logic.CANOpen
       this.functionCode = functioncode;
       this.nodeid = nodeid;
       // Example: function code 0xB and node 0x23 give (0xB << 7) | 0x23 = 0x5A3.
-      canID = (uint)(((functionCode << 7) | nodeid.Value) & 0x7ff);
+      canID = ((functionCode << 7) | nodeid.Value) & 0x7ff;
     }
 
     public UInt32 VALUE
@@ -87,7 +87,7 @@ namespace AutoExec.Logic.CANOpen
     private string name;
     public NodeID(uint value)
     {
-      nodeid = (uint)(value & 0x7f);
+      nodeid = value & 0x7f;
     }
 
     public NodeID(uint periphtype, uint instanceNumber, string Name)
@@ -97,7 +97,7 @@ namespace AutoExec.Logic.CANOpen
       name = Name;
       // Example: type 2, instance 5 gives (2 << 4) | 5 = 0x25; larger inputs are truncated to
       // their field widths.
-      nodeid = (uint)((((periphType & 0x07) << 4) | (instance & 0x0f)) & 0x7f);
+      nodeid = (((periphType & 0x07) << 4) | (instance & 0x0f)) & 0x7f;
     }
     public UInt32 Value
     {
@@ -114,26 +114,26 @@ namespace AutoExec.Logic.CANOpen
 
     public UInt32 GetPeripheralType(UInt32 id)
     {
-      return (UInt32)((id & 0x7f) >> 4);
+      return (id & 0x7f) >> 4;
     }
 
     public UInt32 GetInstanceNumber(UInt32 id)
     {
-      return (UInt32)(id & 0x7f & 0xf);
+      return id & 0x7f & 0xf;
     }
 
     public UInt32 INSTANCE
     {
       get
       {
-        return (UInt32)(nodeid & 0x0f);
+        return nodeid & 0x0f;
       }
     }
     public UInt32 PERIPHTYPE
     {
       get
       {
-        return (UInt32)((nodeid>>4) & 0x07);
+        return (nodeid>>4) & 0x07;
       }
     }
 
