@@ -15,7 +15,7 @@ namespace AutoExec.Logic.CANOpen
         public Command_AppFlashCRC() : base(2)
         {
             description = "BL Flash CRC - Syntax: status rd modulenumber(i.e. u1 or i3)";
-            index = 25347;
+            index = DictionaryIndex.READ_APP_FLASH_CRC;
         }
 
         public override void execute(string[] strArr)

@@ -15,11 +15,11 @@ namespace AutoExec.Logic.CANOpen
             description = "Fetch Application version - Syntax: status rd modulenumber(i.e. u1 or i3)";
             if (MajorVersion)
             {
-                index = 25348;
+                index = DictionaryIndex.READ_APP_MAJ_VER;
             }
             else
             {
-                index = 25350;
+                index = DictionaryIndex.READ_APP_MINOR_VER;
             }
         }
 

@@ -13,7 +13,7 @@ namespace AutoExec.Logic.CANOpen
         public Command_ArticleNumber() : base(2) 
         {
             description = "Fetch Application version - Syntax: status rd modulenumber(i.e. u1 or i3)";
-            index = 12805;
+            index = DictionaryIndex.ARTICLE_NUMBER;
         }
 
         public override void execute(string[] strArr)

@@ -14,7 +14,7 @@ namespace AutoExec.Logic.CANOpen
         public Command_BLFlashCRC() : base(2)
         {
             description = "BL Flash CRC - Syntax: status rd modulenumber(i.e. u1 or i3)";
-            index = 25346;
+            index = DictionaryIndex.READ_BL_FLASH_CRC;
         }
 
         public override void execute(string[] strArr)

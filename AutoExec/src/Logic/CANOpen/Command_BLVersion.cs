@@ -18,15 +18,15 @@ namespace AutoExec.Logic.CANOpen
             if (MajorVersion)
             {
                 if (!useBLSWVer) {
-                    index = 25349;
+                    index = DictionaryIndex.READ_BL_MAJ_VER;
                 } else {
-                    index = 4106;
+                    index = DictionaryIndex.SOFTWARE_MAJOR_VERSION;
                 }
 
             }
             else
             {
-                index = 25351;
+                index = DictionaryIndex.READ_BL_MINOR_VER;
             }
         }
 

@@ -13,7 +13,7 @@ namespace AutoExec.Logic.CANOpen
         /// </summary>
         public Command_Reset() : base(2)
         {
-            index = 25344;
+            index = DictionaryIndex.RESET_BOARD;
         }
 
         public override void execute(string[] strArr)

@@ -15,7 +15,7 @@ namespace AutoExec.Logic.CANOpen
         public Command_Status() : base(2)
         {
             description = "Status request - Syntax: status rd modulenumber(i.e. u1 or i3)";
-            index = 4098;
+            index = DictionaryIndex.STATUS_REGISTER;
         }
 
         public override void execute(string[] strArr)

@@ -13,7 +13,7 @@ namespace AutoExec.Logic.CANOpen
         /// </summary>
         public Command_TxEnd() : base(2)
         {
-            index = 25600;
+            index = DictionaryIndex.DATA_TRANSFER;
         }
 
         public override void execute(string[] strArr)

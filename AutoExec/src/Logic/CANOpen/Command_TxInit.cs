@@ -14,7 +14,7 @@ namespace AutoExec.Logic.CANOpen
         /// </summary>
         public Command_TxInit() : base(2)
         {
-            index = 25600;
+            index = DictionaryIndex.DATA_TRANSFER;
         }
 
         public override void execute(string[] strArr)

@@ -14,7 +14,7 @@ namespace AutoExec.Logic.CANOpen
         public Command_Type() : base(2)
         {
             description = "Status request - Syntax: status rd modulenumber(i.e. u1 or i3)";
-            index = 25352;
+            index = DictionaryIndex.READ_APP_TYPE;
         }
 
         public override void execute(string[] strArr)
