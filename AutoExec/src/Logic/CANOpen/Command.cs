@@ -61,7 +61,8 @@ namespace AutoExec.Logic.CANOpen
         public AccessWrapperCanbus.CanSendSdoMsg CanSDO;
 
         /// <summary>
-        /// mode is the starting mode word for CanSDO; the subclasses pass 2 or 0.
+        /// mode is the starting mode word for CanSDO; the subclasses pass CAN_TX_MODE_WAIT (2) or
+        /// CAN_TX_MODE_NORESP (0).
         /// </summary>
         public Command(uint mode) 
         {
@@ -132,19 +133,19 @@ namespace AutoExec.Logic.CANOpen
         }
 
         /// <summary>
-        /// ReadSDO ORs bit 2 into the mode, which is the same bit TranslateSDO sets for upload
+        /// ReadSDO ORs CAN_TX_MODE_WAIT into the mode, the same bit TranslateSDO sets for upload
         /// services. It stays set for later sends on this object.
         /// </summary>
         public int ReadSDO()
         {
-            CanSDO.mode |= 2;
+            CanSDO.mode |= AccessWrapperCanbus.CAN_TX_MODE_WAIT;
             return CanWrapper.CanSendSDO(ref CanSDO);
         }
 
         public int ReadSDO(UInt32 sdo_data) 
         {
             CanSDO.sdo_data = sdo_data;
-            CanSDO.mode |= 2;
+            CanSDO.mode |= AccessWrapperCanbus.CAN_TX_MODE_WAIT;
             return CanWrapper.CanSendSDO(ref CanSDO);
         }
 
@@ -163,10 +164,10 @@ namespace AutoExec.Logic.CANOpen
             CanSDO.sdo_index = sdo.INDEX;
             CanSDO.sdo_subindex = sdo.SUBINDEX;
             CanSDO.sdo_data = (UInt32)sdo.DATA;
-            // Upload services also get mode bit 2, matching ReadSDO.
+            // Upload services also get the wait bit, matching ReadSDO.
             if (CanSDO.sdo_cmd == sdo.SDO_UPLOAD_SERVICE_CODE)
             {
-                CanSDO.mode |= 2;
+                CanSDO.mode |= AccessWrapperCanbus.CAN_TX_MODE_WAIT;
             }
         }
 

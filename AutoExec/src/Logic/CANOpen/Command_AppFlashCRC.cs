@@ -12,7 +12,7 @@ namespace AutoExec.Logic.CANOpen
         /// Reads index 25347 at subindex 0. The description text is the same as the BL CRC
         /// command's.
         /// </summary>
-        public Command_AppFlashCRC() : base(2)
+        public Command_AppFlashCRC() : base(AccessWrapperCanbus.CAN_TX_MODE_WAIT)
         {
             description = "BL Flash CRC - Syntax: status rd modulenumber(i.e. u1 or i3)";
             index = DictionaryIndex.READ_APP_FLASH_CRC;

@@ -10,7 +10,7 @@ namespace AutoExec.Logic.CANOpen
         /// <summary>
         /// true reads index 25348 and false reads 25350, both at subindex 0.
         /// </summary>
-        public Command_AppVersion(bool MajorVersion) : base(2)
+        public Command_AppVersion(bool MajorVersion) : base(AccessWrapperCanbus.CAN_TX_MODE_WAIT)
         {
             description = "Fetch Application version - Syntax: status rd modulenumber(i.e. u1 or i3)";
             if (MajorVersion)

@@ -10,7 +10,7 @@ namespace AutoExec.Logic.CANOpen
         /// <summary>
         /// Reads object index 12805. strArr[4] selects the instance and strArr[5] the subindex.
         /// </summary>
-        public Command_ArticleNumber() : base(2) 
+        public Command_ArticleNumber() : base(AccessWrapperCanbus.CAN_TX_MODE_WAIT) 
         {
             description = "Fetch Application version - Syntax: status rd modulenumber(i.e. u1 or i3)";
             index = DictionaryIndex.ARTICLE_NUMBER;

@@ -11,7 +11,7 @@ namespace AutoExec.Logic.CANOpen
         /// <summary>
         /// Reads index 25346 at subindex 0.
         /// </summary>
-        public Command_BLFlashCRC() : base(2)
+        public Command_BLFlashCRC() : base(AccessWrapperCanbus.CAN_TX_MODE_WAIT)
         {
             description = "BL Flash CRC - Syntax: status rd modulenumber(i.e. u1 or i3)";
             index = DictionaryIndex.READ_BL_FLASH_CRC;

@@ -12,7 +12,7 @@ namespace AutoExec.Logic.CANOpen
         /// The index chosen: major reads 25349, or 4106 when useBLSWVer is set; minor always reads
         /// 25351 and ignores useBLSWVer.
         /// </summary>
-        public Command_BLVersion(bool MajorVersion, bool useBLSWVer) : base(2)
+        public Command_BLVersion(bool MajorVersion, bool useBLSWVer) : base(AccessWrapperCanbus.CAN_TX_MODE_WAIT)
         {
             description = "Fetch Application version - Syntax: status rd modulenumber(i.e. u1 or i3)";
             if (MajorVersion)

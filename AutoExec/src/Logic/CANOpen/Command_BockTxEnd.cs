@@ -11,7 +11,7 @@ namespace AutoExec.Logic.CANOpen
         /// <summary>
         /// Mode 0. strArr[3] and strArr[4] must fit UInt16, or Convert throws OverflowException.
         /// </summary>
-        public Command_BockTxEnd() : base(0)
+        public Command_BockTxEnd() : base(AccessWrapperCanbus.CAN_TX_MODE_NORESP)
         {
 
         }

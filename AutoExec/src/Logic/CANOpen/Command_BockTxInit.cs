@@ -12,7 +12,7 @@ namespace AutoExec.Logic.CANOpen
         /// Index 25600, subindex 3. This is the only 25600 command whose download passes true as
         /// the last argument.
         /// </summary>
-        public Command_BockTxInit() : base(2)
+        public Command_BockTxInit() : base(AccessWrapperCanbus.CAN_TX_MODE_WAIT)
         {
             index = DictionaryIndex.DATA_TRANSFER;
         }

@@ -11,7 +11,7 @@ namespace AutoExec.Logic.CANOpen
         /// <summary>
         /// Index 25600, subindex 4.
         /// </summary>
-        public Command_Flash() : base(2)
+        public Command_Flash() : base(AccessWrapperCanbus.CAN_TX_MODE_WAIT)
         {
             index = DictionaryIndex.DATA_TRANSFER;
         }

@@ -11,7 +11,7 @@ namespace AutoExec.Logic.CANOpen
         /// Index 25344. No subindex is set here, so the inherited field keeps any value from an
         /// earlier execute, and 0 on first use.
         /// </summary>
-        public Command_Reset() : base(2)
+        public Command_Reset() : base(AccessWrapperCanbus.CAN_TX_MODE_WAIT)
         {
             index = DictionaryIndex.RESET_BOARD;
         }

@@ -11,7 +11,7 @@ namespace AutoExec.Logic.CANOpen
         /// <summary>
         /// Index 25600, subindex 2. The start address comes in strArr[3] and must fit Int32.
         /// </summary>
-        public Command_SetAddress() : base(2)
+        public Command_SetAddress() : base(AccessWrapperCanbus.CAN_TX_MODE_WAIT)
         {
             index = DictionaryIndex.DATA_TRANSFER;
         }

@@ -12,7 +12,7 @@ namespace AutoExec.Logic.CANOpen
         /// Reads index 4098 at subindex 0. strArr[4] is a boolean that selects the instance-0 node
         /// form.
         /// </summary>
-        public Command_Status() : base(2)
+        public Command_Status() : base(AccessWrapperCanbus.CAN_TX_MODE_WAIT)
         {
             description = "Status request - Syntax: status rd modulenumber(i.e. u1 or i3)";
             index = DictionaryIndex.STATUS_REGISTER;

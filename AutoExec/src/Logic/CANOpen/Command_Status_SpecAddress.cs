@@ -13,7 +13,7 @@ namespace AutoExec.Logic.CANOpen
         /// Reads index 4098 at subindex 0, with the slave node given explicitly in strArr[4] and
         /// the flag in strArr[5].
         /// </summary>
-        public Command_Status_SpecAddress() : base(2)
+        public Command_Status_SpecAddress() : base(AccessWrapperCanbus.CAN_TX_MODE_WAIT)
         {
             description = "Status request - Syntax: status rd modulenumber(i.e. u1 or i3)";
             index = DictionaryIndex.STATUS_REGISTER;

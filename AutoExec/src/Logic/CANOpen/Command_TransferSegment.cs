@@ -12,7 +12,7 @@ namespace AutoExec.Logic.CANOpen
         /// Mode 0 instead of 2. The index and data come per call from strArr[3] and strArr[4], and
         /// the instance from strArr[5].
         /// </summary>
-        public Command_TransferSegment() : base(0)
+        public Command_TransferSegment() : base(AccessWrapperCanbus.CAN_TX_MODE_NORESP)
         {
 
         }

@@ -11,7 +11,7 @@ namespace AutoExec.Logic.CANOpen
         /// <summary>
         /// Index 25600, subindex 5.
         /// </summary>
-        public Command_TxEnd() : base(2)
+        public Command_TxEnd() : base(AccessWrapperCanbus.CAN_TX_MODE_WAIT)
         {
             index = DictionaryIndex.DATA_TRANSFER;
         }

@@ -12,7 +12,7 @@ namespace AutoExec.Logic.CANOpen
         /// Index 25600, subindex 1. TxEnd, Flash, BockTxInit and SetAddress share this index and
         /// differ only by subindex.
         /// </summary>
-        public Command_TxInit() : base(2)
+        public Command_TxInit() : base(AccessWrapperCanbus.CAN_TX_MODE_WAIT)
         {
             index = DictionaryIndex.DATA_TRANSFER;
         }

@@ -11,7 +11,7 @@ namespace AutoExec.Logic.CANOpen
         /// <summary>
         /// Reads index 25352 at subindex 0.
         /// </summary>
-        public Command_Type() : base(2)
+        public Command_Type() : base(AccessWrapperCanbus.CAN_TX_MODE_WAIT)
         {
             description = "Status request - Syntax: status rd modulenumber(i.e. u1 or i3)";
             index = DictionaryIndex.READ_APP_TYPE;
