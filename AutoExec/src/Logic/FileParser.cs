@@ -71,7 +71,7 @@ namespace AutoExec.Logic
             // array, only null.
             if ((lines == null) || (lines[0] == null) || (lines.Length == 0))
             {
-                retStatus = 0x1008; // file could not be read
+                retStatus = DownloaderResponse.PARSER_EMPTY_LIST; // file could not be read
                 return downloadInfoList;
             }
 
@@ -183,7 +183,7 @@ namespace AutoExec.Logic
 
                 if (firstChar != ':')
                 {
-                    return 0x1001; // invalid start character
+                    return DownloaderResponse.PARSER_ILLEGAL_START_VALUE; // invalid start character
                 }
 
                 // Get Record Type
@@ -193,7 +193,7 @@ namespace AutoExec.Logic
                 // A byte is never below zero, so only the upper bound limits the type.
                 if ((RecordType < 0) || (RecordType > 5))
                 {
-                    return 0x1002; // invalid record type
+                    return DownloaderResponse.PARSER_ILLEGAL_RECORD_TYPE; // invalid record type
                 }
 
                 //Get the load Offset
@@ -208,7 +208,7 @@ namespace AutoExec.Logic
 
                 if (checkCrc(lines[lineNr], RecordLength) != 0)
                 {
-                    return 0x1004; // checksum error
+                    return DownloaderResponse.PARSER_ILLEGAL_CRC; // checksum error
                 }
 
                 // We have a valid record at this point in time
@@ -269,12 +269,12 @@ namespace AutoExec.Logic
                 {
                     if (loadOffsetValue != 0)
                     {
-                        return 0x1005; // header load offset error
+                        return DownloaderResponse.PARSER_ILLEGAL_ADDR_FIELD_EXT_ADDR_REC; // header load offset error
                     }
 
                     if (RecordLength != 2)
                     {
-                        return 0x1006; // header record length error
+                        return DownloaderResponse.PARSER_ILLEGAL_REC_LENGTH_EXT_ADDR_REC; // header record length error
                     }
 
                     // An extended address record inside a run first ends that run; lineNr stays
@@ -313,7 +313,7 @@ namespace AutoExec.Logic
                     }
                     else
                     {
-                        return 0x1003; // end-of-file record at wrong position
+                        return DownloaderResponse.PARSER_ILLEGAL_STATE; // end-of-file record at wrong position
                     }
                 }
 
