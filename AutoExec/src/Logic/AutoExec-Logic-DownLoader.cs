@@ -470,9 +470,9 @@ namespace AutoExec.Logic
             {
               // PDO subscription is enabled only while segments are sent, so segment replies reach
               // the queue during the transfer.
-              AccessWrapperCanbus.CANWrapper_PdoSubscribeEnable(h_can_q, 2);
+              AccessWrapperCanbus.CANWrapper_PdoSubscribeEnable(h_can_q, AccessWrapperCanbus.SUBSCRIBE_ENTRY_PROMISCIOUS);
               error = TransferBlocks(boardName, nrOfSegmentsPerBlock, CRCSupport, downLoadInfoList.ElementAt(index), ref abortCode, totalNrOfWords, ref wordsSent, supportNewDownloadFormat);
-              AccessWrapperCanbus.CANWrapper_PdoSubscribeEnable(h_can_q, 0);
+              AccessWrapperCanbus.CANWrapper_PdoSubscribeEnable(h_can_q, AccessWrapperCanbus.SUBSCRIBE_ENTRY_DISABLED);
               if (error == DownloaderResponse.OK)
               {
                 // Flashing is given 20000 ms, much longer than the 2000 ms segment replies get.

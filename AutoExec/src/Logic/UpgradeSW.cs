@@ -1123,7 +1123,7 @@ namespace AutoExec.Logic
         /// </summary>
         public void CloseCanbus()
         {
-            AccessWrapperCanbus.CANWrapper_PdoSubscribeEnable(h_can_q, 2u);
+            AccessWrapperCanbus.CANWrapper_PdoSubscribeEnable(h_can_q, AccessWrapperCanbus.SUBSCRIBE_ENTRY_PROMISCIOUS);
             AccessWrapperCanbus.CANWrapper_PdoUnSubscribe(h_can_q);
 
             Thread closeth = new Thread(this.CloseCanbusThread);
