@@ -152,7 +152,7 @@ namespace AutoExec.Logic
         private bool StartSWUpgrade()
         {
             // This is the upgrader's own version text, shown to the operator.
-            string VersionString = "1.1.0";
+            string VersionString = Program.VERSION;
 
             string info = "Sverker 900 Software Upgrade, version " + VersionString + "\r\n\r\n";
             info = info + "Software upgrade of Sverker900 is going to start \r\n\r\n";
