@@ -296,12 +296,12 @@ namespace AutoExec.Logic {
             } else if ((boardStatus & 0xffff0000) != 0) {
                 status.boardStatus = 0;
 
-                // Bit 0 and bit 1 are stored crosswise: BLStatus gets bit 1 and AppStatus gets bit
-                // 0.
-                uint BLStatus = (boardStatus & 0x0001);
-                uint AppStatus = (boardStatus & 0x0002);
-                status.BLStatus = (int)AppStatus;
-                status.AppStatus = (int)BLStatus;
+                // Bit 0 is the application's status and bit 1 the boot loader's, so BLStatus gets
+                // bit 1 and AppStatus gets bit 0.
+                uint appStatus = (boardStatus & 0x0001);
+                uint blStatus = (boardStatus & 0x0002);
+                status.BLStatus = (int)blStatus;
+                status.AppStatus = (int)appStatus;
 
                 StatProgress.ShowProgress();
 
@@ -344,7 +344,7 @@ namespace AutoExec.Logic {
                 }
 
                 // Application data is read only when bit 0 of the status word is clear.
-                if (BLStatus == 0) {
+                if (appStatus == 0) {
                     bootLoaderCRC = false;
 
 
