@@ -347,13 +347,13 @@ namespace AutoExec.Logic
 
     public bool getBLVersion(string name, ref UInt32 boardVersion, bool majorVersion)
     {
-      bool boardType = true; // new casIO format
+      bool bootLoaderVersion = true; // new casIO format
       // The version query is tried first with its last flag false, then again with it true if that
       // fails.
-      bool boardVersionOK = canopen.GetVersion(name, 0, ref boardVersion, boardType, majorVersion, false);
+      bool boardVersionOK = canopen.GetVersion(name, 0, ref boardVersion, bootLoaderVersion, majorVersion, false);
       if (!boardVersionOK)
       {
-        boardVersionOK = canopen.GetVersion(name, 0, ref boardVersion, boardType, majorVersion, true);
+        boardVersionOK = canopen.GetVersion(name, 0, ref boardVersion, bootLoaderVersion, majorVersion, true);
       }      
       return boardVersionOK;
     }

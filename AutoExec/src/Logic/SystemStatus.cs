@@ -316,10 +316,10 @@ namespace AutoExec.Logic {
                 StatProgress.ShowProgress();
 
 
-                bool useBLSWVersion = true;
+                bool bootLoaderVersion = true;
                 // If the major bootloader version read fails, it is read once more with the last
                 // flag set.
-                if ((response = canopen.GetVersion(name, 0, ref boardStatus, useBLSWVersion, true, false)) == true) {
+                if ((response = canopen.GetVersion(name, 0, ref boardStatus, bootLoaderVersion, true, false)) == true) {
                     status.BlMajorVer = boardStatus;
                 } else {
 
@@ -327,7 +327,7 @@ namespace AutoExec.Logic {
                     StatProgress.ShowProgress();
 
 
-                    if ((response = canopen.GetVersion(name, 0, ref boardStatus, useBLSWVersion, true, true)) == true) {
+                    if ((response = canopen.GetVersion(name, 0, ref boardStatus, bootLoaderVersion, true, true)) == true) {
                         status.BlMajorVer = boardStatus;
                     } else {
                         status.BlMajorVer = UInt32.MaxValue;
@@ -337,7 +337,7 @@ namespace AutoExec.Logic {
                 StatProgress.ShowProgress();
 
 
-                if ((response = canopen.GetVersion(name, 0, ref boardStatus, useBLSWVersion, false, false)) == true) {
+                if ((response = canopen.GetVersion(name, 0, ref boardStatus, bootLoaderVersion, false, false)) == true) {
                     status.BlMinorVer = boardStatus;
                 } else {
                     status.BlMinorVer = UInt32.MaxValue;
@@ -358,13 +358,13 @@ namespace AutoExec.Logic {
                         status.AppCRC = UInt32.MaxValue;
                     }
 
-                    useBLSWVersion = false;
+                    bootLoaderVersion = false;
 
 
                     StatProgress.ShowProgress();
 
 
-                    if ((response = canopen.GetVersion(name, 0, ref boardStatus, useBLSWVersion, true, false)) == true) {
+                    if ((response = canopen.GetVersion(name, 0, ref boardStatus, bootLoaderVersion, true, false)) == true) {
                         status.AppMajorVer = boardStatus;
                     } else {
                         status.AppMajorVer = UInt32.MaxValue;
@@ -374,7 +374,7 @@ namespace AutoExec.Logic {
                     StatProgress.ShowProgress();
 
 
-                    if ((response = canopen.GetVersion(name, 0, ref boardStatus, useBLSWVersion, false, false)) == true) {
+                    if ((response = canopen.GetVersion(name, 0, ref boardStatus, bootLoaderVersion, false, false)) == true) {
                         status.AppMinorVer = boardStatus;
                     } else {
                         status.AppMinorVer = UInt32.MaxValue;
