@@ -1017,7 +1017,7 @@ namespace AutoExec.Logic
                 StreamReader readStream = null;
                 try
                 {
-                    bool useAnalogGround = false;
+                    bool hasFwCompatible = false;
                     readStream = new StreamReader(downloadPath + "\\" + conf);
                     XmlTextReader xmlReadFile = new XmlTextReader(readStream);
                     xmlReadFile.XmlResolver = null;
@@ -1043,12 +1043,12 @@ namespace AutoExec.Logic
                                     {
                                         if (xmlReadFile.GetAttribute("AN") == "=*")
                                         {
-                                            useAnalogGround = true;
+                                            hasFwCompatible = true;
                                             confList.Add(conf);
                                         }
                                         else if (xmlReadFile.GetAttribute("AN") != "=*")
                                         {
-                                            useAnalogGround = true;
+                                            hasFwCompatible = true;
                                             confList.Insert(0, conf);
                                         }
                                     }
@@ -1063,7 +1063,7 @@ namespace AutoExec.Logic
                         }
                         xmlReadFile.Read();
                     }
-                    if (!useAnalogGround)
+                    if (!hasFwCompatible)
                     {
                         confList.Add(conf);
                     }
@@ -1760,7 +1760,7 @@ namespace AutoExec.Logic
 
             try
             {
-                bool useAnalogGround = false;
+                bool hasFwCompatible = false;
                 readStream = new StreamReader(configFile);
                 XmlTextReader xmlReadFile = new XmlTextReader(readStream);
                 xmlReadFile.XmlResolver = null;
@@ -1801,7 +1801,7 @@ namespace AutoExec.Logic
                                 try
                                 {
                                     confList.Add(xmlReadFile.GetAttribute("AN"));
-                                    useAnalogGround = true;
+                                    hasFwCompatible = true;
                                 }
                                 catch (Exception ex)
                                 {
@@ -1814,7 +1814,7 @@ namespace AutoExec.Logic
                     }
                     xmlReadFile.Read();
                 }
-                if (!useAnalogGround)
+                if (!hasFwCompatible)
                 {
                     confList.Add("=*");
                 }
