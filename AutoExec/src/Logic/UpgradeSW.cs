@@ -806,11 +806,11 @@ namespace AutoExec.Logic
         {
             int returnResponse = RESPONSE_CONTINUE;
             Dictionary<StatusInfo, StatusConfInfo> statusPrepList = new Dictionary<StatusInfo, StatusConfInfo>();
-            Dictionary<StatusInfo, StatusConfInfo> statusPrepList2 = new Dictionary<StatusInfo, StatusConfInfo>();
+            Dictionary<StatusInfo, StatusConfInfo> blStatusPrepList = new Dictionary<StatusInfo, StatusConfInfo>();
             foreach (StatusInfo stat in statusList)
             {
                 statusPrepList.Add(stat, new StatusConfInfo());
-                statusPrepList2.Add(stat, new StatusConfInfo());
+                blStatusPrepList.Add(stat, new StatusConfInfo());
             }
 
             string downloadPath = USBPathString + SWUpgradeDir + FWUpgradeDir;
@@ -955,7 +955,7 @@ namespace AutoExec.Logic
                 {
                     fileName = blConfigs[i];
                     foundConfigFiles = true;
-                    if ((response = prepFWDownload(downloadPath, blConfigs[i], statusPrepList2, out updateBL)) < 0)
+                    if ((response = prepFWDownload(downloadPath, blConfigs[i], blStatusPrepList, out updateBL)) < 0)
                     {
                         return response;
                     }
@@ -970,7 +970,7 @@ namespace AutoExec.Logic
             // prepFWDownload call overwrites the flag through out.
             if (updateBL)
             {
-                if ((response = DownloadFile(statusPrepList2)) < 0)
+                if ((response = DownloadFile(blStatusPrepList)) < 0)
                 {
                     return response;
                 }
