@@ -50,16 +50,16 @@ namespace AutoExec.Logic
 
   public class AppDownload
   {
+    private const ushort MAX_NO_OF_ADDRESSES = 8;
+    private const uint BUSY = 0x00010002;
     /// <summary>
     /// Parse buffer in 16-bit words; a file larger than this cannot be held at once.
     /// </summary>
-    private const ushort MAX_NO_OF_ADDRESSES = 8;
-    private const uint BUSY = 0x00010002;
     private const ushort BUFFER_SIZE = 48000;
+    private Dictionary<uint, string> responseStringDictionary = new Dictionary<uint, string>();
     /// <summary>
     /// Flash blocks from the parser are limited to this size.
     /// </summary>
-    private Dictionary<uint, string> responseStringDictionary = new Dictionary<uint, string>();
     private const ushort MaxTransferDataSize = 16 * 1024;
     private CANOpen.CanOpenManager canopen;
     private FileParser parser;
