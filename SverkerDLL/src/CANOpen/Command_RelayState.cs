@@ -3,7 +3,8 @@ using System;
 namespace SverkerDLL.CANOpen
 {
   /// <summary>
-  /// Reads or writes relay object 0x2300; the relay register number is folded into the data word.
+  /// Reads or writes relay object 0x2300: the worksheet number (DATA) goes in the low byte and the
+  /// caller's timestamp (EXTRA), rounded to the nearest multiple of 256, above it.
   /// </summary>
   class Command_RelayState : Command
   {
@@ -18,7 +19,8 @@ namespace SverkerDLL.CANOpen
       string commandString = strArr[(int)parameters.COMMAND_TYPE].ToUpper();
       string modID = strArr[(int)parameters.MODNAME].ToUpper();
       string dataValue = strArr[(int)parameters.DATA].ToUpper();
-      // EXTRA must be a decimal number; a missing or bad value throws before any lookup.
+      // EXTRA, the timestamp, must be a decimal number; a missing or bad value throws before any
+      // lookup.
       uint relayReg = Convert.ToUInt32(strArr[(int)parameters.EXTRA]);
 
       nodeid = systemDic.GetNodeID(modID);
@@ -29,8 +31,9 @@ namespace SverkerDLL.CANOpen
 				// 2) Get required parameters
 				if (relayReg > 0)
         {
-          // Adding 0x80 and clearing the low byte gives 0x100 for register 1 and 0x200 for 0x80,
-          // and leaves the low byte free for the state.
+          // Adding 0x80 and clearing the low byte rounds the timestamp to the nearest multiple of
+          // 256 (0x17F gives 0x100, 0x180 gives 0x200) and leaves the low byte free for the
+          // worksheet.
           relayReg += 0x80;
           relayReg &= 0xFFFFFF00;
         }
@@ -40,8 +43,8 @@ namespace SverkerDLL.CANOpen
 				}
 				else
 				{
-					// Only the low 8 bits of the state are kept, so it cannot overwrite the
-					// register bits.
+					// Only the low 8 bits of the worksheet number are kept, so it cannot overwrite the
+					// timestamp bits.
 					data = (int)(Convert.ToInt32(dataValue) & 0xFF);
 				}
 
