@@ -11,7 +11,7 @@ namespace EvroBex
     {
         private static Thread thread = null;
         private static bool debug = false;
-        private static int zzz = 2; // ms.
+        private static int sdoReplyDelay = 2; // ms.
 
         // HiCO.CAN library routine result constants
         private const uint HTX_SUCCESS = 0x00000000;
@@ -322,7 +322,7 @@ namespace EvroBex
             // Change message for Read
             msg = new PCCanMsg();
             // Short pause before polling for the reply.
-            Thread.Sleep(zzz);
+            Thread.Sleep(sdoReplyDelay);
             // Expected reply for node 5 is identifier 0x585 with command byte 0x43, a four-byte
             // expedited upload response.
             Read(0, ref msg, 2000, (SDOTX | node), 0x43);
@@ -367,7 +367,7 @@ namespace EvroBex
 
             // Change message for Read
             msg = new PCCanMsg();
-            Thread.Sleep(zzz);
+            Thread.Sleep(sdoReplyDelay);
             // The download acknowledgement carries command byte 0x60 and no value.
             Read(0, ref msg, 2*10000, SDOTX | node, 0x60);
         }
