@@ -52,8 +52,8 @@ namespace SverkerUtils.logic
 
         public ExternalTimer(ISverkerHal hal)
         {
-            // Clocked events, whose handler is named hal_Tripped, carry the start and stop inputs.
-            hal.Clocked += new EventHandler<TripEventArgs>(hal_Tripped);
+            // Clocked events carry the start and stop inputs.
+            hal.Clocked += new EventHandler<TripEventArgs>(hal_Clocked);
             hal.Transitioned += new EventHandler<TransitionEventArgs>(hal_Transitioned);
 
             Enable = true;
@@ -118,7 +118,7 @@ namespace SverkerUtils.logic
             }
         }
 
-        void hal_Tripped(object sender, TripEventArgs e)
+        void hal_Clocked(object sender, TripEventArgs e)
         {
             if (e.Source == BI_START_INPUT) StartEvent(e.Time);
 
