@@ -994,7 +994,7 @@ namespace SverkerDLL.Database
                     if (generatorView.Equals("SEQUENCE"))
                         generatorView = "PREFAULT";
 
-                    bool timerFound;
+                    bool isToUpdate;
                     GeneratorBase generatorBase;
                     WorkSheet wsDataList;
 
@@ -1002,7 +1002,7 @@ namespace SverkerDLL.Database
                     {
                         if (!generator.IS_SUPPLY && generator.ACTIVE)
                         {
-                            timerFound = false;
+                            isToUpdate = false;
                             generatorBase = generator;
                             // Only active, non-supply generators named in devicesToUpdate are
                             // added.
@@ -1010,13 +1010,13 @@ namespace SverkerDLL.Database
                             {
                                 if (generatorBase.NAME.Equals(devices))
                                 {
-                                    timerFound = true;
+                                    isToUpdate = true;
                                     break;
                                 }
                             }
 
                             //Contains relevant list of obj to view
-                            if (timerFound)
+                            if (isToUpdate)
                             {
                                 wsDataList = generatorBase.getWorksheet();
                                 valuesList.Add(generatorBase.NAME, wsDataList);
