@@ -128,7 +128,7 @@ namespace SverkerUtils.hmi
             }
             // Minimum current magnitude for deriving R and X, e.g. 0.0001 A with
             // VAMMicroResolution 1, otherwise 0.001 A.
-            double abs = 1.0 / Math.Pow(10, VAMMicroResolution == 1 ? 4 : 3);
+            double minCurrent = 1.0 / Math.Pow(10, VAMMicroResolution == 1 ? 4 : 3);
 
             if (VoltmeterAcMode)
             {
@@ -184,7 +184,7 @@ namespace SverkerUtils.hmi
                 // Voltage threshold depends on range: range 3 needs more than 0.1 V, range 2 more
                 // than 0.01 V, range 1 more than 0.001 V. Together with the current threshold this
                 // avoids showing R from a near-zero divisor.
-                if (voltDc > 1.0 / Math.Pow(10, 4 - range) && (Math.Abs(ampDc) > abs))
+                if (voltDc > 1.0 / Math.Pow(10, 4 - range) && (Math.Abs(ampDc) > minCurrent))
                 {
                     R = formattedValue("R", (voltDc / ampDc), "Ohm", "F1");
                 }
@@ -212,7 +212,7 @@ namespace SverkerUtils.hmi
                 Q = (AmpmeterAcMode? formattedValue("Q", Math.Abs((voltAc * ampAc) * sp), "var", "F1") : NO_Q);
                 S = (VoltmeterAcMode? formattedValue("S", (voltAc * ampAc), "VA", "F1") : NO_S);
 
-                if ((Math.Abs(ampAc) > abs) && (voltAc > 1.0 / Math.Pow(10, 4 - range)))
+                if ((Math.Abs(ampAc) > minCurrent) && (voltAc > 1.0 / Math.Pow(10, 4 - range)))
                 {
                     R = formattedValue("R", Math.Abs((voltAc / ampAc) * cp), "Ohm", "F1");
                     X = formattedValue("X", Math.Abs((voltAc / ampAc) * sp), "Ohm", "F1");
