@@ -413,7 +413,7 @@ namespace SverkerDLL
             currentWS.GetRMSvalues(wsToReadFrom, devices, fetchMask, fetchMeasValues);
             // The values just read are copied into WsData so they count as clean and are not sent
             // back to the board.
-            currentWS.WsValues.saveTo(currentWS.WsData, false, DEFAULT_INDEX_CAPACITY);
+            currentWS.WsValues.saveTo(currentWS.WsData, false, SystemSettings.DATA_TYPE_ALL);
             currentWSNumber = prev;
             currentWS = prevWs;
         }
@@ -423,7 +423,7 @@ namespace SverkerDLL
             // The given data becomes this worksheet's WsData object itself; changes made later
             // through either reference are seen by both.
             currentWS.WsData = data;
-            currentWS.WsValues.saveTo(data, true, DEFAULT_INDEX_CAPACITY);
+            currentWS.WsValues.saveTo(data, true, SystemSettings.DATA_TYPE_ALL);
             currentWS.UpdateBoard();
         }
 
