@@ -464,7 +464,7 @@ namespace SverkerDLL
             msgsdo.SetTxChkAbortMode(new CanID(0x600 | (nodeId & 0x7FF)), 0);
             // Mode bit 2 is what separates this from DownloadSdo; everything else in the message
             // is identical.
-            msgsdo.mode |= 2;
+            msgsdo.mode |= AccessWrapperCanbus.CAN_TX_MODE_WAIT;
             msgsdo.sdo_index = index;
             msgsdo.sdo_subindex = subindex;
             msgsdo.sdo_data = data;

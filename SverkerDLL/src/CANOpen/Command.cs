@@ -44,7 +44,7 @@ namespace SverkerDLL.CANOpen
             CanSDO.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             // Mode 4 is the base; reads OR in bit 2, which stays set for later sends on the same
             // instance.
-            CanSDO.mode = 4;
+            CanSDO.mode = AccessWrapperCanbus.CAN_TX_MODE_CHECK_ABORT;
             CanSDO.sdo_cmd = SystemSettings.SDO_DOWNLOAD_SERVICE_CODE;
         }
 
@@ -74,14 +74,14 @@ namespace SverkerDLL.CANOpen
         public int ReadSDO()
         {
             // Bit 2 marks an upload (read); it is never cleared afterwards.
-            CanSDO.mode |= 2;
+            CanSDO.mode |= AccessWrapperCanbus.CAN_TX_MODE_WAIT;
             return CanWrapper.CanSendSDO(ref CanSDO);
         }
 
         public int ReadSDO(int sdo_data)
         {
             CanSDO.sdo_data = sdo_data;
-            CanSDO.mode |= 2;
+            CanSDO.mode |= AccessWrapperCanbus.CAN_TX_MODE_WAIT;
             return CanWrapper.CanSendSDO(ref CanSDO);
         }
 
@@ -102,7 +102,7 @@ namespace SverkerDLL.CANOpen
 			// Uploads also need the read bit in mode.
 			if (CanSDO.sdo_cmd == SystemSettings.SDO_UPLOAD_SERVICE_CODE)
 			{
-                CanSDO.mode |= 2;
+                CanSDO.mode |= AccessWrapperCanbus.CAN_TX_MODE_WAIT;
 			}
         }
 
@@ -121,7 +121,7 @@ namespace SverkerDLL.CANOpen
 
             if (CanSDO.sdo_cmd == sdo.SDO_UPLOAD_SERVICE_CODE)
             {
-                CanSDO.mode |= 2;
+                CanSDO.mode |= AccessWrapperCanbus.CAN_TX_MODE_WAIT;
             }
         }
 
