@@ -462,8 +462,8 @@ namespace SverkerDLL
             AccessWrapperCanbus.CanSendSdoMsg msgsdo = new AccessWrapperCanbus.CanSendSdoMsg();
             // do initial write
             msgsdo.SetTxChkAbortMode(new CanID(0x600 | (nodeId & 0x7FF)), 0);
-            // Mode bit 2 is what separates this from DownloadSdo; everything else in the message
-            // is identical.
+            // The wait flag is what separates this from DownloadSdo; everything else in the
+            // message is identical.
             msgsdo.mode |= AccessWrapperCanbus.CAN_TX_MODE_WAIT;
             msgsdo.sdo_index = index;
             msgsdo.sdo_subindex = subindex;

@@ -42,8 +42,8 @@ namespace SverkerDLL.CANOpen
             }
             CanSDO.tx_length = SystemSettings.SDO_TX_LENGTH;
             CanSDO.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
-            // Mode 4 is the base; reads OR in bit 2, which stays set for later sends on the same
-            // instance.
+            // Check-abort is the base mode; reads OR in the wait flag, which stays set for later
+            // sends on the same instance.
             CanSDO.mode = AccessWrapperCanbus.CAN_TX_MODE_CHECK_ABORT;
             CanSDO.sdo_cmd = SystemSettings.SDO_DOWNLOAD_SERVICE_CODE;
         }
@@ -73,7 +73,7 @@ namespace SverkerDLL.CANOpen
 
         public int ReadSDO()
         {
-            // Bit 2 marks an upload (read); it is never cleared afterwards.
+            // A read waits for the reply; the wait flag is never cleared afterwards.
             CanSDO.mode |= AccessWrapperCanbus.CAN_TX_MODE_WAIT;
             return CanWrapper.CanSendSDO(ref CanSDO);
         }
@@ -99,7 +99,7 @@ namespace SverkerDLL.CANOpen
             CanSDO.sdo_subindex = (UInt32)subindex;
             CanSDO.sdo_data = Data;
 
-			// Uploads also need the read bit in mode.
+			// Uploads also need the wait flag in mode.
 			if (CanSDO.sdo_cmd == SystemSettings.SDO_UPLOAD_SERVICE_CODE)
 			{
                 CanSDO.mode |= AccessWrapperCanbus.CAN_TX_MODE_WAIT;
