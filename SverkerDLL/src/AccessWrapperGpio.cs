@@ -317,7 +317,8 @@ namespace SverkerDLL
 		{
 			bool onoff = true;
 
-			// Pins up to LED_TIMER_START are active-low, so "off" writes true to them.
+			// Pins up to LED_TIMER_START take the opposite level, so "off" writes false to them and
+			// true to the others.
 			if ((gpioID <= GPIOPinMap.LED_TIMER_START))
 			{
 				onoff = false;
