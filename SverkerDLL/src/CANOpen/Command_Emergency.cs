@@ -12,7 +12,7 @@ namespace SverkerDLL.CANOpen
 		{
 
 			index = 0x1014;
-			func_code = 0x01;
+			func_code = FunctionCode.EMERGENCY;
 		}
 		public override void execute(string[] strArr)
 		{

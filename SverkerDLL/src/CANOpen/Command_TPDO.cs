@@ -32,11 +32,11 @@ namespace SverkerDLL.CANOpen
 					break;
 				case 5:
 					index = 0x1804;
-					func_code = 0x0D;
+					func_code = FunctionCode.TPDO5;
 					break;
 				case 6:
 					index = 0x1805;
-					func_code = 0x0F;
+					func_code = FunctionCode.TPDO6;
 					break;
 				default:
 					index = 0x1800;
