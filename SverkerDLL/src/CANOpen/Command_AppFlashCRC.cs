@@ -11,7 +11,7 @@ namespace SverkerDLL.CANOpen
     public Command_AppFlashCRC()
     {
       description = "BL Flash CRC - Syntax: status rd modulenumber(i.e. u1 or i3)";
-      index = 0x6303;
+      index = DictionaryIndex.READ_APP_FLASH_CRC;
     }
 
     public override void execute(string[] strArr)

@@ -11,7 +11,7 @@ namespace SverkerDLL.CANOpen
 		public Command_AppMainVersion()
 		{
 			description = "Fetch Application version - Syntax: status rd modulenumber(i.e. u1 or i3)";
-			index = 0x100a;
+			index = DictionaryIndex.SW_MAIN_VERSION;
 		}
 
 		public override void execute(string[] strArr)

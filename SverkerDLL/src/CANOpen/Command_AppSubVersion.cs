@@ -11,7 +11,7 @@ namespace SverkerDLL.CANOpen
 		public Command_AppSubVersion()
 		{
 			description = "Fetch Application sub version - Syntax: status rd modulenumber(i.e. u1 or i3)";
-			index = 0x100b;
+			index = DictionaryIndex.SW_SUB_VERSION;
 		}
 
 		public override void execute(string[] strArr)

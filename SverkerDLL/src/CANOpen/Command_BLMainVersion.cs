@@ -11,7 +11,7 @@ namespace SverkerDLL.CANOpen
 		public Command_BLMainVersion()
 		{
 			description = "Fetch Application version - Syntax: status rd modulenumber(i.e. u1 or i3)";
-			index = 0x6305;
+			index = DictionaryIndex.READ_BL_MAJOR_VER;
 		}
 
 		public override void execute(string[] strArr)

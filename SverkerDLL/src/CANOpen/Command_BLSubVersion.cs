@@ -11,7 +11,7 @@ namespace SverkerDLL.CANOpen
 		public Command_BLSubVersion()
 		{
 			description = "Fetch Application version - Syntax: status rd modulenumber(i.e. u1 or i3)";
-			index = 0x6307;
+			index = DictionaryIndex.READ_BL_MINOR_VER;
 		}
 
 		public override void execute(string[] strArr)

@@ -10,7 +10,7 @@ namespace SverkerDLL.CANOpen
         public Command_BinaryInput()
         {
             // Without a method the command reads subindex 0 of 0x6000.
-            index = 24576; //0x006000   6000h =  24576
+            index = DictionaryIndex.READ_INPUT_8BIT;
             subindex = 0;
         }
 
@@ -24,45 +24,45 @@ namespace SverkerDLL.CANOpen
             switch (method)
             {
                 case "READ_INPUT":
-                    index = 24576; //0x006000   6000h =  24576
+                    index = DictionaryIndex.READ_INPUT_8BIT;
                     subindex = 1;
                     break;
                 case "READ_MODE":
-                    index = 24577;
+                    index = DictionaryIndex.READ_MODE_8BIT;
                     subindex = 1;
                     break;
                 case "POLARITY_IN":
-                    index = 24578;
+                    index = DictionaryIndex.POLARITY_IN_8BIT;
                     subindex = 1;
                     break;
                 case "FILTER_CONST":
-                    index = 24579;
+                    index = DictionaryIndex.FILTER_CONST_8BIT;
                     subindex = 1;
                     break;
                 case "GLOB_INTR_EN":
-                    index = 24581;
+                    index = DictionaryIndex.GLOB_INTR_EN_8BIT;
                     subindex = 0;
                     break;
                 case "INTR_MASK_ANY":
-                    index = 24582;
+                    index = DictionaryIndex.INTR_MASK_ANY_8BIT;
                     subindex = 1;
                     break;
                 case "INTR_MASK_LH":
-                    index = 24583;
+                    index = DictionaryIndex.INTR_MASK_LH_8BIT;
                     subindex = 1;
                     break;
                 case "INTR_MASK_HL":
-                    index = 24584;
+                    index = DictionaryIndex.INTR_MASK_HL_8BIT;
                     subindex = 1;
                     break;
                 case "BI_LOW_TH":
                     // Thresholds live in the manufacturer range: low 0x2125, high 0x2124, both
                     // subindex 0.
-                    index = 8485;
+                    index = DictionaryIndex.BI_LOW_TH;
                     subindex = 0;
 		            break;
                 case "BI_HIGH_TH":
-                    index = 8484;
+                    index = DictionaryIndex.BI_HIGH_TH;
                     subindex = 0;
                     break;
                 default:

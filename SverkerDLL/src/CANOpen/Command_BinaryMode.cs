@@ -10,7 +10,7 @@ namespace SverkerDLL.CANOpen
         public Command_BinaryMode()
         {
             // Same object as READ_MODE, but execute forces subindex 0 instead of 1.
-            index = 24577;//0x6001
+            index = DictionaryIndex.READ_MODE_8BIT;
         }
 
 

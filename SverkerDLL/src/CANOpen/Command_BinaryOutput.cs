@@ -9,7 +9,7 @@ namespace SverkerDLL.CANOpen
 	{
 		public Command_BinaryOutput()
 		{
-			index = 0x6200;
+			index = DictionaryIndex.WRITE_OUTPUT_8BIT;
 			subindex = 0x01;
 		}
 

@@ -10,7 +10,7 @@ namespace SverkerDLL.CANOpen
 	{
 		public Command_BinaryThresholdLower()
 		{
-			index = 0x2125;
+			index = DictionaryIndex.BI_LOWER_THRESHOLD;
 		}
 
 

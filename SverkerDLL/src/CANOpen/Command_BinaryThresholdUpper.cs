@@ -11,7 +11,7 @@ namespace SverkerDLL.CANOpen
         public Command_BinaryThresholdUpper()
         {
             // Same object as the BI_HIGH_TH method of Command_BinaryInput.
-            index = 8484; // 0x2124
+            index = DictionaryIndex.BI_UPPER_THRESHOLD;
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace SverkerDLL.CANOpen
         public Command_Calibrate()
         {
             // Object 0x6125; the range argument selects the subindex.
-            index = 24869;
+            index = DictionaryIndex.OFFSET_CALIBRATE;
         }
 
         /// <summary>

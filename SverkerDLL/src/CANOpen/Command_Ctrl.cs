@@ -11,7 +11,7 @@ namespace SverkerDLL.CANOpen
         public Command_Ctrl()
         {
             // Object 0x2101, subindex 0.
-            index = 8449;
+            index = DictionaryIndex.CONTROL_REGIME;
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace SverkerDLL.CANOpen
         {
             description = "Command_DCOffset Value - Syntax: dc wr/rd modulenumber(i.e. u1 or i3) value";
             // Object 0x2000; the value is sent in thousandths.
-            index = 0x00002000;
+            index = DictionaryIndex.OFFSET_AMPLITUDE;
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace SverkerDLL.CANOpen
 		public Command_Emergency()
 		{
 
-			index = 0x1014;
+			index = DictionaryIndex.EMERGENCY;
 			func_code = FunctionCode.EMERGENCY;
 		}
 		public override void execute(string[] strArr)

@@ -11,7 +11,7 @@ namespace SverkerDLL.CANOpen
     public Command_GetCurrent()
     {
       description = "Get Current - ";
-      index = 0x2209;
+      index = DictionaryIndex.AM_CURRENT_RMS;
     }
 
     public override void execute(string[] strArr)

@@ -11,7 +11,7 @@ namespace SverkerDLL.CANOpen
     public Command_GetVoltage()
     {
       description = "Get Voltage - ";
-      index = 0x2201;
+      index = DictionaryIndex.VM_VOLTAGE_RMS;
     }
 
     public override void execute(string[] strArr)

@@ -9,7 +9,7 @@ namespace SverkerDLL.CANOpen
 	{
 		public Command_OutputRange()
 		{
-			index = 0xE003;
+			index = DictionaryIndex.CG_PRELIM_RANGE;
 		}
 
 		public override void execute(string[] strArr)

@@ -15,23 +15,23 @@ namespace SverkerDLL.CANOpen
 			switch (number)
 			{
 				case 1:
-					index = 0x1400;
+					index = DictionaryIndex.RPDO1;
 					func_code = FunctionCode.RPDO1;
 					break;
 				case 2:
-					index = 0x1401;
+					index = DictionaryIndex.RPDO2;
 					func_code = FunctionCode.RPDO2;
 					break;
 				case 3:
-					index = 0x1402;
+					index = DictionaryIndex.RPDO3;
 					func_code = FunctionCode.RPDO3;
 					break;
 				case 4:
-					index = 0x1403;
+					index = DictionaryIndex.RPDO4;
 					func_code = FunctionCode.RPDO4;
 					break;
 				default:
-					index = 0x1400;
+					index = DictionaryIndex.RPDO1;
 					func_code = FunctionCode.RPDO1;
 					break;
 			}

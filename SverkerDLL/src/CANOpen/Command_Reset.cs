@@ -10,7 +10,7 @@ namespace SverkerDLL.CANOpen
         public Command_Reset()
         {
             // Object 0x6300; subindex is left at its default 0 unless SetSubIndex was called.
-            index = 25344; //Address for Reset 6300 in hex
+            index = DictionaryIndex.RESET_BOARD;
         }
 
         public override void execute(string[] strArr)

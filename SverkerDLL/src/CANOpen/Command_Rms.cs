@@ -11,7 +11,7 @@ namespace SverkerDLL.CANOpen
         {
             description = "RMS Value - Syntax: rms wr/rd modulenumber(i.e. u1 or i3) value";
             // Object 0x2008; the given RMS value is sent as a scaled peak.
-            index = 0x00002008;
+            index = DictionaryIndex.PEAK_SINE_AMPL_1;
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace SverkerDLL.CANOpen
         {
             description = "RMS Value - Syntax: rms wr/rd modulenumber(i.e. u1 or i3) value";
             // Object 0x2009; value scaled like Command_Rms.
-            index = 8201;//0x00002009
+            index = DictionaryIndex.PEAK_SINE_RAMP_AMPL_1;
         }
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace SverkerDLL.CANOpen
   {
     public Command_SetSupplyMode()
     {
-      index = 0x6640;
+      index = DictionaryIndex.VG_SUPPLY_ON_OFF;
     }
 
 

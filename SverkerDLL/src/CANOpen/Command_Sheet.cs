@@ -8,7 +8,7 @@ namespace SverkerDLL.CANOpen
         {
             // Object 0x2100, subindex 0.
             description = "Active Worksheet Number - Syntax: sheet wr/rd modulenumber(i.e. u1 or i3) value";
-            index = 0x00002100;
+            index = DictionaryIndex.ACTIVE_WORKSHEET;
         }
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace SverkerDLL.CANOpen
 	{
 		public Command_Start()
 		{
-			index = 0xe006;
+			index = DictionaryIndex.CG_PRELIM_START;
 		}
 
 

@@ -9,7 +9,7 @@ namespace SverkerDLL.CANOpen
   {
     public Command_StartApplication()
     {
-      index = 0x6301;
+      index = DictionaryIndex.START_APPLICATION;
     }
 
 

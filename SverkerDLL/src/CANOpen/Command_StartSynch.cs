@@ -12,7 +12,7 @@ namespace SverkerDLL.CANOpen
         {
             description = "Start synch - Syntax: ";
             // Object 0x1005; the parameter chooses between two fixed data words.
-            index = 0x00001005;
+            index = DictionaryIndex.ENABLE_SYNCH;
         }
 
         /// <param name="strArr">Array of input parameters fr RDT.</param>

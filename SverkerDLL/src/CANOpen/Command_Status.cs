@@ -11,7 +11,7 @@ namespace SverkerDLL.CANOpen
         {
             description = "Status request - Syntax: status rd modulenumber(i.e. u1 or i3)";
             // Object 0x1002; read only.
-            index = 0x00001002;
+            index = DictionaryIndex.STATUS_REGISTER;
         }
 
         /// <summary>

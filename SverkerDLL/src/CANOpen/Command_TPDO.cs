@@ -15,31 +15,31 @@ namespace SverkerDLL.CANOpen
 			switch (number)
 			{
 				case 1:
-					index = 0x1800;
+					index = DictionaryIndex.TPDO1;
 					func_code = FunctionCode.TPDO1;
 					break;
 				case 2:
-					index = 0x1801;
+					index = DictionaryIndex.TPDO2;
 					func_code = FunctionCode.TPDO2;
 					break;
 				case 3:
-					index = 0x1802;
+					index = DictionaryIndex.TPDO3;
 					func_code = FunctionCode.TPDO3;
 					break;
 				case 4:
-					index = 0x1803;
+					index = DictionaryIndex.TPDO4;
 					func_code = FunctionCode.TPDO4;
 					break;
 				case 5:
-					index = 0x1804;
+					index = DictionaryIndex.TPDO5;
 					func_code = FunctionCode.TPDO5;
 					break;
 				case 6:
-					index = 0x1805;
+					index = DictionaryIndex.TPDO6;
 					func_code = FunctionCode.TPDO6;
 					break;
 				default:
-					index = 0x1800;
+					index = DictionaryIndex.TPDO1;
 					func_code = FunctionCode.TPDO1;
 					break;
 			}

@@ -11,7 +11,7 @@ namespace SverkerDLL.CANOpen
         public Command_VoltRange()
         {
             // Object 0x2203, subindex 0.
-            index = 8707;
+            index = DictionaryIndex.VM_VOLTAGE_RANGE;
         }
 
         /// <summary>
