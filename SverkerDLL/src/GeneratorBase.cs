@@ -704,7 +704,7 @@ namespace SverkerDLL
                 currentWS.WsValues.freq_multiply3.dirty = true;
                 dirty = true;
             }
-            currentWS.WsValues.getFrom(ref currentWS.WsData, 7);
+            currentWS.WsValues.getFrom(ref currentWS.WsData, SystemSettings.DATA_TYPE_ALL);
             currentWS.UpdateBoard();
             return dirty;
         }
@@ -852,7 +852,7 @@ namespace SverkerDLL
                 }
             }
             
-            currentWS.WsValues.getFrom(ref currentWS.WsData, 7);
+            currentWS.WsValues.getFrom(ref currentWS.WsData, SystemSettings.DATA_TYPE_ALL);
             currentWS.UpdateBoard();
             return dirty;
         }
@@ -921,7 +921,7 @@ namespace SverkerDLL
                     dirty = true;
                 }
             }
-            currentWS.WsValues.getFrom(ref currentWS.WsData, 7);
+            currentWS.WsValues.getFrom(ref currentWS.WsData, SystemSettings.DATA_TYPE_ALL);
             currentWS.UpdateBoard();
             return dirty;
         }

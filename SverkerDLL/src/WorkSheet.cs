@@ -227,7 +227,7 @@ namespace SverkerDLL {
                     else {
                         // WsValues is refreshed only after validation, so a rejected record never
                         // reaches it, though WsData still holds the rejected bytes.
-                        ws.WsValues.saveTo(ws.WsData, true, 0x07);
+                        ws.WsValues.saveTo(ws.WsData, true, SystemSettings.DATA_TYPE_ALL);
                     }
                 }
 
@@ -455,7 +455,7 @@ namespace SverkerDLL {
 
             // Already done at the end of SetHarmonicsDefaultValues; calling it again here makes no
             // difference.
-            ws.WsValues.saveTo(ws.WsData, true, 0x07);
+            ws.WsValues.saveTo(ws.WsData, true, SystemSettings.DATA_TYPE_ALL);
         }
         public static void SetHarmonicsDefaultValues(WorkSheet ws) {
             Debug.Assert(ws != null);
@@ -463,7 +463,7 @@ namespace SverkerDLL {
             ws.WsData.harmonicsBaseProcentage = (int)100;
             ws.WsData.harmonicsFifthProcentage = (int)0;
             ws.WsData.harmonicsThirdProcentage = (int)0;
-            ws.WsValues.saveTo(ws.WsData, true, 0x07);
+            ws.WsValues.saveTo(ws.WsData, true, SystemSettings.DATA_TYPE_ALL);
         }
     }
 }

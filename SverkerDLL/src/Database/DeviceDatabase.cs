@@ -411,7 +411,7 @@ namespace SverkerDLL.Database
                 // The returned worksheets are fresh copies, so callers can change them without
                 // touching the generators' own worksheets.
                 retWorksheet = new WorkSheet(generator, generator.NAME, generator.currentWSNumber);
-                retWorksheet.copyToWS(worksheet, 7u);
+                retWorksheet.copyToWS(worksheet, SystemSettings.DATA_TYPE_ALL);
 
                 // Add throws on a duplicate name; generator names are unique by construction.
                 wsDataList.Add(generator.NAME, retWorksheet);
@@ -427,7 +427,7 @@ namespace SverkerDLL.Database
                 // Generators absent from wsList keep their current worksheet.
                 if (!generator.IS_SUPPLY && wsList.TryGetValue(generator.NAME, out oldWorksheet))
                 {
-                    generator.currentWS.copyToWS(oldWorksheet, 7u);
+                    generator.currentWS.copyToWS(oldWorksheet, SystemSettings.DATA_TYPE_ALL);
                 }
             }
         }
@@ -571,11 +571,11 @@ namespace SverkerDLL.Database
                         }
 
                         if (fixValues)
-                            ws.WsValues.saveTo(disabledGenerator.currentWS.WsData, true, 7u);
+                            ws.WsValues.saveTo(disabledGenerator.currentWS.WsData, true, SystemSettings.DATA_TYPE_ALL);
 
                         //Need to save it to waveForms too
                         disabledGenerator.currentWS.SetWsData(ws.WsData);
-                        disabledGenerator.currentWS.WsValues.saveTo(disabledGenerator.currentWS.WsData, true, 7u);
+                        disabledGenerator.currentWS.WsValues.saveTo(disabledGenerator.currentWS.WsData, true, SystemSettings.DATA_TYPE_ALL);
                     }
                 }
             }
@@ -625,7 +625,7 @@ namespace SverkerDLL.Database
                             // fixValues is never reset inside the loops, so after one clamp every
                             // later worksheet is saved as well.
                             if (fixValues)
-                                generator.currentWS.WsValues.saveTo(generator.currentWS.WsData, true, 7u);
+                                generator.currentWS.WsValues.saveTo(generator.currentWS.WsData, true, SystemSettings.DATA_TYPE_ALL);
                         }
                     }
                 }
@@ -674,7 +674,7 @@ namespace SverkerDLL.Database
                                 }
 
                                 if (fixValues)
-                                    generator.currentWS.WsValues.saveTo(generator.currentWS.WsData, true, 7u);
+                                    generator.currentWS.WsValues.saveTo(generator.currentWS.WsData, true, SystemSettings.DATA_TYPE_ALL);
                             }
                         }
                     }
