@@ -405,8 +405,8 @@ namespace SverkerDLL
             int devices = 1;
             // Only a type 1 device in a serial mode or a type 2 device in a parallel mode reads
             // values from all connected devices; every other case reads from one device.
-            if ((DEVICE_TYPE == 1 && (MODE == GeneratorModeEnum.Serial || MODE == GeneratorModeEnum.SerialSlave))
-                || (DEVICE_TYPE == 2 && (MODE == GeneratorModeEnum.Parallel || MODE == GeneratorModeEnum.ParallelSlave)))
+            if ((DEVICE_TYPE == SystemSettings.DEVICE_TYPE_VG && (MODE == GeneratorModeEnum.Serial || MODE == GeneratorModeEnum.SerialSlave))
+                || (DEVICE_TYPE == SystemSettings.DEVICE_TYPE_CG && (MODE == GeneratorModeEnum.Parallel || MODE == GeneratorModeEnum.ParallelSlave)))
             {
                 devices = CONNECTED_DEVICES;
             }

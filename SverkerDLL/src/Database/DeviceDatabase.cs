@@ -186,7 +186,7 @@ namespace SverkerDLL.Database
             // Normal; 1 selects the voltage device type.
             if (fixWorksheets)
             {
-                WorkSheet.SetDefaultAngle(1);
+                WorkSheet.SetDefaultAngle(SystemSettings.DEVICE_TYPE_VG);
             }
         }
 
@@ -255,7 +255,7 @@ namespace SverkerDLL.Database
             {
                 // 2 selects the current device type, matching the device type used by
                 // GetDefaultGeneratorValues and ConnectionDependentPrep.
-                WorkSheet.SetDefaultAngle(2);
+                WorkSheet.SetDefaultAngle(SystemSettings.DEVICE_TYPE_CG);
             }
         }
 
@@ -499,20 +499,20 @@ namespace SverkerDLL.Database
             // Each device type tries Normal limits first, then the grouped mode where values go to
             // the chained units, then the other grouped mode. Voltage (1): 300000 normal, 900000
             // serial (3 × 300000), 300000 parallel.
-            if (! connectionPrep_Normal(wsList, 1u, 300000, 300000)) //Normal state
+            if (! connectionPrep_Normal(wsList, SystemSettings.DEVICE_TYPE_VG, 300000, 300000)) //Normal state
             {
-                if (!connectionPrep_VGSer_CGPar(wsList, GeneratorModeEnum.Serial, 1u, 900000, 900000))        //Serial/Parallel CHECK
+                if (!connectionPrep_VGSer_CGPar(wsList, GeneratorModeEnum.Serial, SystemSettings.DEVICE_TYPE_VG, 900000, 900000))        //Serial/Parallel CHECK
                 {
-                    connectionPrep_VGPar_CGSer(wsList, GeneratorModeEnum.Parallel, GeneratorModeEnum.ParallelSlave, 1u, 300000, 300000); //Parallel/Serial CHECK
+                    connectionPrep_VGPar_CGSer(wsList, GeneratorModeEnum.Parallel, GeneratorModeEnum.ParallelSlave, SystemSettings.DEVICE_TYPE_VG, 300000, 300000); //Parallel/Serial CHECK
                 }
             }
 
             // Current (2): 35000 normal, 105000 parallel (3 × 35000), 18000 serial.
-            if (! connectionPrep_Normal(wsList, 2u, 35000, 35000))
+            if (! connectionPrep_Normal(wsList, SystemSettings.DEVICE_TYPE_CG, 35000, 35000))
             {
-                if (! connectionPrep_VGSer_CGPar(wsList, GeneratorModeEnum.Parallel, 2u, 105000, 105000))
+                if (! connectionPrep_VGSer_CGPar(wsList, GeneratorModeEnum.Parallel, SystemSettings.DEVICE_TYPE_CG, 105000, 105000))
                 {
-                    connectionPrep_VGPar_CGSer(wsList, GeneratorModeEnum.Serial, GeneratorModeEnum.SerialSlave, 2u, 18000, 18000);
+                    connectionPrep_VGPar_CGSer(wsList, GeneratorModeEnum.Serial, GeneratorModeEnum.SerialSlave, SystemSettings.DEVICE_TYPE_CG, 18000, 18000);
                 }
             }
         }
@@ -749,37 +749,37 @@ namespace SverkerDLL.Database
 
             SystemDictionary sysDevice = SystemDictionary.Instance;
 
-            defaultSetup = GetDefaultGeneratorValues(2u, "I1", SetDefaultRMSToZero);
+            defaultSetup = GetDefaultGeneratorValues(SystemSettings.DEVICE_TYPE_CG, "I1", SetDefaultRMSToZero);
             gb = new GeneratorCurrent(true, "I1", true, GeneratorModeEnum.Normal, false, 0, defaultSetup);
             if(sysDevice.GetNodeID("I1") != null)
                 deviceList.Add(gb);
 
-            defaultSetup = GetDefaultGeneratorValues(2u, "I2", SetDefaultRMSToZero);
+            defaultSetup = GetDefaultGeneratorValues(SystemSettings.DEVICE_TYPE_CG, "I2", SetDefaultRMSToZero);
             gb = new GeneratorCurrent(true, "I2", true, GeneratorModeEnum.Normal, false, 0, defaultSetup);
             if (sysDevice.GetNodeID("I2") != null)
                 deviceList.Add(gb);
 
-            defaultSetup = GetDefaultGeneratorValues(2u, "I3", SetDefaultRMSToZero);
+            defaultSetup = GetDefaultGeneratorValues(SystemSettings.DEVICE_TYPE_CG, "I3", SetDefaultRMSToZero);
             gb = new GeneratorCurrent(true, "I3", true, GeneratorModeEnum.Normal, false, 0, defaultSetup);
             if (sysDevice.GetNodeID("I3") != null)
                 deviceList.Add(gb);
 
-            defaultSetup = GetDefaultGeneratorValues(1u, "U1", SetDefaultRMSToZero);
+            defaultSetup = GetDefaultGeneratorValues(SystemSettings.DEVICE_TYPE_VG, "U1", SetDefaultRMSToZero);
             gb = new GeneratorVoltage(true, "U1", true, GeneratorModeEnum.Normal, false, 0, defaultSetup);
             if (sysDevice.GetNodeID("U1") != null)
                 deviceList.Add(gb);
 
-            defaultSetup = GetDefaultGeneratorValues(1u, "U2", SetDefaultRMSToZero);
+            defaultSetup = GetDefaultGeneratorValues(SystemSettings.DEVICE_TYPE_VG, "U2", SetDefaultRMSToZero);
             gb = new GeneratorVoltage(true, "U2", true, GeneratorModeEnum.Normal, false, 0, defaultSetup);
             if (sysDevice.GetNodeID("U2") != null)
                 deviceList.Add(gb);
 
-            defaultSetup = GetDefaultGeneratorValues(1u, "U3", SetDefaultRMSToZero);
+            defaultSetup = GetDefaultGeneratorValues(SystemSettings.DEVICE_TYPE_VG, "U3", SetDefaultRMSToZero);
             gb = new GeneratorVoltage(true, "U3", true, GeneratorModeEnum.Normal, false, 0, defaultSetup);
             if (sysDevice.GetNodeID("U3") != null)
                 deviceList.Add(gb);
 
-            defaultSetup = GetDefaultGeneratorValues(1u, "U4", SetDefaultRMSToZero);
+            defaultSetup = GetDefaultGeneratorValues(SystemSettings.DEVICE_TYPE_VG, "U4", SetDefaultRMSToZero);
             gb = new GeneratorVoltage(true, "U4", false, GeneratorModeEnum.Normal, true, 0, defaultSetup);
             if (sysDevice.GetNodeID("U4") != null)
                 deviceList.Add(gb);
@@ -800,7 +800,7 @@ namespace SverkerDLL.Database
             List<int> defaultSetup = tempDefault;
 
             defaultSetup.Capacity = 7;
-            if (deviceType == 2u)
+            if (deviceType == SystemSettings.DEVICE_TYPE_CG)
             {
                 // When rms is forced to zero, slot 0 keeps its 0.
                 if(!setRmsToZero)
