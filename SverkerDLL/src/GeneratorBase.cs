@@ -723,7 +723,7 @@ namespace SverkerDLL
                     l.Add(val);
             }
             //check if ramping
-            if (applicationName == "RAMP" && worksheet == (UInt32)2)
+            if (applicationName == "RAMP" && worksheet == SystemSettings.WORKSHEET_INDEX_RAMPING)
                 dirty=writeRampingProperties(l,true);
             else//Assume RMS
                 dirty = writeRMSProperties(l);
