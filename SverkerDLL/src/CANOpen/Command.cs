@@ -96,7 +96,7 @@ namespace SverkerDLL.CANOpen
         {
             CanSDO.tx_can_id = canid;
             CanSDO.sdo_index = index;
-            CanSDO.sdo_subindex = (UInt32)subindex;
+            CanSDO.sdo_subindex = subindex;
             CanSDO.sdo_data = Data;
 
 			// Uploads also need the wait flag in mode.

@@ -20,9 +20,9 @@ namespace SverkerDLL.CANOpen
         /// <param name="strArr"></param>
         public override void execute(string[] strArr)
         {
-            string RW = (string)strArr[1].ToUpper();
-            string module = (string)strArr[2].ToUpper();
-            string para1 = (string)strArr[3].ToUpper();
+            string RW = strArr[1].ToUpper();
+            string module = strArr[2].ToUpper();
+            string para1 = strArr[3].ToUpper();
 
             nodeid = systemDic.GetNodeID(module);
             if (nodeid != null)
@@ -42,8 +42,8 @@ namespace SverkerDLL.CANOpen
 
                 sdo = null;
 
-                if (RW.Equals("RD")) { sdo = new SDOUpload(canid, (UInt32)index, (UInt32)subindex, data); }
-                if (RW.Equals("WR")) { sdo = new SDODownload(canid, (UInt32)index, (UInt32)subindex, data); }
+                if (RW.Equals("RD")) { sdo = new SDOUpload(canid, index, subindex, data); }
+                if (RW.Equals("WR")) { sdo = new SDODownload(canid, index, subindex, data); }
 
                 if (sdo != null)
                 {

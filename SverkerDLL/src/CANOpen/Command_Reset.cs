@@ -15,9 +15,9 @@ namespace SverkerDLL.CANOpen
 
         public override void execute(string[] strArr)
         {
-            string RW = (string)strArr[1].ToUpper();
-            string module = (string)strArr[2].ToUpper();
-            string para1 = (string)strArr[3].ToUpper();
+            string RW = strArr[1].ToUpper();
+            string module = strArr[2].ToUpper();
+            string para1 = strArr[3].ToUpper();
             // Expects five entries; ID 0 replaces the node number with 0 while keeping the
             // instance.
             ushort ID = Convert.ToUInt16(strArr[4]);
@@ -44,9 +44,9 @@ namespace SverkerDLL.CANOpen
                 sdo = null;
 
                 // Any other RW text leaves sdo null and CanSDO unchanged.
-                if (RW.Equals("RD")) { sdo = new SDOUpload(canid, (UInt32)index, (UInt32)subindex, data); }
+                if (RW.Equals("RD")) { sdo = new SDOUpload(canid, index, subindex, data); }
 
-                if (RW.Equals("WR")) { sdo = new SDODownload(canid, (UInt32)index, (UInt32)subindex, data); }
+                if (RW.Equals("WR")) { sdo = new SDODownload(canid, index, subindex, data); }
 
 
                 if (sdo != null)

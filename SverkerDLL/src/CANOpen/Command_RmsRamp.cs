@@ -22,9 +22,9 @@ namespace SverkerDLL.CANOpen
         /// <param name="strArr">Array of input parameters fr RDT.</param>
         public override void execute(string[] strArr)
         {
-            string RW = (string)strArr[1].ToUpper();
-            string module = (string)strArr[2].ToUpper();
-            string para1 = (string)strArr[3];
+            string RW = strArr[1].ToUpper();
+            string module = strArr[2].ToUpper();
+            string para1 = strArr[3];
 
             nodeid = systemDic.GetNodeID(module);
             if (nodeid != null)
@@ -45,11 +45,11 @@ namespace SverkerDLL.CANOpen
 
                 if (RW.Equals("WR"))
                 {
-                    sdo = new SDODownload(canid, (UInt32)index, (UInt32)subindex, data);
+                    sdo = new SDODownload(canid, index, subindex, data);
                 }
                 else if (RW.Equals("RD"))
                 {
-                    sdo = new SDOUpload(canid, (UInt32)index, (UInt32)subindex, data);
+                    sdo = new SDOUpload(canid, index, subindex, data);
                 }
 
                 if (sdo != null)

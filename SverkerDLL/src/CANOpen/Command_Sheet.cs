@@ -18,9 +18,9 @@ namespace SverkerDLL.CANOpen
         /// <param name="strArr">Array of input parameters fr RDT.</param>
         public override void execute(string[] strArr)
         {
-            string RW = (string)strArr[1].ToUpper();
-            string module = (string)strArr[2].ToUpper();
-            string para1 = (string)strArr[3];
+            string RW = strArr[1].ToUpper();
+            string module = strArr[2].ToUpper();
+            string para1 = strArr[3];
 
             // An unknown module name is silently ignored and nothing is prepared.
             nodeid = systemDic.GetNodeID(module);
@@ -42,11 +42,11 @@ namespace SverkerDLL.CANOpen
 				// Only RD and WR build a request; other text leaves CanSDO unchanged.
 				if (RW.Equals("RD"))
 				{
-					sdo = new SDOUpload(canid, (UInt32)index, (UInt32)subindex, data);
+					sdo = new SDOUpload(canid, index, subindex, data);
 				}				
 				else if (RW.Equals("WR"))
 				{
-					sdo = new SDODownload(canid, (UInt32)index, (UInt32)subindex, data);
+					sdo = new SDODownload(canid, index, subindex, data);
 				}
 
 				if (sdo != null)

@@ -33,7 +33,7 @@ namespace SverkerDLL.CANOpen
 				{
 					// Scales by 1000, so "5" sends 5000; values above 2147483 overflow the int
 					// without an error.
-					data = (int)(Convert.ToInt32(dataValue) * 1000);
+					data = Convert.ToInt32(dataValue) * 1000;
 				}
 				// 3) Create CAN-id (USER)
 				canid = new CanID(12, nodeid);

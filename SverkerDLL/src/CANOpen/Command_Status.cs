@@ -21,8 +21,8 @@ namespace SverkerDLL.CANOpen
         /// <param name="strArr">Array of input parameters fr RDT.</param>
         public override void execute(string[] strArr)
         {
-            string RW = (string)strArr[1].ToUpper();
-            string module = (string)strArr[2].ToUpper();
+            string RW = strArr[1].ToUpper();
+            string module = strArr[2].ToUpper();
             // Fixed empty, so data is always 0 and strArr needs only three entries.
             string para1 = "";
 
@@ -41,7 +41,7 @@ namespace SverkerDLL.CANOpen
                 // WR is ignored; only RD builds a request.
                 if (RW.Equals("RD"))
                 {
-                    sdo = new SDOUpload(canid, (UInt32)index, (UInt32)subindex, data);
+                    sdo = new SDOUpload(canid, index, subindex, data);
                 }
 
                 if (sdo != null)
