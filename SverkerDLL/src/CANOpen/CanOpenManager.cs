@@ -127,7 +127,7 @@ namespace SverkerDLL.CANOpen {
             CanWrap = new AccessWrapperCanbus();
             // SDO target for the I/O board, built once. Methods that use IO_SDORX_ID ignore any
             // deviceName argument they are given.
-            IO_SDORX_ID = new CanID(12, (NodeID)systemDictionary.GetNodeID("IO"));
+            IO_SDORX_ID = new CanID(12, systemDictionary.GetNodeID("IO"));
 
             canbus.ActivateManager();
             _can = LowLevel.Can.Create(1000000, 1, 2047);
@@ -161,7 +161,7 @@ namespace SverkerDLL.CANOpen {
         public bool Send2All(bool wait, List<string> GenList, AccessWrapperCanbus.CanSendSdoMsg sdo_msg, uint timeout) {
             bool ret = true;
             foreach( string GenName in GenList) {
-				NodeID node = (NodeID) systemDictionary.GetNodeID(GenName);
+				NodeID node = systemDictionary.GetNodeID(GenName);
                 // A fresh wrapper is created for each node. This replaces the instance field as
                 // well, so later calls on this object use the last one created.
                 CanWrap = new AccessWrapperCanbus();
@@ -427,7 +427,7 @@ namespace SverkerDLL.CANOpen {
 			const UInt32 POFF_DEACTIVATE_POS = 1;
             // The COB id watched is the POFF status id plus POFF_DEACTIVATE_POS. The same number
             // is used as the subscription position.
-            const UInt32 POFF_DEACTIVATE_COBID = (UInt32)IoCobAndEvtIds.IOAPP_IO_BOARD_POFF_STATUS + POFF_DEACTIVATE_POS;
+            const UInt32 POFF_DEACTIVATE_COBID = IoCobAndEvtIds.IOAPP_IO_BOARD_POFF_STATUS + POFF_DEACTIVATE_POS;
             const int timeout = 100;
             cobIdSubSription.Add((ushort)POFF_DEACTIVATE_COBID, (ushort)POFF_DEACTIVATE_POS);
 
@@ -633,7 +633,7 @@ namespace SverkerDLL.CANOpen {
             @params[0] = "";
             @params[1] = "WR";
             @params[2] = module;
-            @params[3] = Convert.ToString((int)mode);
+            @params[3] = Convert.ToString(mode);
             cmd.execute(@params);
             if (waitForResponse) {
                 cmd.CanSDO.mode |= LOCALMODE_FORCE_SYNC;
@@ -666,7 +666,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.mode = LOCALMODE_SYNC;
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
-            NodeID nodeId = (NodeID)systemDictionary.GetNodeID(device);
+            NodeID nodeId = systemDictionary.GetNodeID(device);
             sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_UPLOAD_SERVICE_CODE;
             sdo_msg.sdo_index = index;
@@ -738,7 +738,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.mode = LOCALMODE_SYNC;
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
-            NodeID nodeId = (NodeID)systemDictionary.GetNodeID(device);
+            NodeID nodeId = systemDictionary.GetNodeID(device);
             sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_DOWNLOAD_SERVICE_CODE;
             sdo_msg.sdo_subindex = subindex;
@@ -783,7 +783,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.mode = LOCALMODE_ASYNC_CHKABORT;
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
-            NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
+            NodeID nodeId = systemDictionary.GetNodeID(deviceName);
             sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_DOWNLOAD_SERVICE_CODE;
             sdo_msg.sdo_subindex = 0;
@@ -805,7 +805,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.mode = LOCALMODE_FORCE_SYNC;
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
-            NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
+            NodeID nodeId = systemDictionary.GetNodeID(deviceName);
             sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_UPLOAD_SERVICE_CODE;
             // Measured RMS comes from 0x2209 on VAM boards and from 0x2201 on other boards. A
@@ -931,7 +931,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.mode = LOCALMODE_FORCE_SYNC ;
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
-            NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
+            NodeID nodeId = systemDictionary.GetNodeID(deviceName);
             sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_UPLOAD_SERVICE_CODE;
 
@@ -976,7 +976,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.mode = LOCALMODE_SYNC ;
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
-            NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
+            NodeID nodeId = systemDictionary.GetNodeID(deviceName);
             sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_DOWNLOAD_SERVICE_CODE;
             sdo_msg.sdo_index = OD_CAL_DATE_AND_TIME_INDEX;
@@ -1000,7 +1000,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.mode = LOCALMODE_FORCE_SYNC ;
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
-            NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
+            NodeID nodeId = systemDictionary.GetNodeID(deviceName);
             sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_UPLOAD_SERVICE_CODE;
             sdo_msg.sdo_index = OD_CAL_DATE_AND_TIME_INDEX;
@@ -1078,14 +1078,14 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.mode = LOCALMODE_ASYNC_CHKABORT;
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
-            NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
+            NodeID nodeId = systemDictionary.GetNodeID(deviceName);
             sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_DOWNLOAD_SERVICE_CODE;
             sdo_msg.sdo_subindex = wsNumber;
             if(wsData.amp1.dirty || wsData.harmonicsBaseProcentage.dirty) {
                 // RMS is converted to peak and split evenly across the parallel boards. Example:
                 // amp1 10000 on 2 boards gives 10000 * 1.414 / 2 = 7070.
-                double value = Convert.ToDouble(wsData.amp1.value) * (double)1.414;
+                double value = Convert.ToDouble(wsData.amp1.value) * 1.414;
                 if(connectedDevices > 0) {
                     value = value / connectedDevices;
                 }
@@ -1101,7 +1101,7 @@ namespace SverkerDLL.CANOpen {
                // A zero third harmonic is skipped unless its own flag is dirty. A change in amp1
                // alone therefore does not rewrite a zero harmonic.
                if(wsData.harmonicsThirdProcentage.value != 0 || wsData.harmonicsThirdProcentage.dirty == true) {
-                   double value = Convert.ToDouble(wsData.amp1.value) * (double)1.414;
+                   double value = Convert.ToDouble(wsData.amp1.value) * 1.414;
                    if(connectedDevices > 0) {
                        value = value / connectedDevices;
                    }
@@ -1114,7 +1114,7 @@ namespace SverkerDLL.CANOpen {
             }
             if(wsData.amp1.dirty || wsData.harmonicsFifthProcentage.dirty) {
                 if(wsData.harmonicsFifthProcentage.value != 0 || wsData.harmonicsFifthProcentage.dirty == true) {
-                    double value = Convert.ToDouble(wsData.amp1.value) * (double)1.414;
+                    double value = Convert.ToDouble(wsData.amp1.value) * 1.414;
                     if(connectedDevices > 0) {
                         value = value / connectedDevices;
                     }
@@ -1166,7 +1166,7 @@ namespace SverkerDLL.CANOpen {
                 wsData.dc_ramp.dirty = false;
             }
             if(wsData.amp1_ramp.dirty) {
-                double value = Convert.ToDouble(wsData.amp1_ramp.value) * (double)1.414;
+                double value = Convert.ToDouble(wsData.amp1_ramp.value) * 1.414;
                 if(connectedDevices > 0) {
                     value = value / connectedDevices;
                 }
@@ -1359,7 +1359,7 @@ namespace SverkerDLL.CANOpen {
 
             if (enable_trip) {
                 BiSetup.Reg2val("SOFTWARE\\Sverker900\\ExtClock");
-                if ((BiSetup.TRIP_Mask_ & ((int)IntSystemConst.ExtInputMaskAll)) != 0) {
+                if ((BiSetup.TRIP_Mask_ & IntSystemConst.ExtInputMaskAll) != 0) {
                     sdo_msg.sdo_index = OD_MODE_INPUT_INDEX;
                     // The low byte of the inverted voltage mask is ORed with 0x6000. The 0x1E00
                     // used in the other mode writes gives a different upper byte.
@@ -1369,15 +1369,15 @@ namespace SverkerDLL.CANOpen {
 
                     // Enable bi input trip on all trip inputs beeing masked for trip 
                     sdo_msg.sdo_index = OD_BI_CHG_INPUT_INDEX;
-                    sdo_msg.sdo_data = (int)(BiSetup.CHG_Mask) & (int)IntSystemConst.ExtInputMaskAll;
+                    sdo_msg.sdo_data = (int)(BiSetup.CHG_Mask) & IntSystemConst.ExtInputMaskAll;
                     CanWrap.CanSendSDO(ref sdo_msg);
                     
                     sdo_msg.sdo_index = OD_BI_NO_INPUT_INDEX;
-                    sdo_msg.sdo_data = BiSetup.NO_Mask & (int)IntSystemConst.ExtInputMaskAll;
+                    sdo_msg.sdo_data = BiSetup.NO_Mask & IntSystemConst.ExtInputMaskAll;
                     CanWrap.CanSendSDO(ref sdo_msg);
 
                     sdo_msg.sdo_index = OD_BI_NC_INPUT_INDEX;
-                    sdo_msg.sdo_data = BiSetup.NC_Mask & (int)IntSystemConst.ExtInputMaskAll;
+                    sdo_msg.sdo_data = BiSetup.NC_Mask & IntSystemConst.ExtInputMaskAll;
                     CanWrap.CanSendSDO(ref sdo_msg);
 
                     //Set filter time
@@ -1408,7 +1408,7 @@ namespace SverkerDLL.CANOpen {
                 h_pdo5_trans_q = P2pQueue.P2PQ.CreatePdoQ( "SmPdoQ", 64, false);
             }
 
-            var pdoq_msg = new P2pQueue.PdoQmsg((uint)IoCobAndEvtIds.EXT_TRIP_ENABLE);
+            var pdoq_msg = new P2pQueue.PdoQmsg(IoCobAndEvtIds.EXT_TRIP_ENABLE);
             // The trip mask is posted to the queue, or 0 when disabling. Only bits 0 and 7 survive
             // the 0x81 mask.
             pdoq_msg.MDL     = enable_trip ? (uint)BiSetup.TRIP_Mask_ : 0;
@@ -1434,7 +1434,7 @@ namespace SverkerDLL.CANOpen {
             BiEventSetup.Reg2val(reg_key);
 
             // "Filter mode" means at least one external clock trip input is configured.
-            bool filterModeBeeingUsed = ((BiTripSetup.TRIP_Mask_ & (int)IntSystemConst.ExtInputMaskAll) != 0);
+            bool filterModeBeeingUsed = ((BiTripSetup.TRIP_Mask_ & IntSystemConst.ExtInputMaskAll) != 0);
 
             byte no_input, nc_input, chg_trip;
 
@@ -1442,9 +1442,9 @@ namespace SverkerDLL.CANOpen {
             if (enable_trip) {
                 //Compine trip and event setup
                 byte tripmask_upper_bits = (byte)(BiEventSetup.TRIP_Mask_ & 0x1E);
-                no_input = (byte)(BiTripSetup.NO_Mask & (int)IntSystemConst.ExtInputMaskAll);
-                nc_input = (byte)(BiTripSetup.NC_Mask & (int)IntSystemConst.ExtInputMaskAll);
-                chg_trip = (byte)(tripmask_upper_bits | (BiTripSetup.CHG_Mask & (int)IntSystemConst.ExtInputMaskAll));
+                no_input = (byte)(BiTripSetup.NO_Mask & IntSystemConst.ExtInputMaskAll);
+                nc_input = (byte)(BiTripSetup.NC_Mask & IntSystemConst.ExtInputMaskAll);
+                chg_trip = (byte)(tripmask_upper_bits | (BiTripSetup.CHG_Mask & IntSystemConst.ExtInputMaskAll));
                 maskUpToDate = !filterModeBeeingUsed;
             }
             else {
@@ -1616,12 +1616,12 @@ namespace SverkerDLL.CANOpen {
             AccessWrapperCanbus.CanSendSdoMsg sdo_msg = new AccessWrapperCanbus.CanSendSdoMsg();
             sdo_msg.SetTxChkAbortMode(IO_SDORX_ID, 0);
             sdo_msg.sdo_index = 0x2049;
-            sdo_msg.sdo_subindex = (UInt32)ws_nr;
+            sdo_msg.sdo_subindex = ws_nr;
             sdo_msg.sdo_data = time_out_us;
             CanWrap.CanSendSDO(ref sdo_msg);
 
             sdo_msg.sdo_index = 0x204A;
-            sdo_msg.sdo_subindex = (UInt32)ws_nr;
+            sdo_msg.sdo_subindex = ws_nr;
             sdo_msg.sdo_data = (int)next_ws_nr;
             CanWrap.CanSendSDO(ref sdo_msg);
         }
@@ -2008,7 +2008,7 @@ namespace SverkerDLL.CANOpen {
             syssettings.Reg2val("SOFTWARE\\Sverker900");
 
             AccessWrapperCanbus.CanSendSdoMsg sdo_msg = new AccessWrapperCanbus.CanSendSdoMsg();
-            NodeID nodeId = (NodeID)systemDictionary.GetNodeID(module);
+            NodeID nodeId = systemDictionary.GetNodeID(module);
             CanID tx_can_id = new CanID(12, nodeId);
             sdo_msg.SetTxChkAbortMode(tx_can_id, 0);
             sdo_msg.mode = LOCALMODE_SYNC ;
@@ -2097,7 +2097,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.mode = LOCALMODE_SYNC;
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
-            NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
+            NodeID nodeId = systemDictionary.GetNodeID(deviceName);
             sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_DOWNLOAD_SERVICE_CODE;
             sdo_msg.sdo_subindex = worksheet;
@@ -2114,7 +2114,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.mode = LOCALMODE_SYNC;
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
-            NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
+            NodeID nodeId = systemDictionary.GetNodeID(deviceName);
             sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_DOWNLOAD_SERVICE_CODE;
             sdo_msg.sdo_subindex = 0x00;
@@ -2131,7 +2131,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.mode = LOCALMODE_SYNC;
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
-            NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
+            NodeID nodeId = systemDictionary.GetNodeID(deviceName);
             sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_UPLOAD_SERVICE_CODE;
             sdo_msg.sdo_subindex = 0x00;
@@ -2150,7 +2150,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.mode = LOCALMODE_SYNC;
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
-            NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
+            NodeID nodeId = systemDictionary.GetNodeID(deviceName);
             sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_DOWNLOAD_SERVICE_CODE;
             sdo_msg.sdo_subindex = 0x00;
@@ -2167,7 +2167,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.mode = LOCALMODE_SYNC;
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
-            NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
+            NodeID nodeId = systemDictionary.GetNodeID(deviceName);
             sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_UPLOAD_SERVICE_CODE;
             sdo_msg.sdo_subindex = 0x00;
@@ -2224,7 +2224,7 @@ namespace SverkerDLL.CANOpen {
             sdo_msg.mode = LOCALMODE_SYNC;
             sdo_msg.rx_time_out_ms = SystemSettings.SDO_RX_TIMEOUT;
             sdo_msg.tx_length = SystemSettings.SDO_TX_LENGTH;
-            NodeID nodeId = (NodeID)systemDictionary.GetNodeID(deviceName);
+            NodeID nodeId = systemDictionary.GetNodeID(deviceName);
             sdo_msg.tx_can_id = new CanID(12, nodeId);
             sdo_msg.sdo_cmd = SystemSettings.SDO_DOWNLOAD_SERVICE_CODE;
             sdo_msg.sdo_subindex = worksheet;
