@@ -267,9 +267,9 @@ namespace SverkerDLL
             // SetUpTab longer than BoMode would throw here.
             for (uint i = 1; i < SetUpTab.Length; i++)
             {
-                if (IoWsBo.BoMode[i] != (uint) SetUpTab[i])
+                if (IoWsBo.BoMode[i] != SetUpTab[i])
                 {
-                    IoWsBo.BoMode[i] = (uint) SetUpTab[i];
+                    IoWsBo.BoMode[i] = SetUpTab[i];
                     haschanged = true;
                 }
             }

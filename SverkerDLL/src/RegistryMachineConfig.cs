@@ -162,7 +162,7 @@ namespace SverkerDLL
 		{
 			set
 			{
-				supplySetup.Voltage = Convert.ToUInt32(1000.0 * (double)value);
+				supplySetup.Voltage = Convert.ToUInt32(1000.0 * value);
 				supplySetup.Save2Reg();
 			}
 		}
@@ -185,7 +185,7 @@ namespace SverkerDLL
 
 			set
 			{
-				SverkerDLL.WorkSheet.ReadWrite_FrequencyFromRegistry("IMPEDANCE", "U1", true, Convert.ToUInt32(1000.0 * (double)value));
+				SverkerDLL.WorkSheet.ReadWrite_FrequencyFromRegistry("IMPEDANCE", "U1", true, Convert.ToUInt32(1000.0 * value));
 			}
 		}
 		public double ImpedanceUrefFrequency
@@ -197,7 +197,7 @@ namespace SverkerDLL
 
 			set
 			{
-				SverkerDLL.WorkSheet.ReadWrite_FrequencyFromRegistry("IMPEDANCE", "U4", true, Convert.ToUInt32(1000.0 * (double)value));
+				SverkerDLL.WorkSheet.ReadWrite_FrequencyFromRegistry("IMPEDANCE", "U4", true, Convert.ToUInt32(1000.0 * value));
 			}
 		}
 

@@ -454,7 +454,7 @@ namespace SverkerDLL
             int data = 0;
             if (enable)
                 data = (int)(0x80000000 | 0x80 | Convert.ToInt32(device));
-            DownloadSdo(nodeId, (UInt32)index, subindex, data);
+            DownloadSdo(nodeId, index, subindex, data);
         }
 
         private void DownloadSdo_WithWait(UInt32 nodeId, UInt32 index, UInt32 subindex, int data)
@@ -526,7 +526,7 @@ namespace SverkerDLL
         {
             // The time stamp fills bits 8 and up, and the worksheet index the low byte. An index
             // of 256 or more would overlap the time stamp bits.
-            DownloadSdo(Convert.ToUInt32(IO), 0x2300, 0x00, timeStamp << 8 | (int)worksheet_index);
+            DownloadSdo(Convert.ToUInt32(IO), 0x2300, 0x00, timeStamp << 8 | worksheet_index);
         }
 
         public void SetGlobalBiTrip(bool enable_trip)
@@ -638,7 +638,7 @@ namespace SverkerDLL
 
             // The high byte selects which input to change, and the low byte gives its sense bit; 0
             // means SenseLow.
-            DownloadSdo(Convert.ToUInt32(IO), (uint)index, (uint)subindex, ((UInt16)bi << 8) | ((sense == Sense.Contact) ? (UInt16)bi : (UInt16)0));
+            DownloadSdo(Convert.ToUInt32(IO), index, (uint)subindex, ((UInt16)bi << 8) | ((sense == Sense.Contact) ? (UInt16)bi : (UInt16)0));
         }
 
         public void SetBiChange(object bi, Change change)
@@ -683,14 +683,14 @@ namespace SverkerDLL
         private void SetBi(UInt16 bi, uint index, uint subindex)
         {
             int value = UploadSdo(Convert.ToUInt32(IO), index, subindex);
-            if ((value & (UInt16)bi) == 0)
-                DownloadSdo(Convert.ToUInt32(IO), index, subindex, value | (UInt16)bi);
+            if ((value & bi) == 0)
+                DownloadSdo(Convert.ToUInt32(IO), index, subindex, value | bi);
         }
         private void ClrBi(UInt16 bi, uint index, uint subindex)
         {
             int value = UploadSdo(Convert.ToUInt32(IO), index, subindex);
-            if ((value & (UInt16)bi) != 0)
-                DownloadSdo(Convert.ToUInt32(IO), index, subindex, value & ~(UInt16)bi);
+            if ((value & bi) != 0)
+                DownloadSdo(Convert.ToUInt32(IO), index, subindex, value & ~bi);
         }
 
         public void SetBiVoltageLevels(object bi, double lo, double hi)
@@ -708,7 +708,7 @@ namespace SverkerDLL
             UInt32 index = 0x2127;
             int subindex = Ctz((UInt16)bi);
 
-            DownloadSdo(Convert.ToUInt32(IO), (uint)index, (uint)subindex, Convert.ToInt32(1e6 * time));
+            DownloadSdo(Convert.ToUInt32(IO), index, (uint)subindex, Convert.ToInt32(1e6 * time));
         }
 
         public Boolean ReadActiveStatus(object device)
@@ -799,7 +799,7 @@ namespace SverkerDLL
         {
             UInt32 index = 0x6125;
             int subindex = 0x01;
-            DownloadSdo(Convert.ToUInt32(device), (uint)index, (uint)subindex, 0x00);
+            DownloadSdo(Convert.ToUInt32(device), index, (uint)subindex, 0x00);
         }
 
         public VamRange GetVoltMeterRange()
@@ -850,7 +850,7 @@ namespace SverkerDLL
             UInt32 index = 0x2127;
             int subindex = Ctz((UInt16)bi);
 
-            return UploadSdo(Convert.ToUInt32(IO), (uint)index, (uint)subindex) / 1e6;
+            return UploadSdo(Convert.ToUInt32(IO), index, (uint)subindex) / 1e6;
         }
 
         

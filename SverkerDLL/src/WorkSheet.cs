@@ -31,7 +31,7 @@ namespace SverkerDLL {
         /// </summary>
         private int getMagicNumber() {
             SystemDictionary sysDict = SystemDictionary.Instance;
-            NodeID nodeID = (NodeID)sysDict.GetNodeID(device_name);
+            NodeID nodeID = sysDict.GetNodeID(device_name);
             uint instance = ((nodeID.INSTANCE) & 0x00ff);
             uint wsNr = wsNumber;
             wsNr = ((wsNr << 8) & 0xff00);
@@ -460,9 +460,9 @@ namespace SverkerDLL {
         public static void SetHarmonicsDefaultValues(WorkSheet ws) {
             Debug.Assert(ws != null);
             // The fundamental is set to 100% with no 3rd or 5th harmonic.
-            ws.WsData.harmonicsBaseProcentage = (int)100;
-            ws.WsData.harmonicsFifthProcentage = (int)0;
-            ws.WsData.harmonicsThirdProcentage = (int)0;
+            ws.WsData.harmonicsBaseProcentage = 100;
+            ws.WsData.harmonicsFifthProcentage = 0;
+            ws.WsData.harmonicsThirdProcentage = 0;
             ws.WsValues.saveTo(ws.WsData, true, SystemSettings.DATA_TYPE_ALL);
         }
     }
