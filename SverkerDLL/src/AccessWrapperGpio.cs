@@ -246,22 +246,21 @@ namespace SverkerDLL
 		{
 			// Device numbers 1 to 7 map to I1, I2, I3, U1, U2, U3, U4; any other number is
 			// ignored.
-			int boardName = device;
 			uint Id = 0;
 
-			if (boardName == 1)  //I1
+			if (device == 1)  //I1
 				Id = GPIOPinMap.LED_I1;
-			else if (boardName == 2)   //I2
+			else if (device == 2)   //I2
 				Id = GPIOPinMap.LED_I2;
-			else if (boardName == 3)    //I3
+			else if (device == 3)    //I3
 				Id = GPIOPinMap.LED_I3;
-			else if (boardName == 4) //U1
+			else if (device == 4) //U1
 				Id = GPIOPinMap.LED_U1;
-			else if (boardName == 5)  //U2
+			else if (device == 5)  //U2
 				Id = GPIOPinMap.LED_U2;
-			else if (boardName == 6)  //U3
+			else if (device == 6)  //U3
 				Id = GPIOPinMap.LED_U3;
-			else if (boardName == 7)  //U4
+			else if (device == 7)  //U4
 				Id = GPIOPinMap.LED_DC;
 			else
 				return;

@@ -38,12 +38,11 @@ namespace SverkerDLL {
             Trace.Assert(I2CSetMasterMode(hI2C));
             // The bus is set to 100 kHz.
             Trace.Assert(I2CSetFrequency(hI2C, 100000));
-            IntPtr h = hI2C;
             int read_addr = 0x20;
             // Writes command 0x06, followed by zeros for both ports, to the device at address 0x20
             // before any LED write.
             byte[] a = { 0x06, 0x00, 0x00 }; // set input/output polarity of port
-            Trace.Assert(I2CWriteAndRead(h, (byte)read_addr, a, 3, null, 0));
+            Trace.Assert(I2CWriteAndRead(hI2C, (byte)read_addr, a, 3, null, 0));
         }
         public void Close() {
             Trace.Assert(I2CCloseHandle(hI2C));

@@ -134,10 +134,9 @@ namespace SverkerDLL {
         /// </summary>
         public void UpdateBoard() {
             CanOpenManager canopenmanagerinstance = CanOpenManager.Instance;
-            GeneratorBase p = parent;
-            canopenmanagerinstance.DownloadWorksheet(this.device_name, ref this.WsValues, wsNumber, p.CONNECTED_DEVICES);
+            canopenmanagerinstance.DownloadWorksheet(this.device_name, ref this.WsValues, wsNumber, parent.CONNECTED_DEVICES);
 
-            IOModule.Instance.ChkCngWs(device_name, ref this.WsValues, wsNumber, p.CONNECTED_DEVICES);
+            IOModule.Instance.ChkCngWs(device_name, ref this.WsValues, wsNumber, parent.CONNECTED_DEVICES);
         }
         /// <summary>
         /// This function will read or write to the registry.

@@ -796,8 +796,7 @@ namespace SverkerDLL.Database
             val = new DEFAULT_GENERATOR_SETUP();
             val.Reg2val();
 
-            List<int> tempDefault = new List<int>{ 0, 0, 0, 0, 0, 0, 0 };
-            List<int> defaultSetup = tempDefault;
+            List<int> defaultSetup = new List<int>{ 0, 0, 0, 0, 0, 0, 0 };
 
             defaultSetup.Capacity = 7;
             if (deviceType == SystemSettings.DEVICE_TYPE_CG)

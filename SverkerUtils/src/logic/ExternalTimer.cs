@@ -71,9 +71,7 @@ namespace SverkerUtils.logic
                     // While running, the time comes from Environment.TickCount in milliseconds
                     // (10000 ticks per ms). It is an int, so this reading is only valid until the
                     // count wraps, about 49.7 days.
-                    TimeSpan sysSpan = (new TimeSpan(10000L * (nowTicks - systemStartTicks)));
-
-                    time = sysSpan;
+                    time = new TimeSpan(10000L * (nowTicks - systemStartTicks));
                 }
                 else
                 {
