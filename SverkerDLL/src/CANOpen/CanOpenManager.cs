@@ -1338,7 +1338,7 @@ namespace SverkerDLL.CANOpen {
             @params[0] = "";
             @params[1] = "RD";
             @params[2] = module;
-            @params[3] = "";   // Subindex parameter not used for this command
+            @params[3] = "";   // Data parameter not used for this command
             cmd.execute(@params);
             cmd.SendSDO();
             rdvalue = (byte)(cmd.CanSDO.MDH & 0xff);
@@ -1633,7 +1633,7 @@ namespace SverkerDLL.CANOpen {
             @params[0] = "";
             @params[1] = "RD";
             @params[2] = module;
-            @params[3] = "";   // Subindex parameter not used for this command
+            @params[3] = "";   // Data parameter not used for this command
             cmd.SetSubIndex(0); // Don't care use subindex 0!
             cmd.execute(@params);
             cmd.SendSDO();
