@@ -159,19 +159,19 @@ namespace SverkerDLL {
             IDatabase Database = DeviceDatabase.Instance;
 
             try {
-                List<GeneratorBase> UWE1_Generators = Database.GetActiveGenerators();
+                List<GeneratorBase> activeGenerators = Database.GetActiveGenerators();
 
                 GeneratorBase temp_gen = null;
-                foreach(GeneratorBase cua in UWE1_Generators) {
-                    if(cua.NAME.Equals(devName)) {
-                        if(cua.IS_ENABLED == false) {
+                foreach(GeneratorBase generator in activeGenerators) {
+                    if(generator.NAME.Equals(devName)) {
+                        if(generator.IS_ENABLED == false) {
                             // Stops the search, leaving isActive false, so the default frequency
                             // is returned.
                             break; //Device must be in setup and active to be able to read WS
                         }
 
                         isActive = true;
-                        temp_gen = cua;
+                        temp_gen = generator;
                         break;
                     }
                 }
@@ -270,12 +270,12 @@ namespace SverkerDLL {
         public static void SetAngle(int angle,
             String genName) {
             IDatabase Database = DeviceDatabase.Instance;
-            List<GeneratorBase> UWE1_Generators = Database.GetActiveGenerators();
+            List<GeneratorBase> activeGenerators = Database.GetActiveGenerators();
 
             GeneratorBase temp_gen = null;
-            foreach(GeneratorBase cua in UWE1_Generators) {
-                if(cua.NAME.Equals(genName)) {
-                    temp_gen = cua;
+            foreach(GeneratorBase generator in activeGenerators) {
+                if(generator.NAME.Equals(genName)) {
+                    temp_gen = generator;
                     break;
                 }
             }
@@ -355,7 +355,7 @@ namespace SverkerDLL {
         /// </summary>
         public static void SetDefaultAngle(uint deviceType) {
             IDatabase Database = DeviceDatabase.Instance;
-            List<GeneratorBase> UWE1_Generators = Database.GetActiveGenerators();
+            List<GeneratorBase> activeGenerators = Database.GetActiveGenerators();
 
             RegistryKey testSlvKey;
             String testSlvKeyPath = "SOFTWARE\\Sverker900\\APP";
@@ -377,10 +377,10 @@ namespace SverkerDLL {
                             defaultGeneratorSetup = null;
                             String deviceName = AppKey_Devices_SubKeyString[AppKey_DevicesSubKeysInx];
                             Boolean hasDevice = false;
-                            foreach(GeneratorBase cua in UWE1_Generators) {
-                                if(cua.NAME.Equals(deviceName) && cua.DEVICE_TYPE == deviceType) {
+                            foreach(GeneratorBase generator in activeGenerators) {
+                                if(generator.NAME.Equals(deviceName) && generator.DEVICE_TYPE == deviceType) {
                                     hasDevice = true;
-                                    gen = cua;
+                                    gen = generator;
                                     defaultGeneratorSetup = gen.defaultSetup;
                                     break;
                                 }
