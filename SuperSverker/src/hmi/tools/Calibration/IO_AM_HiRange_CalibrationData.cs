@@ -237,8 +237,8 @@ namespace SuperSverker.hmi.tools.Calibration
             // clamped with the original sign and false is returned.
             if (Math.Abs(tmpValueOut) > maximum)
             {
-                string  lalala = (Convert.ToDouble(tmpValueOut) / 1000000.0).ToString("F3");
-                MsgBox.Show("Max output current reached: " + lalala + " A", "ERROR");
+                string  formattedCurrent = (Convert.ToDouble(tmpValueOut) / 1000000.0).ToString("F3");
+                MsgBox.Show("Max output current reached: " + formattedCurrent + " A", "ERROR");
                 int sign = 1;
 
                 if (tmpValueOut < 0)
