@@ -217,15 +217,15 @@ namespace SuperSverker.hmi.tools.Calibration
         /// </summary>
         private string GetIPConfigInformation()
         {
-            string hostTasel = "";
+            string hostName = "";
             string msg = "";
             try
             {
                 IPHostEntry hostEntryInfo = null;
-                hostTasel = Dns.GetHostName();
-                if (hostTasel != "")
+                hostName = Dns.GetHostName();
+                if (hostName != "")
                 {
-                    hostEntryInfo = Dns.GetHostEntry(hostTasel);
+                    hostEntryInfo = Dns.GetHostEntry(hostName);
                 }
                 if (hostEntryInfo != null)
                 {
