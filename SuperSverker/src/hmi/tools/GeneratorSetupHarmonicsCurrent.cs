@@ -25,12 +25,12 @@ namespace SuperSverker.hmi.tools
                 // considered.
                 if (nameId != "I1")
                 {
-                    bool extRefIsActive = false;
+                    bool targetIsAc = false;
                     bool tryDictOK = false;
                     try
                     {
                         // A missing key or a failed lookup leaves that output out of the map.
-                        tryDictOK = isACListGenerators.TryGetValue("I1", out extRefIsActive);
+                        tryDictOK = isACListGenerators.TryGetValue("I1", out targetIsAc);
                     }
                     catch
                     {
@@ -39,7 +39,7 @@ namespace SuperSverker.hmi.tools
                     if (tryDictOK)
                     {
                         // Only outputs flagged true in the dictionary receive the values.
-                        if (extRefIsActive)
+                        if (targetIsAc)
                         {
                             // Every target shares the same list instance, so a later change to it
                             // shows in all entries.
@@ -49,11 +49,11 @@ namespace SuperSverker.hmi.tools
                 }
                 if (nameId != "I2")
                 {
-                    bool extRefIsActive = false;
+                    bool targetIsAc = false;
                     bool tryDictOK = false;
                     try
                     {
-                        tryDictOK = isACListGenerators.TryGetValue("I2", out extRefIsActive);
+                        tryDictOK = isACListGenerators.TryGetValue("I2", out targetIsAc);
                     }
                     catch
                     {
@@ -61,7 +61,7 @@ namespace SuperSverker.hmi.tools
                     }
                     if (tryDictOK)
                     {
-                        if (extRefIsActive)
+                        if (targetIsAc)
                         {
                             harmonicsEqualList.Add("I2", harmonicsValues);
                         }
@@ -69,11 +69,11 @@ namespace SuperSverker.hmi.tools
                 }
                 if (nameId != "I3")
                 {
-                    bool extRefIsActive = false;
+                    bool targetIsAc = false;
                     bool tryDictOK = false;
                     try
                     {
-                        tryDictOK = isACListGenerators.TryGetValue("I3", out extRefIsActive);
+                        tryDictOK = isACListGenerators.TryGetValue("I3", out targetIsAc);
                     }
                     catch
                     {
@@ -81,7 +81,7 @@ namespace SuperSverker.hmi.tools
                     }
                     if (tryDictOK)
                     {
-                        if (extRefIsActive)
+                        if (targetIsAc)
                         {
                             harmonicsEqualList.Add("I3", harmonicsValues);
                         }

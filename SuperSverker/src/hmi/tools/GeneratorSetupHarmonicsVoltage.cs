@@ -24,20 +24,20 @@ namespace SuperSverker.hmi.tools
 
                 if (nameId != "U1")
                 {
-                    bool setGEN3 = false;
-                    bool retGEN3Limit = false;
+                    bool targetIsAc = false;
+                    bool tryDictOK = false;
                     try
                     {
-                        retGEN3Limit = isACListGenerators.TryGetValue("U1", out setGEN3);
+                        tryDictOK = isACListGenerators.TryGetValue("U1", out targetIsAc);
                     }
                     catch
                     {
-                        retGEN3Limit = false;
+                        tryDictOK = false;
                     }
 
-                    if (retGEN3Limit)
+                    if (tryDictOK)
                     {
-                        if (setGEN3)
+                        if (targetIsAc)
                         {
                             harmonicsEqualList.Add("U1", harmonicsValues);
                         }
@@ -46,20 +46,20 @@ namespace SuperSverker.hmi.tools
 
                 if (nameId != "U2")
                 {
-                    bool setGEN4 = false;
-                    bool retGEN4Limit = false;
+                    bool targetIsAc = false;
+                    bool tryDictOK = false;
                     try
                     {
-                        retGEN4Limit = isACListGenerators.TryGetValue("U2", out setGEN4);
+                        tryDictOK = isACListGenerators.TryGetValue("U2", out targetIsAc);
                     }
                     catch
                     {
-                        retGEN4Limit = false;
+                        tryDictOK = false;
                     }
 
-                    if (retGEN4Limit)
+                    if (tryDictOK)
                     {
-                        if (setGEN4)
+                        if (targetIsAc)
                         {
                             harmonicsEqualList.Add("U2", harmonicsValues);
                         }
@@ -68,20 +68,20 @@ namespace SuperSverker.hmi.tools
 
                 if (nameId != "U3")
                 {
-                    bool setGEN5 = false;
-                    bool retGEN5Limit = false;
+                    bool targetIsAc = false;
+                    bool tryDictOK = false;
                     try
                     {
-                        retGEN5Limit = isACListGenerators.TryGetValue("U3", out setGEN5);
+                        tryDictOK = isACListGenerators.TryGetValue("U3", out targetIsAc);
                     }
                     catch
                     {
-                        retGEN5Limit = false;
+                        tryDictOK = false;
                     }
 
-                    if (retGEN5Limit)
+                    if (tryDictOK)
                     {
-                        if (setGEN5)
+                        if (targetIsAc)
                         {
                             harmonicsEqualList.Add("U3", harmonicsValues);
                         }
@@ -94,20 +94,20 @@ namespace SuperSverker.hmi.tools
                     gen.Reg2val("U4");
                     if (gen.isSupply == false)
                     {
-                        bool setGEN6 = false;
-                        bool retGEN6Limit = false;
+                        bool targetIsAc = false;
+                        bool tryDictOK = false;
                         try
                         {
-                            retGEN6Limit = isACListGenerators.TryGetValue("U4", out setGEN6);
+                            tryDictOK = isACListGenerators.TryGetValue("U4", out targetIsAc);
                         }
                         catch
                         {
-                            retGEN6Limit = false;
+                            tryDictOK = false;
                         }
 
-                        if (retGEN6Limit)
+                        if (tryDictOK)
                         {
-                            if (setGEN6)
+                            if (targetIsAc)
                             {
                                 harmonicsEqualList.Add("U4", harmonicsValues);
                             }
