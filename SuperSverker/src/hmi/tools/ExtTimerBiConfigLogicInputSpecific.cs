@@ -284,18 +284,18 @@ namespace SuperSverker.hmi.tools
 
 		private void OpenFilterTimerSetForm(ref int filterTime)
 		{		
-			int maxTimeInSeconds = 999;
-			int minTimeInSeconds = 0;
+			int maxTimeInMs = 999;
+			int minTimeInMs = 0;
 			// Seeds the result with the current value so that only an Ok confirmation replaces it.
 			this.m_FilterTimeValue = filterTime;
 
 			using(GenericToolsForm<SuperSverker.hmi.tools.Keypad.KeypadUi> form = new GenericToolsForm<SuperSverker.hmi.tools.Keypad.KeypadUi>(
 				new SuperSverker.hmi.tools.Keypad.KeypadUi(
 					Languages.Translate.T("Debounce time"), 
-					new SuperSverker.hmi.tools.Keypad.Type.GenericTimeType(maxTimeInSeconds, 
-					maxTimeInSeconds, 
-					minTimeInSeconds, 
-					minTimeInSeconds), 
+					new SuperSverker.hmi.tools.Keypad.Type.GenericTimeType(maxTimeInMs, 
+					maxTimeInMs, 
+					minTimeInMs, 
+					minTimeInMs), 
 					(filterTime/1000).ToString("F0")
 					)))
 			{
@@ -319,7 +319,7 @@ namespace SuperSverker.hmi.tools
 			
 			if(args.Function == hmi.tools.Keypad.Enumerations.FunctionEnum.Ok)
 			{
-				// The keypad value is in seconds and the setup field is stored in thousandths of
+				// The keypad value is in ms and the setup field is stored in thousandths of
 				// that unit, so 0.5 becomes 500 and 12 becomes 12000.
 				m_FilterTimeValue = Convert.ToInt32(Convert.ToDouble(args.KeypadValue) * 1000);
 			}
