@@ -74,7 +74,7 @@ namespace SuperSverker.hmi.tools
 			m_Changing = new UppDownDisableImageButton("Change_120x55.bmp");
 			m_Changing.button_event += new UppDownDisableImageButton.UppDownDisableActionEventHandler(this.m_Changing_button_event);
 			m_SaveToReport = new DisableSelectionImageButton("Save_120x55.bmp");
-			m_SaveToReport.button_event += new DisableSelectionImageButton.DisableSelectionActionEventHandler(this.m_Hold_button_event);
+			m_SaveToReport.button_event += new DisableSelectionImageButton.DisableSelectionActionEventHandler(this.m_SaveToReport_button_event);
 			m_FilterTime = new System.Windows.Forms.Button();
 			m_FilterTime.BackColor = System.Drawing.Color.FromArgb(255, 200, 46);
 			m_FilterTime.Font = new System.Drawing.Font("Tahoma", 18, System.Drawing.FontStyle.Bold);
@@ -250,10 +250,10 @@ namespace SuperSverker.hmi.tools
 		}
 
 		/// <summary>
-		/// hold button event
+		/// save to report button event
 		/// </summary>
 		/// <param name="sender"></param>
-		private void m_Hold_button_event(DisableSelectionImageButton sender)
+		private void m_SaveToReport_button_event(DisableSelectionImageButton sender)
 		{
 			// Toggles the selection and persists it at once as 1 or 0 under SaveToReport.
 			sender.Selected = sender.Selected == false;
