@@ -128,7 +128,7 @@ namespace SuperSverker.hmi.tools.Calibration
 
         public override bool ReadValueWhithinLimits(int value)
         {
-            // Accepts readings from half to about three times the target (12500 to 130000 for
+            // Accepts readings from half the lower to twice the upper limit (12500 to 130000 for
             // 45000) in the sign of the step.
             if (currentTest.Equals(MEASURE_TYPE.RANGE_1_POS_BEF) || currentTest.Equals(MEASURE_TYPE.RANGE_1_POS_AFT))
                 if (value <= 130000 && value >= 12500) return true;
