@@ -174,7 +174,7 @@ namespace SuperSverker.hmi.tools.Calibration
         {
             // Only file versions 1 and 2 are understood; any other version leaves the ranges as
             // built by the constructor and the reader unmoved.
-            if (fileVer == 1 || fileVer == 2)
+            if (fileVer == FILE_VERSION.VERSION_ONE || fileVer == FILE_VERSION.VERSION_TWO)
             {
                 // Loops until the reader sits on the end tag of this record, so a nested range
                 // with the same name as the record would end the loop early. Every pass advances
@@ -236,7 +236,7 @@ namespace SuperSverker.hmi.tools.Calibration
         /// </summary>
         public void Write(XmlWriter wr, int fileVer)
         {
-            if (fileVer == 1 || fileVer == 2)
+            if (fileVer == FILE_VERSION.VERSION_ONE || fileVer == FILE_VERSION.VERSION_TWO)
             {
                 wr.WriteStartElement(CalRecord_Hd);
                 if (Range_11 != null)
@@ -789,7 +789,7 @@ namespace SuperSverker.hmi.tools.Calibration
 
         public void Write(XmlWriter wr, int fileVer)
         {
-            if (fileVer == 1 || fileVer == 2)
+            if (fileVer == FILE_VERSION.VERSION_ONE || fileVer == FILE_VERSION.VERSION_TWO)
             {
                 wr.WriteStartElement(VERSION_Hd);
                 wr.WriteAttributeString(Version, _version);
@@ -803,7 +803,7 @@ namespace SuperSverker.hmi.tools.Calibration
         /// </summary>
         public void Read(XmlReader xmlReader, int fileVer)
         {
-            if (fileVer == 1 || fileVer == 2)
+            if (fileVer == FILE_VERSION.VERSION_ONE || fileVer == FILE_VERSION.VERSION_TWO)
             {
                 try
                 {
@@ -1000,12 +1000,12 @@ namespace SuperSverker.hmi.tools.Calibration
         /// </summary>
         public void Write(XmlWriter wr, int fileVer)
         {
-            if (fileVer == 1 || fileVer == 2)
+            if (fileVer == FILE_VERSION.VERSION_ONE || fileVer == FILE_VERSION.VERSION_TWO)
             {
                 wr.WriteStartElement(RecEntry_Hd);
                 BoardVersion.Write(wr, fileVer);
                 cal_Date.Write(wr, fileVer);
-                if (fileVer == 2)
+                if (fileVer == FILE_VERSION.VERSION_TWO)
                 {
                     verify_Date.Write(wr, fileVer);
                 }
@@ -1020,7 +1020,7 @@ namespace SuperSverker.hmi.tools.Calibration
         }
         public void Read(XmlReader xmlReader, int fileVer)
         {
-            if (fileVer == 1 || fileVer == 2)
+            if (fileVer == FILE_VERSION.VERSION_ONE || fileVer == FILE_VERSION.VERSION_TWO)
             {
                 // Stops at this entry's own end tag and advances one node per pass. Child readers
                 // must leave the reader inside their element, or the entry's end tag may be
@@ -1073,7 +1073,7 @@ namespace SuperSverker.hmi.tools.Calibration
             }
             // Version 1 files carry no verification date, so it is reset to empty rather than left
             // from whatever came before.
-            if (fileVer == 1)
+            if (fileVer == FILE_VERSION.VERSION_ONE)
             {
                 verify_Date = new VER_DATE_TIME("VER_DATE", "", "");
             }

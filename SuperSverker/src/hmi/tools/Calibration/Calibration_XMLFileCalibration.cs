@@ -337,7 +337,7 @@ namespace SuperSverker.hmi.tools.Calibration
                             }
                         }
 
-                        if (version != 1 && version != 2)
+                        if (version != FILE_VERSION.VERSION_ONE && version != FILE_VERSION.VERSION_TWO)
                             break;
 
                         while (!xmlReader.EOF)

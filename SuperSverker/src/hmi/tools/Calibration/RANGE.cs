@@ -76,7 +76,7 @@ namespace SuperSverker.hmi.tools.Calibration
         /// </summary>
         public void Write( XmlWriter wr, int fileVer )
         {
-            if ( fileVer == 1 || fileVer == 2 )
+            if ( fileVer == FILE_VERSION.VERSION_ONE || fileVer == FILE_VERSION.VERSION_TWO )
             {
                 wr.WriteStartElement( Range_Hd );
 
@@ -127,7 +127,7 @@ namespace SuperSverker.hmi.tools.Calibration
         /// </summary>
         public void Read( XmlReader xmlReader, int fileVer )
         {
-            if ( fileVer == 1 || fileVer == 2 )
+            if ( fileVer == FILE_VERSION.VERSION_ONE || fileVer == FILE_VERSION.VERSION_TWO )
             {
                 if ( xmlReader.HasAttributes )
                 {
