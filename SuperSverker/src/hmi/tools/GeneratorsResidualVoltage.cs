@@ -308,8 +308,8 @@ namespace SuperSverker.hmi.tools
                 }
             }
 
-            amplitude = System.Math.Round(System.Math.Sqrt((double)ComplexSum.Real * (double)ComplexSum.Real +
-                (double)ComplexSum.Imaginary * (double)ComplexSum.Imaginary), 3);
+            amplitude = System.Math.Round(System.Math.Sqrt(ComplexSum.Real * ComplexSum.Real +
+                ComplexSum.Imaginary * ComplexSum.Imaginary), 3);
 
             // Below 0.005 the direction of the sum is just rounding noise, so the angle is set to
             // 0.

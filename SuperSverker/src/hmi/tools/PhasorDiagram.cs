@@ -143,7 +143,7 @@ namespace SuperSverker.hmi.tools
             // drawn at the centre instead of a line.
             if (generatorItem is ResidualVoltageGeneratorItem)
             {
-                if (((ResidualVoltageGeneratorItem)generatorItem).Amplitude > 0)
+                if (generatorItem.Amplitude > 0)
                 {
                     graphicObj.DrawLine(residualVoltagePen, x, y, xp, yp);
                 }

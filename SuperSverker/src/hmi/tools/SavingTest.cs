@@ -24,10 +24,10 @@ namespace SuperSverker.hmi.tools
 			savingLabel.Text = Languages.Translate.T("SAVING ...");
 
 			// Place mid screen
-			int saveForm_PosX = (int)(HMISettings.effective_screenwidth - Width ) / 2;
+			int saveForm_PosX = (HMISettings.effective_screenwidth - Width ) / 2;
 			// Centres the form vertically within the menu field height, not the full screen
 			// height.
-			int saveForm_PosY = (int)(HMISettings.menuField_height - Height ) / 2;
+			int saveForm_PosY = (HMISettings.menuField_height - Height ) / 2;
 			Location = new Point(saveForm_PosX, saveForm_PosY);
 			
 			AlbumHead head = AlbumMgr.Storage.Head;

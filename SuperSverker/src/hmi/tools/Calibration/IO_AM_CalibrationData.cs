@@ -233,8 +233,8 @@ namespace SuperSverker.hmi.tools.Calibration
 
             // Both readings are rounded to 0.1 mA before comparing, so differences under about
             // 0.05 mA count as zero.
-            double d1 = (double)Math.Round((double)val1 / 1000, 1);
-            double d2 = (double)Math.Round((double)val2 / 1000, 1);
+            double d1 = Math.Round((double)val1 / 1000, 1);
+            double d2 = Math.Round((double)val2 / 1000, 1);
 
             double diff = Math.Abs(d2 - d1);
             double err = 0;
@@ -244,7 +244,7 @@ namespace SuperSverker.hmi.tools.Calibration
                 return 0;
 
             // Percent of the reference: 45.0 vs 45.2 mA gives 0.2/45.2*100 = 0.4425.
-            err = Math.Abs((double)Math.Round(diff, 4) / Math.Abs(d2)) * 100;
+            err = Math.Abs(Math.Round(diff, 4) / Math.Abs(d2)) * 100;
 
             CalculatedError[(int)currentTest] = (Math.Round(err, 4));
 

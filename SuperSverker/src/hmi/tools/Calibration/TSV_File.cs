@@ -450,11 +450,11 @@ namespace SuperSverker.hmi.tools.Calibration
 
             String measBefore, measAfter, ll, lh, status;
 
-            measBefore = ((double)before._measured.Value).ToString(formater);
-            measAfter = ((double)after._measured.Value).ToString(formater);
+            measBefore = before._measured.Value.ToString(formater);
+            measAfter = after._measured.Value.ToString(formater);
             // The limits are taken from the BEFORE record, and pass or fail from the AFTER record.
-            ll = ((double)before._lim_lower.Value).ToString(formater);
-            lh = ((double)before._lim_upper.Value).ToString(formater);
+            ll = before._lim_lower.Value.ToString(formater);
+            lh = before._lim_upper.Value.ToString(formater);
             
             status = (bool)after._pass_fail ? Languages.Translate.T("PASSED") : Languages.Translate.T("FAILED");
 
@@ -491,14 +491,14 @@ namespace SuperSverker.hmi.tools.Calibration
 
             String measBefore, measAfter, generated, ll, lh, status;
 
-            measBefore = ((double)before._measured.Value).ToString(format_1);
-            measAfter = ((double)after._measured.Value).ToString(format_1);
+            measBefore = before._measured.Value.ToString(format_1);
+            measAfter = after._measured.Value.ToString(format_1);
             // The reference value is taken from the AFTER record only.
-            generated = ((double)after._generated.Value).ToString(format_1);
+            generated = after._generated.Value.ToString(format_1);
 
             // Unlike writeGen, the limits here come from the AFTER record.
-            ll = ((double)after._lim_lower.Value).ToString(format_2);
-            lh = ((double)after._lim_upper.Value).ToString(format_2);
+            ll = after._lim_lower.Value.ToString(format_2);
+            lh = after._lim_upper.Value.ToString(format_2);
             status = (bool)after._pass_fail ? Languages.Translate.T("PASSED") : Languages.Translate.T("FAILED");
 
 
