@@ -24,15 +24,13 @@ namespace SuperSverker.hmi.tools
         /// </summary>
         private Label createLabel(Size size, Font font, string txt)
         {
-            Label _tmpLabel = new Label()
+            return new Label()
             {
                 BackColor = Color.White,
                 Size = size,
                 Font = font,
                 Text = txt
             };
-
-            return _tmpLabel;
         }
         /// <summary>
         /// Puts all codes into one comma-separated label and returns the y just below it. The

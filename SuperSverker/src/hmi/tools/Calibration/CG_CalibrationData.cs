@@ -281,8 +281,7 @@ namespace SuperSverker.hmi.tools.Calibration
         {
             // The net effect is value/10, and Convert.ToInt32 rounds halves to even. For example,
             // 9500 gives 950.
-            int Ret = Convert.ToInt32(Convert.ToDouble(value) * 1000.0 / resistor / 1000.0);
-            return Ret;
+            return Convert.ToInt32(Convert.ToDouble(value) * 1000.0 / resistor / 1000.0);
         }
 
 

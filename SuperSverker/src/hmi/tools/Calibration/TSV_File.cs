@@ -429,8 +429,7 @@ namespace SuperSverker.hmi.tools.Calibration
             RANGE before = rec.GetRangeData("BEFORE", rangeHdName);
             RANGE after = rec.GetRangeData("AFTER", rangeHdName);
 
-            int digits = numDigits;
-            String formater = "F" + digits.ToString();
+            String formater = "F" + numDigits.ToString();
 
             // Missing range data shows a message box and skips the row, so the table loses that
             // line.

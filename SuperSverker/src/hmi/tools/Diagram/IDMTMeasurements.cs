@@ -161,9 +161,8 @@ namespace SuperSverker.hmi.tools.Diagram
 			int retVal = inVal;
 			if (list != null && list.Count() > 0)
 			{
-				foreach (int val in list)
+				foreach (int value in list)
 				{
-					int value = val;
 					if (value > retVal)
 					{
 						retVal = value;
@@ -177,9 +176,8 @@ namespace SuperSverker.hmi.tools.Diagram
 			int retVal = inVal;
 			if (list != null && list.Count() > 0)
 			{
-				foreach (int val in list)
+				foreach (int value in list)
 				{
-					int value = val;
 					// A value of -1 is skipped, so it can never become the minimum.
 					if (value < retVal && value != -1)
 					{

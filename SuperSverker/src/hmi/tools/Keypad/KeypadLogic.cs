@@ -263,8 +263,7 @@ namespace SuperSverker.hmi.tools.Keypad
         {
             // Types with a Property use its format for the given value; all others use invariant
             // culture.
-            var valueString = m_Type.Property != null ? value.ToString(m_Type.Property.DecimalString(value)) : value.ToString(CultureInfo.InvariantCulture);
-            return valueString;
+            return m_Type.Property != null ? value.ToString(m_Type.Property.DecimalString(value)) : value.ToString(CultureInfo.InvariantCulture);
         }
 
 
