@@ -303,30 +303,30 @@ namespace SuperSverker.hmi.tools.Calibration
             // Strips any leading '+' from the display name before storing the results; names
             // without one are unchanged.
             Range_11.RANGE_NAME = Range_11.RANGE_NAME.TrimStart(new char[] { '+' });
-            Range_11.SetValues(Convert.ToDouble(70000) / 1000.0,
+            Range_11.SetValues(Convert.ToDouble(VG_CalibrationData.FineValue) / 1000.0,
             Convert.ToDouble(vgData.MeasuredValues[test]) / 1000.0,
             vgData.CalculatedError[test],
-            0.125, vgData.PassFail[test]);
+            VG_CalibrationData.allowedErrFine, vgData.PassFail[test]);
             test++;
             Range_12.RANGE_NAME = Range_12.RANGE_NAME.TrimStart(new char[] { '+' });
-            Range_12.SetValues(Convert.ToDouble(70000) / 1000.0 * -1,
+            Range_12.SetValues(Convert.ToDouble(VG_CalibrationData.FineValue) / 1000.0 * -1,
             Convert.ToDouble(vgData.MeasuredValues[test]) / 1000.0,
             vgData.CalculatedError[test],
-            0.125,
+            VG_CalibrationData.allowedErrFine,
             vgData.PassFail[test]);
             test++;
             Range_21.RANGE_NAME = Range_21.RANGE_NAME.TrimStart(new char[] { '+' });
-            Range_21.SetValues(Convert.ToDouble(300000) / 1000.0,
+            Range_21.SetValues(Convert.ToDouble(VG_CalibrationData.CoarseValue) / 1000.0,
             Convert.ToDouble(vgData.MeasuredValues[test]) / 1000.0,
             vgData.CalculatedError[test],
-            0.24,
+            VG_CalibrationData.allowedErrCoarse,
             vgData.PassFail[test]);
             test++;
             Range_22.RANGE_NAME = Range_22.RANGE_NAME.TrimStart(new char[] { '+' });
-            Range_22.SetValues(Convert.ToDouble(300000) / 1000.0 * -1,
+            Range_22.SetValues(Convert.ToDouble(VG_CalibrationData.CoarseValue) / 1000.0 * -1,
             Convert.ToDouble(vgData.MeasuredValues[test]) / 1000.0,
             vgData.CalculatedError[test],
-            0.24,
+            VG_CalibrationData.allowedErrCoarse,
             vgData.PassFail[test]);
         }
 
@@ -340,27 +340,27 @@ namespace SuperSverker.hmi.tools.Calibration
             CG_CalibrationData cgData;
             cgData = (CG_CalibrationData)data;
             Range_11.RANGE_NAME = Range_11.RANGE_NAME.TrimStart(new char[] { '+' });
-            Range_11.SetValues(Convert.ToDouble(950) / 1000.0,
+            Range_11.SetValues(Convert.ToDouble(CG_CalibrationData.FineValue) / 1000.0,
             Convert.ToDouble(cgData.MeasuredValues[test]) / 1000.0,
             cgData.CalculatedError[test],
             CG_CalibrationData.AllowedErrFine, cgData.PassFail[test]);
             test++;
             Range_12.RANGE_NAME = Range_12.RANGE_NAME.TrimStart(new char[] { '+' });
-            Range_12.SetValues(Convert.ToDouble(950) / 1000.0 * -1,
+            Range_12.SetValues(Convert.ToDouble(CG_CalibrationData.FineValue) / 1000.0 * -1,
             Convert.ToDouble(cgData.MeasuredValues[test]) / 1000.0,
             cgData.CalculatedError[test],
             CG_CalibrationData.AllowedErrFine,
             cgData.PassFail[test]);
             test++;
             Range_21.RANGE_NAME = Range_21.RANGE_NAME.TrimStart(new char[] { '+' });
-            Range_21.SetValues(Convert.ToDouble(16000) / 1000.0,
+            Range_21.SetValues(Convert.ToDouble(CG_CalibrationData.CoarseValue) / 1000.0,
             Convert.ToDouble(cgData.MeasuredValues[test]) / 1000.0,
             cgData.CalculatedError[test],
             CG_CalibrationData.AllowedErrCoarse,
             cgData.PassFail[test]);
             test++;
             Range_22.RANGE_NAME = Range_22.RANGE_NAME.TrimStart(new char[] { '+' });
-            Range_22.SetValues(Convert.ToDouble(16000) / 1000.0 * -1,
+            Range_22.SetValues(Convert.ToDouble(CG_CalibrationData.CoarseValue) / 1000.0 * -1,
             Convert.ToDouble(cgData.MeasuredValues[test]) / 1000.0,
             cgData.CalculatedError[test],
             CG_CalibrationData.AllowedErrCoarse,
