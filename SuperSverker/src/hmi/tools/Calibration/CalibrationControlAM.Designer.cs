@@ -212,41 +212,41 @@ namespace SuperSverker.hmi.tools.Calibration
 			{
 				if (control is Label && control.Tag != null)
 				{
-					int num = Convert.ToInt32(control.Tag);
-					int num2 = num % 3;
-					int num3 = num / 3;
-					if (num2 == 0)
+					int tag = Convert.ToInt32(control.Tag);
+					int part = tag % 3;
+					int range = tag / 3;
+					if (part == 0)
 					{
-						labelGenerate[num3] = control;
+						labelGenerate[range] = control;
 					}
-					else if (num2 == 1)
+					else if (part == 1)
 					{
-						labelMeasured.SetValue(control, num3);
+						labelMeasured.SetValue(control, range);
 					}
 					else
 					{
-						labelError.SetValue(control, num3);
+						labelError.SetValue(control, range);
 					}
 				}
 			}
-			foreach (Control control2 in panelAfter.Controls)
+			foreach (Control control in panelAfter.Controls)
 			{
-				if (control2 is Label && control2.Tag != null)
+				if (control is Label && control.Tag != null)
 				{
-					int num4 = Convert.ToInt32(control2.Tag);
-					int num5 = num4 % 3;
-					int num6 = num4 / 3;
-					if (num5 == 0)
+					int tag = Convert.ToInt32(control.Tag);
+					int part = tag % 3;
+					int range = tag / 3;
+					if (part == 0)
 					{
-						labelGenerate[num6] = control2;
+						labelGenerate[range] = control;
 					}
-					else if (num5 == 1)
+					else if (part == 1)
 					{
-						labelMeasured.SetValue(control2, num6);
+						labelMeasured.SetValue(control, range);
 					}
 					else
 					{
-						labelError.SetValue(control2, num6);
+						labelError.SetValue(control, range);
 					}
 				}
 			}
@@ -454,13 +454,13 @@ namespace SuperSverker.hmi.tools.Calibration
 			if (parent.theDMM.CONNECTED)
 			{
 				WriteReadMsg("");
-				int num = 0;
-				string text;
-				while ((text = WriteReadMsg("CONF:CURR:DC")) == null && num++ <= 10)
+				int i = 0;
+				string measure;
+				while ((measure = WriteReadMsg("CONF:CURR:DC")) == null && i++ <= 10)
 				{
 					Thread.Sleep(500);
 				}
-				if (text != null)
+				if (measure != null)
 				{
 					autoTest = true;
 				}
@@ -524,21 +524,21 @@ namespace SuperSverker.hmi.tools.Calibration
 
 		private void thread_MeasureDMM()
 		{
-			bool flag = false;
-			short num = 0;
+			bool ErrorInMeasurement = false;
+			short errorCount = 0;
 			while (ContinueTest)
 			{
 				if (getDMMValue)
 				{
-					long num2 = 0L;
+					long val = 0L;
 					int value = 0;
-					int num3 = int.MinValue;
-					int num4 = int.MaxValue;
+					int maxVal = int.MinValue;
+					int minVal = int.MaxValue;
 					GET_DMM_VALUE = false;
 					Thread.Sleep(2000);
-					int num5 = 0;
-					short num6 = 0;
-					while (num5 < 9)
+					int noOfMeasurements = 0;
+					short nDmmErrors = 0;
+					while (noOfMeasurements < 9)
 					{
 						if (!ContinueTest)
 						{
@@ -546,17 +546,17 @@ namespace SuperSverker.hmi.tools.Calibration
 						}
 						if (measure(out value))
 						{
-							num3 = ((value > num3) ? value : num3);
-							num4 = ((value < num4) ? value : num4);
-							num2 += value;
-							num5++;
-							num6 = 0;
+							maxVal = ((value > maxVal) ? value : maxVal);
+							minVal = ((value < minVal) ? value : minVal);
+							val += value;
+							noOfMeasurements++;
+							nDmmErrors = 0;
 						}
-						else if (++num6 > 5)
+						else if (++nDmmErrors > 5)
 						{
-							num3 = 0;
-							num4 = 0;
-							num2 = 0L;
+							maxVal = 0;
+							minVal = 0;
+							val = 0L;
 							break;
 						}
 					}
@@ -564,24 +564,24 @@ namespace SuperSverker.hmi.tools.Calibration
 					{
 						break;
 					}
-					num2 -= num3 + num4;
-					value = Convert.ToInt32(num2 / 7);
+					val -= maxVal + minVal;
+					value = Convert.ToInt32(val / 7);
 					measureCallBackRespons = true;
 					measureCallback(0, value);
 					if (measureCallBackRespons)
 					{
-						num = 0;
+						errorCount = 0;
 					}
-					else if (num++ > 2)
+					else if (errorCount++ > 2)
 					{
-						flag = true;
+						ErrorInMeasurement = true;
 						ContinueTest = false;
 						break;
 					}
 				}
 				Thread.Sleep(50);
 			}
-			if (flag)
+			if (ErrorInMeasurement)
 			{
 				data.deactivateGeneration();
 				MsgBox.Show(Translate.T("Illegal measured value") + "\n" + Translate.T("Check connections"), Translate.T("Measurement Error"));
@@ -592,11 +592,11 @@ namespace SuperSverker.hmi.tools.Calibration
 
 		public string WriteReadMsg(string message)
 		{
-			int num = 700;
+			int sleepTime = 700;
 			string response = null;
 			if (parent.theDMM.Write(message) == 0)
 			{
-				Thread.Sleep(num);
+				Thread.Sleep(sleepTime);
 				if (parent.theDMM.Read(out response) != 0)
 				{
 					response = null;
@@ -614,23 +614,23 @@ namespace SuperSverker.hmi.tools.Calibration
 
 		private bool measure(out int value)
 		{
-			int millisecondsTimeout = 10;
+			int sleepTime = 10;
 			bool result = false;
 			value = 0;
-			string text = "READ?";
+			string message = "READ?";
 			string response = null;
-			Thread.Sleep(millisecondsTimeout);
-			text = "READ?";
+			Thread.Sleep(sleepTime);
+			message = "READ?";
 			response = null;
-			if ((response = WriteReadMsg(text)) == null)
+			if ((response = WriteReadMsg(message)) == null)
 			{
 				response = null;
 			}
 			else
 			{
-				Thread.Sleep(millisecondsTimeout);
-				string text2 = parent.theDMM.ParseResponse(response, text);
-				if (text2 == null)
+				Thread.Sleep(sleepTime);
+				string measurement = parent.theDMM.ParseResponse(response, message);
+				if (measurement == null)
 				{
 					parent.theDMM.Write("");
 				}
@@ -638,8 +638,8 @@ namespace SuperSverker.hmi.tools.Calibration
 				{
 					try
 					{
-						double num = Convert.ToDouble(text2);
-						value = Convert.ToInt32(Math.Round(num, 6) * 1000000.0);
+						double meas = Convert.ToDouble(measurement);
+						value = Convert.ToInt32(Math.Round(meas, 6) * 1000000.0);
 						result = true;
 					}
 					catch
@@ -697,8 +697,8 @@ namespace SuperSverker.hmi.tools.Calibration
 			{
 				return;
 			}
-			bool flag = data.ValueWhithinLimits(valueIn_myA);
-			if (!flag)
+			bool withinLimits = data.ValueWhithinLimits(valueIn_myA);
+			if (!withinLimits)
 			{
 				measureCallBackRespons = false;
 			}
@@ -744,13 +744,13 @@ namespace SuperSverker.hmi.tools.Calibration
 		{
 			data.AM_MeasuredValues[currentTest] = value;
 			double error = data.calculateError(value);
-			double num = data.CalculateDeviation();
-			double num2 = data.AcceptedDeviation[(int)data.RANGE];
-			bool flag = num <= num2;
-			Color backColor_LabelError = flag ? OK_COLOR_AM : ERROR_COLOR_AM;
+			double deviation = data.CalculateDeviation();
+			double allowedDeviation = data.AcceptedDeviation[(int)data.RANGE];
+			bool passed = deviation <= allowedDeviation;
+			Color backColor_LabelError = passed ? OK_COLOR_AM : ERROR_COLOR_AM;
 			if (!isCalibration || (isCalibration && CalibrationState.Equals(CalibrationData.CALIBRATION_STATE.STATE_READ)))
 			{
-				data.PassFail[currentTest] = flag;
+				data.PassFail[currentTest] = passed;
 			}
 			this.InvokeIfRequired(delegate
 			{
@@ -767,15 +767,15 @@ namespace SuperSverker.hmi.tools.Calibration
 					copyDataToAfterCal();
 				});
 			}
-			if (!flag && !data.IS_CALIBRATION_AFTER && !isCalibration)
+			if (!passed && !data.IS_CALIBRATION_AFTER && !isCalibration)
 			{
 				data.RESULT_OK = false;
 				calibrationList.Add((IO_AM_CalibrationData.MEASURE_TYPE)currentTest);
 			}
 			if (isCalibration && CalibrationState.Equals(CalibrationData.CALIBRATION_STATE.STATE_CALIBRATE) && isTimeToWriteMeanValue())
 			{
-				int value2 = data.DMM_MeasuredValues[currentTest];
-				if (!data.WriteMeanValue(data.NAME, value2))
+				int dmmValue = data.DMM_MeasuredValues[currentTest];
+				if (!data.WriteMeanValue(data.NAME, dmmValue))
 				{
 					MsgBox.Show(Translate.T("Failed to write mean value"), Translate.T("ERROR"));
 				}
@@ -784,38 +784,38 @@ namespace SuperSverker.hmi.tools.Calibration
 
 		private void copyDataToAfterCal()
 		{
-			bool flag = data.PassFail[currentTest] && data.PassFail[currentTest - 1];
-			int rangeAfterCalFromBeforeCalRange = getRangeAfterCalFromBeforeCalRange();
-			int num = rangeAfterCalFromBeforeCalRange - 1;
-			data.DMM_MeasuredValues[num] = data.DMM_MeasuredValues[currentTest - 1];
-			data.DMM_MeasuredValues[rangeAfterCalFromBeforeCalRange] = data.DMM_MeasuredValues[currentTest];
-			data.ValuesToGenerate[num] = data.ValuesToGenerate[currentTest - 1];
-			data.ValuesToGenerate[rangeAfterCalFromBeforeCalRange] = data.ValuesToGenerate[currentTest];
-			data.AM_MeasuredValues[num] = data.AM_MeasuredValues[currentTest - 1];
-			data.AM_MeasuredValues[rangeAfterCalFromBeforeCalRange] = data.AM_MeasuredValues[currentTest];
-			data.CalculatedError[num] = data.CalculatedError[currentTest - 1];
-			data.CalculatedError[rangeAfterCalFromBeforeCalRange] = data.CalculatedError[currentTest];
-			data.PassFail[num] = data.PassFail[currentTest - 1];
-			data.PassFail[rangeAfterCalFromBeforeCalRange] = data.PassFail[currentTest];
-			labelGenerate[num].Text = Math.Round((double)(int)data.DMM_MeasuredValues[num] / 1000000.0, 4).ToString("F4");
-			labelMeasured[num].Text = Math.Round((double)(int)data.AM_MeasuredValues[num] / 1000000.0, 4).ToString("F4");
-			labelError[num].Text = data.CalculatedError[num].ToString("F4");
-			labelGenerate[rangeAfterCalFromBeforeCalRange].Text = Math.Round((double)(int)data.DMM_MeasuredValues[rangeAfterCalFromBeforeCalRange] / 1000000.0, 4).ToString("F4");
-			labelMeasured[rangeAfterCalFromBeforeCalRange].Text = Math.Round((double)(int)data.AM_MeasuredValues[rangeAfterCalFromBeforeCalRange] / 1000000.0, 4).ToString("F4");
-			labelError[rangeAfterCalFromBeforeCalRange].Text = data.CalculatedError[rangeAfterCalFromBeforeCalRange].ToString("F4");
-			labelGenerate[num].BackColor = PERFORMED_COLOR_AM;
-			labelMeasured[num].BackColor = PERFORMED_COLOR_AM;
-			labelGenerate[rangeAfterCalFromBeforeCalRange].BackColor = PERFORMED_COLOR_AM;
-			labelMeasured[rangeAfterCalFromBeforeCalRange].BackColor = PERFORMED_COLOR_AM;
-			if (flag)
+			bool resultAfterCalibration = data.PassFail[currentTest] && data.PassFail[currentTest - 1];
+			int toTest = getRangeAfterCalFromBeforeCalRange();
+			int fromTest = toTest - 1;
+			data.DMM_MeasuredValues[fromTest] = data.DMM_MeasuredValues[currentTest - 1];
+			data.DMM_MeasuredValues[toTest] = data.DMM_MeasuredValues[currentTest];
+			data.ValuesToGenerate[fromTest] = data.ValuesToGenerate[currentTest - 1];
+			data.ValuesToGenerate[toTest] = data.ValuesToGenerate[currentTest];
+			data.AM_MeasuredValues[fromTest] = data.AM_MeasuredValues[currentTest - 1];
+			data.AM_MeasuredValues[toTest] = data.AM_MeasuredValues[currentTest];
+			data.CalculatedError[fromTest] = data.CalculatedError[currentTest - 1];
+			data.CalculatedError[toTest] = data.CalculatedError[currentTest];
+			data.PassFail[fromTest] = data.PassFail[currentTest - 1];
+			data.PassFail[toTest] = data.PassFail[currentTest];
+			labelGenerate[fromTest].Text = Math.Round((double)(int)data.DMM_MeasuredValues[fromTest] / 1000000.0, 4).ToString("F4");
+			labelMeasured[fromTest].Text = Math.Round((double)(int)data.AM_MeasuredValues[fromTest] / 1000000.0, 4).ToString("F4");
+			labelError[fromTest].Text = data.CalculatedError[fromTest].ToString("F4");
+			labelGenerate[toTest].Text = Math.Round((double)(int)data.DMM_MeasuredValues[toTest] / 1000000.0, 4).ToString("F4");
+			labelMeasured[toTest].Text = Math.Round((double)(int)data.AM_MeasuredValues[toTest] / 1000000.0, 4).ToString("F4");
+			labelError[toTest].Text = data.CalculatedError[toTest].ToString("F4");
+			labelGenerate[fromTest].BackColor = PERFORMED_COLOR_AM;
+			labelMeasured[fromTest].BackColor = PERFORMED_COLOR_AM;
+			labelGenerate[toTest].BackColor = PERFORMED_COLOR_AM;
+			labelMeasured[toTest].BackColor = PERFORMED_COLOR_AM;
+			if (resultAfterCalibration)
 			{
-				labelError[num].BackColor = OK_COLOR_AM;
-				labelError[rangeAfterCalFromBeforeCalRange].BackColor = OK_COLOR_AM;
+				labelError[fromTest].BackColor = OK_COLOR_AM;
+				labelError[toTest].BackColor = OK_COLOR_AM;
 			}
 			else
 			{
-				labelError[num].BackColor = ERROR_COLOR_AM;
-				labelError[rangeAfterCalFromBeforeCalRange].BackColor = ERROR_COLOR_AM;
+				labelError[fromTest].BackColor = ERROR_COLOR_AM;
+				labelError[toTest].BackColor = ERROR_COLOR_AM;
 			}
 		}
 
@@ -839,16 +839,16 @@ namespace SuperSverker.hmi.tools.Calibration
 
 		private void SetupNextCalibrationRange()
 		{
-			bool flag;
+			bool isLastTest;
 			if (!isCalibration)
 			{
-				flag = currentTest >= 3;
+				isLastTest = currentTest >= 3;
 			}
 			else
 			{
-				flag = IsLastTestCalibration();
+				isLastTest = IsLastTestCalibration();
 			}
-			if (!flag)
+			if (!isLastTest)
 			{
 				if (!isCalibration)
 				{
@@ -948,7 +948,7 @@ namespace SuperSverker.hmi.tools.Calibration
 		private int SetNextCalibrationTestAndState()
 		{
 			int testToClear = 0;
-			bool flag = false;
+			bool changedIndex = false;
 			if (currentTest == 5 || currentTest == 7)
 			{
 				if (CalibrationState.Equals(CalibrationData.CALIBRATION_STATE.STATE_CALIBRATE))
@@ -957,7 +957,7 @@ namespace SuperSverker.hmi.tools.Calibration
 					if (listIndexCalibrationList >= 2)
 					{
 						listIndexCalibrationList -= 2;
-						flag = true;
+						changedIndex = true;
 					}
 					else
 					{
@@ -978,7 +978,7 @@ namespace SuperSverker.hmi.tools.Calibration
 							if (listIndexCalibrationList >= 2)
 							{
 								listIndexCalibrationList -= 2;
-								flag = true;
+								changedIndex = true;
 							}
 							else
 							{
@@ -994,7 +994,7 @@ namespace SuperSverker.hmi.tools.Calibration
 				}
 				ChangeBackgroundColors();
 			}
-			if (flag)
+			if (changedIndex)
 			{
 				testToClear = (int)calibrationList.ElementAt(listIndexCalibrationList);
 				this.InvokeIfRequired(delegate
@@ -1092,13 +1092,13 @@ namespace SuperSverker.hmi.tools.Calibration
 
 		private int getAmperemeterValue()
 		{
-			long num = 0L;
+			long val = 0L;
 			int value = 0;
-			int num2 = int.MinValue;
-			int num3 = int.MaxValue;
-			int num4 = 0;
-			int num5 = 0;
-			while (num4 < 9)
+			int maxVal = int.MinValue;
+			int minVal = int.MaxValue;
+			int noOfMeasurements = 0;
+			int noOfReadAttempts = 0;
+			while (noOfMeasurements < 9)
 			{
 				if (!ContinueTest)
 				{
@@ -1107,30 +1107,30 @@ namespace SuperSverker.hmi.tools.Calibration
 				value = 0;
 				if (data.ReadMeanValue(data.NAME, out value))
 				{
-					num2 = ((value > num2) ? value : num2);
-					num3 = ((value < num3) ? value : num3);
-					num += value;
-					num4++;
+					maxVal = ((value > maxVal) ? value : maxVal);
+					minVal = ((value < minVal) ? value : minVal);
+					val += value;
+					noOfMeasurements++;
 				}
-				if (num5++ > 100)
+				if (noOfReadAttempts++ > 100)
 				{
-					if (num4 != 0)
+					if (noOfMeasurements != 0)
 					{
 						break;
 					}
 					return 0;
 				}
 			}
-			if (num4 > 8)
+			if (noOfMeasurements > 8)
 			{
-				num -= num2 + num3;
-				num4 -= 2;
+				val -= maxVal + minVal;
+				noOfMeasurements -= 2;
 			}
 			try
 			{
-				if (num4 > 0)
+				if (noOfMeasurements > 0)
 				{
-					value = Convert.ToInt32(num / num4);
+					value = Convert.ToInt32(val / noOfMeasurements);
 				}
 			}
 			catch
@@ -1144,13 +1144,13 @@ namespace SuperSverker.hmi.tools.Calibration
 		{
 			foreach (IO_AM_CalibrationData.MEASURE_TYPE item in calibrationList)
 			{
-				int num3 = (int)item;
-				labelGenerate[num3].Text = "";
-				labelGenerate[num3].BackColor = CLEARED_COLOR_AM;
-				labelMeasured[num3].Text = "";
-				labelMeasured[num3].BackColor = CLEARED_COLOR_AM;
-				labelError[num3].Text = "";
-				labelError[num3].BackColor = CLEARED_COLOR_AM;
+				int test = (int)item;
+				labelGenerate[test].Text = "";
+				labelGenerate[test].BackColor = CLEARED_COLOR_AM;
+				labelMeasured[test].Text = "";
+				labelMeasured[test].BackColor = CLEARED_COLOR_AM;
+				labelError[test].Text = "";
+				labelError[test].BackColor = CLEARED_COLOR_AM;
 			}
 		}
 
@@ -1160,15 +1160,15 @@ namespace SuperSverker.hmi.tools.Calibration
 			{
 				foreach (IO_AM_CalibrationData.MEASURE_TYPE item in calibrationList)
 				{
-					int num = (int)item;
-					data.CURRENT_TEST = num;
-					data.ValuesToGenerate[num] = data.INITAL_VALUE_TO_SET;
-					labelGenerate[num].Text = (Convert.ToDouble(data.INITAL_VALUE_TO_SET) / 1000000.0).ToString("F3");
-					labelGenerate[num].BackColor = CLEARED_COLOR_AM;
-					labelMeasured[num].Text = "";
-					labelMeasured[num].BackColor = CLEARED_COLOR_AM;
-					labelError[num].Text = "";
-					labelError[num].BackColor = CLEARED_COLOR_AM;
+					int test = (int)item;
+					data.CURRENT_TEST = test;
+					data.ValuesToGenerate[test] = data.INITAL_VALUE_TO_SET;
+					labelGenerate[test].Text = (Convert.ToDouble(data.INITAL_VALUE_TO_SET) / 1000000.0).ToString("F3");
+					labelGenerate[test].BackColor = CLEARED_COLOR_AM;
+					labelMeasured[test].Text = "";
+					labelMeasured[test].BackColor = CLEARED_COLOR_AM;
+					labelError[test].Text = "";
+					labelError[test].BackColor = CLEARED_COLOR_AM;
 				}
 			});
 		}
@@ -1258,14 +1258,14 @@ namespace SuperSverker.hmi.tools.Calibration
 		{
 			if (!parent.theDMM.CONNECTED && buttonNext1.Enabled)
 			{
-				double num;
-				if (!double.TryParse(textBoxManualValue.Text, out num))
+				double value;
+				if (!double.TryParse(textBoxManualValue.Text, out value))
 				{
 					return;
 				}
-				num = data.IncreaseValue(num, speed);
+				value = data.IncreaseValue(value, speed);
 				string format = "F" + data.NUMBER_OF_FORMAT_DIGITS_MANUAL_FIELD;
-				textBoxManualValue.Text = num.ToString(format);
+				textBoxManualValue.Text = value.ToString(format);
 			}
 		}
 
@@ -1273,14 +1273,14 @@ namespace SuperSverker.hmi.tools.Calibration
 		{
 			if (!parent.theDMM.CONNECTED && buttonNext1.Enabled)
 			{
-				double num;
-				if (!double.TryParse(textBoxManualValue.Text, out num))
+				double value;
+				if (!double.TryParse(textBoxManualValue.Text, out value))
 				{
 					return;
 				}
-				num = data.DecreaseValue(num, speed);
+				value = data.DecreaseValue(value, speed);
 				string format = "F" + data.NUMBER_OF_FORMAT_DIGITS_MANUAL_FIELD;
-				textBoxManualValue.Text = num.ToString(format);
+				textBoxManualValue.Text = value.ToString(format);
 			}
 		}
 
