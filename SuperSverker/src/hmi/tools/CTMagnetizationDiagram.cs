@@ -478,7 +478,7 @@ namespace SuperSverker.hmi.tools
 
                             string text = "U[V]";
                             SizeF txtSize = gBmp.MeasureString(text, HMISettings.font_text_diag);
-                            gBmp.DrawString(text, HMISettings.font_text_diag, blackBrush, UTextPos.X - (int)txtSize.Width, (int)UTextPos.Y - (int)txtSize.Height);
+                            gBmp.DrawString(text, HMISettings.font_text_diag, blackBrush, UTextPos.X - (int)txtSize.Width, UTextPos.Y - (int)txtSize.Height);
                             gBmp.DrawString("I[A]", HMISettings.font_text_diag, blackBrush, ITextPos.X - 10, ITextPos.Y + 10);
                             gBmp.FillPolygon(blackBrush, vArrow);
                             gBmp.FillPolygon(blackBrush, hArrow);

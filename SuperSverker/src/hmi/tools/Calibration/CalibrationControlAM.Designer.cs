@@ -290,7 +290,7 @@ namespace SuperSverker.hmi.tools.Calibration
 			TestRunning = false;
 			data.deactivateGeneration();
 			STOP_MEASUREMENT_THREAD = true;
-			if ((object)measureThreadDMM != null)
+			if (measureThreadDMM != null)
 			{
 				ThreadRegistartion.UnregisterThread(measureThreadDMM_ID);
 				measureThreadDMM.Abort();
@@ -298,7 +298,7 @@ namespace SuperSverker.hmi.tools.Calibration
 				measureThreadDMM = null;
 			}
 			Thread.Sleep(1000);
-			if ((object)keyDownEvent != null)
+			if (keyDownEvent != null)
 			{
 				textBoxManualValue.KeyDown -= keyDownEvent;
 			}
@@ -320,7 +320,7 @@ namespace SuperSverker.hmi.tools.Calibration
 					session.StopTestSession();
 				}
 				STOP_MEASUREMENT_THREAD = true;
-				if (parent.theDMM.CONNECTED && (object)measureThreadDMM != null)
+				if (parent.theDMM.CONNECTED && measureThreadDMM != null)
 				{
 					ThreadRegistartion.UnregisterThread(measureThreadDMM_ID);
 					measureThreadDMM.Abort();
@@ -481,8 +481,8 @@ namespace SuperSverker.hmi.tools.Calibration
 		{
 			for (int i = 0; i < 8; i++)
 			{
-				labelGenerate[i].Text = Math.Round((double)(int)data.DMM_MeasuredValues[i] / 1000000.0, 3).ToString("F3");
-				labelMeasured[i].Text = Math.Round((double)(int)data.AM_MeasuredValues[i] / 1000000.0, 3).ToString("F3");
+				labelGenerate[i].Text = Math.Round((double)data.DMM_MeasuredValues[i] / 1000000.0, 3).ToString("F3");
+				labelMeasured[i].Text = Math.Round((double)data.AM_MeasuredValues[i] / 1000000.0, 3).ToString("F3");
 				labelError[i].Text = data.CalculatedError[i].ToString("F3");
 			}
 			data.deactivateGeneration();
@@ -797,11 +797,11 @@ namespace SuperSverker.hmi.tools.Calibration
 			data.CalculatedError[toTest] = data.CalculatedError[currentTest];
 			data.PassFail[fromTest] = data.PassFail[currentTest - 1];
 			data.PassFail[toTest] = data.PassFail[currentTest];
-			labelGenerate[fromTest].Text = Math.Round((double)(int)data.DMM_MeasuredValues[fromTest] / 1000000.0, 4).ToString("F4");
-			labelMeasured[fromTest].Text = Math.Round((double)(int)data.AM_MeasuredValues[fromTest] / 1000000.0, 4).ToString("F4");
+			labelGenerate[fromTest].Text = Math.Round((double)data.DMM_MeasuredValues[fromTest] / 1000000.0, 4).ToString("F4");
+			labelMeasured[fromTest].Text = Math.Round((double)data.AM_MeasuredValues[fromTest] / 1000000.0, 4).ToString("F4");
 			labelError[fromTest].Text = data.CalculatedError[fromTest].ToString("F4");
-			labelGenerate[toTest].Text = Math.Round((double)(int)data.DMM_MeasuredValues[toTest] / 1000000.0, 4).ToString("F4");
-			labelMeasured[toTest].Text = Math.Round((double)(int)data.AM_MeasuredValues[toTest] / 1000000.0, 4).ToString("F4");
+			labelGenerate[toTest].Text = Math.Round((double)data.DMM_MeasuredValues[toTest] / 1000000.0, 4).ToString("F4");
+			labelMeasured[toTest].Text = Math.Round((double)data.AM_MeasuredValues[toTest] / 1000000.0, 4).ToString("F4");
 			labelError[toTest].Text = data.CalculatedError[toTest].ToString("F4");
 			labelGenerate[fromTest].BackColor = PERFORMED_COLOR_AM;
 			labelMeasured[fromTest].BackColor = PERFORMED_COLOR_AM;
@@ -1043,7 +1043,7 @@ namespace SuperSverker.hmi.tools.Calibration
 				{
 					b = 1;
 				}
-				result = ((byte)b != 0);
+				result = (b != 0);
 			}
 			return result;
 		}

@@ -175,7 +175,7 @@ namespace SuperSverker.hmi.tools.Diagram
         public void Init()
         {
             this.KeyDown += new KeyEventHandler(KeyDown_Handle);
-            old_knob_hwnd = (IntPtr)Halloween.SShw.CaptureKnob(this.Handle);
+            old_knob_hwnd = Halloween.SShw.CaptureKnob(this.Handle);
         }
 
         private double minX = double.MaxValue;
