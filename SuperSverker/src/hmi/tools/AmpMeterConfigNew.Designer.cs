@@ -100,7 +100,7 @@ namespace SuperSverker.hmi.tools
 
         private void SetCurrentStateToControls()
         {
-            m_CurrentType.Text = m_AmpMeterSetup.CURRENT_Type == 0 ? Languages.Translate.T(VAM_AC_TYPE_TEXT) : Languages.Translate.T(VAM_DC_TYPE_TEXT);
+            m_CurrentType.Text = m_AmpMeterSetup.CURRENT_Type == (int)VamTypes.AC ? Languages.Translate.T(VAM_AC_TYPE_TEXT) : Languages.Translate.T(VAM_DC_TYPE_TEXT);
 
             m_AutoCalibration.Selected = m_AmpMeterSetup.CALIBRATION_Auto_OnOff == 1;
 
@@ -121,7 +121,7 @@ namespace SuperSverker.hmi.tools
         #region Events
         private void m_Type_Click(object sender, EventArgs e)
         {
-            this.m_AmpMeterSetup.CURRENT_Type = (this.m_AmpMeterSetup.CURRENT_Type == 0) ? (byte)1 : (byte)0;
+            this.m_AmpMeterSetup.CURRENT_Type = (this.m_AmpMeterSetup.CURRENT_Type == (int)VamTypes.AC) ? (byte)VamTypes.DC : (byte)VamTypes.AC;
             SetCurrentStateToControls();
         }
 

@@ -594,10 +594,10 @@ namespace SuperSverker.hmi.tools.Calibration
 		{
 			int sleepTime = 700;
 			string response = null;
-			if (parent.theDMM.Write(message) == 0)
+			if (parent.theDMM.Write(message) == COM_RESPONSE.OK)
 			{
 				Thread.Sleep(sleepTime);
-				if (parent.theDMM.Read(out response) != 0)
+				if (parent.theDMM.Read(out response) != COM_RESPONSE.OK)
 				{
 					response = null;
 				}
@@ -966,7 +966,7 @@ namespace SuperSverker.hmi.tools.Calibration
 				}
 				else
 				{
-					if (CalibrationCounter < 2u)
+					if (CalibrationCounter < MAX_NO_CALIBRATIONS)
 					{
 						if (data.CALIBRATION_PASSED)
 						{
@@ -1022,7 +1022,7 @@ namespace SuperSverker.hmi.tools.Calibration
 			{
 				return false;
 			}
-			if (CalibrationCounter < 2u && !data.CALIBRATION_PASSED)
+			if (CalibrationCounter < MAX_NO_CALIBRATIONS && !data.CALIBRATION_PASSED)
 			{
 				return false;
 			}
@@ -1098,7 +1098,7 @@ namespace SuperSverker.hmi.tools.Calibration
 			int minVal = int.MaxValue;
 			int noOfMeasurements = 0;
 			int noOfReadAttempts = 0;
-			while (noOfMeasurements < 9)
+			while (noOfMeasurements < MEASUREMENTS_TO_READ)
 			{
 				if (!ContinueTest)
 				{

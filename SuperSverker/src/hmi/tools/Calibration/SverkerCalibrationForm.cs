@@ -120,7 +120,7 @@ namespace SuperSverker.hmi.tools.Calibration
             SverkerDLL.CANOpen.CanOpenManager.Instance.EnableEmergency(true, generatorList);
 
             // Setup
-            textBoxPort.Text = 5024.ToString();
+            textBoxPort.Text = DigitalMultiMeter.DEFAULT_PORT.ToString();
             imageButtonSave.Enabled = false;
             Initializing = true;
 
