@@ -1231,8 +1231,7 @@ namespace SuperSverker.hmi.tools.Calibration
                     if (isTimeToWriteMeanValue())
                     {
                         Thread.Sleep(4000);
-                        int measuredValue = value;
-                        if (!data.WriteMeanValue(data.NAME, measuredValue))
+                        if (!data.WriteMeanValue(data.NAME, value))
                         {
                             MsgBox.Show(Languages.Translate.T("Failed to write mean value"), Languages.Translate.T("ERROR"));
                         }

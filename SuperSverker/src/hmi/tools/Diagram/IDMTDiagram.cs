@@ -225,18 +225,14 @@ namespace SuperSverker.hmi.tools.Diagram
             double scaleX = (X_value - Xmin);
             // Maps a current to a pixel column; Xmin is the left edge of the plot, and dmx is the
             // plot width between the side margins.
-            int retval = (int)((xMargin) + scaleX * dmx / (xMax - minX));
-
-            return retval;
+            return (int)((xMargin) + scaleX * dmx / (xMax - minX));
         }
 
         private int scaleY(double Time_value)
         {
-            double scaleY = Time_value;
             // Pixel rows grow downwards, so time is subtracted from the bottom edge; time zero
             // sits on the bottom axis at height - yMargin.
-            int retval = (int)(height - (yMargin + scaleY * dmy / yMax));
-            return retval;
+            return (int)(height - (yMargin + Time_value * dmy / yMax));
         }
 
         /// <summary>
