@@ -1121,9 +1121,9 @@ namespace SuperSverker.hmi.tools.Calibration
             }
             if (!found)
             {
-                CalibrationControlAM controlamLowRange = CreateAMControl(tabPage);
-                tabPage.Controls.Add(controlamLowRange);
-                this.currentAmControl = controlamLowRange;
+                CalibrationControlAM controlAM = CreateAMControl(tabPage);
+                tabPage.Controls.Add(controlAM);
+                this.currentAmControl = controlAM;
                 this.currentAmControl.InitializeData(currentGen, serialNumber);
             }
             // Manual entry is offered only when no multimeter is connected and the board has no
