@@ -1015,22 +1015,22 @@ namespace SuperSverker.hmi.tools.Calibration {
     /// happens only when that test is reached.
     /// </summary>
     private bool isTimeToStoreResults() {
-      bool IsItTimeToWriteMeanValue = false;
+      bool isTimeToStore = false;
       if (isCalibration) {
         if (calibrationList.Contains(IO_VM_CalibrationData.MEASURE_TYPE.RANGE_900_NEG_AFT)) {
-          IsItTimeToWriteMeanValue = (currentTest == 15);
+          isTimeToStore = (currentTest == 15);
         }
         else if (calibrationList.Contains(IO_VM_CalibrationData.MEASURE_TYPE.RANGE_100_NEG_AFT)) {
-          IsItTimeToWriteMeanValue = (currentTest == 13);
+          isTimeToStore = (currentTest == 13);
         }
         else if (calibrationList.Contains(IO_VM_CalibrationData.MEASURE_TYPE.RANGE_10_NEG_AFT)) {
-          IsItTimeToWriteMeanValue = (currentTest == 11);
+          isTimeToStore = (currentTest == 11);
         }
         else if (calibrationList.Contains(IO_VM_CalibrationData.MEASURE_TYPE.RANGE_1_NEG_AFT)) {
-          IsItTimeToWriteMeanValue = (currentTest == 9);
+          isTimeToStore = (currentTest == 9);
         }
       }
-      return IsItTimeToWriteMeanValue;
+      return isTimeToStore;
     }
     private void EndOfCalibrateRange(int value) {
       data.VM_MeasuredValues[currentTest] = value;
