@@ -480,7 +480,7 @@ namespace SuperSverker.hmi.tools
                                     2d),
                                 textBox.Text)))
                 {
-                    string textBox_n3_text = textBox.Text;
+                    string previousText = textBox.Text;
                     activeInput = textBox;
                     activeInput.BackColor = HMISettings.TRAFFIC_YELLOW;
                     f.Child.KeypadConfirmHandler += keypad_KeypadConfirmHandler;
@@ -491,7 +491,7 @@ namespace SuperSverker.hmi.tools
                     // For example, with n2 at 7, choosing 7 for n3 brings back n3's old value.
                     if (this.textBox_n3.Text == this.textBox_n2.Text)
                     {
-                        textBox.Text = textBox_n3_text;
+                        textBox.Text = previousText;
                     }
 
                     activeInput.BackColor = Color.White;
