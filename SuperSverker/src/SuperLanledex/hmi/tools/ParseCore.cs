@@ -309,8 +309,8 @@ namespace SuperLanledex.hmi.tools
 			double param_b = 0;
 			int s1 = list.Count - 1;
 			int s2 = Math.Max(0, list.Count - nrOfSamples);
-			SimpleLinearRegressionWithLeastSquare(list, s2, s1, ref param_b, ref param_a, ref rsqr, mathFunction);
-			return RadToDeg * Math.Atan(param_b);
+			SimpleLinearRegressionWithLeastSquare(list, s2, s1, ref param_a, ref param_b, ref rsqr, mathFunction);
+			return RadToDeg * Math.Atan(param_a);
 		}
 
 		public double GetSlope(List<CTMeasurement> list, int index1, int index2, Func<double, double> mathFunction)
@@ -866,7 +866,7 @@ namespace SuperLanledex.hmi.tools
 			double meanMeasure = 0;
 			double nm_2_Sum = 0;
 			double nm_Sum = 0;
-			double nInv_2_Sum = 0;
+			double nInv_Sum = 0;
 			double nInvnm_Sum = 0;
 
 			int nrOfPointsRadius = endIndex - startIndex + 1;
@@ -877,15 +877,15 @@ namespace SuperLanledex.hmi.tools
 				double nInv = mathFunction(list[i].Voltage);
 
 				nm_Sum += nm;
-				nInv_2_Sum += nInv;
+				nInv_Sum += nInv;
 				nInvnm_Sum += nm * nInv;
 				nm_2_Sum += nm * nm;
 			}
 
-			meanMeasure = nInv_2_Sum / nrOfPointsRadius;
+			meanMeasure = nInv_Sum / nrOfPointsRadius;
 			meanScale = nm_Sum / nrOfPointsRadius;
 
-			a = (nrOfPointsRadius * nInvnm_Sum - nm_Sum * nInv_2_Sum) / (nrOfPointsRadius * nm_2_Sum  - (nm_Sum * nm_Sum));
+			a = (nrOfPointsRadius * nInvnm_Sum - nm_Sum * nInv_Sum) / (nrOfPointsRadius * nm_2_Sum  - (nm_Sum * nm_Sum));
 			b = (meanMeasure - (a * meanScale));
 
 			double yerror = 0;
