@@ -49,13 +49,13 @@ namespace SuperSverker.hmi.tools.Diagram
             int y = Convert.ToInt32(this.m_Origin.Y - (AmplitudePercent * this.m_Radius - 20) * Math.Sin(Angle));
 
             // The zig-zaging normal to the vector-line between the origin and the arrow-endpoint
-            int nn = 10;
+            int normalOffset = 10;
             // Current items are offset 10 pixels to one side of the vector and all other items to
             // the opposite side.
-            double ass = Item is CurrentGeneratorItem ? Angle + Math.PI / 2 : Angle - Math.PI / 2;
+            double normalAngle = Item is CurrentGeneratorItem ? Angle + Math.PI / 2 : Angle - Math.PI / 2;
 
-            x = Convert.ToInt32(x + nn * Math.Cos(ass));
-            y = Convert.ToInt32(y - nn * Math.Sin(ass));
+            x = Convert.ToInt32(x + normalOffset * Math.Cos(normalAngle));
+            y = Convert.ToInt32(y - normalOffset * Math.Sin(normalAngle));
 
             ItemPoint = new Point(x, y);
         }
