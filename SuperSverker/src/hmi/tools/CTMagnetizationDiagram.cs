@@ -833,8 +833,8 @@ namespace SuperSverker.hmi.tools
         }
         /// <summary>
         /// Sets the axis ranges from the measured maxima. The log modes use 5 times the maximum so
-        /// the curve ends a bit below the top of the axis; e.g. 200 V gives yMax 1000, 0.5 decade
-        /// headroom.
+        /// the curve ends a bit below the top of the axis; e.g. 200 V gives yMax 1000, about 0.7
+        /// decade headroom.
         /// </summary>
         private void UpdateScale()
         {
