@@ -37,8 +37,8 @@ namespace SuperSverker.hmi.tools.Keypad
 
         public void ChangeCurrentValue(int movement)
         {
-            // An empty field counts as 0; a non-numeric string throws here, since there is no
-            // catch.
+            // An empty field or a lone minus sign counts as 0; any other non-numeric string
+            // throws here, since there is no catch.
             double oldValue = m_Ui.ValueString != "" && m_Ui.ValueString != "-" ? Convert.ToDouble(m_Ui.ValueString) : 0;
             double newVal = m_Type.Property.GetUpdatedValue(movement, oldValue);
             
