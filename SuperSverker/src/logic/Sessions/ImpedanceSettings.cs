@@ -1064,13 +1064,13 @@ namespace SuperSverker.logic.Sessions
 		public Trip Trip;
 
 		/// <summary>
-		/// MemberwiseClone shares reference fields with the original. Shazam runs on the copy
+		/// MemberwiseClone shares reference fields with the original. ClearPropertyChangedHandlers runs on the copy
 		/// before Network is reset to it.
 		/// </summary>
 		public object Clone()
 		{
 			var result = MemberwiseClone() as ImpedanceSettings;
-			result.Shazam();
+			result.ClearPropertyChangedHandlers();
 			result.Network = result;
 			return result;
 		}

@@ -15,7 +15,7 @@ namespace SuperLanledex.logic.Sessions
 
         protected bool changing;
 
-        protected void Shazam()
+        protected void ClearPropertyChangedHandlers()
         {
             PropertyChanged = null;
         }
