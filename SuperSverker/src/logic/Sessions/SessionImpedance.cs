@@ -200,7 +200,7 @@ namespace SuperSverker.logic.Sessions {
         /// Milliseconds the generators run before the first worksheet is activated. Stop can abort
         /// during this wait.
         /// </summary>
-        private const int zzz = 2000;
+        private const int GeneratorStartDelayMs = 2000;
 
         public string Status {
             get { return status; }
@@ -450,7 +450,7 @@ namespace SuperSverker.logic.Sessions {
                 hal.ActivateGenerator(hal.U4, Test.Settings.Uref);
             }
 
-            Thread.Sleep(zzz);
+            Thread.Sleep(GeneratorStartDelayMs);
 
             if(aborted) {
                 hal.ActivateGenerator(hal.U1, false);
