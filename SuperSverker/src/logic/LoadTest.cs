@@ -134,7 +134,7 @@ namespace SuperSverker.logic
 			}
 			progressbar.progressBar.Value = 0;
 			progressbar.Show();
-			int i___bar = 0;
+			int progressCount = 0;
 			progressbar.Refresh();
 			// for each work sheet
 			for (int w = 0; w < iStates; w++)
@@ -283,7 +283,7 @@ namespace SuperSverker.logic
 
 						// Advances once per generator checked, matching or not, so the bar reaches
 						// the maximum computed above.
-						progressbar.progressBar.Value = ++i___bar;
+						progressbar.progressBar.Value = ++progressCount;
 					}
 				}
 			}
