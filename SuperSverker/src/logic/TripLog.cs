@@ -134,14 +134,14 @@ namespace SuperSverker.logic
 		/// <summary>
 		/// Reaturn true if the row should be highlighted boolean
 		/// rowNumber: The number (not zero based) indicating the row to check
-		/// LastRow: Pass true to indicate that this is the last row of the table and then the random column will be checked
+		/// LastRow: Pass true to indicate that this is the last row of the table and then the State column will be checked
 		/// </summary>
 		public bool HighligtRow(int rowNumber, bool LastRow)
 		{
 			if (LastRow)
 			{
 
-				int columnRandom = -1;
+				int stateColumn = -1;
 
 				for (int i = 0; i < _colDef.Count; i++)
 				{
@@ -149,13 +149,13 @@ namespace SuperSverker.logic
 					if (tripLogColDef.Type == TRIP_LOG_FIELD_TYPE.State)
 					{
 
-						columnRandom = i;
+						stateColumn = i;
 						break;
 					}
 
 				}
 
-				if (columnRandom != -1)
+				if (stateColumn != -1)
 				{
 					// The last ordinary row, just before the special rows, is always highlighted
 					// when a State column exists.
@@ -167,16 +167,16 @@ namespace SuperSverker.logic
 					{
 						if (rowNumber < (_data.Count - 1))
 						{
-							if (_data[rowNumber][columnRandom] is Int32)
+							if (_data[rowNumber][stateColumn] is Int32)
 							{
-								if (Convert.ToInt32(_data[rowNumber][columnRandom]) < Convert.ToInt32(_data[rowNumber + 1][columnRandom]))
+								if (Convert.ToInt32(_data[rowNumber][stateColumn]) < Convert.ToInt32(_data[rowNumber + 1][stateColumn]))
 								{
 									return true;
 								}
 							}
-							else if (_data[rowNumber][columnRandom] is UInt32)
+							else if (_data[rowNumber][stateColumn] is UInt32)
 							{
-								if (Convert.ToUInt32(_data[rowNumber][columnRandom]) < Convert.ToUInt32(_data[rowNumber + 1][columnRandom]))
+								if (Convert.ToUInt32(_data[rowNumber][stateColumn]) < Convert.ToUInt32(_data[rowNumber + 1][stateColumn]))
 								{
 									return true;
 								}
