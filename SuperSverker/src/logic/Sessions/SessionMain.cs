@@ -147,9 +147,9 @@ namespace SuperSverker.logic.Sessions {
             SYSTEM_SETTINGS settings = new SYSTEM_SETTINGS();
             settings.Reg2val(@"SOFTWARE\Sverker900");
             if(settings.EXPERT_MODE_ON_OFF == 0) {
-                List<string> HID_matrix = new List<string>() { "MAIN" };
+                List<string> appNames = new List<string>() { "MAIN" };
                 List<int> U4165_3uo = new List<int>() { (int)HARMONICS_MODE.CYCLE };
-                Utilities.SetHarmonicsDefault(U4165_harmonics, HID_matrix, U4165_3uo);
+                Utilities.SetHarmonicsDefault(U4165_harmonics, appNames, U4165_3uo);
                 Utilities.EnableTimingMode(false, @"SOFTWARE\Sverker900\APP\MAIN\BiSettings", false);
             }
             else
