@@ -143,13 +143,13 @@ namespace SuperSverker.logic.Sessions {
         /// enabled.
         /// </summary>
         private void InitializeBords() {
-            List<string> U4165_harmonics = new List<string>() { "U1", "U2", "U3", "U4", "I1", "I2", "I3" };
+            List<string> generatorsToReset = new List<string>() { "U1", "U2", "U3", "U4", "I1", "I2", "I3" };
             SYSTEM_SETTINGS settings = new SYSTEM_SETTINGS();
             settings.Reg2val(@"SOFTWARE\Sverker900");
             if(settings.EXPERT_MODE_ON_OFF == 0) {
                 List<string> appNames = new List<string>() { "MAIN" };
-                List<int> U4165_3uo = new List<int>() { (int)HARMONICS_MODE.CYCLE };
-                Utilities.SetHarmonicsDefault(U4165_harmonics, appNames, U4165_3uo);
+                List<int> maxWsInAppList = new List<int>() { (int)HARMONICS_MODE.CYCLE };
+                Utilities.SetHarmonicsDefault(generatorsToReset, appNames, maxWsInAppList);
                 Utilities.EnableTimingMode(false, @"SOFTWARE\Sverker900\APP\MAIN\BiSettings", false);
             }
             else
