@@ -36,12 +36,12 @@ namespace SuperSverker.logic
 
         public static bool IsVoltageActive(BiSetupWrapper setup, ExtTimerBinaryInputType type)
         {
-            byte mask = (byte) type.ByteMask(); return ((setup.BiSetup.VOLTAGE_Mask & mask) == 0 ? false : true);
+            byte mask = type.ByteMask(); return ((setup.BiSetup.VOLTAGE_Mask & mask) == 0 ? false : true);
         }
         
         public static void SetVoltage(BiSetupWrapper setup, ExtTimerBinaryInputType type, bool isActive)
         {
-            byte mask = (byte) type.ByteMask();
+            byte mask = type.ByteMask();
             if (isActive)
             {
                 setup.BiSetup.VOLTAGE_Mask |= mask;
@@ -137,10 +137,10 @@ namespace SuperSverker.logic
         public static bool IsNoActive(BiSetupWrapper setup, ExtTimerBinaryInputType type)
         {
             byte mask;
-            mask = (byte) type.ByteMask();
+            mask = type.ByteMask();
             if ((setup.BiSetup.NO_Mask & mask) != 0) return true;
 
-            mask = (byte) type.InternalByteMask();
+            mask = type.InternalByteMask();
             if ((setup.BiSetup.NO_Mask & mask) != 0) return true;
             return false;
         }
@@ -153,7 +153,7 @@ namespace SuperSverker.logic
         {
             if (isActive)
             {
-                setup.BiSetup.NO_Mask |=(byte) (IsInternalActive(setup, type) ? type.InternalByteMask() : type.ByteMask());
+                setup.BiSetup.NO_Mask |= (IsInternalActive(setup, type) ? type.InternalByteMask() : type.ByteMask());
             }
             else
             {
@@ -165,10 +165,10 @@ namespace SuperSverker.logic
         public static bool IsNcActive(BiSetupWrapper setup, ExtTimerBinaryInputType type)
         {
             byte mask;
-            mask = (byte) type.ByteMask();
+            mask = type.ByteMask();
             if ((setup.BiSetup.NC_Mask & mask) != 0) return true;
 
-            mask = (byte) type.InternalByteMask();
+            mask = type.InternalByteMask();
             if ((setup.BiSetup.NC_Mask & mask) != 0) return true;
             return false;
         }
@@ -177,7 +177,7 @@ namespace SuperSverker.logic
         {
             if (isActive)
             {
-                setup.BiSetup.NC_Mask |=(byte) (IsInternalActive(setup, type) ? type.InternalByteMask() : type.ByteMask());
+                setup.BiSetup.NC_Mask |= (IsInternalActive(setup, type) ? type.InternalByteMask() : type.ByteMask());
             }
             else
             {
@@ -189,10 +189,10 @@ namespace SuperSverker.logic
         public static bool IsChgActive(BiSetupWrapper setup, ExtTimerBinaryInputType type)
         {
             byte mask;
-            mask = (byte)type.ByteMask();
+            mask = type.ByteMask();
             if ((setup.BiSetup.CHG_Mask & mask) != 0) return true;
 
-            mask = (byte)type.InternalByteMask();
+            mask = type.InternalByteMask();
             if ((setup.BiSetup.CHG_Mask & mask) != 0) return true;
             return false;
         }
@@ -201,7 +201,7 @@ namespace SuperSverker.logic
         {
             if (isActive)
             {
-                setup.BiSetup.CHG_Mask |= (byte)(IsInternalActive(setup, type) ? type.InternalByteMask() : type.ByteMask());
+                setup.BiSetup.CHG_Mask |= (IsInternalActive(setup, type) ? type.InternalByteMask() : type.ByteMask());
             }
             else
             {
@@ -215,16 +215,16 @@ namespace SuperSverker.logic
         {
             byte mask;
             if (!isInternal)
-            { mask = (byte)type.ByteMask(); return ((setup.BiSetup.TRIP_Mask_ & mask) == 0 ? false : true); }
+            { mask = type.ByteMask(); return ((setup.BiSetup.TRIP_Mask_ & mask) == 0 ? false : true); }
             else
-            { mask = (byte)type.InternalByteMask(); return ((setup.BiSetup.TRIP_Mask_ & mask) == 0 ? false : true); }
+            { mask = type.InternalByteMask(); return ((setup.BiSetup.TRIP_Mask_ & mask) == 0 ? false : true); }
         }
 
         public static void SetTrip(BiSetupWrapper setup, ExtTimerBinaryInputType type, bool isActive, bool isInternal)
         {
              byte mask;
             if (!isInternal)
-            { mask = (byte)type.ByteMask(); 
+            { mask = type.ByteMask(); 
             if (isActive)
             {
                 setup.BiSetup.TRIP_Mask_ |= mask;
@@ -236,7 +236,7 @@ namespace SuperSverker.logic
 
             }
             else
-            { mask = (byte)type.InternalByteMask();
+            { mask = type.InternalByteMask();
             if (isActive)
             {
                 setup.BiSetup.TRIP_Mask_ |= mask;

@@ -79,7 +79,7 @@ namespace SuperSverker.logic {
         /// 3 floats writes 12 bytes. Returns the native status, where zero means success.
         /// </summary>
         public static int RegSetValue(uint hKey, string KeyName, float[] KeyEntry) {
-            return RegSetValueEx(hKey, KeyName, 0, (uint)REG_BINARY, KeyEntry, KeyEntry.Length * 4);
+            return RegSetValueEx(hKey, KeyName, 0, REG_BINARY, KeyEntry, KeyEntry.Length * 4);
         }
 
         /// <summary>

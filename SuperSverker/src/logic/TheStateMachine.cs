@@ -840,7 +840,7 @@ namespace SuperSverker.logic
 
                 if (store)
                 {
-                    AddBIEvent(lastState, (uint)pdo_msg.MDL>>8 & 0xFF, trip_ms, currentBIStatus,
+                    AddBIEvent(lastState, pdo_msg.MDL>>8 & 0xFF, trip_ms, currentBIStatus,
                               BI_EVENT_Element.BI_EVENT_TYPE.EVENT);
                 }
             }

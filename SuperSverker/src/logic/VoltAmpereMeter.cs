@@ -394,7 +394,7 @@ namespace SuperSverker.logic
                             this.dataset.voltageFRQ = float.NaN;
                         }
 
-                        this.frozen_volt_hz = (float)this.dataset.voltageFRQ;
+                        this.frozen_volt_hz = this.dataset.voltageFRQ;
                     }
 
                     if(Vam.VoltMeter.Range == VoltMeter.RANGE.AUTO)
@@ -472,7 +472,7 @@ namespace SuperSverker.logic
                             this.dataset.currentFRQ = float.NaN;
                         }
 
-                        this.frozen_amp_hz = (float)this.dataset.currentFRQ;
+                        this.frozen_amp_hz = this.dataset.currentFRQ;
                     }                	
                     
                     ampSetup.CALIBRATION_Auto_OnOff = (byte)(Vam.AmpMeter.AutoCalibration ? 1 : 0);
@@ -551,15 +551,15 @@ namespace SuperSverker.logic
                     if (pdoq_msg.cmd == 2)
                     {
                         //Voltmeter hold
-                        if (((uint)pdoq_msg.MDL & (uint)0x00010000) != 0)
+                        if ((pdoq_msg.MDL & (uint)0x00010000) != 0)
                         {
-                            this.volt_hold_active = ((uint)pdoq_msg.MDL & (uint)0x00000001) == 0 ? false : true;
+                            this.volt_hold_active = (pdoq_msg.MDL & (uint)0x00000001) == 0 ? false : true;
                         }
                     
                         //Ampmeter hold
-                        if (((uint)pdoq_msg.MDL & (uint)0x00020000) != 0)
+                        if ((pdoq_msg.MDL & (uint)0x00020000) != 0)
                         {
-                            this.amp_hold_active = ((uint)pdoq_msg.MDL & (uint)0x00000002) == 0 ? false : true;
+                            this.amp_hold_active = (pdoq_msg.MDL & (uint)0x00000002) == 0 ? false : true;
                         }
 
                         // MDH is used directly as an index into the range tables, so it must be
@@ -887,11 +887,11 @@ namespace SuperSverker.logic
                     
                     if(this.freeze_cntr == 1)
                     {
-                        this.frozen_volt_ac = (float)this.dataset.VoltageAC;
+                        this.frozen_volt_ac = this.dataset.VoltageAC;
                         this.frozen_volt_dc = this.dataset.voltageDC;
                         this.frozen_volt_hz = this.dataset.voltageFRQ;
 
-                        this.frozen_amp_ac = (float)this.dataset.CurrentAC;
+                        this.frozen_amp_ac = this.dataset.CurrentAC;
                         this.frozen_amp_dc = this.dataset.currentDC;
                         this.frozen_amp_hz = this.dataset.currentFRQ;
 
@@ -965,7 +965,7 @@ namespace SuperSverker.logic
                                  WFmsg, 20);
 
             WFmsg = new WinFloatQmsg(0x00030005); 
-            WFmsg.MDL = (float)this.frozen_amp_hz;
+            WFmsg.MDL = this.frozen_amp_hz;
             SendStatus = P2PQ.WriteWinFloatQ(this.h_AppMeasureView_q,
                                  WFmsg, 20);
 

@@ -623,7 +623,7 @@ namespace SuperSverker.logic.Sessions
         /// </summary>
         virtual public void StateMachineCanError(PdoQmsg CanErr, UInt32 h_q, Boolean clearTripPanel)
         {
-            Int32 node = (Int32)(CanErr.GetCanId() & 0x0F);
+            Int32 node = (CanErr.GetCanId() & 0x0F);
             Int32 cause = (Int32)(CanErr.MDL);
             Boolean IsSupply = devConfig.VG4_IsSupply;
 

@@ -533,7 +533,7 @@ namespace SuperSverker.logic.Sessions
                     // Runs every 125 ms; the event only shortens the wait if something sets it.
                     // Values are divided by 1000 for the GUI.
                     RawMeasurement inst = MeasureExternal(false);
-                    MessageToGuiAction(new MeasurementData { Data = new List<CTMeasurement> { new CTMeasurement((double)inst.Voltage / (1000), (double)inst.Current / (1000)) }, LiveData = true });
+                    MessageToGuiAction(new MeasurementData { Data = new List<CTMeasurement> { new CTMeasurement((double)inst.Voltage / (1000), inst.Current / (1000)) }, LiveData = true });
                     // The counter wraps at 20, so the generator outputs are checked about every 20
                     // × 125 ms = 2.5 s.
                     verifyCountDownCounter = (verifyCountDownCounter + 1) % 20;
@@ -568,7 +568,7 @@ namespace SuperSverker.logic.Sessions
 
         public override bool  CloseTestSession()
         {
-            SetVoltmeterRange((byte)preVRange);
+            SetVoltmeterRange(preVRange);
             CanOpenManager.Instance.SetFilterCoefficients("IO", VamFilterCoefficientsToRestore);
             CanbusManager.Instance.StartVAMautoCallibrateFromReg(true); 
             // preVGSetup is applied after preCGSetup, so for a name present in both maps the

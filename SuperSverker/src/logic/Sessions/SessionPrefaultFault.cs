@@ -664,7 +664,7 @@ namespace SuperSverker.logic.Sessions
                     {
                         TPe.trip_panel_text = tripSourceString + "?";
                     }
-                    TPe.timer_value = (float)((float)(trip_time_us) / 1000000.0f);
+                    TPe.timer_value = ((float)(trip_time_us) / 1000000.0f);
                     TPe.run_timer_mode = TripPanelUpdateEventArgs.TIMER_MODE.TRIP_NO_BLINK;
 
                     // State 0 is the call LoadResult uses to replay a stored result; only a live
@@ -693,7 +693,7 @@ namespace SuperSverker.logic.Sessions
                 else
                 {
                     TPe.trip_panel_text = "TRIP {0:F03} s";
-                    TPe.timer_value = (float)((float)(trip_time_us) / 1000000.0f);
+                    TPe.timer_value = ((float)(trip_time_us) / 1000000.0f);
                     TPe.run_timer_mode = TripPanelUpdateEventArgs.TIMER_MODE.TRIP_NO_BLINK;
                 }
             }

@@ -133,7 +133,7 @@ namespace SuperSverker.logic.Sessions
 			// AppTimers[0] holds the prefault time in microseconds, and M_TIME is in seconds, so
 			// the value is divided by 1e6. saveTimer divides the same value by 1000 to write
 			// MaxDuration in ms, and LoadTimersFromRecord multiplies that by 1000 again.
-			State1.M_TIME = ((float)timer_values[0]) / (1000.0F * 1000.0F);
+			State1.M_TIME = timer_values[0] / (1000.0F * 1000.0F);
 			State1.Property.last_state = false;
 			State1.Save2Reg("SOFTWARE\\Sverker900\\APP\\RAMPING\\Ramping", 1);
 
