@@ -62,7 +62,7 @@ namespace SuperSverker.logic {
                 Keystring,
                 0,
                 0,
-                0,
+                REG_OPTION_NON_VOLATILE,
                 0,
                 0,
                 out hKeyResult,
