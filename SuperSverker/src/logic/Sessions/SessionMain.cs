@@ -1495,10 +1495,10 @@ namespace SuperSverker.logic.Sessions {
         }
 
         private bool getGuiVarChg() {
-            RegistryKey blueKey = Registry.LocalMachine.CreateSubKey(DEVICE);
-            var iOnTimeHoldMaxTimerEnabled = blueKey.GetValue("GUIVariablesChanged", false);
-            blueKey.Close();
-            bool blChanged = Convert.ToBoolean(iOnTimeHoldMaxTimerEnabled);
+            RegistryKey key = Registry.LocalMachine.CreateSubKey(DEVICE);
+            var guiVariablesChanged = key.GetValue("GUIVariablesChanged", false);
+            key.Close();
+            bool blChanged = Convert.ToBoolean(guiVariablesChanged);
             return blChanged;
         }
 
