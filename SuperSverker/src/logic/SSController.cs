@@ -159,9 +159,7 @@ namespace SuperSverker.logic
         /// <returns></returns>
         public uint GetDeviceStatus(string deviceName)
         {
-            uint stat = (uint)GeneratorStatuses.INVALID;
-            stat = model.GetDeviceStatus(deviceName);
-            return stat;
+            return model.GetDeviceStatus(deviceName);
         }
     }   
 }

@@ -275,8 +275,7 @@ namespace SuperSverker.logic
                         {
                             // Frequency and phase round the raw difference, not the value divided
                             // by 1000.
-                            double tmp1 = Utilities.Round_Freq(diff);
-                            return tmp1.ToString();
+                            return Utilities.Round_Freq(diff).ToString();
                         }
                         else if (Type == TRIP_LOG_FIELD_TYPE.Voltage || Type == TRIP_LOG_FIELD_TYPE.VoltageDC)
                         {

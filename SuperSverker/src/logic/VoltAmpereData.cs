@@ -126,8 +126,7 @@ namespace SuperSverker.logic
         {
             get
             {
-                double CosinPhaseAngle = Math.Cos(phaseAngleRadian);
-                return CosinPhaseAngle;
+                return Math.Cos(phaseAngleRadian);
             }
         }
 

@@ -408,8 +408,7 @@ namespace SuperSverker.logic.Report
             {
                 // The four ID texts joined by single spaces; an empty text still leaves its space
                 // in place.
-                string Id = IdText1.Trim() + " " + IdText2.Trim() + " " + IdText3.Trim() + " " + IdText4.Trim();
-                return Id;
+                return IdText1.Trim() + " " + IdText2.Trim() + " " + IdText3.Trim() + " " + IdText4.Trim();
             }
         }
 

@@ -1120,9 +1120,7 @@ namespace SuperSverker.logic.Sessions
 
         virtual public  TripLog GetTripLog()
         {
-            TripLog tripLog = null;
-
-            return tripLog;
+            return null;
         }
 
         virtual public TripLog GetTripLog(ref String name)

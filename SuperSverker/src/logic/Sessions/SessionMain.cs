@@ -1498,8 +1498,7 @@ namespace SuperSverker.logic.Sessions {
             RegistryKey key = Registry.LocalMachine.CreateSubKey(DEVICE);
             var guiVariablesChanged = key.GetValue("GUIVariablesChanged", false);
             key.Close();
-            bool blChanged = Convert.ToBoolean(guiVariablesChanged);
-            return blChanged;
+            return Convert.ToBoolean(guiVariablesChanged);
         }
 
         #endregion
