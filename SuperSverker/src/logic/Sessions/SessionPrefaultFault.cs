@@ -1486,9 +1486,9 @@ namespace SuperSverker.logic.Sessions
             uint handle = RegBinaryAccess.RegCreateKey(DEVICE);
             RegBinaryAccess.RegReadValue(handle, "AppTimers", app_timers);
 
-            // The off-delay timer is in microseconds here; it counts as present only when it is at
-            // least one millisecond, e.g. 800 gives 0 and is excluded, 1500 gives 1 and is
-            // included.
+            // The off-delay timer is in microseconds here; it counts as present only when it rounds
+            // to at least one millisecond (Convert.ToInt32 rounds half to even), e.g. 400 and 500
+            // give 0 and are excluded, 800 gives 1 and is included.
             bool includeOffDelayState = Convert.ToInt32((app_timers[2] / 1000)) > 0;
 
             List<GeneratorBase> allDevicesActive = dataBase.GetActiveGenerators();
