@@ -945,8 +945,8 @@ namespace SuperSverker.logic.Report
                             }
                             else
                             {
-                                this.m_tripLog.StoreColumnData(column++, Convert.ToInt32(-1));
-                                this.m_tripLog.StoreColumnData(column++, Convert.ToInt32(-1));
+                                this.m_tripLog.StoreColumnData(column++, -1);
+                                this.m_tripLog.StoreColumnData(column++, -1);
                             }
                             break;
                         }
@@ -956,9 +956,9 @@ namespace SuperSverker.logic.Report
                 {
 					// Padding for a generator absent from this record: amplitude, phase and
 					// frequency all become -1.
-					this.m_tripLog.StoreColumnData(column++, Convert.ToInt32(-1));
-					this.m_tripLog.StoreColumnData(column++, Convert.ToInt32(-1));
-					this.m_tripLog.StoreColumnData(column++, Convert.ToInt32(-1));
+					this.m_tripLog.StoreColumnData(column++, -1);
+					this.m_tripLog.StoreColumnData(column++, -1);
+					this.m_tripLog.StoreColumnData(column++, -1);
                 }
             }
             int tripWord = Utilities.GetBiFromString(record.TrippingBi);
@@ -1055,8 +1055,8 @@ namespace SuperSverker.logic.Report
                             }
                             else
                             {
-                                this.m_tripLog.StoreColumnData(column++, Convert.ToInt32(-1));
-                                this.m_tripLog.StoreColumnData(column++, Convert.ToInt32(-1));
+                                this.m_tripLog.StoreColumnData(column++, -1);
+                                this.m_tripLog.StoreColumnData(column++, -1);
                             }
                             break;
                         }
@@ -1064,9 +1064,9 @@ namespace SuperSverker.logic.Report
                 }
                 else
                 {
-                    this.m_tripLog.StoreColumnData(column++, Convert.ToInt32(-1));
-                    this.m_tripLog.StoreColumnData(column++, Convert.ToInt32(-1));
-                    this.m_tripLog.StoreColumnData(column++, Convert.ToInt32(-1));
+                    this.m_tripLog.StoreColumnData(column++, -1);
+                    this.m_tripLog.StoreColumnData(column++, -1);
+                    this.m_tripLog.StoreColumnData(column++, -1);
                 }
             }
             int tripWord = Utilities.GetBiFromString(record.TrippingBi);
