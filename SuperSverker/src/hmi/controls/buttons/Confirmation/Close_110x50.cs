@@ -1,5 +1,10 @@
+using System.Windows.Forms;
+
 namespace SuperSverker.hmi.controls.buttons.Confirmation
 {
+    /// <summary>
+    /// Close button drawn from its own bitmap.
+    /// </summary>
     public class Close_110x50 : ConfirmationImageButton
     {
         /// <summary>
