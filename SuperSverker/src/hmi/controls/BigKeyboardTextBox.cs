@@ -56,9 +56,9 @@ namespace SuperSverker.hmi.controls
                 );
 
                 
-            RegistryKey RKwmplayer = Registry.CurrentUser.CreateSubKey("ControlPanel\\SIP");
-            if (RKwmplayer != null) {
-                if (RKwmplayer.GetValue("TurnOffAutoDeploy").ToString() == "1") {
+            RegistryKey sipKey = Registry.CurrentUser.CreateSubKey("ControlPanel\\SIP");
+            if (sipKey != null) {
+                if (sipKey.GetValue("TurnOffAutoDeploy").ToString() == "1") {
                     if (tti == null)
                     {
                         tti = new TouchTextInput();
