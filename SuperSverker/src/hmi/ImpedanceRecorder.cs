@@ -227,7 +227,7 @@ namespace SuperSverker.hmi
             {
                 Session.Test = test;
             }
-            else SuperSverker.hmi.applications.Application_Impedance.Bust(test.Settings.Uref);
+            else SuperSverker.hmi.applications.Application_Impedance.ShowGeneratorConfigurationMismatch(test.Settings.Uref);
         }
 
         /// <summary>

@@ -1392,12 +1392,12 @@ namespace SuperSverker.hmi.applications
 						ActiveWarningList.TryGetValue(Instance, out warningList);
 						indicateErrorInGeneratorTable(Instance, warningList);
 						indicateErrorRoundEditBoxes();
-						bool straingeSine = false;
+						bool waveformDistorted = false;
 						if (warningList != null && warningList.Count > 0)
 						{
-							straingeSine = warningList.Contains((int)VAMdll.VAM_WARNING_CAUSE.VAM_WARNING_WAVEFORM_DISTORTION);
+							waveformDistorted = warningList.Contains((int)VAMdll.VAM_WARNING_CAUSE.VAM_WARNING_WAVEFORM_DISTORTION);
 						}
-						Session.LedIndication(Instance, straingeSine);
+						Session.LedIndication(Instance, waveformDistorted);
 					}
 				}
 			}
@@ -1651,7 +1651,7 @@ namespace SuperSverker.hmi.applications
 						}
 						else
 						{
-							Bust(test.Settings.Uref);
+							ShowGeneratorConfigurationMismatch(test.Settings.Uref);
 						}
 					}
 					catch (Exception ex)
@@ -1663,7 +1663,7 @@ namespace SuperSverker.hmi.applications
 			Refresh();
 		}
 
-		void somethingChanged(Object sender, PropertyChangedEventArgs e)
+		void updateDeleteButtons(Object sender, PropertyChangedEventArgs e)
 		{
 			deletePulsesButton.Enabled = vm.StoppedAndValidAndNotReadOnly && pulsePointListView.CheckedItems > 0;
 			deleteSequencesButton.Enabled = vm.StoppedAndValidAndNotReadOnly && sequencePointListView.CheckedItems > 0;
@@ -1673,7 +1673,7 @@ namespace SuperSverker.hmi.applications
 		{
 			p["SupplyText"] += delegate { supplyButton.Text = vm.SupplyText; };
 			p["Ratios"] += delegate { primaryLabel.Visible = vm.Ratios; secondaryLabel.Visible = !vm.Ratios; };
-			p["StoppedAndValidAndNotReadOnly"] += somethingChanged;
+			p["StoppedAndValidAndNotReadOnly"] += updateDeleteButtons;
 			p["Started"] += delegate { stopButton.Enabled = vm.Started; };
 			p["Stopped"] += delegate { buttonPanel.Enabled = vm.Stopped; };
 			p["Stopped"] += delegate { statePanel.Enabled = vm.Stopped; };
@@ -1882,7 +1882,7 @@ namespace SuperSverker.hmi.applications
 			diagram["U"].Scale(settings.Upe);
 			diagram["I"].Scale(Math.Max(settings.Ih.Magnitude, 1));
 			var format = "{0}";
-			var strange_sine = "{0}";
+			var currentFormat = "{0}";
 			
 			using (Brush brush = new SolidBrush(diagram.ForeColor))
 			using (Pen pen = new Pen(diagram["U"].Color, 3))
@@ -1896,9 +1896,9 @@ namespace SuperSverker.hmi.applications
 			using (Brush brush = new SolidBrush(diagram.ForeColor))
 			using (Pen pen = new Pen(diagram["I"].Color, 3))
 			{
-				DrawPhasor(diagram["I"], e.Graphics, strange_sine, "I1", diagram.Font, brush, pen, settings.I1h);
-				DrawPhasor(diagram["I"], e.Graphics, strange_sine, "I2", diagram.Font, brush, pen, settings.I2h);
-				DrawPhasor(diagram["I"], e.Graphics, strange_sine, "I3", diagram.Font, brush, pen, settings.I3h);
+				DrawPhasor(diagram["I"], e.Graphics, currentFormat, "I1", diagram.Font, brush, pen, settings.I1h);
+				DrawPhasor(diagram["I"], e.Graphics, currentFormat, "I2", diagram.Font, brush, pen, settings.I2h);
+				DrawPhasor(diagram["I"], e.Graphics, currentFormat, "I3", diagram.Font, brush, pen, settings.I3h);
 			}
 
 			using (Brush brush = new SolidBrush(diagram.ForeColor))
@@ -2065,23 +2065,23 @@ namespace SuperSverker.hmi.applications
 		{
 			using (var biOverview = new Form_BiOverview())
 			{
-				Foo(biOverview.biOverviewPanel1, Session.Test.Settings.BinaryInputs[0]);
-				Foo(biOverview.biOverviewPanel2, Session.Test.Settings.BinaryInputs[1]);
-				Foo(biOverview.biOverviewPanel3, Session.Test.Settings.BinaryInputs[2]);
-				Foo(biOverview.biOverviewPanel4, Session.Test.Settings.BinaryInputs[3]);
+				FillOverviewPanel(biOverview.biOverviewPanel1, Session.Test.Settings.BinaryInputs[0]);
+				FillOverviewPanel(biOverview.biOverviewPanel2, Session.Test.Settings.BinaryInputs[1]);
+				FillOverviewPanel(biOverview.biOverviewPanel3, Session.Test.Settings.BinaryInputs[2]);
+				FillOverviewPanel(biOverview.biOverviewPanel4, Session.Test.Settings.BinaryInputs[3]);
 				if (biOverview.ShowDialog() == DialogResult.OK)
 				{
 					var a = BinaryInput.NewList();
-					Bar(a[0], biOverview.biOverviewPanel1);
-					Bar(a[1], biOverview.biOverviewPanel2);
-					Bar(a[2], biOverview.biOverviewPanel3);
-					Bar(a[3], biOverview.biOverviewPanel4);
+					ReadOverviewPanel(a[0], biOverview.biOverviewPanel1);
+					ReadOverviewPanel(a[1], biOverview.biOverviewPanel2);
+					ReadOverviewPanel(a[2], biOverview.biOverviewPanel3);
+					ReadOverviewPanel(a[3], biOverview.biOverviewPanel4);
 					Session.Test.Settings.BinaryInputs = a;
 				}
 			}
 		}
 
-		void Foo(BiOverviewPanel overview, BinaryInput bi)
+		void FillOverviewPanel(BiOverviewPanel overview, BinaryInput bi)
 		{
 			overview.panel1.Enabled = overview.panel2.Enabled = overview.biButton.On = bi.On;
 			overview.voltageRadioButton.Visible = overview.voltageRadioButton.Checked = bi.Sense == Sense.VOLTAGE;
@@ -2094,7 +2094,7 @@ namespace SuperSverker.hmi.applications
 			overview.Time = 1000 * bi.Time;
 		}
 
-		void Bar(BinaryInput bi, BiOverviewPanel overview)
+		void ReadOverviewPanel(BinaryInput bi, BiOverviewPanel overview)
 		{
 			bi.On = overview.biButton.On;
 			bi.Sense = overview.voltageRadioButton.Checked ? Sense.VOLTAGE : Sense.CONTACT;
@@ -2120,13 +2120,13 @@ namespace SuperSverker.hmi.applications
 			return result == DialogResult.Yes;
 		}
 
-		public static void Bust(bool uref)
+		public static void ShowGeneratorConfigurationMismatch(bool uref)
 		{
 			var image = uref ? Images.Voltage_normal_U4_600x200 : Images.Voltage_normal_600x200;
 			Form_Image.Show(Translate.T("sELECTED TEST HAS DIFFERENT CONFIGURATION FOR GENERATORS. pLEASE RECONFIGURE ACCORDING TO PICTURE BEFORE LOADING THIS TEST."), image);
 		}
 
-		static void Barf()
+		static void ShowValidGeneratorOptions()
 		{
 			Form_Image.Show(Translate.T("pLEASE RECONFIGURE GENERATORS AND CONNECTIONS ACCORDING TO FOLLOWING VALID OPTIONS FOR THIS INSTRUMENT"),
 				Images.SVERKER_900_Display_01_620x340);
@@ -2138,7 +2138,7 @@ namespace SuperSverker.hmi.applications
 			base.OnLoad(e);
 			if (Session != null && !Session.Valid)
 			{
-				Barf();
+				ShowValidGeneratorOptions();
 				Close();
 			}
 		}
