@@ -1305,7 +1305,7 @@ namespace SuperSverker.hmi.applications
 
 		private void hal_Error(object sender, ErrorEventArgs e)
 		{
-			if (e.Severity == 4) // New implementation of VAM/Concorde errors 
+			if (e.Severity == (int)VAMdll.VAM_CL_SELF_TEST_STATUS.FAIL) // New implementation of VAM/Concorde errors 
 			{    
 				if (DisplayErrorWarningMsgs)
 				{
