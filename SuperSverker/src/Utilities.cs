@@ -551,15 +551,15 @@ namespace SuperSverker
         {
             if(NewRecordingFormat == false)
             {
-                biSetup.TRIP_OnOff_Mask |= (Bi.Status == BI.STATUS.On) ? (byte)mask_byte : (byte)0;
-                biSetup.TRIP_Mask_ |= (Bi.Status == BI.STATUS.On) ? (byte)mask_byte : (byte)0;
+                biSetup.TRIP_OnOff_Mask |= (Bi.Status == BI.STATUS.On) ? mask_byte : (byte)0;
+                biSetup.TRIP_Mask_ |= (Bi.Status == BI.STATUS.On) ? mask_byte : (byte)0;
             }
             else
             {
-                biSetup.TRIP_OnOff_Mask |= (Bi.Trip == BI.TRIP.Yes) ? (byte)mask_byte : (byte)0;
-                biSetup.TRIP_Mask_ |= (Bi.Status == BI.STATUS.On) ? (byte)mask_byte : (byte)0;
+                biSetup.TRIP_OnOff_Mask |= (Bi.Trip == BI.TRIP.Yes) ? mask_byte : (byte)0;
+                biSetup.TRIP_Mask_ |= (Bi.Status == BI.STATUS.On) ? mask_byte : (byte)0;
             }
-            biSetup.VOLTAGE_Mask |= (Bi.Sense == BI.SENSE.Voltage) ? (byte)mask_byte : (byte)0;
+            biSetup.VOLTAGE_Mask |= (Bi.Sense == BI.SENSE.Voltage) ? mask_byte : (byte)0;
             if (Bi.And == BI.AND.Yes)
             {
                 biSetup.AND_Mask = (byte)(biSetup.AND_Mask | mask_byte);

@@ -443,7 +443,7 @@ namespace SuperSverker.hmi.applications
                 for (uint ii = (uint)1; ii <= 16; ii++)
                 {
                     lastStateMS.Reg2val(DEVICE + "\\" + "Sequencer", ii);
-                    if (((bool)lastStateMS.Property.last_state) == (bool)true)
+                    if (lastStateMS.Property.last_state == true)
                     {
                         lastState = ii;
                         // When slot 16 is the last state, it is moved back to 15 so the loop
@@ -562,22 +562,22 @@ namespace SuperSverker.hmi.applications
                 // current 2, last 4 gives 3→2, then 4→3.
                 for (uint ii = current_state; ii < last_state; ii++)
                 {
-                    MS.Reg2val(DEVICE + "\\" + "Sequencer", (uint)ii + 1);
-                    MS.UpdateLocal2Reg(DEVICE + "\\" + "Sequencer", (uint)ii);
+                    MS.Reg2val(DEVICE + "\\" + "Sequencer", ii + 1);
+                    MS.UpdateLocal2Reg(DEVICE + "\\" + "Sequencer", ii);
                     // Copy Worksheet
-                    db.CopyWorksheet((uint)(ii + 1), ii, true, 7u);
+                    db.CopyWorksheet(ii + 1, ii, true, 7u);
                 }
                 if (differ_current_and_last)
                 {
                     // current_state is greater than 1 here, so this decrement cannot wrap around
                     // the uint.
                     --current_state;
-                    MS.Reg2val(DEVICE + "\\" + "Sequencer", (uint)current_state);
+                    MS.Reg2val(DEVICE + "\\" + "Sequencer", current_state);
                     MS.Property.last_state = true;
-                    MS.UpdateLocal2Reg(DEVICE + "\\" + "Sequencer", (uint)current_state);
+                    MS.UpdateLocal2Reg(DEVICE + "\\" + "Sequencer", current_state);
                 }
                 current_last_state = GetCurrentLastStateNumber();
-                MS.Reg2val(DEVICE + "\\" + "Sequencer", (uint)current_state);
+                MS.Reg2val(DEVICE + "\\" + "Sequencer", current_state);
                 SetupState.FromState2Panel(ref MS);
                 fa.UpdateGeneratorTable(current_state);
                 phasorview.UpdateGeneratorPhases(fa.GetCurrentGeneratorList());
@@ -601,18 +601,18 @@ namespace SuperSverker.hmi.applications
             {
                 uint prevState = current_state;
 
-                if ((sender as DisableConfirmationButton).Text == " <- ")
+                if (sender.Text == " <- ")
                 {
                     // current_state is a uint, so decrementing from 1 reaches 0, which this check
                     // catches and clamps back to 1.
                     if (--current_state < 1)
                         current_state = 1;
                 }
-                else if ((sender as DisableConfirmationButton).Text == " << ")
+                else if (sender.Text == " << ")
                 {
                     current_state = 1;
                 }
-                else if ((sender as DisableConfirmationButton).Text == " -> ")
+                else if (sender.Text == " -> ")
                 {
                     // Moving forward past a state marked as the end state is blocked.
                     if (SetupState.m_EndState_cb.Selected)
@@ -620,7 +620,7 @@ namespace SuperSverker.hmi.applications
                     if (++current_state > 16)
                         current_state = 16;
                 }
-                else if ((sender as DisableConfirmationButton).Text == " >> ")
+                else if (sender.Text == " >> ")
                 {
                     if (SetupState.m_EndState_cb.Selected)
                         return;
@@ -657,7 +657,7 @@ namespace SuperSverker.hmi.applications
                 MS.UpdateLocal2Reg(DEVICE + "\\" + "Sequencer", prevState);
                 MS.Reg2val(DEVICE + "\\" + "Sequencer", current_state);
                 SetupState.FromState2Panel(ref MS);
-                (sender as DisableConfirmationButton).Enabled = true;
+                sender.Enabled = true;
                 fa.UpdateGeneratorTable(current_state);
                 phasorview.UpdateGeneratorPhases(fa.GetCurrentGeneratorList());
                 SetupState.RefreshStateBtText((int)current_state);

@@ -569,7 +569,7 @@ namespace SuperSverker.hmi.applications {
 			MIN_VALUE_BASE_LIMIT = ((int)PROPERTY_MIN_LIMIT) * m_ampCoeff;
 			MIN_VALUE_BASE_LOW = ((int)PROPERTY_MIN_LOW) * m_ampCoeff;
 			DELTA_MAX_VALUE = Math.Max((int)PROPERTY_DELTA_MAX * m_ampCoeff, (int)PROPRTY_MAX_LIMIT_SERIAL);
-			DELTA_MIN_VALUE = ((double)PROPERTY_DELTA_MIN) * m_ampCoeff;
+			DELTA_MIN_VALUE = PROPERTY_DELTA_MIN * m_ampCoeff;
             // Step 0.001 below 1 A, 0.01 below 10 A, 0.1 below 100 A, and 1 from 100 A upward.
             Range = new List<RangeSpec> { 
                 new RangeSpec(1, 0.001, 3),

@@ -125,7 +125,7 @@ namespace SuperSverker.hmi.applications
             generatorSetup.Reg2val(m_GenNameID);
             // propertylist is still empty here, so MODE and ACTIVE only store their fields. The
             // subclass reapplies ACTIVE once its fields exist.
-            MODE = (SverkerDLL.GeneratorModeEnum)generatorSetup.mode;
+            MODE = generatorSetup.mode;
             // Must stay after the MODE assignment. Setting ACTIVE to false resets m_mode to Off,
             // so a disabled or inactive generator ends up Off whatever mode the setup holds.
             if (!Convert.ToBoolean(generatorSetup.isEnabled) || !generatorSetup.isActive)
@@ -320,8 +320,8 @@ namespace SuperSverker.hmi.applications
                 return;
             }
             
-            bool isDeviceInRunningState = ((GeneratorTable)tmpGenerator).owner.IsDeviceInRunningState();
-            bool isDeviceInArmedRunningState = ((GeneratorTable)tmpGenerator).owner.IsDeviceInArmedRunningState();
+            bool isDeviceInRunningState = tmpGenerator.owner.IsDeviceInRunningState();
+            bool isDeviceInArmedRunningState = tmpGenerator.owner.IsDeviceInArmedRunningState();
 
             // Uses the generator's current worksheet number, not the worksheetNo captured at
             // construction. In RAMP, worksheet 3 ignores the button.
@@ -396,7 +396,7 @@ namespace SuperSverker.hmi.applications
                     if (!isDeviceInRunningState)
                     {
                         this.ACTIVE = this.generatorSetup.isActive;
-                        this.MODE = (SverkerDLL.GeneratorModeEnum)generatorSetup.mode;
+                        this.MODE = generatorSetup.mode;
                         tmpGenerator.SetTableState();
                         args = new hmi.FocusEventArgs(this.ACTIVE);
                         if (GeneratorSelectedEvent != null)
