@@ -747,8 +747,7 @@ namespace SuperSverker
         {
             // Bits 0x80 and 0x01 of the timer-stop trip mask both set means internal start and
             // stop, that is MCB mode; if either bit is clear, the open-circuit message stays on.
-            bool messageOn = ((timer_setup.TRIP_Mask_ & 0x80) == 0) || ((timer_setup.TRIP_Mask_ & 0x01) == 0);
-            return messageOn;
+            return ((timer_setup.TRIP_Mask_ & 0x80) == 0) || ((timer_setup.TRIP_Mask_ & 0x01) == 0);
         }
 
         public static bool CheckSetup_MCB_Mode()

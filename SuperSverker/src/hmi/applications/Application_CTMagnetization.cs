@@ -225,8 +225,7 @@ namespace SuperSverker.hmi.applications
                 double VA = GetVA(Voltage);
                 // At 0 V this divides by zero and gives NaN (0/0), not an exception, because both
                 // operands are double.
-                double I = VA / Voltage;
-                return I;
+                return VA / Voltage;
             }
 
             public bool MaxLimitReached(double Voltage, double Current)
