@@ -128,11 +128,11 @@ namespace SuperSverker.hmi.applications
 
 			buttonlist.Add(state);
 
-			ActionButtonDistance asteroid1 = new ActionButtonDistance(120);
+			ActionButtonDistance distance_button1 = new ActionButtonDistance(120);
 
-			asteroid1.Dock = DockStyle.Left;
+			distance_button1.Dock = DockStyle.Left;
 
-			panel_btn.Controls.Add(asteroid1);
+			panel_btn.Controls.Add(distance_button1);
 
 			state = new DisableSelectionImageButton("ON+TIME_110x50.bmp", 4);
 
@@ -144,10 +144,10 @@ namespace SuperSverker.hmi.applications
 
 			buttonlist.Add(state);
 
-			ActionButtonDistance asteroid2 = new ActionButtonDistance();
-			asteroid2.Dock = DockStyle.Left;
+			ActionButtonDistance distance_button2 = new ActionButtonDistance();
+			distance_button2.Dock = DockStyle.Left;
 
-			panel_btn.Controls.Add(asteroid2);
+			panel_btn.Controls.Add(distance_button2);
 
 			state = new DisableSelectionImageButton("OFF+TIME_110x50.bmp", 4);
 
@@ -1033,8 +1033,8 @@ namespace SuperSverker.hmi.applications
                         || ((message.gen_ws_nr == 3 || message.gen_ws_nr == 1) && currentState.ActiveAction is MainHoldPreTripAction))
 					{
 						SetButtonHoldState(true,BUTTON_MODE.MODE_UP);
-						bool meseable = false;
-						SetHoldState(ref meseable);
+						bool measMode = false;
+						SetHoldState(ref measMode);
                         // A nonzero binary-input value in the trip forces measuring mode off.
                         if (Convert.ToInt32(message.State.BI) != 0)
 						{
@@ -1043,7 +1043,7 @@ namespace SuperSverker.hmi.applications
 						}
 						else
 						{
-							SetMeasModeState(meseable);
+							SetMeasModeState(measMode);
 						}
 					}
 
