@@ -339,14 +339,14 @@ namespace SuperSverker.hmi
                 // key plus BiSettings.
                 internalRegKey += "\\BiSettings";
 
-                SuperSverker.logic.BiSetupWrapper sitings = new BiSetupWrapper(internalRegKey);
+                SuperSverker.logic.BiSetupWrapper biSettings = new BiSetupWrapper(internalRegKey);
 
-                if (SuperSverker.hmi.tools.Bi.BiOverviewHandler.ShowOverview(sitings,
+                if (SuperSverker.hmi.tools.Bi.BiOverviewHandler.ShowOverview(biSettings,
                                                          ExpertModeEnabled,
                                                          currentMenuApplication.TimingMode_BI,
                                                          OpenBiConfig))
                 {
-                    sitings.SaveToRegistry(currentMenuApplication.TimingMode_BI);
+                    biSettings.SaveToRegistry(currentMenuApplication.TimingMode_BI);
 
                     // After saving, the hardware filter mode is re-applied, and the voltage levels
                     // and mode are pushed to the bus from the edited key.
@@ -447,14 +447,14 @@ namespace SuperSverker.hmi
             {
                 // A progress form is shown while saving. Update forces it to paint before the
                 // synchronous storage call blocks the UI thread.
-                SavingTest sss = new SavingTest(testAndSettingsData);
+                SavingTest savingForm = new SavingTest(testAndSettingsData);
 
                 SuperSverker.logic.Report.AlbumMgr.PrevTestName = testAndSettingsData.Name;
                 SuperSverker.logic.Report.AlbumMgr.PrevTestComment = testAndSettingsData.Comment;
 
-                sss.Show();
-                sss.TopMost = true;
-                sss.Update();
+                savingForm.Show();
+                savingForm.TopMost = true;
+                savingForm.Update();
 
                 includeNameWhenQuickSaving = false;
 
@@ -466,7 +466,7 @@ namespace SuperSverker.hmi
                 {
                     Thread.Sleep(100);
                 }
-                sss.Close();
+                savingForm.Close();
 
                 // The recorder is told about the save only when a test result was stored, not just
                 // settings.
