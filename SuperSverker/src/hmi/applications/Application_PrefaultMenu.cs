@@ -522,12 +522,12 @@ namespace SuperSverker.hmi.applications
                 }
             }
             // The key is opened twice, but only the second handle is closed below.
-            uint hWindow = SuperSverker.logic.RegBinaryAccess.RegCreateKey(DEVICE);
+            uint hKey = SuperSverker.logic.RegBinaryAccess.RegCreateKey(DEVICE);
 
             float[] curTimerVal = new float[3];
 
-            hWindow = SuperSverker.logic.RegBinaryAccess.RegCreateKey(DEVICE);
-            int hTnum = SuperSverker.logic.RegBinaryAccess.RegReadValue(hWindow, "AppTimers", curTimerVal);
+            hKey = SuperSverker.logic.RegBinaryAccess.RegCreateKey(DEVICE);
+            int hTnum = SuperSverker.logic.RegBinaryAccess.RegReadValue(hKey, "AppTimers", curTimerVal);
             bool same = false;
             // The registry is written, and GUIValuesChanges raised, only when at least one timer
             // actually differs from the stored value. A re-entry of the same values marks nothing
@@ -539,13 +539,13 @@ namespace SuperSverker.hmi.applications
             
             if (!same)
             {
-                SuperSverker.logic.RegBinaryAccess.RegSetValue(hWindow, "AppTimers", timerVal);
+                SuperSverker.logic.RegBinaryAccess.RegSetValue(hKey, "AppTimers", timerVal);
                 RegistryKey rk = Registry.LocalMachine.CreateSubKey(DEVICE);
                 rk.SetValue("GUIValuesChanges", 1, RegistryValueKind.DWord);
                 rk.Close();
             }
             
-            SuperSverker.logic.RegBinaryAccess.RegCloseKey(hWindow);
+            SuperSverker.logic.RegBinaryAccess.RegCloseKey(hKey);
 
             UpdateState();
         }
@@ -1000,8 +1000,8 @@ namespace SuperSverker.hmi.applications
             ss.Reg2val("SOFTWARE\\Sverker900");
             bool timeInCycles = (ss.TimeInCycles == 0 ? false : true);
             float[] curTimerVal = new float[3];
-            uint hWindow = SuperSverker.logic.RegBinaryAccess.RegCreateKey(DEVICE);
-            int hTnum = SuperSverker.logic.RegBinaryAccess.RegReadValue(hWindow, "AppTimers", curTimerVal);
+            uint hKey = SuperSverker.logic.RegBinaryAccess.RegCreateKey(DEVICE);
+            int hTnum = SuperSverker.logic.RegBinaryAccess.RegReadValue(hKey, "AppTimers", curTimerVal);
 
             BaseProperty prop = prefaultTimer.PropertyList.ElementAt(0);
             ((PropertyTime)prop).TIMEINCYCLES = timeInCycles;
@@ -1018,7 +1018,7 @@ namespace SuperSverker.hmi.applications
             prop.PropertyValue = Utilities.ConvTimer_µsfloatTo_ms_ccs_String(curTimerVal[2], ((PropertyTime)prop).timeInCycles, ((PropertyTime)prop).Frequency, ((PropertyTime)prop).DecimalString(0));
             prop.Invalidate();
 
-            SuperSverker.logic.RegBinaryAccess.RegCloseKey(hWindow);
+            SuperSverker.logic.RegBinaryAccess.RegCloseKey(hKey);
         }
 
         /// <summary>
@@ -1028,9 +1028,9 @@ namespace SuperSverker.hmi.applications
         private void UpdateApplicationState()
         {
             float[] curTimerVal = new float[3];
-            uint hWindow = SuperSverker.logic.RegBinaryAccess.RegCreateKey(DEVICE);
-            int hTnum = SuperSverker.logic.RegBinaryAccess.RegReadValue(hWindow, "AppTimers", curTimerVal);
-            SuperSverker.logic.RegBinaryAccess.RegCloseKey(hWindow);
+            uint hKey = SuperSverker.logic.RegBinaryAccess.RegCreateKey(DEVICE);
+            int hTnum = SuperSverker.logic.RegBinaryAccess.RegReadValue(hKey, "AppTimers", curTimerVal);
+            SuperSverker.logic.RegBinaryAccess.RegCloseKey(hKey);
 
             List<BaseProperty> pcos = timerInFocus.PropertyList;
 
