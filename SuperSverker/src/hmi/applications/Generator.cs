@@ -176,13 +176,13 @@ namespace SuperSverker.hmi.applications
             }
 
 
-            string amp = this.PropertyStringList.ElementAt(3);
-            double ampint = Convert.ToDouble(amp);
+            string freq = this.PropertyStringList.ElementAt(3);
+            double frequency = Convert.ToDouble(freq);
 
             // AC to DC. The first write copies the RMS value into the DC slot while the fields
             // still have their AC state. After the rebuild, the second write keeps it there and
             // zeroes RMS. The phase is then inactive, so its value only goes to LastValue.
-            if(m_isAC && ampint == 0){
+            if(m_isAC && frequency == 0){
                 List<string> temp = new List<string>();
                 temp.Add(this.PropertyStringList.ElementAt(1));
                 temp.Add(this.PropertyStringList.ElementAt(1));
@@ -202,7 +202,7 @@ namespace SuperSverker.hmi.applications
 
                 isSwitched = true;
             }
-            else if(!m_isAC && ampint != 0){
+            else if(!m_isAC && frequency != 0){
                 List<string> temp = new List<string>();
                 temp.Add(this.PropertyStringList.ElementAt(0));
                 temp.Add(this.PropertyStringList.ElementAt(0));
