@@ -370,8 +370,8 @@ namespace SuperSverker.hmi.controls
         private void editImageButton_Click(object sender, EventArgs e)
         {
             if (album != null) {
-                AlbumHeadEditor hlt = new AlbumHeadEditor(album.Head);
-                using (GenericToolsForm<AlbumHeadEditor> editForm = new GenericToolsForm<AlbumHeadEditor>(hlt, ScreenPositions.CenterOfScreen)) {
+                AlbumHeadEditor headEditor = new AlbumHeadEditor(album.Head);
+                using (GenericToolsForm<AlbumHeadEditor> editForm = new GenericToolsForm<AlbumHeadEditor>(headEditor, ScreenPositions.CenterOfScreen)) {
                     editForm.ShowDialog();
                 }
                 Init();
