@@ -573,7 +573,7 @@ namespace SuperSverker.hmi
 			else
 				buttonMeasMode.CurrentState = 0;
 		}
-		#region TEST_EsVeryLate
+		#region OnPlusTimeHoldMaxTime
 		protected void EnableOnPlusTimeMaxTime (bool enabled)
 		{
 			panel_OnPlusTimeHoldMaxTime.Enabled = enabled;
@@ -612,7 +612,7 @@ namespace SuperSverker.hmi
 			this.panel_OnPlusTimeHoldMaxTime.Enabled = false;
 			this.panel_OnPlusTimeHoldMaxTime.Visible = false;	
 		}
-		#endregion TEST_EsVeryLate
+		#endregion OnPlusTimeHoldMaxTime
 		#region MVP
 		protected IViewFacade facadeOwner			= null;
 		protected IGeneratorTableView fa		= null;	// the generatortable application in current View
