@@ -304,17 +304,17 @@ namespace SuperSverker.hmi
                     // before the digit 1.
                     internalRegKey = s + @"\" + 1;
 
-                    SuperSverker.logic.BiSetupWrapper sitingsSeq = new BiSetupWrapper(internalRegKey, BI_SETUP_MODE.BiWorkSheet);
+                    SuperSverker.logic.BiSetupWrapper biSettingsSeq = new BiSetupWrapper(internalRegKey, BI_SETUP_MODE.BiWorkSheet);
 
 
                     try
                     {
-                        if (SuperSverker.hmi.tools.Bi.BiOverviewHandler.ShowOverview(sitingsSeq,
+                        if (SuperSverker.hmi.tools.Bi.BiOverviewHandler.ShowOverview(biSettingsSeq,
                                                                  ExpertModeEnabled,
                                                                  currentMenuApplication.TimingMode_BI,
                                                                  OpenBiConfig))
                         {
-                            sitingsSeq.SaveToRegistry(currentMenuApplication.TimingMode_BI);
+                            biSettingsSeq.SaveToRegistry(currentMenuApplication.TimingMode_BI);
 
                             // Per-state binary-input settings are pushed back only in expert mode
                             // with timing mode 2.
