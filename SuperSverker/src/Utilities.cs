@@ -668,7 +668,7 @@ namespace SuperSverker
             List<uint> data = new List<uint>();
             bool messageOk = false;
             string articleNr = null;
-            bool CGImpNotOk = false;
+            bool improvedCG = false;
 
             List<String> nodesNames = new List<string>() { "I1", "I2", "I3" };
             foreach (String nodeName in nodesNames)
@@ -689,11 +689,11 @@ namespace SuperSverker
                         }
                         if (articleNr.Trim().Equals(""))
                         {
-                            CGImpNotOk = false;
+                            improvedCG = false;
                         }
                         else
                         {
-                            CGImpNotOk = true;
+                            improvedCG = true;
                         }
                         break;
                     }
@@ -706,7 +706,7 @@ namespace SuperSverker
 
             }
 
-            return CGImpNotOk;
+            return improvedCG;
         }
 
         public static void GetLicenseSignedHashAndFeatureList(ref string SignedHash, ref string FeatureList)
