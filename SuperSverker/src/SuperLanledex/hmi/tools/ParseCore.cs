@@ -315,12 +315,10 @@ namespace SuperLanledex.hmi.tools
 
 		public double GetSlope(List<CTMeasurement> list, int index1, int index2, Func<double, double> mathFunction)
 		{
-			double slope = 0;
 			// Slope between two samples after mathFunction is applied to the voltage and current
 			// ratios; with a log function this is the log-log slope. A zero first value divides by
 			// zero.
-			slope = mathFunction(list[index2].Voltage / list[index1].Voltage) / mathFunction(list[index2].Current / list[index1].Current);
-			return slope;
+			return mathFunction(list[index2].Voltage / list[index1].Voltage) / mathFunction(list[index2].Current / list[index1].Current);
 		}
 
 		public void AddCTMeasurementPoint(CTMeasurement p)
