@@ -1436,7 +1436,7 @@ namespace SuperSverker
         /// </summary>
         /// <param name="appName"></param>
         /// <param name="maxWsInApp"></param>
-        public static void SaveWS(string appName, UInt32 maxWsInApp)
+        public static void LoadWS(string appName, UInt32 maxWsInApp)
         {
             string appRegName = getRegKey(appName);
             UInt32 wsNumber = 1;
