@@ -1832,7 +1832,7 @@ namespace SuperSverker
             {
                 // DEVICE_TYPE 2 selects the generators this check applies to; supply and disabled
                 // generators are skipped.
-                if (genBase.ACTIVE == true && genBase.IS_ENABLED == true && genBase.DEVICE_TYPE == 2 && genBase.IS_SUPPLY == false)
+                if (genBase.ACTIVE == true && genBase.IS_ENABLED == true && genBase.DEVICE_TYPE == SystemSettings.DEVICE_TYPE_CG && genBase.IS_SUPPLY == false)
                 {
                     if (genBase.MODE == GeneratorModeEnum.CurrentSerial ||
                         genBase.MODE == GeneratorModeEnum.NormalSerial)
@@ -1871,7 +1871,7 @@ namespace SuperSverker
             List<GeneratorBase> generatorBaseList = SverkerDLL.Database.DeviceDatabase.Instance.GetActiveGenerators();
             foreach (GeneratorBase genBase in generatorBaseList)
             {
-                if (genBase.ACTIVE == true && genBase.IS_ENABLED == true && genBase.DEVICE_TYPE == 2 && genBase.IS_SUPPLY == false)
+                if (genBase.ACTIVE == true && genBase.IS_ENABLED == true && genBase.DEVICE_TYPE == SystemSettings.DEVICE_TYPE_CG && genBase.IS_SUPPLY == false)
                 {
                     if (genBase.MODE == GeneratorModeEnum.NormalSingle)
                     {
@@ -1911,7 +1911,7 @@ namespace SuperSverker
             List<GeneratorBase> generatorBaseList = SverkerDLL.Database.DeviceDatabase.Instance.GetActiveGenerators();
             foreach (GeneratorBase genBase in generatorBaseList)
             {
-                if (genBase.ACTIVE == true && genBase.IS_ENABLED == true && genBase.DEVICE_TYPE == 2 && genBase.IS_SUPPLY == false)
+                if (genBase.ACTIVE == true && genBase.IS_ENABLED == true && genBase.DEVICE_TYPE == SystemSettings.DEVICE_TYPE_CG && genBase.IS_SUPPLY == false)
                 {
                     if (genBase.MODE == GeneratorModeEnum.CurrentParallell || 
                         genBase.MODE == GeneratorModeEnum.NormalParallell)

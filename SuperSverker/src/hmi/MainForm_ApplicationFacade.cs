@@ -1266,7 +1266,7 @@ namespace SuperSverker.hmi
 
             foreach (GeneratorBase gen in generatorList)
             {
-                if (gen.DEVICE_TYPE == 2)
+                if (gen.DEVICE_TYPE == SystemSettings.DEVICE_TYPE_CG)
                 {
                     if (gen.MODE == GeneratorModeEnum.GENERATOR_MODE_CCM1)
                     {

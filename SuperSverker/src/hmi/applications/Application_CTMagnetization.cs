@@ -1103,7 +1103,7 @@ namespace SuperSverker.hmi.applications
                 CTMeasurement measurement = new CTMeasurement(CTMeasurements.Instance.liveVoltage, CTMeasurements.Instance.liveCurrent);
                 // Points at or below 3 V or 0.5 mA are not stored, so near-zero noise does not enter
                 // the curve.
-                if (measurement.Voltage > 3 && measurement.Current > 0.0005)
+                if (measurement.Voltage > CTMeasurements.LOW_VOLTAGE && measurement.Current > CTMeasurements.LOW_CURRENT)
                 {
                     CTMeasurements.Instance.AddCTMeasurementPoint(measurement);
                 }
