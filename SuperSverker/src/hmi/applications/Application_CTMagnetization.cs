@@ -670,7 +670,7 @@ namespace SuperSverker.hmi.applications
             int tickCount = Environment.TickCount;
             int elapsed = tickCount - PrevTickCounter;
             StartTestButton button = (StartTestButton)sender;
-            if (elapsed < 800)
+            if (elapsed < HMISettings.MIN_TICK_ACTION_EVENT)
             {
                 button.Enabled = true;
                 return;

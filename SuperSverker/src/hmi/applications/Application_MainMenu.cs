@@ -522,7 +522,7 @@ namespace SuperSverker.hmi.applications
 			StartTestButton mes = ((StartTestButton)sender);
 
 			// Kontrollerar så att ikke ett klick registreringen på mindre än 0,8 sek
-			if (tickDiff < 800)
+			if (tickDiff < HMISettings.MIN_TICK_ACTION_EVENT)
 			{
 				mes.Enabled = true;
 				return;

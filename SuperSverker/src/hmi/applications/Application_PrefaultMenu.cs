@@ -562,7 +562,7 @@ namespace SuperSverker.hmi.applications
             // difference across the wrap.
             int ticks = currentTickCounter - PrevTickCounter; 
             actionButton = (StartTestButton)sender;
-            if (ticks < 800)
+            if (ticks < HMISettings.MIN_TICK_ACTION_EVENT)
             {
                 actionButton.Enabled = true;
                 return;

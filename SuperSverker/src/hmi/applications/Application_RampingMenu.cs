@@ -580,7 +580,7 @@ namespace SuperSverker.hmi.applications
 
             actionButton = (StartTestButton)sender;
 
-            if (tickDiff < 1000)
+            if (tickDiff < HMISettings.MIN_TICK_ACTION_EVENT_RAMP)
             {
                 actionButton.Enabled = true;
                 return;

@@ -333,7 +333,7 @@ namespace SuperSverker.hmi.applications
             // int tick counts stays correct across wraparound.
             int Diff = CurTimeCounter - PrevTickCounter;
             this.actionButton = (StartTestButton)sender;
-            if (Diff < 800)
+            if (Diff < HMISettings.MIN_TICK_ACTION_EVENT)
             {
                 this.actionButton.Enabled = true;
                 return;
