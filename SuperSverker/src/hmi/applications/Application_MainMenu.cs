@@ -1202,8 +1202,8 @@ namespace SuperSverker.hmi.applications
 
             if (message.SessionState.Contains(HMISettings.MODE_ONTIME))
 			{
-				// Contains is used, so an on-time-hold session also matches on-plus-time here; the
-				// last branch then handles it.
+				// An on-time-hold session ("ONTIME_HOLD") does not match here but the hold branch
+				// below; the last branch then handles it.
 				selectMode = buttonlist.FirstOrDefault(x => x.Text == HMISettings.MODE_ONTIME);
 				offDelayTimer.SetPanelVisable(true);
 				offDelayTimer.SetPanelActive(true);
@@ -1658,7 +1658,7 @@ namespace SuperSverker.hmi.applications
 						return;
 					}
 
-					if (Utilities.IsCGValuesOutOfBoundry_Parallel(GrpNos, 45000, 72000)) // Parallel connected amplifiers need 3 times higher voltage
+					if (Utilities.IsCGValuesOutOfBoundry_Parallel(GrpNos, 45000, 72000)) // Parallel connected amplifiers need 3 times higher current
 					{
 						Utilities.ShowError(SverkerDLL.GeneratorModeEnum.PARALLEL);
 						return;
