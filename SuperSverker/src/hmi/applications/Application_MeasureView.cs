@@ -884,8 +884,9 @@ namespace SuperSverker.hmi.applications
         {
             int data = 0;
             this.ErrorViewCounter++;
-            // The I/O error state is read only about once per 11 ticks (roughly 1.1 s at a 100 ms
-            // interval), and that read period is also the flash period of the error colour.
+            // The I/O error state is read once the counter passes 10. The counter is reset only
+            // while an error is on, so the read and the colour flash then come every 11 ticks
+            // (roughly 1.1 s at a 100 ms interval); with no error it is read on every tick.
             if (this.ErrorViewCounter > 10)
             {
                 CanOpenManager.Instance.UploadSdo(ref data, "IO", 0x1001, 0);
