@@ -284,9 +284,9 @@ namespace SuperSverker.hmi.applications
         public ExtTimer GetTimerData()
         {
             byte port = 0;
-            RegistryKey Rp1 = Registry.LocalMachine.CreateSubKey(EX_TIMER_REG_PATH);
-            int SaveToReport = (int)Rp1.GetValue("SaveToReport", 0);
-            Rp1.Close();
+            RegistryKey extTimerKey = Registry.LocalMachine.CreateSubKey(EX_TIMER_REG_PATH);
+            int SaveToReport = (int)extTimerKey.GetValue("SaveToReport", 0);
+            extTimerKey.Close();
             // A registry value of 0, or no value at all, leaves the timer out of the report, and
             // the caller gets null.
             if (SaveToReport == 0) 
@@ -352,9 +352,9 @@ namespace SuperSverker.hmi.applications
         {
             byte port;
             bool SaveToReport = !(T == null);
-            RegistryKey Rp1 = Registry.LocalMachine.CreateSubKey(EX_TIMER_REG_PATH);
-            Rp1.SetValue("SaveToReport", SaveToReport ? 1 : 0);
-            Rp1.Close();
+            RegistryKey extTimerKey = Registry.LocalMachine.CreateSubKey(EX_TIMER_REG_PATH);
+            extTimerKey.SetValue("SaveToReport", SaveToReport ? 1 : 0);
+            extTimerKey.Close();
 
             // Update Variable for external timer on the HMI platform
             if (!SaveToReport)
