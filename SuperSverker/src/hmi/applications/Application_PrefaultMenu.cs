@@ -572,7 +572,7 @@ namespace SuperSverker.hmi.applications
                 PrevTickCounter = currentTickCounter; 
             }
 
-            // While any popup window is open, a press that would start output is ignored and the
+            // While any popup window is open, a press that would stop output is ignored and the
             // button is left enabled.
             if (actionButton.TestState == StartTestButtonState.On)
             {
