@@ -1116,7 +1116,7 @@ namespace SuperSverker.hmi.applications
                 if (confirmed)
                 {
                     // The action has already been toggled, so "Off" here means output was just
-                    // started. This check reads the next action, not the one that was confirmed.
+                    // stopped, and the table is refreshed with the final values.
                     if (currentState.ActiveAction is PrefaultOffAction)
                     {
                         if (!(currentState is PrefaultMTTState))
