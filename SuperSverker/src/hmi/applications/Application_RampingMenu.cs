@@ -795,9 +795,9 @@ namespace SuperSverker.hmi.applications
             }
         }
 
-        private void GetRampingProperties(Dictionary<String, List<String>> rmpingList)
+        private void GetRampingProperties(Dictionary<String, List<String>> rampingList)
         {
-            Dictionary<string, List<string>> table = rmpingList;
+            Dictionary<string, List<string>> table = rampingList;
 
             if (table.Count() > 0)
             {
@@ -810,7 +810,7 @@ namespace SuperSverker.hmi.applications
 
             // The database is pointed at worksheet 2 only for this read and is then set back to
             // the current worksheet, so later table access is not affected.
-            database.SetCurrentWorksheet(2u);//Ramping rmpingList
+            database.SetCurrentWorksheet(2u);//Ramping rampingList
             database.ReadGeneratorValues("RAMPING", wsArray);
 
 
@@ -949,9 +949,9 @@ namespace SuperSverker.hmi.applications
 
             phasorview.UpdateGeneratorPhases(fa.GetCurrentGeneratorList());
 
-            bool measModeEnabled = true;
+            bool overrideCurrentButton = true;
             // The true here forces a rebuild even when the recalled mode is already selected.
-            SetModeSelectButtonStatus(loadButton, measModeEnabled);
+            SetModeSelectButtonStatus(loadButton, overrideCurrentButton);
 
             facadeOwner.ApplicationReloadedDoRefresh();
         }
