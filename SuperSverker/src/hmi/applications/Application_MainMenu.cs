@@ -1510,8 +1510,8 @@ namespace SuperSverker.hmi.applications
 		{
 			// This flag is read by the wait loops that stop measuring mode.
 			MeasModeTimerExecuting = true;
-			MC.Session.GetMeasModeValues(4);
-			fa.UpdateTableValues(4, false);
+			MC.Session.GetMeasModeValues(GeneratorData.GenValMeasMode);
+			fa.UpdateTableValues(GeneratorData.GenValMeasMode, false);
 			MeasModeTimerExecuting = false;
 		}
 
@@ -1725,9 +1725,9 @@ namespace SuperSverker.hmi.applications
 				fa.SetGeneratorPropertiesMeasMode(measModeOn, true);
 				// Measuring values are shown from worksheet 4 and refreshed every second by
 				// MeasModeTimer.
-				MC.Session.InitMeasModeWs(1, 4);
-				MC.Session.GetMeasModeValues(4);
-				fa.UpdateTableValues(4, false);
+				MC.Session.InitMeasModeWs(1, GeneratorData.GenValMeasMode);
+				MC.Session.GetMeasModeValues(GeneratorData.GenValMeasMode);
+				fa.UpdateTableValues(GeneratorData.GenValMeasMode, false);
 				MeasModeTimer.Enabled = true;
 
 			}

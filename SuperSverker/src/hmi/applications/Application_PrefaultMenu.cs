@@ -614,7 +614,7 @@ namespace SuperSverker.hmi.applications
                         {
                             Thread.Sleep(1);
                         }
-                        fa.UpdateTableValues(1, false);
+                        fa.UpdateTableValues(GeneratorData.GenValUI1, false);
                     }
                     if (currentState.STATE == HMISettings.MODE_PREFAULT_MTT)
                     {
@@ -1162,7 +1162,7 @@ namespace SuperSverker.hmi.applications
                 {
                     Thread.Sleep(1);
                 }
-                fa.UpdateTableValues(1, false);
+                fa.UpdateTableValues(GeneratorData.GenValUI1, false);
             }
             MC.Session.SaveWSToRegistry(applicationName);
 
