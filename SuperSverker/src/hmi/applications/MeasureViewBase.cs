@@ -271,7 +271,8 @@ namespace SuperSverker.hmi.applications
         #region Properties
 
         /// <summary>
-        /// The TMP_ colour values are only stored here and never applied to a panel.
+        /// The TMP_ colour values are only stored here; Application_MeasureView copies them to
+        /// BG_COLOUR_A and BG_COLOUR_B.
         /// </summary>
         public Color TMP_BG_COLOR_A
         {
