@@ -14,7 +14,7 @@ namespace SuperSverker.hmi.applications
             if (timeInCycles)
             {
                 // In cycles the 5 ms floor becomes Frequency times 5 / 1000, rounded to one
-                // decimal; at 50 Hz that gives 0.25, rounded to 0.3 cycles.
+                // decimal; at 50 Hz that gives 0.25, which Math.Round takes to the even 0.2 cycles.
                 minValueLimit = Math.Round(Frequency * MIN_TIMER_VALUE / 1000.0, 1);
                 minValueLow = minValueLimit;
             }
