@@ -607,7 +607,7 @@ namespace SuperSverker.hmi.applications
                         {
                             n = value < 1 ? 3 : value < 10 ? 3 : value < 100 ? 2 : 1;
                         }
-                        string strA = strA = VoltAmpereMeter.Float2String(value, n);
+                        string strA = VoltAmpereMeter.Float2String(value, n);
                         currentView.PropertyBBottom = strA;
                     }
                 }

@@ -115,9 +115,8 @@ namespace SuperSverker.hmi.applications
             }
             get
             {
-                String myProp = this.label_propA_bot.Text.Remove(0, this.str_propA_bot.Length - 1);
                 // The unit here is empty, so the rest of the text is the value.
-                return myProp;
+                return this.label_propA_bot.Text.Remove(0, this.str_propA_bot.Length - 1);
             }
         }
 

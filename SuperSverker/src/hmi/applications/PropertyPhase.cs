@@ -85,16 +85,14 @@ namespace SuperSverker.hmi.applications
                 // would throw.
                 if (value.IsNullOrEmpty())
                 {
-                    var tmp = String.Empty;
-                    base.PropertyValue = tmp;
+                    base.PropertyValue = String.Empty;
                 }
                 else
                 {
                     // Non-numeric text makes double.Parse throw here; nothing in this setter
                     // catches it.
                     var dbTmp = double.Parse(value);
-                    var tmp = dbTmp.ToString(DecimalString(dbTmp));
-                    base.PropertyValue = tmp;
+                    base.PropertyValue = dbTmp.ToString(DecimalString(dbTmp));
 
                 }
             }

@@ -62,8 +62,7 @@ namespace SuperSverker.hmi.applications
 				defaultGeneratorSetup.Reg2val();
 				// The generator setup holds frequency in mHz; 50000 becomes 50.000 Hz, rounded to
 				// three decimals.
-				double frequency = System.Math.Round(System.Convert.ToDouble(defaultGeneratorSetup.frequency) / 1000, 3); // [Hz]
-				return frequency;
+				return System.Math.Round(System.Convert.ToDouble(defaultGeneratorSetup.frequency) / 1000, 3); // [Hz]
 			} // frequency
 		} // Frequency
 
