@@ -42,28 +42,28 @@ namespace SuperSverker.hmi.applications
 
             //******P1
          
-            var offLabel = new PropertyOffDelay(null, property_width - 47, 0);     
+            var offDelay = new PropertyOffDelay(null, property_width - 47, 0);     
            
 
-            offLabel.PropertyText = DELAY;
-            offLabel.OnFocusListener += new FocusChangeHandler(EventListener_PropertyInFocus);
-            offLabel.Active = true;
+            offDelay.PropertyText = DELAY;
+            offDelay.OnFocusListener += new FocusChangeHandler(EventListener_PropertyInFocus);
+            offDelay.Active = true;
          
             //add time label
             timeLabel = new Label();
             timeLabel.Font = HMISettings.font_text_label;
-            timeLabel.Text = offLabel.PropertyText;
+            timeLabel.Text = offDelay.PropertyText;
             timeLabel.Size = new Size(75, timeLabel.Height);
 
             Controls.Add(timeLabel);
          
-            Controls.Add(offLabel);
-            offLabel.Location = new Point(Size.Width - offLabel.Width -4, 0);
-            offLabel.Anchor = AnchorStyles.Right;
-            offLabel.BringToFront();
+            Controls.Add(offDelay);
+            offDelay.Location = new Point(Size.Width - offDelay.Width -4, 0);
+            offDelay.Anchor = AnchorStyles.Right;
+            offDelay.BringToFront();
             
             // Added after the base panel's properties, so the font loop below covers those too.
-            propertylist.Add(offLabel);
+            propertylist.Add(offDelay);
 
 
 
