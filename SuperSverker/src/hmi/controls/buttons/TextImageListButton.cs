@@ -89,7 +89,7 @@ namespace SuperSverker.hmi.controls.buttons
             }
             set
             {
-                State = (ButtonState)(value ? (int)ButtonState.Down : (int)ButtonState.Up);
+                State = value ? ButtonState.Down : ButtonState.Up;
             }
         }
 
