@@ -99,10 +99,8 @@ namespace SuperSverker.hmi.controls.buttons
         /// </summary>
         public static TextImageItem CreateItem(string name, System.Drawing.Color color)
         {
-            TextImageItem temp = new TextImageItem(name,new TextContent(){Text="",Brush=new SolidBrush(color),
+            return new TextImageItem(name,new TextContent(){Text="",Brush=new SolidBrush(color),
                 Font=new Font("Tahoma", 14, FontStyle.Bold)});
-
-            return temp;
         }
 
 
