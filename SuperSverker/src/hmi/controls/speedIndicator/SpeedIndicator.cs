@@ -128,9 +128,8 @@ namespace SuperSverker.hmi.controls.speedIndicator
             set
             {
                 state = value;
-                // 3 is PAUSED, so Direction is negative for reverse, zero for paused and positive
-                // for forward.
-                Direction = state - 3;
+                // Direction is negative for reverse, zero for paused and positive for forward.
+                Direction = state - (int)Speed.PAUSED;
                 // Invalidate goes through InvokeIfRequired so the setter can be called from
                 // outside the UI thread.
                 this.InvokeIfRequired(e => Invalidate());
@@ -149,7 +148,7 @@ namespace SuperSverker.hmi.controls.speedIndicator
         /// </summary>
         public double GetSpeed()
         {
-            int val = Math.Abs(state - 3);
+            int val = Math.Abs(state - (int)Speed.PAUSED);
             switch (val)
             {
                 case 0:
@@ -169,15 +168,15 @@ namespace SuperSverker.hmi.controls.speedIndicator
         {
             // Stops at FORWARD_FAST, so repeated calls never push the state past 6.
             State = Math.Min(State + 1, (int)Speed.FORWARD_FAST);
-            Direction = state - 3;
+            Direction = state - (int)Speed.PAUSED;
             Invalidate();
         }
 
         public void Decrease()
         {
             // Stops at REVERSE_FAST (0).
-            State = Math.Max(State - 1, 0);
-            Direction = state - 3;
+            State = Math.Max(State - 1, (int)Speed.REVERSE_FAST);
+            Direction = state - (int)Speed.PAUSED;
             Invalidate();
         }
 
