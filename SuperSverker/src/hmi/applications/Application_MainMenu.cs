@@ -439,9 +439,9 @@ namespace SuperSverker.hmi.applications
 			buttonOnTimeHoldMaxTime.Visible = true;
 			buttonOnTimeHoldMaxTime.Selected = false;
 
-			RegistryKey wsemg = Registry.LocalMachine.CreateSubKey(DEVICE);
-			wsemg.SetValue("OnTimeHoldMaxTimerEnabled", 0, RegistryValueKind.DWord);
-			wsemg.Close();
+			RegistryKey appKey = Registry.LocalMachine.CreateSubKey(DEVICE);
+			appKey.SetValue("OnTimeHoldMaxTimerEnabled", 0, RegistryValueKind.DWord);
+			appKey.Close();
 		}
 
 
@@ -462,9 +462,9 @@ namespace SuperSverker.hmi.applications
 
         private void setGuiVarChg(bool var)
 		{
-			RegistryKey wsemg = Registry.LocalMachine.CreateSubKey(DEVICE);
-            wsemg.SetValue("GUIVariablesChanged", var, RegistryValueKind.DWord);
-			wsemg.Close();
+			RegistryKey appKey = Registry.LocalMachine.CreateSubKey(DEVICE);
+            appKey.SetValue("GUIVariablesChanged", var, RegistryValueKind.DWord);
+			appKey.Close();
 		}
 
 
@@ -640,9 +640,9 @@ namespace SuperSverker.hmi.applications
 				sender.Selected = true;
 			}
 
-			RegistryKey wsemg = Registry.LocalMachine.CreateSubKey(DEVICE);
-			wsemg.SetValue("OnTimeHoldMaxTimerEnabled", sender.Selected? 1 : 0, RegistryValueKind.DWord);
-			wsemg.Close();
+			RegistryKey appKey = Registry.LocalMachine.CreateSubKey(DEVICE);
+			appKey.SetValue("OnTimeHoldMaxTimerEnabled", sender.Selected? 1 : 0, RegistryValueKind.DWord);
+			appKey.Close();
 
 			UpdateState();
 		}
@@ -785,9 +785,9 @@ namespace SuperSverker.hmi.applications
 			{
 				RegBinaryAccess.RegSetValue(ptr, "AppTimers", AppTimers);
 
-				RegistryKey wsemg = Registry.LocalMachine.CreateSubKey(DEVICE);
-                wsemg.SetValue("GUIValuesChanges", 1, RegistryValueKind.DWord);
-				wsemg.Close();
+				RegistryKey appKey = Registry.LocalMachine.CreateSubKey(DEVICE);
+                appKey.SetValue("GUIValuesChanges", 1, RegistryValueKind.DWord);
+				appKey.Close();
 			}
 
 			RegBinaryAccess.RegCloseKey(ptr);
@@ -835,9 +835,9 @@ namespace SuperSverker.hmi.applications
 			{
 				if (buttonOnTimeHoldMaxTime.Selected)
 				{
-					RegistryKey wsemg = Registry.LocalMachine.CreateSubKey(DEVICE);
-					wsemg.SetValue("OnTimeHoldMaxTimerEnabled", 0, RegistryValueKind.DWord);
-					wsemg.Close();
+					RegistryKey appKey = Registry.LocalMachine.CreateSubKey(DEVICE);
+					appKey.SetValue("OnTimeHoldMaxTimerEnabled", 0, RegistryValueKind.DWord);
+					appKey.Close();
 				}
 				buttonOnTimeHoldMaxTime.Selected = false;
 				onTimeHoldMaxTimer.Visible = false;
@@ -866,9 +866,9 @@ namespace SuperSverker.hmi.applications
 				SetButtonOnTimeHoldState(false,BUTTON_MODE.MODE_DISABLED);
 				if (buttonOnTimeHoldMaxTime.Selected)
 				{
-					RegistryKey wsemg = Registry.LocalMachine.CreateSubKey(DEVICE);
-					wsemg.SetValue("OnTimeHoldMaxTimerEnabled", 0, RegistryValueKind.DWord);
-					wsemg.Close();
+					RegistryKey appKey = Registry.LocalMachine.CreateSubKey(DEVICE);
+					appKey.SetValue("OnTimeHoldMaxTimerEnabled", 0, RegistryValueKind.DWord);
+					appKey.Close();
 				}
 
 				onTimeHoldMaxTimer.Visible = false;
@@ -902,9 +902,9 @@ namespace SuperSverker.hmi.applications
 					{
 						if (buttonOnTimeHoldMaxTime.Selected)
 						{
-							RegistryKey wsemg = Registry.LocalMachine.CreateSubKey(DEVICE);
-							wsemg.SetValue("OnTimeHoldMaxTimerEnabled", 0, RegistryValueKind.DWord);
-							wsemg.Close();
+							RegistryKey appKey = Registry.LocalMachine.CreateSubKey(DEVICE);
+							appKey.SetValue("OnTimeHoldMaxTimerEnabled", 0, RegistryValueKind.DWord);
+							appKey.Close();
 						}
 						onTimeHoldMaxTimer.SetPanelActive(true);
 						onTimeHoldMaxTimer.Visible = false;
@@ -913,11 +913,11 @@ namespace SuperSverker.hmi.applications
 					}
 					else
 					{
-						RegistryKey wsemg = Registry.LocalMachine.CreateSubKey(DEVICE);
+						RegistryKey appKey = Registry.LocalMachine.CreateSubKey(DEVICE);
 						// The cast assumes the value was stored as a DWord; the default of 0
 						// covers a missing value.
-						var tmp = (int)wsemg.GetValue("OnTimeHoldMaxTimerEnabled", 0);
-						wsemg.Close();
+						var tmp = (int)appKey.GetValue("OnTimeHoldMaxTimerEnabled", 0);
+						appKey.Close();
 						if (tmp == 1)
 						{
 							onTimeHoldMaxTimer.SetPanelActive(true);
@@ -946,9 +946,9 @@ namespace SuperSverker.hmi.applications
 				{
 					if (buttonOnTimeHoldMaxTime.Selected)
 					{
-						RegistryKey wsemg = Registry.LocalMachine.CreateSubKey(DEVICE);
-						wsemg.SetValue("OnTimeHoldMaxTimerEnabled", 0, RegistryValueKind.DWord);
-						wsemg.Close();
+						RegistryKey appKey = Registry.LocalMachine.CreateSubKey(DEVICE);
+						appKey.SetValue("OnTimeHoldMaxTimerEnabled", 0, RegistryValueKind.DWord);
+						appKey.Close();
 					}
 					onTimeHoldMaxTimer.Visible = false;
 					buttonOnTimeHoldMaxTime.Selected = false;
@@ -1269,9 +1269,9 @@ namespace SuperSverker.hmi.applications
 
 		private void RestoreMaxTimeButton()
 		{
-			RegistryKey wsemg = Registry.LocalMachine.CreateSubKey(DEVICE);
-			var tmp = (int)wsemg.GetValue("OnTimeHoldMaxTimerEnabled", 0);
-			wsemg.Close();
+			RegistryKey appKey = Registry.LocalMachine.CreateSubKey(DEVICE);
+			var tmp = (int)appKey.GetValue("OnTimeHoldMaxTimerEnabled", 0);
+			appKey.Close();
 
 			if (tmp == 1)
 			{
