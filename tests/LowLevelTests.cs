@@ -107,6 +107,8 @@ public class LowLevelTests
                 w.WriteLine("PASS wrong"); Assert.StartsWith("530", r.ReadLine());
                 w.WriteLine("USER test"); Assert.StartsWith("331", r.ReadLine());
                 w.WriteLine("PASS secret"); Assert.StartsWith("230", r.ReadLine());
+                w.WriteLine("PORT 127,0,0,2,0,21"); Assert.StartsWith("504", r.ReadLine());
+                w.WriteLine("PORT 127,0,0,1,0,21"); Assert.StartsWith("200", r.ReadLine());
                 w.WriteLine("PASV");
                 string pasv = r.ReadLine();
                 string[] n = pasv.Substring(pasv.IndexOf('(') + 1).TrimEnd(')', '.').Split(',');

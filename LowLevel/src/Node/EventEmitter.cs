@@ -212,7 +212,8 @@ namespace Node
                 closed(this, e);
         }
         /// <summary>
-        /// LocalPort and LocalAddress throw after Dispose because the socket field is null by then.
+        /// LocalPort, LocalAddress and RemoteAddress throw after Dispose because the socket field is
+        /// null by then.
         /// </summary>
         public int LocalPort
         {
@@ -228,6 +229,14 @@ namespace Node
             {
                 IPEndPoint localEndPoint = client.LocalEndPoint as IPEndPoint;
                 return localEndPoint.Address;
+            }
+        }
+        public IPAddress RemoteAddress
+        {
+            get
+            {
+                IPEndPoint remoteEndPoint = client.RemoteEndPoint as IPEndPoint;
+                return remoteEndPoint.Address;
             }
         }
         public override string ToString()

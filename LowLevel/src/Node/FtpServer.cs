@@ -145,16 +145,24 @@ namespace Node
                     }
                     return;
                 case "PORT":
+                    IPEndPoint port;
                     try
                     {
                         string[] buffer = args[1].Split(',');
-                        Port = new IPEndPoint(new IPAddress(new byte[] { byte.Parse(buffer[0]), byte.Parse(buffer[1]), byte.Parse(buffer[2]), byte.Parse(buffer[3]) }), byte.Parse(buffer[4]) << 8 | byte.Parse(buffer[5]));
+                        port = new IPEndPoint(new IPAddress(new byte[] { byte.Parse(buffer[0]), byte.Parse(buffer[1]), byte.Parse(buffer[2]), byte.Parse(buffer[3]) }), byte.Parse(buffer[4]) << 8 | byte.Parse(buffer[5]));
                     }
                     catch (Exception)
                     {
                         WriteLine("501 Syntax error in parameters or arguments.");
                         return;
                     }
+                    // The data connection goes only to the client's own address, never to a third host.
+                    if (!port.Address.Equals(control.client.RemoteAddress))
+                    {
+                        WriteLine("504 Command not implemented for that parameter.");
+                        return;
+                    }
+                    Port = port;
                     WriteLine("200 Command okay.");
                     return;
                 case "RETR":
