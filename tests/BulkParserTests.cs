@@ -28,6 +28,7 @@ public class BulkParserTests
             head.TransferItem("Value", ref value, 2);
             head.TransferItem("On", ref on);
             head.TransferItem("Mode", ref mode, AccessMode.Read);
+            head.SaveItem("Note", name);
             w.LoadSubSection("Item[5]").SetParam("x", 1);
             w.LoadSubSection("Item").SetParam("x", 2);
             w.Save(path);
@@ -44,6 +45,7 @@ public class BulkParserTests
             h.TransferItem("On", ref on2);
             h.TransferItem("Mode", ref mode2, AccessMode.Read);
             Assert.Equal(name, name2);
+            Assert.Equal(name, h.LoadItem("Note", (string)null));
             Assert.Equal(3, count2);
             Assert.Equal(1.5, value2);
             Assert.Equal(true, on2);

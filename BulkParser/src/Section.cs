@@ -378,7 +378,11 @@ namespace BulkParser
 						SetParam(label, val);
 				}
 				else
+				{
 					val = GetString(label);
+					if (val != null)
+						val = ExtractStorableSstring(val);
+				}
 			return val;
 		}
 		public void TransferItem<T>(string label, ref T val, T undefined)
@@ -539,7 +543,7 @@ namespace BulkParser
 		public void SetParam(string path, double d) { SetParamValue(path, d.ToString(CultureInfo.InvariantCulture)); }
 		public void SetParam(string path, string text) 
 		{ 
-				SetParamValue(path, text, "\""); 
+				SetParamValue(path, CreateStorableString(text), "\""); 
 		}
 		public void SetParam(string path, string[] args) 
 		{ 
