@@ -86,6 +86,23 @@ public class ScreensTests
     }
 
     [Fact]
+    public void DebounceKeypadCancelKeepsTheValue()
+    {
+        // As BiConfigPanel's debounce button sets the keypad up; it takes Value whatever the result.
+        using (var keypad = new Form_NumericalKeypad { Resolution = 1, Precision = 1, Value = 10 })
+        {
+            bool changed = false;
+            keypad.ValueChanged += delegate { changed = true; };
+            foreach (string name in new[] { "button2", "button5", "button14" })
+            {
+                Press(keypad.Controls[name]);
+            }
+            Assert.Equal(10, keypad.Value);
+            Assert.False(changed);
+        }
+    }
+
+    [Fact]
     public void GeneratorConnectionSetupShowsHowTheGeneratorsAreConnected()
     {
         var voltage = new GeneratorSetupConnectionVoltage();

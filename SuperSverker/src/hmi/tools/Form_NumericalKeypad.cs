@@ -100,12 +100,7 @@ namespace SuperSverker.hmi.tools
 
         private void button14_Click(object sender, EventArgs e)
         {
-            // Cancel still parses and stores the typed value before closing.
-            double parsed;
-            if (Double.TryParse(label1.Text, NumberStyles.Float | NumberStyles.AllowThousands, provider, out parsed))
-            {
-                Value = parsed;
-            }
+            // Cancel closes without storing the typed value.
             DialogResult = DialogResult.Cancel;
             Close();
         }
