@@ -6,6 +6,7 @@ using SuperSverker.hmi.applications;
 using SuperSverker.hmi.controls.buttons;
 using SuperSverker.hmi.tools;
 using SuperSverker.hmi.tools.Diagram;
+using SuperSverker.logic;
 using SverkerDLL;
 using SverkerDLL.Database;
 using Xunit;
@@ -106,6 +107,20 @@ public class SuperSverkerTripLogJobTests
             Tap(mode);
         }
         Assert.Equal(StartTestButtonState.Off, start.TestState);
+    }
+
+    [Fact]
+    public void ChangedColWithMoreRowsThanTripEvents()
+    {
+        // Rows and trip events are added apart: two rows and one event leave nothing to compare.
+        TripLog log = new TripLog("#");
+        log.DefineColumn(TRIP_LOG_FIELD_TYPE.Time, "Time");
+        log.AddRow();
+        log.StoreColumnData(0, 100);
+        log.AddRow();
+        log.StoreColumnData(0, 200);
+        log.AddTrip();
+        Assert.True(log.ChangedCol(0));
     }
 
     /// <summary>Asserts that the diagram shows each generator as the session's worksheet 1 holds

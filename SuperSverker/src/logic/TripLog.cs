@@ -884,13 +884,13 @@ namespace SuperSverker.logic
 
 		public bool ChangedCol(int ix)
 		{
-			// Compares a column across the trip events by position up to the row count, so _trip
-			// needs at least as many entries as _data.
-			if (Count <2)
+			// Compares a column across the trip events by position; with fewer than two events
+			// there is nothing to compare.
+			if (_trip.Count <2)
 			{
 				return true;
 			}
-			for (int i = 1; i < Count; i ++)
+			for (int i = 1; i < _trip.Count; i ++)
 			{
 				if (!_trip[i][ix].Equals(_trip[i - 1][ix]))
 				{
