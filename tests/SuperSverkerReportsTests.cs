@@ -131,6 +131,25 @@ public class SuperSverkerReportsTests
         }
     }
 
+    static string Tsv(Recording rec)
+    {
+        StringWriter tw = new StringWriter();
+        Conv.RecordingToTSV(rec, tw);
+        return tw.ToString();
+    }
+
+    [Fact]
+    public void ExportWritesARecordingWithoutInstrumentAsUnknown()
+    {
+        // A stored test with a result but no INSTRUMENT item, as the preview shows it ("!").
+        Recording rec = new Recording();
+        rec.Name = "No instrument";
+        rec.Result.Records[0].Time = 250;
+        string tsv = Tsv(rec);
+        Assert.Contains("???", tsv);
+        Assert.Contains("No instrument", tsv);
+    }
+
     [Fact]
     public void ImpedanceSettingsGiveTheFaultFromTheConstantCurrentAndKeepItWithinTheOutputs()
     {

@@ -1703,9 +1703,10 @@ namespace SuperSverker.logic.Report
 
             int resultIndexToDisplay = 0;
             bool foundBIOrBITimeInResultRec = false;
-            if (!rec.Instrument.Equals("MAIN") ||
+            if (rec.Instrument != null &&
+                (!rec.Instrument.Equals("MAIN") ||
                 !rec.HasSettings ||
-                !rec.Settings.Mode.Equals(HMISettings.MODE_ONTIME_HOLD))
+                !rec.Settings.Mode.Equals(HMISettings.MODE_ONTIME_HOLD)))
             {
                 if (!rec.Instrument.Equals("PR_F") ||
                     !rec.HasSettings ||
@@ -1765,7 +1766,7 @@ namespace SuperSverker.logic.Report
             }
             tw.WriteLine();
 
-            if( rec.HasResult || rec.HasEventResult )
+            if( rec.Instrument != null && (rec.HasResult || rec.HasEventResult) )
             {
                 if( rec.Instrument.Equals("MAIN") )
                 {
