@@ -151,6 +151,36 @@ public class SuperSverkerReportsTests
     }
 
     [Fact]
+    public void ExportWritesThePrefaultMttResultsATripEach()
+    {
+        // As the MTT session stores it: the prefault and fault states, a result record a trip.
+        Utilities.Set_U_I_DisplayNames();
+        Recording rec = new Recording();
+        rec.Instrument = "PR_F";
+        rec.Settings.Mode = "MTT";
+        for (int s = 0; s < 2; s++)
+        {
+            rec.Settings.States[s].MaxDuration = 1000;
+            RptGenerator g = rec.Settings.States[s].Generators[0];
+            g.Name = "I1";
+            g.Amplitude = 1 + s;
+            g.Frequency = 50;
+            g.Phase = 0;
+        }
+        foreach (int time in new[] { 120, 130 })
+        {
+            ResultRecord r = new ResultRecord();
+            r.TrippingBi = "1";
+            r.Time = time;
+            rec.Result.Records.Add(r);
+        }
+        string tsv = Tsv(rec);
+        Assert.Contains("Result:", tsv);
+        Assert.Contains("\t120 ", tsv);
+        Assert.Contains("\t130 ", tsv);
+    }
+
+    [Fact]
     public void ImpedanceSettingsGiveTheFaultFromTheConstantCurrentAndKeepItWithinTheOutputs()
     {
         // The impedance screen's settings (IMPE itself stays refused to the BASIC variant):

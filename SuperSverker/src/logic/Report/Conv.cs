@@ -2226,7 +2226,7 @@ namespace SuperSverker.logic.Report
                 PrefaultFaultStateTimersToTSV(rec, tw, false, true, false);
 
                 // Sequence result
-                if (rec.HasEventResult && rec.Result.Records.Count > 0)
+                if (rec.HasResult && rec.Result.Records.Count > 0)
                 {
                     tw.WriteLine();
                     SequenceToTSV(rec, tw, first_displayedState, last_displayedColumn_U, last_displayedState_U, first_displayedStateBasedOnResult, displayStatelessResult, includeEventInfo, null);
