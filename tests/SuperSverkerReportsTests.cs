@@ -181,6 +181,51 @@ public class SuperSverkerReportsTests
     }
 
     [Fact]
+    public void ExportTotalsASequenceInCyclesLessTheFirstStateInCycles()
+    {
+        // A sequence of 100, 30 and 20 ms at 50 Hz, no state tripping, the first ignoring its
+        // inputs; the system settings show times in cycles.
+        Utilities.Set_U_I_DisplayNames();
+        Recording rec = new Recording();
+        rec.Instrument = "SEQR";
+        rec.Settings.Mode = "SEQUENCE";
+        rec.MachineConfig.NetFreq = MachineConfig.NETFREQ._50Hz;
+        foreach (int time in new[] { 100, 30, 20 })
+        {
+            State st = new State();
+            st.MaxDuration = time;
+            st.Bi.BI_Response = BI_Settings.BI_ACTION.None;
+            rec.Settings.States.Add(st);
+            rec.Result.Records.Add(new ResultRecord());
+        }
+        // The key is opened anew for each write: the export's registry reads can replace it.
+        const string key = "SOFTWARE\\Sverker900", cycles = "SYSTEM_SETTINGS_TIME_IN_CYCLES_ON_OFF";
+        object before;
+        using (Microsoft.Win32.RegistryKey k = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(key))
+        {
+            before = k.GetValue(cycles);
+            k.SetValue(cycles, 1, Microsoft.Win32.RegistryValueKind.DWord);
+        }
+        try
+        {
+            string tsv = Tsv(rec);
+            Assert.Contains("\t3)\t1.0 ccs", tsv);
+            Assert.Contains("\tΣt -S1)\t3 ccs", tsv);
+            Assert.Contains("\tΣt)\t8 ccs", tsv);
+        }
+        finally
+        {
+            using (Microsoft.Win32.RegistryKey k = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(key))
+            {
+                if (before == null)
+                    k.DeleteValue(cycles);
+                else
+                    k.SetValue(cycles, before, Microsoft.Win32.RegistryValueKind.DWord);
+            }
+        }
+    }
+
+    [Fact]
     public void ImpedanceSettingsGiveTheFaultFromTheConstantCurrentAndKeepItWithinTheOutputs()
     {
         // The impedance screen's settings (IMPE itself stays refused to the BASIC variant):

@@ -561,7 +561,8 @@ namespace SuperSverker.logic.Report
 
             // Event rows take priority over result rows. A record with a null or empty event list
             // adds no rows and no time to the total.
-            if (this.m_BIEventsExists && this.m_recording.HasEventResult && this.m_recording.Events.Records.Count > 0)
+            bool eventRows = this.m_BIEventsExists && this.m_recording.HasEventResult && this.m_recording.Events.Records.Count > 0;
+            if (eventRows)
             {
                 for (int recNo = 0; recNo < this.m_recording.Events.Records.Count; recNo++)
                 {
@@ -650,10 +651,16 @@ namespace SuperSverker.logic.Report
                 int showTime = totalStateTime;
                 // With more than one state and a short BI response, state 1's MaxDuration is
                 // subtracted and shown as "Σt -S1". The full sum follows on a second "Σt" row. For
-                // example, states of 100, 30 and 20 ms give 50 and then 150.
+                // example, states of 100, 30 and 20 ms give 50 and then 150. Result rows in cycle
+                // mode sum cycles, so there MaxDuration is converted to cycles as their rows are.
                 if (stateCount > 1 && this.m_recording.Settings.States[0].Bi.BI_Response == BI_Settings.BI_ACTION.None)
                 {
-                	showTime -= (int)this.m_recording.Settings.States[0].MaxDuration;
+                    double firstStateTime = Convert.ToDouble(this.m_recording.Settings.States[0].MaxDuration);
+                    if (this.m_timeInCycles && !eventRows)
+                    {
+                        firstStateTime = Math.Round(Convert.ToDouble(Utilities.ConvTimer_float_s_To_float_ccs(((float)firstStateTime/1000), this.m_frequency)), 1);
+                    }
+                    showTime -= Convert.ToInt32(firstStateTime);
                 }
                 
                 this.m_tripLog.AddRow();
