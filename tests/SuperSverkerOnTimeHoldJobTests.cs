@@ -106,6 +106,40 @@ public class SuperSverkerOnTimeHoldJobTests
         }
     }
 
+    /// <summary>The hold log of a stored ON+TIME HOLD test with its BO column: each shot's row
+    /// shows the BO of the test's one state.</summary>
+    [Fact]
+    public void HoldLogShowsTheStatesBoOnEveryShot()
+    {
+        Recording rec = new Recording();
+        rec.Instrument = "MAIN";
+        rec.Settings.Mode = "ONTIME_HOLD";
+        rec.Settings.States[0].BO = State.BO_STATUS.On;
+        foreach (int time in new[] { 100, 110, 120 })
+        {
+            ResultRecord r = new ResultRecord();
+            r.TrippingBi = "1";
+            r.Time = time;
+            r.Generators[0].Name = "I1";
+            r.Generators[0].Amplitude = 2;
+            r.Generators[0].Frequency = 50;
+            r.Generators[0].Phase = 0;
+            rec.Result.Records.Add(r);
+        }
+        TripLog log = new TripLog("#", true);
+        new Recording2Log(rec, ref log, false, true, true, true, false, false, true);
+        log.FirstRow();
+        string[] row;
+        int rows = 0;
+        while ((row = log.GetRow()) != null)
+        {
+            Assert.Equal("1", row[row.Length - 1]);
+            rows++;
+        }
+        Assert.Equal(3, rows);
+        Assert.Equal(1, rec.Settings.States.Count);
+    }
+
     /// <summary>I1's amplitude and then U2's phase set on their keypads, each tapped as a user taps
     /// it: each tap opens its cell's keypad once, and OK closes it for good.</summary>
     [Fact]

@@ -473,7 +473,7 @@ namespace SuperSverker.logic.Report
                         // enabled.
                         if (this.m_hasBO)
                         {
-                            this.AddBOToTripLog(recNo, ref column);
+                            this.AddBOToTripLog(state, ref column);
                         }
                     }
                     // The row that triggered the stop is kept; only the later records are skipped.
