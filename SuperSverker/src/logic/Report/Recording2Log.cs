@@ -536,7 +536,7 @@ namespace SuperSverker.logic.Report
                         }
                         if (this.m_hasBO)
                         {
-                            this.AddBOToTripLog(recNo, ref column);
+                            this.AddBOToTripLog(state, ref column);
                         }
                     }
                     if (breakList)
