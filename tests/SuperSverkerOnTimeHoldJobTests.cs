@@ -115,7 +115,15 @@ public class SuperSverkerOnTimeHoldJobTests
         rec.Instrument = "MAIN";
         rec.Settings.Mode = "ONTIME_HOLD";
         rec.Settings.States[0].BO = State.BO_STATUS.On;
-        foreach (int time in new[] { 100, 110, 120 })
+        Assert.Equal(new[] { "1", "1", "1" }, BoOfEachRow(rec, 100, 110, 120));
+        Assert.Equal(1, rec.Settings.States.Count);
+    }
+
+    /// <summary>Adds a result record a time given (BI1 tripped, I1 at 2 A 50 Hz) to a stored test
+    /// and returns the last cell, BO, of each row of its log.</summary>
+    internal static string[] BoOfEachRow(Recording rec, params int[] times)
+    {
+        foreach (int time in times)
         {
             ResultRecord r = new ResultRecord();
             r.TrippingBi = "1";
@@ -129,15 +137,13 @@ public class SuperSverkerOnTimeHoldJobTests
         TripLog log = new TripLog("#", true);
         new Recording2Log(rec, ref log, false, true, true, true, false, false, true);
         log.FirstRow();
+        var cells = new System.Collections.Generic.List<string>();
         string[] row;
-        int rows = 0;
         while ((row = log.GetRow()) != null)
         {
-            Assert.Equal("1", row[row.Length - 1]);
-            rows++;
+            cells.Add(row[row.Length - 1]);
         }
-        Assert.Equal(3, rows);
-        Assert.Equal(1, rec.Settings.States.Count);
+        return cells.ToArray();
     }
 
     /// <summary>I1's amplitude and then U2's phase set on their keypads, each tapped as a user taps

@@ -69,28 +69,7 @@ public class SuperSverkerPrefaultJobTests
         rec.Settings.Mode = "MTT";
         rec.Settings.States[0].BO = State.BO_STATUS.On;
         rec.Settings.States[1].BO = State.BO_STATUS.On;
-        foreach (int time in new[] { 100, 110, 120, 130 })
-        {
-            ResultRecord r = new ResultRecord();
-            r.TrippingBi = "1";
-            r.Time = time;
-            r.Generators[0].Name = "I1";
-            r.Generators[0].Amplitude = 2;
-            r.Generators[0].Frequency = 50;
-            r.Generators[0].Phase = 0;
-            rec.Result.Records.Add(r);
-        }
-        TripLog log = new TripLog("#", true);
-        new Recording2Log(rec, ref log, false, true, true, true, false, false, true);
-        log.FirstRow();
-        string[] row;
-        int rows = 0;
-        while ((row = log.GetRow()) != null)
-        {
-            Assert.Equal("1", row[row.Length - 1]);
-            rows++;
-        }
-        Assert.Equal(4, rows);
+        Assert.Equal(new[] { "1", "1", "1", "1" }, SuperSverkerOnTimeHoldJobTests.BoOfEachRow(rec, 100, 110, 120, 130));
         Assert.Equal(2, rec.Settings.States.Count);
     }
 }
